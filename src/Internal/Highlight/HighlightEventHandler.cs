@@ -1,0 +1,4 @@
+namespace DravoTec.WinForms.Internal.Highlight
+{
+	public delegate void HighlightEventHandler(object sender, HighlightEventArgs e);
+}

@@ -1,0 +1,10 @@
+namespace DravoTec.WinForms.Internal.UI
+{
+    internal class AxisFormatCtrl : MenuContainer<AxisFormatForm>
+    {
+        public AxisFormatCtrl()
+            : base()
+        { }
+
+    }
+}

@@ -1,0 +1,4 @@
+namespace DravoTec.WinForms.Internal.UI
+{
+	public delegate void EditableListEventHandler(EditableListEventArgs args);
+}

@@ -1,0 +1,9 @@
+namespace DravoTec.WinForms.Internal.UI
+{
+    internal sealed class GroupingContainer : MenuContainer<GroupingDropDown>
+    {
+        public GroupingContainer()
+        {
+        }
+    }
+}

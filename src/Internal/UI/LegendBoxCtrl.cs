@@ -1,0 +1,6 @@
+namespace DravoTec.WinForms.Internal.UI
+{
+	internal class LegendBoxCtrl : MenuContainer<LegendBoxForm>
+	{
+	}
+}
