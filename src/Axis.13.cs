@@ -238,9 +238,9 @@ namespace DravoTec.WinForms
 		{
 			LastScale.ResetTo();
 		}
-		PropertyManager.ContainerCollection BuildContainers()
+		SysaVo.WinForms.Internal.PropertyManager.ContainerCollection BuildContainers()
 		{
-			PropertyManager.ContainerCollection propertyManagerContainers = new PropertyManager.ContainerCollection(9);
+			SysaVo.WinForms.Internal.PropertyManager.ContainerCollection propertyManagerContainers = new SysaVo.WinForms.Internal.PropertyManager.ContainerCollection(9);
 			propertyManagerContainers.Add(scales, 7);
 			propertyManagerContainers.Add(labelsFormat, 8);
 			propertyManagerContainers.Add(dataFormat, 9);

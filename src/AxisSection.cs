@@ -16,7 +16,7 @@ namespace DravoTec.WinForms
 {
 	/// <include file='FX.xml' path='FX/AxisSection/classsummary/*'/>
 	[TypeConverter(typeof(InstanceDescriptorConverter))]
-	public class AxisSection : AxisSectionBase,
+	public partial class AxisSection : AxisSectionBase,
 		ITrackableHitTestElement,
 		IPropertyManagerContainer, IPersistable, IRequiresAmbient, IVisualHitTestElement, IHitTestElement, IHotSpot, IHighlightObject, IRequiresIndex, ILegendCollectionOwner, ILegendItem, IOverlayItem, IAxisDataContext, ICommandContext, IDisposable
 	{

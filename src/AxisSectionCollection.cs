@@ -5,7 +5,7 @@ using SysaVo.WinForms.Internal;
 using System.Collections.Generic;
 namespace DravoTec.WinForms
 {
-    internal class AxisSectionCollection : LabelAwareCollection<AxisSection>, IRequiresAmbient, ILegendItemCollection, ILegendBoxItemCollection
+    internal partial class AxisSectionCollection : LabelAwareCollection<AxisSection>, IRequiresAmbient, ILegendItemCollection, ILegendBoxItemCollection
 
     {
         private int currentIndex;

@@ -13,7 +13,7 @@ namespace DravoTec.WinForms
 	/// Declares an X axis of a Chart.
 	/// </summary>
 	[TypeConverter(typeof(ExpandableObjectConverter))]
-	public sealed class AxisX : Axis, IVisualHitTestElement
+	public sealed partial class AxisX : Axis, IVisualHitTestElement
 	{
 		//
 		// Properties

@@ -15,7 +15,6 @@ using System.Xml.Serialization;
 using DravoTec.WinForms.Adornments;
 using DravoTec.WinForms.Adornments.Internal;
 using DravoTec.WinForms.Compatibility;
-using DravoTec.WinForms.Gallery;
 using DravoTec.WinForms.Internal;
 using SysaVo.WinForms;
 using SysaVo.WinForms.Data;

@@ -8,7 +8,7 @@ using SysaVo.WinForms;
 using SysaVo.WinForms.Data;
 using SysaVo.WinForms.Data.Internal;
 using SysaVo.WinForms.Internal;
-using SysaVo.WinForms.Internal.FormatStringExpander;
+using static SysaVo.WinForms.Internal.FormatStringExpander;
 
 using DravoTec.WinForms.Adornments.Internal;
 using DravoTec.WinForms.Internal;

@@ -17,7 +17,7 @@ namespace DravoTec.WinForms
 				t = atts.axisY.GetValueFormat().FormatNumber(yValue);
 			}
 			else
-				t = PointLabelHost.Expand(atts.pointLabels.format, HitType.Point, atts.seriesIndex, dataPoint, ExpandMacroStyles.None);
+				t = PointLabelHost.ExpandMacros(atts.pointLabels.format, HitType.Point, atts.seriesIndex, dataPoint, ExpandMacroStyles.None);
 			t = GetPointLabelFromEvent(atts.axisY, t, atts.seriesIndex, dataPoint);
 			return t;
 		}

@@ -309,7 +309,7 @@ namespace DravoTec.WinForms
 		{
 			public MarkerResources()
 			{
-				this.auv = new ja[2];
+				this.entries = new ja[2];
 			}
 		}
 	}

@@ -67,11 +67,11 @@ namespace DravoTec.WinForms
 			
 			bool MatchesFontEntry(Internal.AttributesBase attributes,int index)
 			{
-				if(attributes.markerFont.Name!=m_entries[index].q)
+				if(attributes.markerFont.Name!=entries[index].fontName)
 					return false;
-				if(attributes.markerFont.Style!=m_entries[index].r)
+				if(attributes.markerFont.Style!=entries[index].fontStyle)
 					return false;
-				if(attributes.markerSize!=m_entries[index].s)
+				if(attributes.markerSize!=entries[index].markerSize)
 					return false;
 				return true;
 			}
@@ -90,20 +90,20 @@ namespace DravoTec.WinForms
 			
 			void DisposeEntry(int index)
 			{
-				if(m_entries[index].n!=null)
-					m_entries[index].n.Dispose();
-				if(m_entries[index].o!=null)
-					m_entries[index].o.Dispose();
-				if(m_entries[index].g!=null)
-					m_entries[index].g.Dispose();
-				if(m_entries[index].t!=null)
-					m_entries[index].t.Dispose();
+				if(entries[index].fillBrush!=null)
+					entries[index].fillBrush.Dispose();
+				if(entries[index].borderPen!=null)
+					entries[index].borderPen.Dispose();
+				if(entries[index].linePen!=null)
+					entries[index].linePen.Dispose();
+				if(entries[index].font!=null)
+					entries[index].font.Dispose();
 			}
 			
 			#region IDisposable Members
 			public void Dispose()
 			{
-				for(int i=0;i<m_entries.Length;i++)
+				for(int i=0;i<entries.Length;i++)
 					DisposeEntry(i);
 			}
 			#endregion

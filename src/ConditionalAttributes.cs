@@ -14,7 +14,7 @@ namespace DravoTec.WinForms
 	/// Represents visual attributes of a chart element that has to be painted with previously specified values when a certain condition holds.
 	/// </summary>
 	[TypeConverter(typeof(SysaVo.WinForms.Internal.InstanceDescriptorConverter))]
-	public class ConditionalAttributes : PointAttributes, IPropertyManagerContainer, IPersistable, p, ILegendItemWithAttributes, ILegendItem, IRequiresIndex, ILegendCollectionOwner, IRequiresAmbient
+	public partial class ConditionalAttributes : PointAttributes, IPropertyManagerContainer, IPersistable, p, ILegendItemWithAttributes, ILegendItem, IRequiresIndex, ILegendCollectionOwner, IRequiresAmbient
 	{
 		private static class PropertyIndex
 		{

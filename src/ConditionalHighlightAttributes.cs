@@ -12,7 +12,13 @@ namespace DravoTec.WinForms {
         /// <summary>Fires when the value is lower than or equal to the <see cref="ConditionalHighlightAttributes.Point" /> property.</summary>
         LowerThanEqual = 3,
         /// <summary>Fires when the value is equal to the <see cref="ConditionalHighlightAttributes.Point" /> property.</summary>
-        Equal = 4
+        Equal = 4,
+        /// <summary>Never fires.</summary>
+        None = 5,
+        /// <summary>Fires for the values the axis highlights.</summary>
+        Values = 6,
+        /// <summary>Same as <see cref="LowerThan" />.</summary>
+        LessThan = LowerThan
     }
 
     /// <summary>The conditional Highlight adornment can be used to highlight a series, when the assigned value matches a certain defined condition.<para> For more information about adornments check the <see cref="DravoTec.WinForms.Adornments" /></para></summary>

@@ -8,7 +8,7 @@ using SysaVo.WinForms.Data;
 
 namespace DravoTec.WinForms
 {
-	internal class FieldChooserForm : DropDownForm, IContextMenuHost, IPersistable, IPropertyManagerContainer
+	internal partial class FieldChooserForm : DropDownForm, IContextMenuHost, IPersistable, IPropertyManagerContainer
 	{
 		#region static fields
 		private const int timerInterval = 300;

@@ -48,7 +48,7 @@ namespace DravoTec.WinForms
 #region // IPersistable:
 
         private static readonly string[] propertyNames;
-        private PropertyManager propertyManager = new PropertyManager(propertyNames, new int[] { });
+        private SysaVo.WinForms.Internal.PropertyManager propertyManager = new SysaVo.WinForms.Internal.PropertyManager(propertyNames, new int[] { });
         private CustomGridLineCalculation calculation;
         private double gridLineValue;
 

@@ -17,7 +17,7 @@ namespace DravoTec.WinForms
 	{
 		#region nested classes
 
-		private struct GridPaintState
+		private partial struct GridPaintState
 		{
 			private ChartPainter axes;
 			private IGraphicsEx gr;

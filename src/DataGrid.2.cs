@@ -11,8 +11,6 @@ namespace DravoTec.WinForms {
 	/// <summary>
 	/// Command bar used to display the data values.
 	/// </summary>
-	[ToolboxItem(false)]
-	[TypeConverter(typeof(ExpandableObjectConverter))]
 	public sealed partial class DataGrid 
 		: DockableBar, IPropertyManagerContainer, IRequiresAmbient, IHitTestElement, IHotSpot, IScrollBarContainer, 
 		  ICommandProvider, ICommandContext, IHighlightSource, IDataBinder, IHitTest, IDockableBarMouse 

@@ -310,7 +310,7 @@ namespace DravoTec.WinForms
                 lC = Color.Empty;
             }
 
-            paintState.SetTextAttributes((isHighlighted ? HighlightType.Element : HighlightType.None), TextColorData, lC, lSF);
+            paintState.SetTextStyle((isHighlighted ? HighlightType.Point : HighlightType.Series), TextColorData, lC, lSF);
 
             lRow = verticalScroll.ScrollPosition;
 

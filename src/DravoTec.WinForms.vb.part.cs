@@ -15,7 +15,6 @@ using DravoTec.WinForms.Analysis;
 using DravoTec.WinForms.DataProcessing;
 using DravoTec.WinForms.Internal;
 using DravoTec.WinForms.SampleData;
-using DravoTec.WinForms.Gallery;
 using DravoTec.WinForms.Primitives;
 using DravoTec.WinForms.Serialization.Documents;
 using System.Globalization;

@@ -20,7 +20,7 @@ namespace DravoTec.WinForms
 		private bool m_active;
 		private HighlightEventHandler m_eventHandler;
 
-		private PropertyManager properties = new PropertyManager(propertyNames, new int[0]);
+		private SysaVo.WinForms.Internal.PropertyManager properties = new SysaVo.WinForms.Internal.PropertyManager(propertyNames, new int[0]);
 
 		private static class PropertyIndex
 		{

@@ -7,7 +7,7 @@ using SysaVo.WinForms.Internal;
 
 namespace DravoTec.WinForms
 {
-	internal sealed class TitleCollection : RequiresAmbientCollection<TitleDockable>,
+	internal sealed partial class TitleCollection : RequiresAmbientCollection<TitleDockable>,
 																					IRequiresFrameAmbient
 	{
 		private IFrameAmbient frameAmbient;

@@ -1,5 +1,6 @@
 using System;
 using Drawing = System.Drawing;
+using System.Drawing.Imaging;
 
 using SysaVo.WinForms;
 using SysaVo.WinForms.Internal;

@@ -317,7 +317,7 @@ namespace DravoTec.WinForms
 
 		public bool HasHighlight()
 		{
-			return m_modeHighlight != Highlight.HighlightModes.None;
+			return m_modeHighlight != Internal.Highlight.HighlightModes.None;
 		}
 	}
 }

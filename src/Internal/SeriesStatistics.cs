@@ -3,7 +3,7 @@ using System;
 
 using DravoTec.WinForms.Data;
 
-	internal class SeriesStatistics : IStatisticsProvider {
+	internal partial class SeriesStatistics : IStatisticsProvider {
 	    private double[] values;
 	    private double[] valuesx;
 	    private double[] valuesSorted;
@@ -22,12 +22,12 @@ using DravoTec.WinForms.Data;
 			sa = seriesAttributes;
 		}
 
-		internal bool HasValues {
-			get { return visibleOnly; }
+		internal bool HasValues() {
+			return visibleOnly;
 		}
 
-		internal IData Data {
-			get { return data; }
+		internal IData Data() {
+			return data;
 		}
 
 		internal SeriesAttributes Attributes {

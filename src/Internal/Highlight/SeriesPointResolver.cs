@@ -5,7 +5,6 @@ namespace DravoTec.WinForms.Internal.Highlight
 	using DravoTec.WinForms;
 	using DravoTec.WinForms.Adornments;
 	using DravoTec.WinForms.Compatibility;
-	using DravoTec.WinForms.Gallery;
 
 	public sealed class SeriesPointResolver : IHighlightResolver
 	{

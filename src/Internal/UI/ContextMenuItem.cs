@@ -4,7 +4,7 @@ using SysaVo.WinForms.Internal;
 
 namespace DravoTec.WinForms.Internal.UI
 {
-    internal sealed class ContextMenuItem : IContextMenuItem
+    internal sealed partial class ContextMenuItem : IContextMenuItem
 	{
 		private SysaVo.WinForms.Internal.CommandPaintFlags PaintFlags
 		{

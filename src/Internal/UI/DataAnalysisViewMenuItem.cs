@@ -10,7 +10,7 @@ using ContextMenu = SysaVo.WinForms.Internal.ContextMenu;
 
 namespace DravoTec.WinForms.Internal.UI
 {
-	internal sealed class DataAnalysisViewMenuItem : IContextMenuItem
+	internal sealed partial class DataAnalysisViewMenuItem : IContextMenuItem
 	{
 		private ContextMenuItemBase.ChartPaintHolder paintHolder;
 

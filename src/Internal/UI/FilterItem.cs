@@ -4,7 +4,7 @@ using System.Windows.Forms;
 
 namespace DravoTec.WinForms.Internal.UI
 {
-  internal sealed class FilterItem : ContextMenuItemBase
+  internal sealed partial class FilterItem : ContextMenuItemBase
   {
     public FilterItem(DataField field, int index, FilterItem.FilterConditionHolder holder) : base(field, index, holder)
     {

@@ -42,7 +42,7 @@ namespace DravoTec.WinForms.Internal.UI
             this.images.ColorDepth = ColorDepth.Depth8Bit;
             this.images.ImageSize = new Size(15, 15);
             this.images.TransparentColor = Color.Magenta;
-            Bitmap bitmap = Resources.fontstyle;
+            Bitmap bitmap = Properties.Resources.fontstyle;
             this.images.Images.AddStrip(bitmap);
         }
 

@@ -1,6 +1,6 @@
 namespace DravoTec.WinForms.Internal.UI
 {
-  internal class GalleryExtensionContainer : GalleryMenuContainer
+  internal partial class GalleryExtensionContainer : GalleryMenuContainer
   {
     protected override string Key
     {
@@ -11,7 +11,7 @@ namespace DravoTec.WinForms.Internal.UI
     }
   }
 
-  internal class GalleryLineContainer : GalleryMenuContainer
+  internal partial class GalleryLineContainer : GalleryMenuContainer
   {
     protected override string Key
     {
@@ -22,7 +22,7 @@ namespace DravoTec.WinForms.Internal.UI
     }
   }
 
-  internal class GalleryBarContainer : GalleryMenuContainer
+  internal partial class GalleryBarContainer : GalleryMenuContainer
   {
     protected override string Key
     {
@@ -33,7 +33,7 @@ namespace DravoTec.WinForms.Internal.UI
     }
   }
 
-  internal class GalleryHorizontalBarContainer : GalleryMenuContainer
+  internal partial class GalleryHorizontalBarContainer : GalleryMenuContainer
   {
     protected override string Key
     {
@@ -44,7 +44,7 @@ namespace DravoTec.WinForms.Internal.UI
     }
   }
 
-  internal class GalleryConeContainer : GalleryMenuContainer
+  internal partial class GalleryConeContainer : GalleryMenuContainer
   {
     protected override string Key
     {
@@ -55,7 +55,7 @@ namespace DravoTec.WinForms.Internal.UI
     }
   }
 
-  internal class GalleryAreaContainer : GalleryMenuContainer
+  internal partial class GalleryAreaContainer : GalleryMenuContainer
   {
     protected override string Key
     {
@@ -66,7 +66,7 @@ namespace DravoTec.WinForms.Internal.UI
     }
   }
 
-  internal class GalleryBubbleContainer : GalleryMenuContainer
+  internal partial class GalleryBubbleContainer : GalleryMenuContainer
   {
     protected override string Key
     {
@@ -77,7 +77,7 @@ namespace DravoTec.WinForms.Internal.UI
     }
   }
 
-  internal class GalleryPieDoughnutContainer : GalleryMenuContainer
+  internal partial class GalleryPieDoughnutContainer : GalleryMenuContainer
   {
     protected override string Key
     {
@@ -88,7 +88,7 @@ namespace DravoTec.WinForms.Internal.UI
     }
   }
 
-  internal class GalleryPyramidContainer : GalleryMenuContainer
+  internal partial class GalleryPyramidContainer : GalleryMenuContainer
   {
     protected override string Key
     {
@@ -99,7 +99,7 @@ namespace DravoTec.WinForms.Internal.UI
     }
   }
 
-  internal class GalleryScatterContainer : GalleryMenuContainer
+  internal partial class GalleryScatterContainer : GalleryMenuContainer
   {
     protected override string Key
     {
@@ -110,7 +110,7 @@ namespace DravoTec.WinForms.Internal.UI
     }
   }
 
-  internal class GallerySurfaceContourContainer : GalleryMenuContainer
+  internal partial class GallerySurfaceContourContainer : GalleryMenuContainer
   {
     protected override string Key
     {
@@ -121,7 +121,7 @@ namespace DravoTec.WinForms.Internal.UI
     }
   }
 
-  internal class GalleryRadarPolarContainer : GalleryMenuContainer
+  internal partial class GalleryRadarPolarContainer : GalleryMenuContainer
   {
     protected override string Key
     {
@@ -132,7 +132,7 @@ namespace DravoTec.WinForms.Internal.UI
     }
   }
 
-  internal class GalleryCombinationContainer : GalleryMenuContainer
+  internal partial class GalleryCombinationContainer : GalleryMenuContainer
   {
     protected override string Key
     {
@@ -143,7 +143,7 @@ namespace DravoTec.WinForms.Internal.UI
     }
   }
 
-  internal class GalleryFinancialContainer : GalleryMenuContainer
+  internal partial class GalleryFinancialContainer : GalleryMenuContainer
   {
     protected override string Key
     {

@@ -3,7 +3,7 @@ using System.Windows.Forms;
 
 namespace DravoTec.WinForms.Internal.UI
 {
-  internal sealed class PivotFieldItem : ContextMenuItemBase
+  internal sealed partial class PivotFieldItem : ContextMenuItemBase
   {
     private readonly bool isPivoting;
 

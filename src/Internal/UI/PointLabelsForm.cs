@@ -125,7 +125,7 @@ namespace DravoTec.WinForms.Internal.UI
             m_alignmentText.Text = this.m_alignmentControl.a();
         }
          
-        protected override void LoadStrings(SysaVo.WinForms.Internal.IAmbient context)
+        protected override void LoadStrings(DravoTec.WinForms.Internal.IAmbient context)
         {
             m_pointLabelText.Text = ((SysaVo.WinForms.Internal.IStringAmbient)context).GetStringFromTable("PointLabelText");
             m_preventCollisions.Text = ((SysaVo.WinForms.Internal.IStringAmbient)context).GetStringFromTable("PreventCollisions");

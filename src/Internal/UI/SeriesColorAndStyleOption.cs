@@ -5,6 +5,7 @@ namespace DravoTec.WinForms.Internal.UI
 	using System.Collections.Generic;
 	using System.Drawing;
 	using System.Drawing.Drawing2D;
+	using FillMode = DravoTec.WinForms.Internal.FillMode;
 	using System.Windows.Forms;
 
 	using DravoTec.WinForms;

@@ -6,7 +6,7 @@ using System.Windows.Forms;
 
 namespace DravoTec.WinForms.Internal.UI
 {
-  internal sealed class SeriesFieldItem : ContextMenuItemBase
+  internal sealed partial class SeriesFieldItem : ContextMenuItemBase
   {
     public SeriesFieldItem(DataField field, int index, ContextMenuItemBase.ChartPaintHolder holder) : base(field, index, holder)
     {

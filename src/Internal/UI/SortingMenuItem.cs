@@ -8,7 +8,7 @@ using System.Windows.Forms;
 namespace DravoTec.WinForms.Internal.UI
 {
 	/// <exclude />
-	internal sealed class SortingMenuItem : ContextMenuItemBase
+	internal sealed partial class SortingMenuItem : ContextMenuItemBase
 	{
 		/// <exclude />
 		private DataFieldCollection Sorting

@@ -10,7 +10,7 @@ namespace DravoTec.WinForms.Internal.UI
 	using SysaVo.WinForms.Data.Internal;
 	using SysaVo.WinForms.Internal.UI;
 
-	internal partial class YAxisFieldsForm : SysaVo.WinForms.Internal.UI.DropDownMenuForm
+	internal partial class YAxisFieldsForm : DropDownMenuForm
 	{
 		private System.ComponentModel.IContainer components;
 		private System.Windows.Forms.Panel m_panelDisplayName;

@@ -1,0 +1,4 @@
+namespace DravoTec.WinForms
+{
+	public delegate void CommandUIEventHandler(object sender, CommandUIEventArgs e);
+}

@@ -1,0 +1,103 @@
+using System;
+using System.Collections.ObjectModel;
+using System.Globalization;
+using System.IO;
+using DravoTec.WinForms.Internal;
+using SysaVo.WinForms.Internal;
+
+namespace DravoTec.WinForms
+{
+	// The analysis views of a chart, and the one the chart shows (Current).
+	public class DataAnalysisViewCollection : Collection<DataAnalysisView>, IRequiresAmbient
+	{
+		private IAmbient ambient;
+		private DataAnalysisView current;
+
+		public DataAnalysisViewCollection()
+		{
+		}
+
+		public DataAnalysisViewCollection(IAmbient ambient)
+		{
+			this.ambient = ambient;
+		}
+
+		// The view whose transformer and fields the chart reads its data through (null: none).
+		public DataAnalysisView Current
+		{
+			get { return this.current; }
+			set
+			{
+				if (value != null && !this.Contains(value))
+					this.Add(value);
+				this.current = value;
+				if (this.ambient != null)
+					this.ambient.Repaint(RepaintFlags.DataBind | RepaintFlags.RecalcScale | RepaintFlags.Invalidate);
+			}
+		}
+
+		public DataAnalysisView this[string id]
+		{
+			get
+			{
+				foreach (DataAnalysisView view in this)
+				{
+					if (view.ID == id)
+						return view;
+				}
+				return null;
+			}
+		}
+
+		public bool Contains(string id)
+		{
+			return this[id] != null;
+		}
+
+		// Adds the views saved in a file (binary or XML).
+		public void Import(FileFormat format, Stream stream)
+		{
+			using (IPersistReader reader = format == FileFormat.Xml ?
+				(IPersistReader)new PersistXmlRead(stream, CultureInfo.InvariantCulture) :
+				new PersistBinaryRead(stream))
+			{
+				bool read;
+				reader.AddAssemblyReference(typeof(Chart).Assembly.GetName());
+				reader.Start(this, string.Empty);
+				DataAnalysisViewCollection views = (DataAnalysisViewCollection)reader.ReadCollection("DataAnalysisViews", null, typeof(DataAnalysisViewCollection), typeof(DataAnalysisView), out read);
+				if (read && views != null && views != this)
+				{
+					foreach (DataAnalysisView view in views)
+						this.Add(view);
+				}
+			}
+		}
+
+		protected override void InsertItem(int index, DataAnalysisView item)
+		{
+			base.InsertItem(index, item);
+			if (this.ambient != null)
+				((IRequiresAmbient)item).SetAmbient(this.ambient);
+		}
+
+		protected override void RemoveItem(int index)
+		{
+			if (this[index] == this.current)
+				this.Current = null;
+			base.RemoveItem(index);
+		}
+
+		protected override void ClearItems()
+		{
+			base.ClearItems();
+			this.Current = null;
+		}
+
+		void IRequiresAmbient.SetAmbient(IAmbient ambient)
+		{
+			this.ambient = ambient;
+			foreach (DataAnalysisView view in this)
+				((IRequiresAmbient)view).SetAmbient(ambient);
+		}
+	}
+}

@@ -1,0 +1,104 @@
+using System.Drawing;
+using DravoTec.WinForms.Internal;
+using DravoTec.WinForms.Internal.Highlight;
+
+namespace DravoTec.WinForms
+{
+	// The members that the other parts of DataGrid use and declare nowhere.
+	public sealed partial class DataGrid
+	{
+		private Rectangle arg;
+
+		private Rectangle outerBounds => this.arg;
+		private Rectangle gridBounds => this.arg;
+		private Rectangle clipBounds => this.arg;
+
+		public Font Font
+		{
+			get { return AmbientUtils.GetFont(this.propertyManager, this.ambient, this.font, 0); }
+			set
+			{
+				this.font = this.propertyManager.Set<Font>(value, 0);
+				this.RecalculateLayout();
+			}
+		}
+
+		public Color BackColorData
+		{
+			get { return AmbientUtils.GetColor(this.propertyManager, this.ambient, this.backColorData, 3, ElementColor.DataBackground); }
+			set { this.backColorData = this.propertyManager.Set<Color>(value, 3); this.RequestRepaint(); }
+		}
+
+		public Color TextColorData
+		{
+			get { return AmbientUtils.GetColor(this.propertyManager, this.ambient, this.lineColor, 4, ElementColor.LegendText); }
+			set { this.lineColor = this.propertyManager.Set<Color>(value, 4); this.RequestRepaint(); }
+		}
+
+		public Color BackColorDataAlternate
+		{
+			get { return AmbientUtils.GetColor(this.propertyManager, this.ambient, this.backColorDataAlternate, 5, ElementColor.AlternateBackground); }
+			set { this.backColorDataAlternate = this.propertyManager.Set<Color>(value, 5); this.RequestRepaint(); }
+		}
+
+		public Color TextColorDataAlternate
+		{
+			get { return AmbientUtils.GetColor(this.propertyManager, this.ambient, this.textColorDataAlternate, 6, ElementColor.LegendText); }
+			set { this.textColorDataAlternate = this.propertyManager.Set<Color>(value, 6); this.RequestRepaint(); }
+		}
+
+		public Color VerticalGridColor
+		{
+			get { return AmbientUtils.GetColor(this.propertyManager, this.ambient, this.verticalGridColor, 7, ElementColor.AxesAndGridlines); }
+			set { this.verticalGridColor = this.propertyManager.Set<Color>(value, 7); this.RequestRepaint(); }
+		}
+
+		public Color HorizontalGridColor
+		{
+			get { return AmbientUtils.GetColor(this.propertyManager, this.ambient, this.horizontalGridColor, 8, ElementColor.AxesAndGridlines); }
+			set { this.horizontalGridColor = this.propertyManager.Set<Color>(value, 8); this.RequestRepaint(); }
+		}
+
+		public Color BackColorHeader
+		{
+			get { return AmbientUtils.GetColor(this.propertyManager, this.ambient, this.backColorHeader, 9, ElementColor.LegendBackground); }
+			set { this.backColorHeader = this.propertyManager.Set<Color>(value, 9); this.RequestRepaint(); }
+		}
+
+		public Color TextColorHeader
+		{
+			get { return AmbientUtils.GetColor(this.propertyManager, this.ambient, this.textColorHeader, 10, ElementColor.LegendText); }
+			set { this.textColorHeader = this.propertyManager.Set<Color>(value, 10); this.RequestRepaint(); }
+		}
+
+		private void RecalculateLayout()
+		{
+			this.dataChanged = true;
+			this.Repaint2(RepaintFlags.RecalcLayout);
+		}
+
+		// The grid shows series as columns: exchange what the rows and the columns scroll through.
+		private void d()
+		{
+			ScrollState rows = this.verticalScroll;
+			this.verticalScroll = this.horizontalScroll;
+			this.horizontalScroll = rows;
+		}
+
+		private partial struct GridPaintState
+		{
+			internal bool IsMonochrome
+			{
+				get { return this.monochromeCells; }
+			}
+
+			internal void SetTextStyle(HighlightType item, Color textColor, Color alternateColor, StringAlignment alignment)
+			{
+				this.DisposeResources();
+				this.highlightItem = item;
+				this.textRenderer = new DrawText(textColor, alignment, StringAlignment.Center, DrawTextStyles.SingleLine, 0);
+				this.alternateTextRenderer = alternateColor.IsEmpty ? this.textRenderer : new DrawText(this.textRenderer, alternateColor);
+			}
+		}
+	}
+}

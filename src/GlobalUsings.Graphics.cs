@@ -1,0 +1,1 @@
+global using FillMode = DravoTec.WinForms.Internal.FillMode;

@@ -1,0 +1,7 @@
+namespace DravoTec.WinForms
+{
+	public interface IConditionalAttributesCollection
+	{
+		void Add(ConditionalAttributes item);
+	}
+}

@@ -1,0 +1,7 @@
+namespace DravoTec.WinForms
+{
+	public interface IDataArray
+	{
+		DataUnit this[int series, int point] { get; set; }
+	}
+}

@@ -1,0 +1,48 @@
+using System;
+
+namespace DravoTec.WinForms.Internal
+{
+	[Flags]
+	internal enum AxisPartFlags
+	{
+		None = 0,
+		a = 0x1,
+		b = 0x2,
+		c = 0x4,
+		d = 0x8,
+		e = 0x10,
+		f = 0x20,
+		g = 0x40,
+		h = 0x80,
+		j = 0x100,
+		k = 0x200,
+		l = 0x400,
+		i = 0x800,
+		m = 0x1000,
+	}
+
+	internal static class AxisProperty
+	{
+		public const int LineSpacing = 14;
+		public const int MaxSizePercentage = 15;
+		public const int LabelTrimming = 16;
+		public const int PixelsPerUnit = 22;
+		public const int ZoomMaxLimitInPixels = 23;
+		public const int MarginFromMin = 27;
+		public const int MarginFromMax = 28;
+	}
+
+	internal enum AxisCollection2
+	{
+		YAverage,
+		YMedian,
+		YStdDev,
+		YQ1,
+		YQ3,
+		Y2Average,
+		Y2Median,
+		Y2StdDev,
+		Y2Q1,
+		Y2Q3,
+	}
+}

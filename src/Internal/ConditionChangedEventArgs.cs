@@ -1,0 +1,11 @@
+using System;
+
+namespace DravoTec.WinForms.Internal
+{
+	public sealed class ConditionChangedEventArgs : EventArgs
+	{
+		public ConditionChangedEventArgs()
+		{
+		}
+	}
+}

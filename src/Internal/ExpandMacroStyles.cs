@@ -1,0 +1,11 @@
+using System;
+
+namespace DravoTec.WinForms.Internal
+{
+	[Flags]
+	public enum ExpandMacroStyles
+	{
+		None = 0,
+		Url = 0x1
+	}
+}

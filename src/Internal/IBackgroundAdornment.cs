@@ -1,0 +1,7 @@
+namespace DravoTec.WinForms.Internal
+{
+	// marks an adornment that can serve as a background
+	public interface IBackgroundAdornment
+	{
+	}
+}

@@ -1,0 +1,16 @@
+namespace DravoTec.WinForms.Internal
+{
+	public interface IDataElement
+	{
+		double this[int series, int point] { get; set; }
+		double this[int point] { get; set; }
+		bool HasData { get; }
+		int GetMinIndex(int series);
+		int GetMaxIndex(int series);
+	}
+
+	public interface IDataElementEx
+	{
+		IDataEx Data { get; set; }
+	}
+}

@@ -1,0 +1,7 @@
+namespace DravoTec.WinForms.Internal
+{
+	// Marks the objects that the Chart.GalleryAttributes property accepts.
+	public interface IGallery
+	{
+	}
+}

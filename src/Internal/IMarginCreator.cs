@@ -1,0 +1,7 @@
+namespace DravoTec.WinForms.Internal
+{
+	public interface IMarginCreator
+	{
+		Margins CreateNew();
+	}
+}

@@ -1,0 +1,6 @@
+namespace DravoTec.WinForms.Internal
+{
+	public interface IStatistics
+	{
+	}
+}

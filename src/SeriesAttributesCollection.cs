@@ -1,0 +1,158 @@
+using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using DravoTec.WinForms.Internal;
+using SysaVo.WinForms.Data;
+
+namespace DravoTec.WinForms
+{
+	// The per-series attributes of a chart (Chart.Series), one per data series, kept in painting order.
+	public sealed class SeriesAttributesCollection : Collection<SeriesAttributes>, IDisposable, IRequiresAmbient, ILegendBoxItemCollection
+	{
+		private IAmbient ambient;
+
+		internal SeriesAttributesCollection(IAmbient ambient)
+		{
+			this.ambient = ambient;
+		}
+
+		void IRequiresAmbient.SetAmbient(IAmbient ambient)
+		{
+			this.ambient = ambient;
+			foreach (SeriesAttributes series in this)
+				series.SetAmbient(ambient);
+		}
+
+		protected override void InsertItem(int index, SeriesAttributes item)
+		{
+			base.InsertItem(index, item);
+			this.Prepare(item, index);
+		}
+
+		protected override void SetItem(int index, SeriesAttributes item)
+		{
+			base.SetItem(index, item);
+			this.Prepare(item, index);
+		}
+
+		protected override void RemoveItem(int index)
+		{
+			base.RemoveItem(index);
+			this.Repaint(RepaintFlags.Invalidate | RepaintFlags.RecalcLayout);
+		}
+
+		private void Prepare(SeriesAttributes item, int index)
+		{
+			item.SetAmbient(this.ambient);
+			if (item.Series < 0)
+				item.Series = index;
+			if (item.OriginalPosition < 0)
+				item.OriginalPosition = index;
+			this.Repaint(RepaintFlags.Invalidate | RepaintFlags.RecalcLayout);
+		}
+
+		private void Repaint(RepaintFlags flags)
+		{
+			if (this.ambient != null)
+				this.ambient.Repaint(flags);
+		}
+
+		void IDisposable.Dispose()
+		{
+			foreach (SeriesAttributes series in this)
+			{
+				IDisposable disposable = series as IDisposable;
+				if (disposable != null)
+					disposable.Dispose();
+			}
+		}
+
+		// The series at the index, or null when there is none.
+		internal SeriesAttributes a(int index)
+		{
+			if (index < 0 || index >= this.Count)
+				return null;
+			return this[index];
+		}
+
+		// Makes sure there is a series for each data series.
+		internal void a(IData data)
+		{
+			if (data == null)
+				return;
+			for (int i = this.Count; i < data.Series; i++)
+				this.Items.Add(this.NewSeries(i));
+		}
+
+		// An attribute was set on all series: no series keeps its own value.
+		internal void a(AttributeCode attributeCode)
+		{
+			foreach (SeriesAttributes series in this)
+				series.RemoveAttribute(attributeCode);
+		}
+
+		// Adds the series the data has and drops the ones it no longer has.
+		internal void SyncWithData(IData data)
+		{
+			if (data == null)
+				return;
+			this.a(data);
+			while (this.Count > data.Series && this.Count > 0)
+				this.Items.RemoveAt(this.Count - 1);
+		}
+
+		// A data series was removed: its attributes go and the following series move down one index.
+		internal void RemoveSeries(int series)
+		{
+			if (series < 0 || series >= this.Count)
+				return;
+			this.Items.RemoveAt(series);
+			for (int i = 0; i < this.Count; i++)
+			{
+				if (this[i].Series > series)
+					this[i].Series--;
+				if (this[i].OriginalPosition > series)
+					this[i].OriginalPosition--;
+			}
+			this.Repaint(RepaintFlags.Invalidate | RepaintFlags.RecalcLayout);
+		}
+
+		internal void ClearCaches()
+		{
+			foreach (SeriesAttributes series in this)
+				series.Calculator.Reset();
+		}
+
+		// With pivoting, the series repeat the same fields once per pivot group: the number of distinct bound
+		// fields. Zero when the series are not bound or every series has its own field.
+		internal int GetTopLevelCount()
+		{
+			List<DataField> fields = new List<DataField>();
+			int bound = 0;
+			foreach (SeriesAttributes series in this)
+			{
+				if (!series.HasBindings || series.Bindings.Y == null)
+					continue;
+				bound++;
+				if (!fields.Contains(series.Bindings.Y))
+					fields.Add(series.Bindings.Y);
+			}
+			if (fields.Count == 0 || fields.Count == bound)
+				return 0;
+			return fields.Count;
+		}
+
+		// The number of pivot groups.
+		internal int i()
+		{
+			int topLevel = this.GetTopLevelCount();
+			return topLevel == 0 ? 0 : this.Count / topLevel;
+		}
+
+		private SeriesAttributes NewSeries(int index)
+		{
+			SeriesAttributes series = new SeriesAttributes(this.ambient, index);
+			return series;
+		}
+	}
+}

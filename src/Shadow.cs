@@ -1,0 +1,7 @@
+namespace DravoTec.WinForms
+{
+	public enum Shadow
+	{
+		Fixed = 1
+	}
+}

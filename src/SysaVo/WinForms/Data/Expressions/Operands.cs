@@ -1,0 +1,166 @@
+using System;
+using System.Collections;
+using DravoTec.WinForms.Internal;
+
+namespace SysaVo.WinForms.Data.Expressions
+{
+	// The value of a data field in the evaluated item.
+	public class FieldValue : IOperand<object>
+	{
+		private readonly DataField field;
+
+		public FieldValue(DataField field)
+		{
+			this.field = field;
+		}
+
+		public DataField Field
+		{
+			get { return this.field; }
+		}
+
+		public object Evaluate(object item)
+		{
+			return this.field.GetValue(item);
+		}
+	}
+
+	// A fixed value.
+	public class Constant : IOperand<object>
+	{
+		private readonly object value;
+
+		public Constant(object value)
+		{
+			this.value = value;
+		}
+
+		public object Value
+		{
+			get { return this.value; }
+		}
+
+		public object Evaluate(object item)
+		{
+			return this.value;
+		}
+	}
+
+	public class Or : IOperand<bool>
+	{
+		private readonly IOperand<bool> left;
+		private readonly IOperand<bool> right;
+
+		public Or(IOperand<bool> left, IOperand<bool> right)
+		{
+			this.left = left;
+			this.right = right;
+		}
+
+		public bool Evaluate(object item)
+		{
+			return this.left.Evaluate(item) || this.right.Evaluate(item);
+		}
+	}
+
+	public class Not : IOperand<bool>
+	{
+		private readonly IOperand<bool> operand;
+
+		public Not(IOperand<bool> operand)
+		{
+			this.operand = operand;
+		}
+
+		public bool Evaluate(object item)
+		{
+			return !this.operand.Evaluate(item);
+		}
+	}
+
+	public enum ComparisonOperator
+	{
+		Equal,
+		NotEqual,
+		LessThan,
+		LessThanOrEqual,
+		GreaterThan,
+		GreaterThanOrEqual,
+		Contains
+	}
+
+	// Compares two values: numbers and dates by value, anything else by its text.
+	public class Compare : IOperand<bool>
+	{
+		private readonly IOperand<object> left;
+		private readonly IOperand<object> right;
+		private readonly ComparisonOperator op;
+
+		public Compare(IOperand<object> left, ComparisonOperator op, IOperand<object> right)
+		{
+			this.left = left;
+			this.op = op;
+			this.right = right;
+		}
+
+		public bool Evaluate(object item)
+		{
+			object a = this.left.Evaluate(item);
+			object b = this.right.Evaluate(item);
+			if (this.op == ComparisonOperator.Contains)
+			{
+				return a != null && b != null &&
+					Convert.ToString(a).IndexOf(Convert.ToString(b), StringComparison.CurrentCultureIgnoreCase) >= 0;
+			}
+			int c = CompareValues(a, b);
+			switch (this.op)
+			{
+				case ComparisonOperator.Equal:
+					return c == 0;
+				case ComparisonOperator.NotEqual:
+					return c != 0;
+				case ComparisonOperator.LessThan:
+					return c < 0;
+				case ComparisonOperator.LessThanOrEqual:
+					return c <= 0;
+				case ComparisonOperator.GreaterThan:
+					return c > 0;
+				default:
+					return c >= 0;
+			}
+		}
+
+		public static int CompareValues(object a, object b)
+		{
+			if (a == null || a is DBNull)
+				return (b == null || b is DBNull) ? 0 : -1;
+			if (b == null || b is DBNull)
+				return 1;
+			if (IsNumeric(a) && IsNumeric(b))
+				return Convert.ToDouble(a).CompareTo(Convert.ToDouble(b));
+			if (a.GetType() == b.GetType() && a is IComparable)
+				return ((IComparable)a).CompareTo(b);
+			return Comparer.Default.Compare(Convert.ToString(a), Convert.ToString(b));
+		}
+
+		internal static bool IsNumeric(object value)
+		{
+			switch (Type.GetTypeCode(value.GetType()))
+			{
+				case TypeCode.Byte:
+				case TypeCode.SByte:
+				case TypeCode.Int16:
+				case TypeCode.UInt16:
+				case TypeCode.Int32:
+				case TypeCode.UInt32:
+				case TypeCode.Int64:
+				case TypeCode.UInt64:
+				case TypeCode.Single:
+				case TypeCode.Double:
+				case TypeCode.Decimal:
+					return true;
+			}
+			return false;
+		}
+	}
+}

@@ -1,0 +1,21 @@
+using DravoTec.WinForms.Internal;
+
+namespace SysaVo.WinForms.Internal
+{
+	// Hosts the conditions that the chart itself owns: a changed condition repaints the chart.
+	internal class ChartLogic : p
+	{
+		private readonly IAmbient ambient;
+
+		internal ChartLogic(IAmbient ambient)
+		{
+			this.ambient = ambient;
+		}
+
+		void p.a()
+		{
+			if (this.ambient != null)
+				this.ambient.Repaint(RepaintFlags.Invalidate);
+		}
+	}
+}
