@@ -134,8 +134,9 @@ namespace DravoTec.WinForms
 					layout.AdjustRange(ref min, ref max);
 				if (scaleInfo.m_stacked == Stacked.Stacked100 && IsY)
 				{
-					min = Math.Min(min, 0.0);
-					max = 100.0;
+					double total = LabelsFormat.IsPercentage ? 1.0 : 100.0;
+					min = dataMin < 0.0 ? -total : 0.0;
+					max = total;
 				}
 			}
 			if (min == max)
@@ -287,6 +288,11 @@ namespace DravoTec.WinForms
 			return ToAbsolutePosition(scaleInfo, scale, value);
 		}
 
+		internal int ValueToPixel(ScaleInfoBase scaleInfo, double value)
+		{
+			return GetPixelPosition(scaleInfo, value);
+		}
+
 		#endregion
 
 		#region labels
@@ -321,6 +327,11 @@ namespace DravoTec.WinForms
 		}
 
 		private void ComputeMargins(ScaleInfoBase scaleInfo, IGraphicsEx graphics, int length, ILabelCollection labelCollection, Size labelSize)
+		{
+			ArrangeLabels(scaleInfo, graphics, length, labelCollection, labelSize);
+		}
+
+		private void a(ScaleInfoBase scaleInfo, IGraphicsEx graphics, int length, ILabelCollection labelCollection, Size labelSize)
 		{
 			ArrangeLabels(scaleInfo, graphics, length, labelCollection, labelSize);
 		}

@@ -18,6 +18,7 @@ namespace DravoTec.WinForms
 		private object dataSource;
 		private bool hasOwnDataSource;
 		private bool fromGroup;
+		private bool isLoaded;
 		private DataFieldCollection dataFields = new DataFieldCollection();
 		private IDataAnalysisTransformer transformer = new DataAnalysisTransformer();
 		private DataAnalysisView drillDownView;
@@ -105,6 +106,23 @@ namespace DravoTec.WinForms
 		public Collection<DataAnalysisViewParameter> Parameters
 		{
 			get { return this.parameters; }
+		}
+
+		// Whether the view took the chart's fields since it became current.
+		[Browsable(false)]
+		public bool IsLoaded
+		{
+			get { return this.isLoaded; }
+		}
+
+		// Prepares the view to be shown by the chart: it takes the chart's fields, and the chart
+		// reads its data again through the view.
+		public void Load(Chart chart)
+		{
+			this.ambient = chart;
+			this.BindDataFields(chart.DataSourceSettings.DataFields);
+			this.isLoaded = true;
+			this.Invalidate();
 		}
 
 		public IDataAnalysisTransformer CloneTransformer(IDataAnalysisTransformer source)

@@ -31,6 +31,7 @@ namespace DravoTec.WinForms
 		private DataSourceBinding binding;
 		private List<object> items = new List<object>();
 		private List<int> pointRows = new List<int>();
+		private List<string> seriesTexts = new List<string>();
 
 		public DataSourceSettings() : this(null)
 		{
@@ -284,8 +285,8 @@ namespace DravoTec.WinForms
 			{
 				if (!field.Visible)
 					continue;
-				PropertyDescriptor descriptor = FindDescriptor(field, properties);
-				if (descriptor == null && field.GetValueDelegate == null)
+				PropertyDescriptor descriptor;
+				if (!FindDescriptor(field, properties, out descriptor) && field.GetValueDelegate == null)
 					continue;
 				DataFieldUsage usage = random ? DataFieldUsage.Default : field.GetChartExtendedSettings().Usage;
 				if (usage == DataFieldUsage.Default)
@@ -306,6 +307,7 @@ namespace DravoTec.WinForms
 				this.items.Add(item);
 
 			DataValues data = this.chart.Data;
+			this.seriesTexts = new List<string>();
 			data.BeginFill();
 			try
 			{
@@ -319,6 +321,11 @@ namespace DravoTec.WinForms
 			finally
 			{
 				data.EndFill(random);
+			}
+			for (int i = 0; i < this.seriesTexts.Count; i++)
+			{
+				if (this.chart.Series != null && i < this.chart.Series.Count)
+					this.chart.Series[i].Text = this.seriesTexts[i];
 			}
 			if (this.binding != null)
 				this.binding.Refresh();
@@ -385,7 +392,7 @@ namespace DravoTec.WinForms
 			foreach (DataFieldMapping mapping in mappings)
 			{
 				if (mapping.Usage == DataFieldUsage.YValue)
-					this.SetSeriesText(mapping.BindingIndex, mapping.DisplayName);
+					this.SetSeriesText(mapping.BindingIndex, mapping.DataField.DisplayName);
 			}
 		}
 
@@ -503,9 +510,9 @@ namespace DravoTec.WinForms
 
 		private void SetSeriesText(int series, string text)
 		{
-			SeriesAttributesCollection attributes = this.chart.Series;
-			if (attributes != null && series < attributes.Count)
-				attributes[series].Text = text;
+			while (this.seriesTexts.Count <= series)
+				this.seriesTexts.Add(null);
+			this.seriesTexts[series] = text;
 		}
 
 		private static object ReadValue(DataField field, DataFieldMapping mapping, object item)
@@ -516,21 +523,31 @@ namespace DravoTec.WinForms
 			return value is DBNull ? null : value;
 		}
 
-		private static PropertyDescriptor FindDescriptor(DataField field, ItemProperties properties)
+		// The column a field reads; a dotted path ("Customer.Name") is followed from each item when read.
+		private static bool FindDescriptor(DataField field, ItemProperties properties, out PropertyDescriptor descriptor)
 		{
 			IDataFieldEx ex = field;
 			string path = field.DataPath;
+			descriptor = null;
 			if (string.IsNullOrEmpty(path))
-				return ex.PropertyDescriptors != null ? ex.PropertyDescriptors[0] : null;
+			{
+				descriptor = ex.PropertyDescriptors != null ? ex.PropertyDescriptors[0] : ex.ItemDescriptor;
+				return true;
+			}
 			int dot = path.IndexOf('.');
 			PropertyDescriptor pd = properties.Find(dot < 0 ? path : path.Substring(0, dot), true);
 			if (pd == null)
-				return null;
+				return false;
 			if (dot < 0)
+			{
 				ex.PropertyDescriptors = new PropertyDescriptor[] { pd };
+				descriptor = pd;
+			}
 			else
+			{
 				ex.PropertyDescriptors = null;
-			return dot < 0 ? pd : null;
+			}
+			return true;
 		}
 
 		// The field that suits the type of a column.
@@ -693,12 +710,7 @@ namespace DravoTec.WinForms
 
 			public ItemProperties GetItemProperties()
 			{
-				PropertyDescriptorCollection properties = null;
-				ITypedList typed = this.list as ITypedList;
-				if (typed != null)
-					properties = typed.GetItemProperties(null);
-				else if (this.list.Count > 0 && this.list[0] != null)
-					properties = TypeDescriptor.GetProperties(this.list[0]);
+				PropertyDescriptorCollection properties = System.Windows.Forms.ListBindingHelper.GetListItemProperties(this.list);
 				if (properties == null || properties.Count == 0 || (this.list.Count > 0 && IsPlainValue(this.list[0])))
 					return new ItemProperties(new PropertyDescriptor[] { new ValueDescriptor(this.list.Count > 0 && this.list[0] != null ? this.list[0].GetType() : typeof(object)) });
 				PropertyDescriptor[] result = new PropertyDescriptor[properties.Count];
@@ -726,7 +738,7 @@ namespace DravoTec.WinForms
 		}
 
 		// The values that identify a group (or a pivot series): one key a grouping field.
-		private sealed class GroupKey : IComparable<GroupKey>
+		internal sealed class GroupKey : IComparable<GroupKey>
 		{
 			private readonly object[] keys;
 

@@ -284,6 +284,11 @@ namespace DravoTec.WinForms
 				((IDataEx)this).RandomIfNeeded(true);
 		}
 
+		internal void a(int series, int points, bool reset)
+		{
+			this.SetRandom(series, points, reset);
+		}
+
 		internal RealTimeSettings RealTime
 		{
 			get
@@ -628,7 +633,7 @@ namespace DravoTec.WinForms
 			return true;
 		}
 
-		void IDataEx.RecalculateScale()
+		public void RecalculateScale()
 		{
 			if (this.ambient != null)
 				this.ambient.AdjustAxesScale();

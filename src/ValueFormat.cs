@@ -114,6 +114,11 @@ namespace DravoTec.WinForms
 			get { return format == AxisFormat.Time || format == AxisFormat.TimeSpan; }
 		}
 
+		internal bool IsPercentage
+		{
+			get { return format == AxisFormat.Percentage; }
+		}
+
 		internal bool IsNumeric
 		{
 			get { return (int)format < (int)AxisFormat.Date; }

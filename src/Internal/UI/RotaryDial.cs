@@ -9,7 +9,7 @@ using DravoTec.WinForms;
 
 namespace DravoTec.WinForms.Internal.UI
 {
-	internal sealed class RotaryDial : Control
+	internal sealed partial class RotaryDial : Control
 	{
 		private int radius;
 		private int elevation;

@@ -157,6 +157,11 @@ namespace SysaVo.WinForms.Data
 			get { return this.CanGroupBy; }
 		}
 
+		public virtual bool CanSortBy
+		{
+			get { return true; }
+		}
+
 		public IGroupMembership GroupMembership
 		{
 			get

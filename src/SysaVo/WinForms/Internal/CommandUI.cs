@@ -70,7 +70,7 @@ namespace SysaVo.WinForms.Internal
 			popup.StartPosition = FormStartPosition.Manual;
 			popup.AutoSize = true;
 			popup.AutoSizeMode = AutoSizeMode.GrowAndShrink;
-			container.Initialize(chart as global::DravoTec.WinForms.Chart, menu, item, item.ID, menu.MenuContext);
+			container.Initialize(chart as global::DravoTec.WinForms.Chart, menu, item, item.ID, menu.MenuContext ?? chart);
 			popup.Controls.Add(container);
 			popup.Location = menu.PointToScreen(new Point(item.Location.X + item.Width, item.Location.Y));
 			popup.Deactivate += delegate (object sender, System.EventArgs e)

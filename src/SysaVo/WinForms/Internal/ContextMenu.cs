@@ -13,6 +13,7 @@ namespace SysaVo.WinForms.Internal
 		private object menuContext;
 		private IContextMenuItem selected;
 		private int fixedSize;
+		private int firstVisible;
 		private Control parentControl;
 
 		public ContextMenu()
@@ -82,11 +83,12 @@ namespace SysaVo.WinForms.Internal
 			return null;
 		}
 
-		// Places the items one under the other and sizes the window to them.
+		// Places the items one under the other and sizes the window to them; with a fixed size,
+		// only that many items show at a time and the mouse wheel scrolls the others in.
 		public void PrepareLayout()
 		{
+			List<IContextMenuItem> visible = new List<IContextMenuItem>();
 			int width = 0;
-			int y = 1;
 			foreach (IContextMenuItem item in this.menuItems)
 			{
 				item.Menu = this;
@@ -94,14 +96,27 @@ namespace SysaVo.WinForms.Internal
 					continue;
 				if (item.Height <= 0)
 					item.Height = this.Font.Height + 6;
-				item.Location = new Point(1, y);
-				y += item.Height;
 				width = Math.Max(width, item.Width);
+				visible.Add(item);
 			}
 			width = Math.Max(width, 80);
-			foreach (IContextMenuItem item in this.menuItems)
+
+			int shown = (this.fixedSize > 0) ? Math.Min(this.fixedSize, visible.Count) : visible.Count;
+			this.firstVisible = Math.Max(0, Math.Min(this.firstVisible, visible.Count - shown));
+			int y = 1;
+			for (int i = 0; i < this.firstVisible; i++)
+				y -= visible[i].Height;
+			int height = 0;
+			for (int i = 0; i < visible.Count; i++)
+			{
+				IContextMenuItem item = visible[i];
 				item.Width = width;
-			this.ClientSize = new Size(width + 2, y + 1);
+				item.Location = new Point(1, y);
+				y += item.Height;
+				if (i >= this.firstVisible && i < this.firstVisible + shown)
+					height += item.Height;
+			}
+			this.ClientSize = new Size(width + 2, height + 2);
 			Invalidate();
 		}
 
@@ -130,7 +145,7 @@ namespace SysaVo.WinForms.Internal
 		{
 			foreach (IContextMenuItem item in this.menuItems)
 			{
-				if (item.Visible && new Rectangle(item.Location, new Size(item.Width, item.Height)).Contains(point))
+				if (item.Visible && this.ClientRectangle.Contains(point) && new Rectangle(item.Location, new Size(item.Width, item.Height)).Contains(point))
 					return item;
 			}
 			return null;
@@ -166,6 +181,15 @@ namespace SysaVo.WinForms.Internal
 					Invalidate(new Rectangle(other.Location, new Size(other.Width, other.Height)));
 				}
 			}
+		}
+
+		protected override void OnMouseWheel(MouseEventArgs e)
+		{
+			base.OnMouseWheel(e);
+			if (this.fixedSize <= 0)
+				return;
+			this.firstVisible = Math.Max(0, this.firstVisible - e.Delta / 120);
+			PrepareLayout();
 		}
 
 		protected override void OnMouseLeave(EventArgs e)

@@ -23,5 +23,10 @@ namespace SysaVo.WinForms.Internal
 		{
 			get { return false; }
 		}
+
+		public override bool CanSortBy
+		{
+			get { return false; }
+		}
 	}
 }
