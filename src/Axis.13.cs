@@ -215,7 +215,7 @@ namespace DravoTec.WinForms
 		{	
 			get
 			{
-				if (!Horizontal && Position != AxisPosition.Min)
+				if (!Horizontal && Position != AxisPosition.Near)
 					return AxisDirection.Horizontal2;
 
 				return AxisDirection.Horizontal3;

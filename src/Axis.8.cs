@@ -44,11 +44,11 @@ namespace DravoTec.WinForms
 
             if (A_1.isInside)
             {
-                this.DrawAngledTickMarks(A_0, A_1, A_2, left, A_1.stepIndex);
+                DrawAngledTickMarks(A_0, A_1, A_2, left, A_1.stepIndex);
             }
             else
             {
-                this.DrawTickLine(A_0, A_1, A_2, left, A_1.stepIndex);
+                DrawTickLine(A_0, A_1, A_2, left, A_1.stepIndex);
             }
 
             if (A_2.i)

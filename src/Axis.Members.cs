@@ -40,10 +40,13 @@ namespace DravoTec.WinForms
 			styles = newStyles;
 		}
 
-		// The styles the current data adds for the time of a layout or a paint (grouped labels).
+		// The styles the current data adds for the time of a paint: grouped labels, and labels in the middle of
+		// their category on an axis of point indexes (points sit at index + 0.5, see AxisX.GetPointValue).
 		private void t()
 		{
 			ApplyGroupingStyle();
+			if (Ambient != null && Ambient.ScaleInfo != null && ShouldShowLabels(Ambient.ScaleInfo.m_useXData))
+				styles |= AxisStyles.Centered;
 		}
 
 		#endregion
@@ -108,6 +111,7 @@ namespace DravoTec.WinForms
 		internal void InitScaleLines(ScaleInfoBase scaleInfo)
 		{
 			UpdateRepaintFlags(scaleInfo);
+			UpdateProportionBase();
 			double dataMin, dataMax;
 			bool category = ShouldShowLabels(scaleInfo.m_useXData);
 			bool found = GetDataRange(scaleInfo, category, out dataMin, out dataMax);
@@ -234,10 +238,20 @@ namespace DravoTec.WinForms
 			return min != double.MaxValue;
 		}
 
+		// The scales share the axis length in proportion to their Proportion.
+		private void UpdateProportionBase()
+		{
+			double total = 0.0;
+			foreach (AxisScale scale in scales)
+				total += scale.Proportion;
+			proportionBase = total > 0.0 ? total : 1.0;
+		}
+
 		// Without data the axis has no range and is not drawn.
 		internal void j(ScaleInfoBase scaleInfo)
 		{
 			UpdateRepaintFlags(scaleInfo);
+			UpdateProportionBase();
 			if (HasFixedMin && HasFixedMax)
 			{
 				minValue = FirstScale.MinValue;

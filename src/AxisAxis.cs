@@ -267,7 +267,7 @@ namespace DravoTec.WinForms
         /// </summary>
         public void ResetScale (bool force)
         {
-            GetScaleRange (ref PreviousMinimum, ref PreviousMaximum);
+            GetScaleRange (out PreviousMinimum, out PreviousMaximum);
             if (!force)
             {
                 if (HasFixedMin && HasFixedMax)

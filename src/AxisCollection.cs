@@ -8,10 +8,13 @@ namespace DravoTec.WinForms
 	// The axes of one direction (the X axes of the chart, or the Y axes of a pane): laid out, painted and hit-tested together.
 	internal abstract class AxisCollection<T> : RequiresAmbientCollection<T>, b where T : Axis
 	{
+		// Starts with the main axis; the chart is told about it only once it is in, so no repaint is asked for while the chart is built.
 		protected AxisCollection(IAmbient ambient)
-			: base(ambient, true, RepaintFlags.LeftMargin | RepaintFlags.TopMargin | RepaintFlags.RightMargin | RepaintFlags.BottomMargin | RepaintFlags.Invalidate | RepaintFlags.RecalcLayout)
+			: base(null, true, RepaintFlags.LeftMargin | RepaintFlags.TopMargin | RepaintFlags.RightMargin | RepaintFlags.BottomMargin | RepaintFlags.Invalidate | RepaintFlags.RecalcLayout)
 		{
 			Add(NewItem(true));
+			if (ambient != null)
+				SetAmbient(ambient);
 		}
 
 		protected abstract T NewItem(bool mainAxis);

@@ -97,7 +97,7 @@ namespace DravoTec.WinForms {
 			// Save the property manager and the style and fileContents members
 			this.propertyManager.Save( writer );
 			PersistStyle style = writer.Style;
-			FileContents fileContents = writer.FileContents;
+			FileContents fileContents = (FileContents)writer.FileContents;
 
 			// Serialize the Grids property if it should be serialized
 			if ( this.propertyManager.ShouldSerialize( writer, 0 ) )
@@ -129,7 +129,7 @@ namespace DravoTec.WinForms {
 			// Load the property manager and the style and fileContents members
 			this.propertyManager.Load( reader );
             bool readOnly = (reader.Style & PersistStyle.ReadOnlyObjects) != 0;
-			FileContents fileContents = reader.FileContents;
+			FileContents fileContents = (FileContents)reader.FileContents;
 			bool found = false;
 
 			// Deserialize the Grids property if it should be serialized

@@ -1,4 +1,5 @@
 using DravoTec.WinForms.Internal;
+using SysaVo.WinForms.Data;
 
 namespace DravoTec.WinForms
 {
@@ -13,6 +14,17 @@ namespace DravoTec.WinForms
 		internal int PixelX(ScaleInfoBase scaleInfo, AxisScale scale, double value)
 		{
 			return ToAbsolutePosition(scaleInfo, scale, value);
+		}
+
+		public sealed partial class AxisBindings
+		{
+			// Binds the axis labels to a data field (the chart asks for the data again).
+			internal void b(DataField dataField)
+			{
+				Label = dataField;
+				if (m_ambient != null)
+					m_ambient.Repaint(RepaintFlags.Invalidate | RepaintFlags.RecalcLayout | RepaintFlags.DataBind | RepaintFlags.ApplyToAll);
+			}
 		}
 	}
 }

@@ -274,7 +274,7 @@ namespace DravoTec.WinForms
 		/// <seealso cref="AxisBindings.Label"/>
 		/// <seealso cref="AxisBindings.KeyLabel"/>
 		[TypeConverter (typeof (ExpandableObjectConverter))]
-		public sealed class AxisBindings : IRequiresAmbient, IDataFieldContainer, IPersistable, IPropertyManagerContainer
+		public sealed partial class AxisBindings : IRequiresAmbient, IDataFieldContainer, IPersistable, IPropertyManagerContainer
 		{
 			#region Nested types
 			private static class PropertyIndexes

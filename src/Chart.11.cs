@@ -53,7 +53,7 @@ namespace DravoTec.WinForms
 	{
 		void IDataAmbient.DataChanged(IData data)
 		{
-			AllSeries.AllCalculators.NotifyDataChanged(data);
+			AllSeries.AllCalculators.ApplyData(data);
 			if (data == this.dataValues)
 			{
 				if (extensions != null)

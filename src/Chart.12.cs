@@ -164,7 +164,7 @@ namespace DravoTec.WinForms
 			AttributesBase l_0 = globalAttributes.Attributes.Clone();
 			if (l_0 != null && A_0 != -1 && A_1 != -1)
 			{
-				SeriesAttributesCollection l_1 = aen.GetSeriesAttributes(A_0);
+				AttributesBase l_1 = aen.GetSeriesAttributes(A_0);
 				l_0 = aen.GetPointAttributes(l_1, A_1);
 			}
 			if (A_2 != null && l_0 != null)

@@ -60,7 +60,7 @@ namespace DravoTec.WinForms
 
 		[EditorBrowsable(EditorBrowsableState.Never)]
 		public void ResetAllowDrag() {
-			allowChanges = propertyManager.Reset<AllowChanges>(7, allowChanges & ~DravoTec.WinForms.AllowChanges.Move);
+			allowChanges = propertyManager.Reset<AllowChanges>(7, allowChanges & ~DravoTec.WinForms.AllowChanges.AllowDrag);
 		}
 		
 		private bool ShouldSerializeContextMenus() {

@@ -74,6 +74,16 @@ namespace DravoTec.WinForms
 
 		#region IAmbient, IDataAmbient
 
+		void IAmbient.Repaint(RepaintFlags flags)
+		{
+			this.Repaint(flags);
+		}
+
+		void IPersistable.Save(IPersistWriter writer)
+		{
+			this.Save(writer);
+		}
+
 		bool IAmbient.DesignMode
 		{
 			get { return this.DesignMode; }

@@ -137,6 +137,8 @@ namespace DravoTec.WinForms
 
 		private void InitHelpers()
 		{
+			this.chartArea = new ChartAreaElement(this);
+			this.frame.SetClientMouse(this.chartArea);
 			this.AddDockableBar((IDockableBar)this.LegendBox);
 			this.ConfigureCommands(false, false, false);
 		}
@@ -235,6 +237,43 @@ namespace DravoTec.WinForms
 		internal CultureInfo CultureResource
 		{
 			get { return this.cultureValue ?? System.Threading.Thread.CurrentThread.CurrentUICulture; }
+		}
+
+		public Color PageColor
+		{
+			get { return AmbientUtils.GetColor(this.propertyManager, this, this.pageColor, 21, ElementColor.Background); }
+			set
+			{
+				this.pageColor = this.propertyManager.Set<Color>(value, 21);
+				this.Repaint(RepaintFlags.Invalidate | RepaintFlags.InvalidateFrame);
+			}
+		}
+
+		[Browsable(false), DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+		public RealTimeSettings RealTime
+		{
+			get { return this.dataValues.RealTime; }
+		}
+
+		internal string ClientID
+		{
+			get { return this.Name; }
+		}
+
+		internal object BindingSource
+		{
+			get { return this.DataSourceSettings.Binding; }
+		}
+
+		internal Rectangle ChartAreaRectangle
+		{
+			get { return this.chartScale.m_chartAreaBounds; }
+		}
+
+		// The plot area has no background of the chart's own: each pane paints its own colour or adornment.
+		internal object PlotAreaBackground
+		{
+			get { return null; }
 		}
 
 		#endregion
@@ -456,6 +495,11 @@ namespace DravoTec.WinForms
 			return null;
 		}
 
+		internal SeriesAttributes c(int series)
+		{
+			return this.GetSeries(series);
+		}
+
 		internal void h(bool update)
 		{
 			this.EndUpdate(update ? RepaintFlags.DataBind : RepaintFlags.None);
@@ -479,6 +523,12 @@ namespace DravoTec.WinForms
 		private object GetDataObject(int series, int point)
 		{
 			return this.DataSourceSettings.GetDataItem(this.GetDataRowIndex(series, point));
+		}
+
+		// Status messages (no data, licence) are shown on screen, not in printed or exported pictures.
+		internal bool b(IGraphicsEx g)
+		{
+			return !this.chartScale.IsPrinting;
 		}
 
 		internal string b(SeriesAttributes series, HitType hitType)
@@ -551,6 +601,35 @@ namespace DravoTec.WinForms
 		{
 			if (bar != null)
 				this.AddDockableBar(bar);
+		}
+
+		#endregion
+
+		#region Text contents
+
+		// The text contents of a chart file: its string table.
+		private void SaveTextContents(IPersistWriter writer)
+		{
+			Dictionary<string, string> table = this.stringTableStore ?? new Dictionary<string, string>();
+			string[] keys = new string[table.Count];
+			string[] values = new string[table.Count];
+			table.Keys.CopyTo(keys, 0);
+			table.Values.CopyTo(values, 0);
+			writer.WriteArray("StringTableKeys", keys, typeof(string[]), typeof(string));
+			writer.WriteArray("StringTableValues", values, typeof(string[]), typeof(string));
+		}
+
+		private void ReadTextContents(IPersistReader reader)
+		{
+			bool foundKeys, foundValues;
+			string[] keys = (string[])reader.ReadArray("StringTableKeys", null, typeof(string[]), typeof(string), out foundKeys);
+			string[] values = (string[])reader.ReadArray("StringTableValues", null, typeof(string[]), typeof(string), out foundValues);
+			if (!foundKeys || !foundValues || keys == null || values == null)
+				return;
+			Dictionary<string, string> table = new Dictionary<string, string>();
+			for (int i = 0; i < keys.Length && i < values.Length; i++)
+				table[keys[i]] = values[i];
+			this.stringTableStore = this.propertyManager.Set<Dictionary<string, string>>(table, 14);
 		}
 
 		#endregion

@@ -254,7 +254,7 @@ namespace DravoTec.WinForms
 
 		#region IPropertyManagerContainer implementation
 
-		PropertyManager.ContainerCollection SysaVo.WinForms.Internal.IPropertyManagerContainer.Managers
+		PropertyManager.ContainerCollection Managers
 		{
 			get
 			{

@@ -127,7 +127,7 @@ namespace DravoTec.WinForms
 				{
 					bool allowDrag = false;
 					isRead = reader.Read("AllowDrag", ref allowDrag);
-					AllowChanges changes = allowDrag ? (allowChanges | AllowChanges.Drag) : (allowChanges & ~AllowChanges.Drag);
+					AllowChanges changes = allowDrag ? (allowChanges | AllowChanges.AllowDrag) : (allowChanges & ~AllowChanges.AllowDrag);
 					if (isRead)
 						allowChanges = propertyManager.Set<AllowChanges>(changes, 7);
 				}

@@ -13,7 +13,7 @@ namespace DravoTec.WinForms
       negativeSum = zero;
       for (int i = 0; i < data.Series; i++)
       {
-        if (base.GetSeriesAttributes(i).axisY != axis)
+        if (this.GetSeriesAttributes(i).axisY != axis)
         {
           continue;
         }
@@ -217,10 +217,10 @@ namespace DravoTec.WinForms
             valueInfo,
             fromValueInfo
           };
-          this.ClipSeriesSegment(items, index, ref clipRect, previousValueInfo, valueInfo, DravoTec.WinForms.Internal.LogicalItem.GetYValuePixelDelegate);
+          ChartPainter.ClipSeriesSegment(items, index, ref clipRect, previousValueInfo, valueInfo, DravoTec.WinForms.Internal.LogicalItem.GetYValuePixelDelegate);
           if (hasFromValues)
           {
-            this.ClipSeriesSegment(items, index, ref clipRect, previousFromValueInfo, fromValueInfo, DravoTec.WinForms.Internal.LogicalItem.GetYFromValuePixelDelegate);
+            ChartPainter.ClipSeriesSegment(items, index, ref clipRect, previousFromValueInfo, fromValueInfo, DravoTec.WinForms.Internal.LogicalItem.GetYFromValuePixelDelegate);
           }
           else if ((fromValueZones & (DravoTec.WinForms.Internal.ClippingZones.Top | DravoTec.WinForms.Internal.ClippingZones.Bottom)) != DravoTec.WinForms.Internal.ClippingZones.None)
           {

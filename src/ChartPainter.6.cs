@@ -15,7 +15,7 @@ namespace DravoTec.WinForms
             drawText.Dispose();
         }
 
-        public override Color BackgroundColor
+        public override Color BackColor
         {
             get
             {
@@ -24,7 +24,7 @@ namespace DravoTec.WinForms
             }
         }
 
-        public override Color ForegroundColor
+        public override Color InsideColor
         {
             get
             {

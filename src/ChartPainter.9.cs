@@ -179,7 +179,7 @@ namespace DravoTec.WinForms
 						m_pane=m_paneEnumerator.Current;
 						if(m_pane.Proportion!=0d)
 						{
-							m_current=m_pane.b(m_scaleInfo);
+							m_current=m_pane.GetPlotBounds(m_scaleInfo);
 							m_state=3;
 							completed=true;
 							return true;

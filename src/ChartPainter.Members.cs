@@ -24,7 +24,7 @@ namespace DravoTec.WinForms
 		private Chart PointLabelHost => this.m_chart;
 		private MarkerResources m_markerResources => this.aul;
 		private PointLabelOrganizer m_labelArranger => this.aup;
-		private Brush auq => Brushes.Black;
+		internal Brush auq => Brushes.Black;
 
 		private Color AdjustColor(Color color)
 		{
@@ -32,11 +32,6 @@ namespace DravoTec.WinForms
 				return color;
 			int gray = (color.R * 30 + color.G * 59 + color.B * 11) / 100;
 			return Color.FromArgb(color.A, gray, gray, gray);
-		}
-
-		private void p()
-		{
-			this.ApplyLayoutChanges();
 		}
 
 		private static void AddPoints(LogicalItem[] items, int lastIndex, int count, int yValue1, int yValue2, List<Point> points, GetYPixelDelegate getYDelegate)

@@ -11,7 +11,7 @@ namespace DravoTec.WinForms
 
 
 
-	internal sealed class ConditionalAttributesCollection : ItemsCollection<ConditionalAttributes>, SysaVo.WinForms.Internal.IPropertyManagerContainer, IConditionalAttributesCollection, Cfx.Internal.ILegendItemCollection, ILegendBoxItemCollection, Cfx.Internal.IRequiresAmbient
+	internal sealed partial class ConditionalAttributesCollection : ItemsCollection<ConditionalAttributes>, SysaVo.WinForms.Internal.IPropertyManagerContainer, IConditionalAttributesCollection, Cfx.Internal.ILegendItemCollection, ILegendBoxItemCollection, Cfx.Internal.IRequiresAmbient
 	{
 		private static readonly String[] PropertyNames = new string[] { "ShowInLegend" };
 		private static class PropertyIndex

@@ -10,8 +10,6 @@ namespace DravoTec.WinForms
 	/// <summary>
 	/// Summary description for DataGrid.
 	/// </summary>
-	[TypeConverter(typeof(ExpandableObjectConverter))]
-	[ToolboxItem(false)]
 	public sealed partial class DataGrid : DockableBar, IPropertyManagerContainer, IRequiresAmbient, IHitTestElement,
 		IHotSpot, IScrollBarContainer, ICommandProvider, ICommandContext, IHighlightSource, IDataBinder, IHitTest, IDockableBarMouse
 	{
@@ -58,7 +56,7 @@ namespace DravoTec.WinForms
 				{
 					this.hlightManager = new HighlightManagerAdapter(parent.highlightAttributes.HighlightManager);
 					this.hlightManager.SelectFont = this.PhysicalFont;
-					parent.highlightAttributes.AddRenderer(this.hlightManager);
+					parent.highlightAttributes.ApplyStyle(this.hlightManager);
 				}
 				this.cellIndex = new SeriesPointInfo();
 				this.cellIndex.ForcePoint = true;

@@ -303,7 +303,7 @@ namespace DravoTec.WinForms
 				}
 				else
 				{
-					szValue = myAxis.GetValueFormat().Format(dValue / myAxis.FindScaleByValue(dValue).ScaleUnit);
+					szValue = myAxis.GetValueFormat().FormatNumber(dValue / myAxis.FindScaleByValue(dValue).ScaleUnit);
 				}
 			}
 			if (szValue == null)

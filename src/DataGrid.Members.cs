@@ -9,6 +9,26 @@ namespace DravoTec.WinForms
 	{
 		private Rectangle arg;
 
+		protected override DockBorder DefaultDockBorder
+		{
+			get { return (DockBorder)0; }
+		}
+
+		protected override DockArea DefaultDock
+		{
+			get { return DockArea.Bottom; }
+		}
+
+		protected override bool DefaultVisible
+		{
+			get { return false; }
+		}
+
+		protected override int DefaultZOrder
+		{
+			get { return 20; }
+		}
+
 		private Rectangle outerBounds => this.arg;
 		private Rectangle gridBounds => this.arg;
 		private Rectangle clipBounds => this.arg;
@@ -69,6 +89,23 @@ namespace DravoTec.WinForms
 		{
 			get { return AmbientUtils.GetColor(this.propertyManager, this.ambient, this.textColorHeader, 10, ElementColor.LegendText); }
 			set { this.textColorHeader = this.propertyManager.Set<Color>(value, 10); this.RequestRepaint(); }
+		}
+
+		// A grid docked above or below the chart shows its points in the chart's columns and scrolls with it.
+		internal bool UseChartSize
+		{
+			get { return this.Dock == DockArea.Top || this.Dock == DockArea.Bottom; }
+		}
+
+		internal int ScrollPosition
+		{
+			get { return this.horizontalScroll.ScrollPosition; }
+			set
+			{
+				this.horizontalScroll.ScrollPosition = value;
+				this.horizontalScroll.UpdateScrollBarPosition();
+				this.RequestRepaint();
+			}
 		}
 
 		private void RecalculateLayout()

@@ -66,7 +66,8 @@ namespace DravoTec.WinForms
 					this.fillingFields--;
 					this.fieldsFromSchema = false;
 				}
-				if (this.dataProvider != null && this.chart != null && !((IAmbient)this.chart).DesignMode)
+				if (this.dataProvider != null && this.chart != null && !((IAmbient)this.chart).DesignMode &&
+					!this.chart.IsInitializingFromDesignerOutput)
 					this.ReadData();
 				else if (this.chart != null)
 					((IAmbient)this.chart).Repaint(RepaintFlags.DataBind | RepaintFlags.RecalcScale | RepaintFlags.Invalidate);
@@ -104,8 +105,9 @@ namespace DravoTec.WinForms
 			set { this.style = value; }
 		}
 
-		// The transformer of the current analysis view, or the chart's own one (made on first use).
+		// The transformer of the current analysis view, or the chart's own one (null: no analysis).
 		[Browsable(false)]
+		[DefaultValue(null)]
 		public IDataAnalysisTransformer DataAnalysisTransformer
 		{
 			get
@@ -113,9 +115,7 @@ namespace DravoTec.WinForms
 				DataAnalysisView view = this.CurrentView;
 				if (view != null)
 					return view.Transformer;
-				if (this.transformers.Count == 0)
-					this.transformers.Add(new DataAnalysisTransformer());
-				return this.transformers[0];
+				return this.transformers.Count == 0 ? null : this.transformers[0];
 			}
 			set
 			{
@@ -301,6 +301,12 @@ namespace DravoTec.WinForms
 				usageProvider.GetUsages(mappings);
 				mappings.Renumber();
 			}
+			bool bound = !random && this.ApplyBindings(mappings, properties);
+			if (!random)
+			{
+				this.ApplyLabelBinding(mappings, this.chart.AxisX.Bindings.Label, DataFieldUsage.Label, properties);
+				this.ApplyLabelBinding(mappings, this.chart.AxisX.Bindings.KeyLabel, DataFieldUsage.KeyLabel, properties);
+			}
 
 			this.items = new List<object>();
 			foreach (object item in provider)
@@ -327,8 +333,101 @@ namespace DravoTec.WinForms
 				if (this.chart.Series != null && i < this.chart.Series.Count)
 					this.chart.Series[i].Text = this.seriesTexts[i];
 			}
+			if (!random && !bound && !this.IsAnalysing)
+				this.KeepBindings(mappings);
 			if (this.binding != null)
 				this.binding.Refresh();
+		}
+
+		// When series are bound to fields (Series[i].Bindings), they say which fields are read:
+		// the Y, "from" and X values of each bound series, and the axis label fields.
+		private bool ApplyBindings(DataFieldMappingCollection mappings, ItemProperties properties)
+		{
+			SeriesAttributesCollection series = this.chart.SeriesAttributes;
+			if (series == null)
+				return false;
+			bool any = false;
+			foreach (SeriesAttributes attributes in series)
+			{
+				DataField y = attributes.Bindings.Y;
+				if (y == null)
+					continue;
+				if (this.dataFields.Find(y.ID) == null)
+					return false;
+				any = true;
+			}
+			if (!any)
+				return false;
+			for (int i = mappings.Count - 1; i >= 0; i--)
+			{
+				DataFieldUsage usage = mappings[i].Usage;
+				if (usage == DataFieldUsage.YValue || usage == DataFieldUsage.FromValue || usage == DataFieldUsage.XValue)
+					mappings.RemoveAt(i);
+			}
+			DataField sharedX = this.chart.AllSeries.Bindings.X;
+			int index = 0;
+			foreach (SeriesAttributes attributes in series)
+			{
+				SeriesAttributes.SeriesBindings bindings = attributes.Bindings;
+				if (bindings.Y == null)
+					continue;
+				this.AddBinding(mappings, bindings.Y, DataFieldUsage.YValue, index, properties);
+				if (bindings.YFrom != null)
+					this.AddBinding(mappings, bindings.YFrom, DataFieldUsage.FromValue, index, properties);
+				if (bindings.X != null)
+					this.AddBinding(mappings, bindings.X, DataFieldUsage.XValue, index, properties);
+				index++;
+			}
+			if (sharedX != null)
+				this.AddBinding(mappings, sharedX, DataFieldUsage.XValue, 0, properties);
+			FieldUsageCount count = mappings.UsageCount;
+			count.yValues = index;
+			mappings.UsageCount = count;
+			return true;
+		}
+
+		// The field set as the X axis labels (or key labels) replaces the automatic one.
+		private void ApplyLabelBinding(DataFieldMappingCollection mappings, DataField field, DataFieldUsage usage, ItemProperties properties)
+		{
+			if (field == null)
+				return;
+			for (int i = mappings.Count - 1; i >= 0; i--)
+			{
+				if (mappings[i].Usage == usage)
+					mappings.RemoveAt(i);
+			}
+			this.AddBinding(mappings, field, usage, 0, properties);
+		}
+
+		private void AddBinding(DataFieldMappingCollection mappings, DataField field, DataFieldUsage usage, int index, ItemProperties properties)
+		{
+			DataField.ResolveReference(ref field, this.dataFields);
+			PropertyDescriptor descriptor;
+			if (!FindDescriptor(field, properties, out descriptor) && field.GetValueDelegate == null)
+				return;
+			DataFieldMapping mapping = new DataFieldMapping(field, descriptor, usage);
+			mapping.BindingIndex = index;
+			mappings.Add(mapping);
+		}
+
+		// After an automatic mapping, the series remember the fields they show (menus and later reads use them).
+		private void KeepBindings(DataFieldMappingCollection mappings)
+		{
+			System.Collections.ObjectModel.Collection<SeriesAttributes> series = this.chart.Series;
+			if (series == null)
+				return;
+			foreach (DataFieldMapping mapping in mappings)
+			{
+				if (mapping.Usage != DataFieldUsage.YValue && mapping.Usage != DataFieldUsage.FromValue)
+					continue;
+				if (mapping.BindingIndex >= series.Count)
+					continue;
+				SeriesAttributes.SeriesBindings bindings = series[mapping.BindingIndex].Bindings;
+				if (mapping.Usage == DataFieldUsage.YValue && bindings.Y != mapping.DataField)
+					bindings.Y = mapping.DataField;
+				else if (mapping.Usage == DataFieldUsage.FromValue && bindings.YFrom != mapping.DataField)
+					bindings.YFrom = mapping.DataField;
+			}
 		}
 
 		// One point a row.
@@ -622,6 +721,8 @@ namespace DravoTec.WinForms
 		{
 			writer.WriteEnum("Style", (ulong)this.style, typeof(DataSourceStyles));
 			writer.WriteCollection("DataFields", this.dataFields, typeof(DataFieldCollection), typeof(DataField));
+			if (this.transformers.Count > 0)
+				writer.WriteObject("DataAnalysisTransformer", this.transformers[0], null);
 		}
 
 		void IPersistable.Load(IPersistReader reader)
@@ -638,6 +739,14 @@ namespace DravoTec.WinForms
 				foreach (DataField field in fields)
 					this.dataFields.Add(field);
 				this.fillingFields--;
+			}
+			IDataAnalysisTransformer transformer = (IDataAnalysisTransformer)reader.ReadObject("DataAnalysisTransformer", null, null, out read);
+			if (read && transformer != null)
+			{
+				DataAnalysisTransformer resolved = transformer as DataAnalysisTransformer;
+				if (resolved != null)
+					resolved.ResolveReferences(this.dataFields);
+				this.DataAnalysisTransformer = transformer;
 			}
 		}
 

@@ -147,6 +147,7 @@ namespace DravoTec.WinForms
 
 		public void Clear()
 		{
+			this.TakeUserData();
 			this.y.Clear();
 			this.x.Clear();
 			this.yFrom.Clear();
@@ -679,8 +680,11 @@ namespace DravoTec.WinForms
 			reader.Read("Points", ref points);
 			this.Clear();
 			if (series == 0 || points == 0)
+			{
+				this.hasUserData = false;
+				this.randomDirty = true;
 				return;
-			this.hasUserData = true;
+			}
 			this.Resize(series, points);
 			reader.ReadObject("Y", this.y, typeof(DataArray), out read);
 			reader.ReadObject("X", this.x, typeof(DataArray), out read);

@@ -82,7 +82,7 @@ namespace DravoTec.WinForms {
 		}
 
 		#region IPropertyManagerContainer Members
-		PropertyManager.ContainerCollection IPropertyManagerContainer.GetNestedContainers() { return null; }
+		PropertyManager.ContainerCollection GetNestedContainers() { return null; }
 
 		/// <summary>
 		/// Preprocesses nested properties before their attributes are accessed. This is re-called as long as any creation operation occurs.

@@ -87,7 +87,7 @@ namespace DravoTec.WinForms {
 			if (handled)
 				return;
 			this.propertyManager.Load(reader);
-			var serializeDefault = (reader.Style & SysaVo.WinForms.Data.PersistStyle.Defaults) != 0;
+			var serializeDefault = (reader.Style & SysaVo.WinForms.Internal.PersistStyle.Defaults) != 0;
 			bool found = false;
 
 			if (this.propertyManager.ShouldSerialize(reader, 0) && (this.barFlags & BarFlags.SupportTitles) != 0)

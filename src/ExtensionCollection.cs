@@ -80,7 +80,7 @@ namespace DravoTec.WinForms
 
 		// Calls, on every extension that has it, the public method named after the event method (PaintBefore,
 		// KeyDown, DataChanged...) with the arguments. True when an extension handled it (returned true).
-		internal bool a(ExtensionEvents events, object method, object[] arguments)
+		internal bool a(ExtensionEvents events, object method, params object[] arguments)
 		{
 			bool handled = false;
 			string name = method.ToString();

@@ -10,7 +10,7 @@ namespace DravoTec.WinForms
 	// The attributes of all series (Chart.AllSeries). Unlike a series, they hold a complete AttributesBase:
 	// every series and point falls back to it (IAmbient.GlobalAttributes), and what is set here is written into it.
 	// They also own the chart's gallery objects, one per gallery, so that every series of a gallery shares it.
-	public sealed class GlobalAttributes : SeriesAttributes, IDisposable
+	public sealed partial class GlobalAttributes : SeriesAttributes, IDisposable
 	{
 		private readonly AttributesBase attributes = new AttributesBase();
 		private readonly Dictionary<Gallery, IGalleryType> galleryObjects = new Dictionary<Gallery, IGalleryType>();

@@ -1,6 +1,7 @@
 using System;
 using System.ComponentModel;
 using System.Drawing;
+using System.IO;
 using DravoTec.WinForms.Internal;
 using DravoTec.WinForms.Internal.Highlight;
 using SysaVo.WinForms.Internal;
@@ -11,7 +12,7 @@ namespace DravoTec.WinForms
 	// hand it a resolver for what they show; while one is current, the painters ask it the state of each series,
 	// point, axis and section, and what the resolver does not highlight is dimmed.
 	[TypeConverter(typeof(ExpandableObjectConverter))]
-	public class HighlightAttributes : IHighlightManager, IPersistable, IRequiresAmbient
+	public class HighlightAttributes : IHighlightManager, IPersistable, IRequiresAmbient, IPropertyManagerContainer
 	{
 		// The resolver when nothing is highlighted.
 		private sealed class NoHighlight : IHighlightResolver
@@ -38,6 +39,17 @@ namespace DravoTec.WinForms
 		}
 
 		private static readonly IHighlightResolver noHighlight = new NoHighlight();
+		private static readonly string[] propertyNames = new string[] { "Enabled", "Dimmed", "IgnorePointAttributes", "PointAttributes" };
+
+		private static class PropertyIndex
+		{
+			public const int Enabled = 0;
+			public const int Dimmed = 1;
+			public const int IgnorePointAttributes = 2;
+			public const int PointAttributes = 3;
+		}
+
+		private PropertyManager properties = new PropertyManager(propertyNames, new int[0]);
 
 		private Chart chart;
 		private bool enabled = true;
@@ -62,15 +74,17 @@ namespace DravoTec.WinForms
 		public bool Enabled
 		{
 			get { return enabled; }
-			set
-			{
-				if (enabled == value)
-					return;
-				enabled = value;
-				if (!value)
-					SetResolver(null, null);
-				RaiseHighlighted(HighlightModes.GlobalChange);
-			}
+			set { ApplyEnabled(properties.Set<bool>(value, PropertyIndex.Enabled)); }
+		}
+
+		private void ApplyEnabled(bool value)
+		{
+			if (enabled == value)
+				return;
+			enabled = value;
+			if (!value)
+				SetResolver(null, null);
+			RaiseHighlighted(HighlightModes.GlobalChange);
 		}
 
 		[DefaultValue(true)]
@@ -79,7 +93,7 @@ namespace DravoTec.WinForms
 			get { return dimmed; }
 			set
 			{
-				dimmed = value;
+				dimmed = properties.Set<bool>(value, PropertyIndex.Dimmed);
 				RaiseHighlighted(HighlightModes.GlobalChange);
 				Invalidate();
 			}
@@ -89,7 +103,7 @@ namespace DravoTec.WinForms
 		public bool IgnorePointAttributes
 		{
 			get { return ignorePointAttributes; }
-			set { ignorePointAttributes = value; }
+			set { ignorePointAttributes = properties.Set<bool>(value, PropertyIndex.IgnorePointAttributes); }
 		}
 
 		// The attributes the highlighted points are painted with.
@@ -99,7 +113,11 @@ namespace DravoTec.WinForms
 			get
 			{
 				if (pointAttributes == null)
+				{
 					pointAttributes = new PointAttributes();
+					if (chart != null)
+						AmbientUtils.SetAmbient(pointAttributes, chart);
+				}
 				return pointAttributes;
 			}
 		}
@@ -131,6 +149,18 @@ namespace DravoTec.WinForms
 					mode |= HighlightModes.Url;
 				return mode;
 			}
+		}
+
+		internal bool IsHighlighting
+		{
+			get { return current != null; }
+		}
+
+		// A key went down or up while something is highlighted: the resolver may change what it highlights.
+		internal void c(ChartScale scale)
+		{
+			if (current != null && current.OnKey())
+				Invalidate();
 		}
 
 		public IHighlightResolver Resolver
@@ -262,19 +292,23 @@ namespace DravoTec.WinForms
 			return Resolver.CanHighlight(itemType, item);
 		}
 
+		// The chart's element under the mouse (or a locked one): its resolver becomes current, none clears it.
+		// An element that is a hit test element is asked with its context (the series and point, the value...).
 		public void ShowHighlightedObject(IHighlightObject highlightObject, bool locked)
 		{
-			if (highlightObject == null)
+			if (!enabled || (!locked && (held || lockCount > 0)))
+				return;
+			IHighlightResolver resolver = null;
+			if (highlightObject != null)
 			{
-				ClearHighlight(this);
-				return;
+				IHitTestElement element = highlightObject as IHitTestElement;
+				HighlightEventArgs args = new HighlightEventArgs();
+				args.Locked = locked;
+				if (highlightObject.IsHighlight(chart, element != null ? element.Context : null, args))
+					resolver = args.Resolver;
 			}
-			HighlightEventArgs args = new HighlightEventArgs();
-			args.Locked = locked;
-			if (!highlightObject.IsHighlight(chart, null, args) || args.Resolver == null)
-				return;
-			SetResolver(args.Resolver, highlightObject);
-			held = locked;
+			SetResolver(resolver, resolver != null ? highlightObject : null);
+			held = locked && resolver != null;
 		}
 
 		void IPersistable.Save(IPersistWriter writer)
@@ -290,35 +324,86 @@ namespace DravoTec.WinForms
 		[CLSCompliant(false)]
 		protected virtual void Save(IPersistWriter writer)
 		{
-			writer.Write("Enabled", enabled);
-			writer.Write("Dimmed", dimmed);
-			writer.Write("IgnorePointAttributes", ignorePointAttributes);
-			writer.WriteObject("PointAttributes", pointAttributes, typeof(PointAttributes));
+			if (pointAttributes != null && pointAttributes.HasAttributes)
+				properties.Set<PointAttributes>(pointAttributes, PropertyIndex.PointAttributes);
+			properties.Save(writer);
+			if (properties.ShouldSerialize(writer, PropertyIndex.Enabled))
+				writer.Write("Enabled", enabled);
+			if (properties.ShouldSerialize(writer, PropertyIndex.Dimmed))
+				writer.Write("Dimmed", dimmed);
+			if (properties.ShouldSerialize(writer, PropertyIndex.IgnorePointAttributes))
+				writer.Write("IgnorePointAttributes", ignorePointAttributes);
+			if (properties.ShouldSerialize(writer, PropertyIndex.PointAttributes))
+				writer.WriteObject("PointAttributes", pointAttributes, typeof(PointAttributes));
 		}
 
 		[CLSCompliant(false)]
 		protected virtual void Load(IPersistReader reader)
 		{
+			properties.Load(reader);
 			bool resetMissing = ((int)reader.Style & 1) == 0;
+			bool found = false;
 			bool value = false;
-			if (reader.Read("Enabled", ref value))
-				Enabled = value;
-			else if (resetMissing)
-				Enabled = true;
-			if (reader.Read("Dimmed", ref value))
-				dimmed = value;
-			else if (resetMissing)
-				dimmed = true;
-			if (reader.Read("IgnorePointAttributes", ref value))
-				ignorePointAttributes = value;
-			else if (resetMissing)
-				ignorePointAttributes = false;
-			bool found;
-			PointAttributes attributes = (PointAttributes)reader.ReadObject("PointAttributes", pointAttributes, typeof(PointAttributes), out found);
-			if (found)
-				pointAttributes = attributes;
-			else if (resetMissing)
-				pointAttributes = null;
+			if (properties.ShouldSerialize(reader, PropertyIndex.Enabled))
+			{
+				found = reader.Read("Enabled", ref value);
+				if (found)
+					ApplyEnabled(properties.Set<bool>(value, PropertyIndex.Enabled));
+			}
+			if (resetMissing && !found)
+				ApplyEnabled(properties.Reset<bool>(PropertyIndex.Enabled, true));
+
+			found = false;
+			if (properties.ShouldSerialize(reader, PropertyIndex.Dimmed))
+			{
+				found = reader.Read("Dimmed", ref value);
+				if (found)
+					dimmed = properties.Set<bool>(value, PropertyIndex.Dimmed);
+			}
+			if (resetMissing && !found)
+				dimmed = properties.Reset<bool>(PropertyIndex.Dimmed, true);
+
+			found = false;
+			if (properties.ShouldSerialize(reader, PropertyIndex.IgnorePointAttributes))
+			{
+				found = reader.Read("IgnorePointAttributes", ref value);
+				if (found)
+					ignorePointAttributes = properties.Set<bool>(value, PropertyIndex.IgnorePointAttributes);
+			}
+			if (resetMissing && !found)
+				ignorePointAttributes = properties.Reset<bool>(PropertyIndex.IgnorePointAttributes, false);
+
+			found = false;
+			if (properties.ShouldSerialize(reader, PropertyIndex.PointAttributes))
+			{
+				PointAttributes attributes = (PointAttributes)reader.ReadObject("PointAttributes", pointAttributes, typeof(PointAttributes), out found);
+				if (found)
+					pointAttributes = properties.Set<PointAttributes>(attributes, PropertyIndex.PointAttributes);
+			}
+			if (resetMissing && !found)
+				pointAttributes = properties.Reset<PointAttributes>(PropertyIndex.PointAttributes, null);
+		}
+
+		void IPropertyManagerContainer.ResolveNestedProperties(BinaryWriter savedPropertyManagers, int level, int index, bool reverseOperations, out bool isAnyPropertySet, out bool isAnyPropertyDirty)
+		{
+			properties.SaveState(savedPropertyManagers, level, index);
+			isAnyPropertySet = properties.IsAnySet;
+			isAnyPropertyDirty = properties.IsAnyDirty;
+		}
+
+		void IPropertyManagerContainer.RestorePropertyManagers(BinaryReader savedPropertyManagers, int level, int index, bool reverseOperations)
+		{
+			properties.RestoreFromState(savedPropertyManagers, level, index);
+		}
+
+		void IPropertyManagerContainer.ResetDirty()
+		{
+			properties.ResetDirty();
+		}
+
+		void IPropertyManagerContainer.MakeSetDirty()
+		{
+			properties.MakeSetDirty();
 		}
 
 		private bool ShouldSerializePointAttributes()

@@ -44,7 +44,7 @@ out isAnyPropertySet, out isAnyPropertyDirty);
     it.MakeSetDirty();
     }
 
-    PropertyManager.ContainerCollection IPropertyManagerContainer.AllPropertyManagers() {
+    PropertyManager.ContainerCollection AllPropertyManagers() {
       return null;
     }
 

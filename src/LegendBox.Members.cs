@@ -163,7 +163,7 @@ namespace DravoTec.WinForms
 			Point center = new Point(keyRect.X + keyWidth / 2, centerY);
 
 			if (item.ShouldDrawLine(attributes))
-				gx.DrawLine(PaintStyles2.GetLinePen(attributes), keyRect.X, centerY, keyRect.X + keyWidth, centerY);
+				gx.DrawLine(painter.GetMarkerPen(attributes), keyRect.X, centerY, keyRect.X + keyWidth, centerY);
 
 			painter.PaintPointMarkerAtLocation(attributes, center);
 		}

@@ -24,7 +24,7 @@ namespace DravoTec.WinForms
         private bool fromOpen;
         private bool toOpen;
 
-        PropertyManager.ContainerCollection IPropertyManagerContainer.GetContainerCollection()
+        PropertyManager.ContainerCollection GetContainerCollection()
         {
             return null;
         }

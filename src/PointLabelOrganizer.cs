@@ -14,7 +14,7 @@ namespace DravoTec.WinForms
 	/// <summary>
 	/// Encapsulates the settings for the point labels organizer.
 	/// </summary>
-	public class PointLabelOrganizer : IPropertyManagerContainer, IRequiresAmbient, IPersistable
+	public partial class PointLabelOrganizer : IPropertyManagerContainer, IRequiresAmbient, IPersistable
 	{
 		#region Constructors / initialization
 

@@ -6,7 +6,7 @@ namespace DravoTec.WinForms
 	/// <summary>
 	/// Margins which can be persisted
 	/// </summary>
-	internal class PrintMargins : Margins, IPersistable
+	internal class PrintMargins : System.Drawing.Printing.Margins, IPersistable
 	{
 		/// <summary>
 		/// Creator
@@ -22,7 +22,7 @@ namespace DravoTec.WinForms
 		/// Creator
 		/// </summary>
 		/// <param name="margins">the margins to copy</param>
-		public PrintMargins( Margins margins )
+		public PrintMargins( System.Drawing.Printing.Margins margins )
 			:base( margins.Left, margins.Top, margins.Right, margins.Bottom )
 		{}
 

@@ -306,7 +306,7 @@ namespace DravoTec.WinForms
 			else
 				iPrintDocument.DocumentName = ((IStringAmbient)iAmbient).GetStringFromTable("Chart");
 			if (iMargins != null)
-				iPrintDocument.DefaultPageSettings.Margins = (Margins)iMargins;
+				iPrintDocument.DefaultPageSettings.Margins = (System.Drawing.Printing.Margins)iMargins;
 			iPrintDocument.BeginPrint += iOnPrintDocumentBeginPrint;
 			iPrintDocument.EndPrint += iOnPrintDocumentEndPrint;
 			iPrintDocument.PrintPage += iOnPrintDocumentPrintPage;
@@ -411,7 +411,7 @@ namespace DravoTec.WinForms
 			if (iOrientation != PageOrientation.Default)
 				ps.Landscape = iOrientation == PageOrientation.Landscape;
 			if (iMargins != null)
-				ps.Margins = (Margins)iMargins;
+				ps.Margins = (System.Drawing.Printing.Margins)iMargins;
 			psd.PageSettings = ps;
 			psd.AllowPaper = false;
 			psd.AllowPrinter = false;
@@ -572,7 +572,7 @@ namespace DravoTec.WinForms
 		}
 		
 		/// <include file='docs.xml' path='doc/member[@name="P:DravoTec.WinForms.Printer.Margins"]/*' />
-		public Margins Margins
+		public System.Drawing.Printing.Margins Margins
 		{
 			get{return iMargins;}
 			set{iMargins = iPropertyManager.Set<PrintMargins>(new PrintMargins(value), PropertyIndexes.MarginsIndex);}

@@ -15,7 +15,7 @@ namespace DravoTec.WinForms {
 		protected RangeConditionBase () {
 		}
 
-		PropertyManager.ContainerCollection IPropertyManagerContainer.PropertyManagers {
+		PropertyManager.ContainerCollection PropertyManagers {
 			get {
 				return null;
 			}

@@ -9,7 +9,7 @@ namespace DravoTec.WinForms
 	// The attributes of one series: what PointAttributes holds plus gallery, axes, pane, stacking, bindings and
 	// study. What the series does not set is read from the global attributes (Chart.AllSeries). Setting an attribute
 	// marks it in the global multiMask, which tells the painter that series differ in it.
-	public class SeriesAttributes : PointAttributes
+	public partial class SeriesAttributes : PointAttributes
 	{
 		// The data fields a series is bound to.
 		[TypeConverter(typeof(ExpandableObjectConverter))]

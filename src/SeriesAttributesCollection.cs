@@ -7,8 +7,52 @@ using SysaVo.WinForms.Data;
 namespace DravoTec.WinForms
 {
 	// The per-series attributes of a chart (Chart.Series), one per data series, kept in painting order.
-	public sealed class SeriesAttributesCollection : Collection<SeriesAttributes>, IDisposable, IRequiresAmbient, ILegendBoxItemCollection
+	public sealed class SeriesAttributesCollection : Collection<SeriesAttributes>, IDisposable, IRequiresAmbient, ILegendBoxItemCollection, ILabelCollection
 	{
+		// The series legends: the text of each series.
+		string ILabelCollection.this[int index]
+		{
+			get { return this[index].Text; }
+			set { this[index].Text = value; }
+		}
+
+		int ILabelCollection.CountNotEmpty
+		{
+			get
+			{
+				int count = 0;
+				foreach (SeriesAttributes series in this)
+				{
+					if (!string.IsNullOrEmpty(series.Text))
+						count++;
+				}
+				return count;
+			}
+		}
+
+		bool ILabelCollection.IsEmpty
+		{
+			get { return ((ILabelCollection)this).CountNotEmpty == 0; }
+		}
+
+		System.Drawing.Size ILabelCollection.GetTextExtent(SysaVo.WinForms.Internal.IGraphicsEx graphics, System.Drawing.Font font, bool multiline, out bool rotated)
+		{
+			System.Drawing.Size extent = System.Drawing.Size.Empty;
+			rotated = false;
+			foreach (SeriesAttributes series in this)
+			{
+				string text = series.Text;
+				if (string.IsNullOrEmpty(text))
+					continue;
+				if (!multiline)
+					text = text.Replace('\n', ' ');
+				System.Drawing.Size size = System.Drawing.Size.Ceiling(graphics.MeasureString(text, font, 0, false));
+				extent.Width = Math.Max(extent.Width, size.Width);
+				extent.Height = Math.Max(extent.Height, size.Height);
+			}
+			return extent;
+		}
+
 		private IAmbient ambient;
 
 		internal SeriesAttributesCollection(IAmbient ambient)

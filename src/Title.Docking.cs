@@ -96,7 +96,7 @@ namespace DravoTec.WinForms
 		
 		private PropertyManager p = new PropertyManager(propertyNames, new int[0]);
 		
-		PropertyManager.ContainerCollection IPropertyManagerContainer.PropertyManagers
+		PropertyManager.ContainerCollection PropertyManagers
 			{ get { return null; } }
 		
 		

@@ -153,7 +153,7 @@ namespace DravoTec.WinForms
 			}
 		}
 
-		PropertyManager.ContainerCollection IPropertyManagerContainer.NestedPropertyManagers
+		PropertyManager.ContainerCollection NestedPropertyManagers
 		{
 			get
 			{

@@ -19,7 +19,7 @@ namespace DravoTec.WinForms
 			{
 				if(fUI)
 				{
-					string key = aun.a(out argument);
+					string key = aun.GetRenderingErrorMessage(out argument);
 
 					message = ((IStringAmbient)aum).GetStringFromTable(key);
 

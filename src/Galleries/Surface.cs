@@ -735,7 +735,7 @@ namespace DravoTec.WinForms.Galleries
         
         #region IPropertyManagerContainer Members
 
-        PropertyManager.ContainerCollection IPropertyManagerContainer.Containers
+        PropertyManager.ContainerCollection Containers
         {
             get {return (null);}
         }

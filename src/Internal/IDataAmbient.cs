@@ -18,9 +18,4 @@ namespace DravoTec.WinForms.Internal
 		void InvalidatePoint(int point, GalleryProp galleryProp, bool connected, bool eraseBackground, int markerSize);
 		void ScrollPlotArea(int points, bool scrollLabels, bool update);
 	}
-
-	public enum IDataXMethod
-	{
-		DataChanged = 0
-	}
 }

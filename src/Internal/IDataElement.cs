@@ -9,9 +9,4 @@ namespace DravoTec.WinForms.Internal
 		int GetMinIndex(int series);
 		int GetMaxIndex(int series);
 	}
-
-	public interface IDataElementEx
-	{
-		IDataEx Data { get; set; }
-	}
 }

@@ -10,7 +10,7 @@ namespace DravoTec.WinForms.Internal
 	/// <summary>
 	/// This contains all the common painting properties of painting.
 	/// </summary>
-	public abstract class PaintMarkBase
+	public abstract partial class PaintMarkBase
 	{
         /// <summary>
         /// Name of the default graphic.

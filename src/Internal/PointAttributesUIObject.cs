@@ -194,7 +194,7 @@ namespace DravoTec.WinForms.Internal
 				case CommandId.AddLinearRegression:
 					bCloseParent = false;
 					SeriesAttributes pLRS = null;
-					SeriesAttributesCollection seriesClct = m_pChart.Series;
+					SeriesAttributesCollection seriesClct = (SeriesAttributesCollection)m_pChart.Series;
 					foreach (SeriesAttributes pSeries in seriesClct)
 					{
 						if (pSeries.IsCalculated &&  pSeries.Study.TargetSeries.SeriesIndex == m_nSeries)

@@ -37,7 +37,7 @@ namespace DravoTec.WinForms.Internal.UI
 
     private Axis Axis
     {
-      get { return ((AxisScale)Scale).Axis; }
+      get { return ((AxisScale)SelectedObject).Axis; }
     }
 
     private bool AxisIsNumber()
@@ -419,7 +419,7 @@ namespace DravoTec.WinForms.Internal.UI
         string pattern = format.Replace("{q}", "1");
         string text;
         if (Axis.LabelsFormat.Format == AxisFormat.TimeSpan)
-          text = TimeSpanFormat.Format(sample, pattern, Axis.LabelsFormat.Culture.DateTimeFormat);
+          text = sample.ToString(pattern, Axis.LabelsFormat.Culture.DateTimeFormat);
         else
           text = string.Format("{0:" + pattern + "}", now);
 

@@ -101,7 +101,7 @@ namespace DravoTec.WinForms.Internal.UI
     private void RefreshAxisAlignmentUI()
     {
       Font dummy = this.CurrentlyBoundAxis.Font;
-      m_labelsFontPicker.Enabled = this.Chart.AllowChanges(AllowChanges.Fonts);
+      m_labelsFontPicker.Enabled = this.Chart.CanChange(AllowChanges.Fonts);
       m_labelsFontPicker.SelectedFont = this.CurrentlyBoundAxis.Font;
       m_labelsFontPicker.SelectedColor = this.CurrentlyBoundAxis.TextColor;
       m_fontAlignmentButton.SelectedValue = CurrentlyBoundAxis.LabelAngle;

@@ -35,7 +35,7 @@ namespace DravoTec.WinForms.Internal.UI
 	            {
 	                return (base.DockableObject as DockableBar);
 	            }
-				return ((DockableBarElement) base.DockableObject).Bar;
+				return ((DockableBarElement) base.DockableObject).Bar();
 			}
 		}
 
@@ -105,7 +105,7 @@ namespace DravoTec.WinForms.Internal.UI
 			DockableBar bar = target as DockableBar;
 			if (bar == null)
 			{
-				bar = ((DockableBarElement) target).Bar;
+				bar = ((DockableBarElement) target).Bar();
 			}
 			if (bar is LegendBox)
 			{

@@ -196,7 +196,7 @@ namespace DravoTec.WinForms.Internal.UI
             this.AttachHandlers();
         }
          
-        public override System.Drawing.Size DefaultSize()
+        public override System.Drawing.Size GetDefaultSize()
         {
             return new Size(270, 295);
         }

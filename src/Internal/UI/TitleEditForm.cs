@@ -30,7 +30,7 @@ namespace DravoTec.WinForms.Internal.UI {
 			label1.Text = strings.GetStringFromTable ("BackgroundColor");
 			label3.Text = strings.GetStringFromTable ("Dock");
 			m_dockLabel.Text = strings.GetStringFromTable ("Dock");
-			Title = strings.GetStringFromTable ("Title");
+			Text = strings.GetStringFromTable ("Title");
 		}
 
 		internal void LoadTitleValues ()

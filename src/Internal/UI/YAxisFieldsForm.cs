@@ -299,7 +299,7 @@ namespace DravoTec.WinForms.Internal.UI
 				m_dataField.AggregationMethod = (SysaVo.WinForms.Data.DataField.IAggregationMethod) m_dropDownAggregationMethod.SelectedValue;
 		}
 
-		public override Size DefaultSize()
+		public override Size GetDefaultSize()
 		{
 			return new Size(273, 171);
 		}

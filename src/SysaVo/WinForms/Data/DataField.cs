@@ -57,8 +57,8 @@ namespace SysaVo.WinForms.Data
 
 		public DataField(string dataPath)
 		{
-			this.id = dataPath;
-			this.dataPath = dataPath;
+			this.ID = dataPath;
+			this.DataPath = dataPath;
 		}
 
 		public override string ToString()

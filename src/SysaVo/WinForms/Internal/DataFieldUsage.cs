@@ -10,21 +10,4 @@ namespace SysaVo.WinForms.Internal
 		Label,
 		KeyLabel
 	}
-
-	// What a null read from the data source becomes.
-	public enum NullUsage
-	{
-		Hidden = 0,
-		Database
-	}
-
-	// How many columns a binding maps to each role.
-	public struct FieldUsageCount
-	{
-		public int yValues;
-		public int fromValues;
-		public int xValues;
-		public int labels;
-		public int keyLabels;
-	}
 }

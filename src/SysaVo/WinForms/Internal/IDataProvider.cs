@@ -1,5 +1,4 @@
 using System.Collections;
-using DravoTec.WinForms.Internal;
 
 namespace SysaVo.WinForms.Internal
 {
@@ -7,16 +6,5 @@ namespace SysaVo.WinForms.Internal
 	public interface IDataProvider : IEnumerable
 	{
 		ItemProperties GetItemProperties();
-	}
-
-	// A provider whose rows can be read by position.
-	public interface IRandomAccessDataProvider : IIndexableEnumerable
-	{
-	}
-
-	// A provider that chooses the role of its columns itself.
-	public interface DataProviderBase
-	{
-		void GetUsages(DataFieldMappingCollection usageMappings);
 	}
 }

@@ -21,7 +21,8 @@ namespace SysaVo.WinForms.Internal
 			if (destinationType == typeof(InstanceDescriptor) && value != null)
 			{
 				ConstructorInfo constructor = value.GetType().GetConstructor(Type.EmptyTypes);
-				return new InstanceDescriptor(constructor, null, false);
+				if (constructor != null)
+					return new InstanceDescriptor(constructor, null, false);
 			}
 			return base.ConvertTo(context, culture, value, destinationType);
 		}

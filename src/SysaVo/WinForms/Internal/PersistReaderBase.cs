@@ -114,7 +114,7 @@ namespace SysaVo.WinForms.Internal
 		private bool ReadValue<T>(string name, ref T value)
 		{
 			PersistNode node = Find(name);
-			if (node == null)
+			if (node == null || (node.Value == null && typeof(T).IsValueType))
 				return false;
 			value = (T)SerializerBase.FromText(node.Value, typeof(T));
 			return true;

@@ -3,8 +3,8 @@ using System;
 namespace SysaVo.WinForms.Internal
 {
 	// The style bits of a reader or writer. Bit 1: keep what the stream does not name (no reset to defaults);
-	// bit 2: template (settings only, no per-instance data). The older flag enums callers test convert to it.
-	[Serializable]
+	// bit 2: template (settings only, no per-instance data); 0x100 and 0x200: settings the binary and XML
+	// readers and writers carry (LightWeight, BinarySettings). The older flag enums callers test convert to it.
 	public struct PersistStyle : IEquatable<PersistStyle>
 	{
 		private readonly int value;
@@ -122,11 +122,6 @@ namespace SysaVo.WinForms.Internal
 		public override int GetHashCode()
 		{
 			return value;
-		}
-
-		public override string ToString()
-		{
-			return "0x" + value.ToString("X");
 		}
 	}
 }

@@ -51,7 +51,7 @@ namespace SysaVo.WinForms.Internal
 			if (value is Font)
 			{
 				Font font = (Font)value;
-				return string.Join(";", font.Name, font.Size.ToString("R", CultureInfo.InvariantCulture),
+				return string.Join(";", font.OriginalFontName ?? font.Name, font.Size.ToString("R", CultureInfo.InvariantCulture),
 					((int)font.Style).ToString(CultureInfo.InvariantCulture), ((int)font.Unit).ToString(CultureInfo.InvariantCulture),
 					font.GdiCharSet.ToString(CultureInfo.InvariantCulture));
 			}

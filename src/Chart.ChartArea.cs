@@ -1,0 +1,207 @@
+using System.Drawing;
+using System.Windows.Forms;
+using DravoTec.WinForms.Internal;
+using DravoTec.WinForms.Internal.Highlight;
+using SysaVo.WinForms.Internal;
+
+namespace DravoTec.WinForms
+{
+	// The plot area as an element of the frame: the mouse inside it, its tooltips and its context menu.
+	public partial class Chart
+	{
+		private ChartAreaElement chartArea;
+
+		internal ChartAreaElement ChartArea
+		{
+			get { return this.chartArea; }
+		}
+
+		protected override void OnMouseDown(MouseEventArgs e)
+		{
+			base.OnMouseDown(e);
+			this.frame.DispatchMouseMessage(DockableBarMouseMessage.MouseDown, e);
+		}
+
+		protected override void OnMouseUp(MouseEventArgs e)
+		{
+			base.OnMouseUp(e);
+			this.frame.DispatchMouseMessage(DockableBarMouseMessage.MouseUp, e);
+		}
+
+		protected override void OnMouseMove(MouseEventArgs e)
+		{
+			base.OnMouseMove(e);
+			this.frame.DispatchMouseMessage(DockableBarMouseMessage.MouseMove, e);
+		}
+
+		protected override void OnMouseClick(MouseEventArgs e)
+		{
+			base.OnMouseClick(e);
+			this.frame.DispatchMouseMessage(DockableBarMouseMessage.MouseClick, e);
+		}
+
+		protected override void OnMouseDoubleClick(MouseEventArgs e)
+		{
+			base.OnMouseDoubleClick(e);
+			this.frame.DispatchMouseMessage(DockableBarMouseMessage.MouseDoubleClick, e);
+		}
+
+		protected override void OnMouseLeave(System.EventArgs e)
+		{
+			base.OnMouseLeave(e);
+			this.frame.DispatchMouseMessage(DockableBarMouseMessage.MouseLeave, new MouseEventArgs(MouseButtons.None, 0, 0, 0, 0));
+		}
+
+		internal sealed class ChartAreaElement : IDockableBarMouse, IHitTest, ICommandContext
+		{
+			private readonly Chart chart;
+			private FormattedToolTip toolTip;
+			private IHitTestElement tipElement;
+			private IHitTestElement downElement;
+			private ITrackableHitTestElement tracking;
+
+			internal ChartAreaElement(Chart chart)
+			{
+				this.chart = chart;
+			}
+
+			public IHitTestElement HitTest(Point point)
+			{
+				HitType hit;
+				return new ChartPainter(this.chart, true).HitTest(point.X, point.Y, out hit);
+			}
+
+			// Shows a tip beside the mouse (the value of a marker being dragged).
+			internal void a(string text)
+			{
+				this.ShowTip(text, null, Point.Empty);
+			}
+
+			// Hides the tip.
+			internal void n()
+			{
+				if (this.toolTip != null)
+					this.toolTip.Hide(this.chart);
+				this.tipElement = null;
+			}
+
+			private void ShowTip(string text, FormatStringExpander expander, Point location)
+			{
+				if (this.toolTip == null)
+					this.toolTip = new FormattedToolTip();
+				if (location.IsEmpty)
+					location = this.chart.PointToClient(Control.MousePosition);
+				this.toolTip.Expander = expander ?? new FormatStringExpander(text);
+				this.toolTip.Show(text, this.chart, location.X + 12, location.Y + 16);
+			}
+
+			private void UpdateToolTip(IHitTestElement element, Point location)
+			{
+				if (element == this.tipElement)
+					return;
+				this.n();
+				SeriesPointIndex index = element == null ? null : element.Context as SeriesPointIndex;
+				if (!this.chart.ToolTips || index == null || index.series < 0)
+					return;
+				SeriesAttributes series = this.chart.GetSeries(index.series);
+				string format = this.chart.GetToolTipFormat(series, element.HitType);
+				GetTipEventArgs args = new GetTipEventArgs(element, this.chart.ExpandMacros(format, element.HitType, index.series, index.point, ExpandMacroStyles.None));
+				this.chart.OnGetTip(args);
+				if (string.IsNullOrEmpty(args.Text))
+					return;
+				this.tipElement = element;
+				this.ShowTip(args.Text, null, location);
+			}
+
+			void IDockableBarMouse.OnMouseDown(MouseEventArgs e)
+			{
+				this.downElement = this.HitTest(e.Location);
+				HitTestEventArgs args = new HitTestEventArgs(e, this.downElement);
+				((IChartComponent)this.chart).a(args);
+				if (args.Handled || e.Button != MouseButtons.Left)
+					return;
+				ITrackableHitTestElement trackable = this.downElement as ITrackableHitTestElement;
+				if (trackable != null && trackable.BeginMouseTrack(e.X, e.Y) != UITrackDirection.None)
+				{
+					this.tracking = trackable;
+					this.chart.Capture = true;
+				}
+			}
+
+			void IDockableBarMouse.OnMouseMove(MouseEventArgs e)
+			{
+				if (this.tracking != null)
+				{
+					this.tracking.MouseTracking(e.X, e.Y);
+					return;
+				}
+				IHitTestElement element = this.HitTest(e.Location);
+				HitTestEventArgs args = new HitTestEventArgs(e, element);
+				((IChartComponent)this.chart).c(args);
+				if (args.Handled)
+					return;
+				this.chart.Highlight.ShowHighlightedObject(element as IHighlightObject, false);
+				this.UpdateToolTip(element, e.Location);
+			}
+
+			void IDockableBarMouse.OnMouseUp(MouseEventArgs e)
+			{
+				if (this.tracking != null)
+				{
+					this.tracking.EndMouseTrack(e.X, e.Y);
+					this.tracking = null;
+					this.chart.Capture = false;
+				}
+				HitTestEventArgs args = new HitTestEventArgs(e, this.downElement);
+				((IChartComponent)this.chart).b(args);
+				if (args.Handled)
+					return;
+				if (e.Button == MouseButtons.Right)
+				{
+					ICommandContext context = args.Object as ICommandContext ?? this;
+					((IDisplayAmbient)this.chart).ShowContextMenu(e.Location, context);
+				}
+			}
+
+			void IDockableBarMouse.OnMouseClick(MouseEventArgs e)
+			{
+				((IChartComponent)this.chart).d(new HitTestEventArgs(e, this.downElement));
+			}
+
+			void IDockableBarMouse.OnMouseDoubleClick(MouseEventArgs e)
+			{
+				((IChartComponent)this.chart).e(new HitTestEventArgs(e, this.downElement));
+			}
+
+			void IDockableBarMouse.OnMouseHover(Point location)
+			{
+			}
+
+			void IDockableBarMouse.OnMouseEnter()
+			{
+			}
+
+			void IDockableBarMouse.OnMouseLeave()
+			{
+				this.n();
+				this.chart.Highlight.ShowHighlightedObject(null, false);
+			}
+
+			void IDockableBarMouse.OnCancel()
+			{
+				this.tracking = null;
+				this.n();
+			}
+
+			int ICommandContext.GetCommandMenu(out string title)
+			{
+				title = GetStringResource("MenuTitleAllSeries");
+				return 0x7322;
+			}
+
+			void ICommandContext.OnCommandEvent(object sender, CommandsEventArgs e, ref bool handled)
+			{
+			}
+		}
+	}
+}

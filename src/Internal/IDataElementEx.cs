@@ -1,0 +1,7 @@
+namespace DravoTec.WinForms.Internal
+{
+	public interface IDataElementEx
+	{
+		IDataEx Data { get; set; }
+	}
+}

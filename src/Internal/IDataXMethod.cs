@@ -1,0 +1,7 @@
+namespace DravoTec.WinForms.Internal
+{
+	public enum IDataXMethod
+	{
+		DataChanged = 0
+	}
+}
