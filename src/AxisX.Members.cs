@@ -6,9 +6,10 @@ namespace DravoTec.WinForms
 	public sealed partial class AxisX
 	{
 		// Position of a point on an axis of point indexes: the middle of its category.
+		// A category runs from its index to the next one: centred galleries put their point in its middle.
 		internal double GetPointValue(int point, bool centered)
 		{
-			return point + 0.5;
+			return centered ? point + 0.5 : point;
 		}
 
 		internal int PixelX(ScaleInfoBase scaleInfo, AxisScale scale, double value)

@@ -69,7 +69,8 @@ namespace DravoTec.WinForms
 			attributes.color = this.aum.GetDefaultSeriesColor(point);
 		}
 
-		// What is still unset takes the chart's defaults: the series color of the palette, the point labels' color and font.
+		// What is still unset takes the chart's defaults: the series color of the palette, the point labels' color and
+		// font, the font of character markers.
 		private void CompleteAttributes(AttributesBase attributes)
 		{
 			if (attributes.color.IsEmpty)
@@ -78,6 +79,8 @@ namespace DravoTec.WinForms
 				attributes.pointLabels.textColor = this.ResolveElementColor(ElementColor.PointLabels, Color.Empty);
 			if (attributes.pointLabels.font == null)
 				attributes.pointLabels.font = ((IDisplayAmbient)this.aum).AmbientFont;
+			if (attributes.markerFont == null)
+				attributes.markerFont = ((IDisplayAmbient)this.aum).AmbientFont;
 		}
 
 		private bool IsStackedSeries(AttributesBase attributes)

@@ -67,9 +67,12 @@ namespace DravoTec.WinForms
 
 				object previousObject = this.m_gx.CurrentObject;
 				this.m_gx.CurrentObject = first;
+				this.m_highlightState = this.GetHighlightState(attributes[0].seriesIndex, -1, false, false);
 				attributes[0].galleryType.Paint(this, attributes, items);
-				if (!this.m_hitTesting || !this.HitTestCheck())
-					this.PaintSeriesMarkers(attributes, items);
+				// a marker hit is more precise than the bar or line under it: the markers are tested on a clean pixel
+				if (this.m_hitTesting && this.auu != null && this.HitTestCheck())
+					this.ResetHitTest();
+				this.PaintSeriesMarkers(attributes, items);
 				this.m_gx.CurrentObject = previousObject;
 
 				if (clip)
@@ -217,13 +220,13 @@ namespace DravoTec.WinForms
 				if (stacked)
 				{
 					from = this.GetStackBase(series, point, value >= 0.0);
-					double positiveSum;
-					double negativeSum;
-					this.SumValuesOnAxis(point, axisY, data, out positiveSum, out negativeSum);
-					item.pointTotal = positiveSum + negativeSum;
 					value += from;
 					if (this.m_scaleInfo.m_stacked == Stacked.Stacked100)
 					{
+						double positiveSum;
+						double negativeSum;
+						this.SumValuesOnAxis(point, axisY, data, out positiveSum, out negativeSum);
+						item.pointTotal = positiveSum + negativeSum;
 						double sum = value >= 0.0 ? positiveSum : -negativeSum;
 						if (sum != 0.0)
 						{
@@ -379,14 +382,15 @@ namespace DravoTec.WinForms
 		{
 			this.m_firstSeries = firstSeries;
 			this.m_lastSeries = lastSeries;
+			int first = Math.Min(firstSeries, lastSeries);
 			AttributesBase[] attributes = new AttributesBase[Math.Abs(lastSeries - firstSeries) + 1];
 			for (int i = 0; i < attributes.Length; i++)
-				attributes[i] = this.GetSeriesAttributes(firstSeries + i);
+				attributes[i] = this.GetSeriesAttributes(first + i);
 			this.a(columns, cellIndex, (int)attributes[0].volume);
 			for (int i = 0; i < attributes.Length; i++)
 				attributes[i].bounds = this.m_plotAreaBounds;
 			object previousObject = this.m_gx.CurrentObject;
-			this.m_gx.CurrentObject = this.m_chart.GetSeries(firstSeries);
+			this.m_gx.CurrentObject = this.m_chart.GetSeries(first);
 			attributes[0].galleryType.Paint(this, attributes, null);
 			this.m_gx.CurrentObject = previousObject;
 			this.m_highlightState = HighlightState.Normal;

@@ -32,6 +32,9 @@ namespace DravoTec.WinForms
 		private List<object> items = new List<object>();
 		private List<int> pointRows = new List<int>();
 		private List<string> seriesTexts = new List<string>();
+		private DataValues ownData;
+		private List<string> ownLabels;
+		private List<string> ownKeyLabels;
 
 		public DataSourceSettings() : this(null)
 		{
@@ -66,8 +69,8 @@ namespace DravoTec.WinForms
 					this.fillingFields--;
 					this.fieldsFromSchema = false;
 				}
-				if (this.dataProvider != null && this.chart != null && !((IAmbient)this.chart).DesignMode &&
-					!this.chart.IsInitializingFromDesignerOutput)
+				if (this.dataProvider != null && (this.chart == null ||
+					(!((IAmbient)this.chart).DesignMode && !this.chart.IsInitializingFromDesignerOutput)))
 					this.ReadData();
 				else if (this.chart != null)
 					((IAmbient)this.chart).Repaint(RepaintFlags.DataBind | RepaintFlags.RecalcScale | RepaintFlags.Invalidate);
@@ -159,6 +162,49 @@ namespace DravoTec.WinForms
 					this.binding = new DataSourceBinding(this);
 				return this.binding;
 			}
+		}
+
+		// Where the values go: the chart's data, or, for settings not attached to a chart, their own.
+		internal DataValues Data
+		{
+			get
+			{
+				if (this.chart != null)
+					return this.chart.Data;
+				if (this.ownData == null)
+					this.ownData = new DataValues();
+				return this.ownData;
+			}
+		}
+
+		internal IList<string> Labels
+		{
+			get
+			{
+				if (this.chart != null)
+					return this.chart.AxisX.Labels;
+				if (this.ownLabels == null)
+					this.ownLabels = new List<string>();
+				return this.ownLabels;
+			}
+		}
+
+		internal IList<string> KeyLabels
+		{
+			get
+			{
+				if (this.chart != null)
+					return this.chart.AxisX.KeyLabels;
+				if (this.ownKeyLabels == null)
+					this.ownKeyLabels = new List<string>();
+				return this.ownKeyLabels;
+			}
+		}
+
+		// The series names of the last read.
+		internal IList<string> SeriesTexts
+		{
+			get { return this.seriesTexts; }
 		}
 
 		private DataAnalysisView CurrentView
@@ -277,8 +323,6 @@ namespace DravoTec.WinForms
 
 		private void Read(IDataProvider provider, DataFieldCollection fields, bool random)
 		{
-			if (this.chart == null)
-				return;
 			ItemProperties properties = provider.GetItemProperties();
 			DataFieldMappingCollection mappings = new DataFieldMappingCollection();
 			foreach (DataField field in fields)
@@ -301,8 +345,8 @@ namespace DravoTec.WinForms
 				usageProvider.GetUsages(mappings);
 				mappings.Renumber();
 			}
-			bool bound = !random && this.ApplyBindings(mappings, properties);
-			if (!random)
+			bool bound = !random && this.chart != null && this.ApplyBindings(mappings, properties);
+			if (!random && this.chart != null)
 			{
 				this.ApplyLabelBinding(mappings, this.chart.AxisX.Bindings.Label, DataFieldUsage.Label, properties);
 				this.ApplyLabelBinding(mappings, this.chart.AxisX.Bindings.KeyLabel, DataFieldUsage.KeyLabel, properties);
@@ -312,13 +356,14 @@ namespace DravoTec.WinForms
 			foreach (object item in provider)
 				this.items.Add(item);
 
-			DataValues data = this.chart.Data;
+			DataValues data = this.Data;
 			this.seriesTexts = new List<string>();
 			data.BeginFill();
 			try
 			{
 				data.Clear();
-				this.chart.AxisX.Labels.Clear();
+				this.Labels.Clear();
+				this.KeyLabels.Clear();
 				if (!random && this.IsAnalysing)
 					this.FillAnalysis(data, mappings, fields);
 				else
@@ -328,13 +373,16 @@ namespace DravoTec.WinForms
 			{
 				data.EndFill(random);
 			}
-			for (int i = 0; i < this.seriesTexts.Count; i++)
+			if (this.chart != null)
 			{
-				if (this.chart.Series != null && i < this.chart.Series.Count)
-					this.chart.Series[i].Text = this.seriesTexts[i];
+				for (int i = 0; i < this.seriesTexts.Count; i++)
+				{
+					if (this.chart.Series != null && i < this.chart.Series.Count)
+						this.chart.Series[i].Text = this.seriesTexts[i];
+				}
+				if (!random && !bound && !this.IsAnalysing)
+					this.KeepBindings(mappings);
 			}
-			if (!random && !bound && !this.IsAnalysing)
-				this.KeepBindings(mappings);
 			if (this.binding != null)
 				this.binding.Refresh();
 		}
@@ -477,11 +525,11 @@ namespace DravoTec.WinForms
 							break;
 						case DataFieldUsage.Label:
 							if (index == 0)
-								this.chart.AxisX.Labels[p] = field.ToText(value);
+								this.SetLabel(this.Labels, p, field.ToText(value));
 							break;
 						case DataFieldUsage.KeyLabel:
 							if (index == 0)
-								this.chart.AxisX.KeyLabels[p] = field.ToText(value);
+								this.SetLabel(this.KeyLabels, p, field.ToText(value));
 							break;
 					}
 				}
@@ -570,7 +618,7 @@ namespace DravoTec.WinForms
 					for (int m = 0; m < measures.Count; m++)
 						data.Y[pv * measures.Count + m, p] = group.Aggregate(measures[m], pivotPosition);
 				}
-				this.chart.AxisX.Labels[p] = group.Key.GetLabel(transformer.Grouping);
+				this.SetLabel(this.Labels, p, group.Key.GetLabel(transformer.Grouping));
 			}
 			for (int pv = 0; pv < pivots.Count; pv++)
 			{
@@ -605,6 +653,17 @@ namespace DravoTec.WinForms
 				int c = CompareBy(transformer.Sorting, this.items[a], this.items[b]);
 				return c != 0 ? c : a.CompareTo(b);
 			};
+		}
+
+		// The chart's label collections grow to fit; a plain list is grown here.
+		private void SetLabel(IList<string> labels, int point, string text)
+		{
+			if (this.chart == null)
+			{
+				while (labels.Count <= point)
+					labels.Add(null);
+			}
+			labels[point] = text;
 		}
 
 		private void SetSeriesText(int series, string text)

@@ -248,7 +248,15 @@ namespace DravoTec.WinForms
 		internal void InitializeDefaults()
 		{
 			this.attributes.Reset();
+			this.attributes.ResetAttribute(AttributeCode.MarkerFont);
 			this.attributes.multiMask = 0;
+			Chart chart = this.Ambient as Chart;
+			if (chart != null)
+			{
+				// series go on the main axes unless they name others
+				this.attributes.axisX = chart.AxisX;
+				this.attributes.axisY = chart.AxisY;
+			}
 			UpdateGallery();
 		}
 

@@ -7,8 +7,50 @@ using SysaVo.WinForms.Data;
 namespace DravoTec.WinForms
 {
 	// The per-series attributes of a chart (Chart.Series), one per data series, kept in painting order.
-	public sealed class SeriesAttributesCollection : Collection<SeriesAttributes>, IDisposable, IRequiresAmbient, ILegendBoxItemCollection, ILabelCollection
+	public sealed class SeriesAttributesCollection : Collection<SeriesAttributes>, IDisposable, IRequiresAmbient, ILegendBoxItemCollection, ILabelCollection, ILegendItemCollection
 	{
+		// The series are listed in the legend unless the gallery lists points (one series, each bar in its colour) or lists itself.
+		bool ILegendItemCollection.ShowInLegend
+		{
+			get
+			{
+				if (this.ambient == null)
+					return false;
+				ScaleInfoBase scaleInfo = this.ambient.ScaleInfo;
+				return (scaleInfo.m_dwTypeProp & (GalleryProp.CustomLegend | GalleryProp.OneSeries)) == 0 && !scaleInfo.IsFlag(AttributesFlags.EachBar);
+			}
+		}
+
+		bool ILegendItemCollection.HasKeyLegends
+		{
+			get { return false; }
+		}
+
+		IEnumerable<ILegendItem> ILegendItemCollection.GetItems(bool reverse, bool textOnly, bool includeHidden)
+		{
+			for (int i = 0; i < this.Count; i++)
+			{
+				SeriesAttributes series = this[reverse ? this.Count - 1 - i : i];
+				if (includeHidden || series.Visible)
+					yield return series;
+			}
+		}
+
+		System.Drawing.Size ILegendItemCollection.GetTextExtent(SysaVo.WinForms.Internal.IGraphicsEx gx, System.Drawing.Font font, out bool fixedWidth, out System.Drawing.Size keySize)
+		{
+			bool rotated;
+			fixedWidth = false;
+			keySize = System.Drawing.Size.Empty;
+			return ((ILabelCollection)this).GetTextExtent(gx, font, true, out rotated);
+		}
+
+		bool ILegendItemCollection.GetHighlightArgs(Chart chart, int index, DravoTec.WinForms.Internal.Highlight.HighlightEventArgs args)
+		{
+			args.Resolver = new DravoTec.WinForms.Internal.Highlight.SeriesPointResolver(chart, index, -1);
+			args.Mode |= DravoTec.WinForms.Internal.Highlight.HighlightModes.Immediate;
+			return true;
+		}
+
 		// The series legends: the text of each series.
 		string ILabelCollection.this[int index]
 		{

@@ -1,0 +1,151 @@
+using System;
+using System.Data;
+using System.Drawing;
+using System.IO;
+using SysaVo.WinForms.Internal;
+using Xunit;
+
+namespace DravoTec.WinForms.Tests
+{
+	[Collection("Chart")]
+	public class ChartModelTests
+	{
+		private static Chart ChartWithData(int series, int points)
+		{
+			Chart chart = LicensedChart.Create();
+			chart.Data.Series = series;
+			chart.Data.Points = points;
+			for (int s = 0; s < series; s++)
+			{
+				for (int p = 0; p < points; p++)
+					chart.Data[s, p] = 10 * (s + 1) + p;
+			}
+			return chart;
+		}
+
+		[Fact]
+		public void PointsAndSeriesInheritWhatTheyDoNotSet()
+		{
+			Chart chart = ChartWithData(2, 4);
+			chart.AllSeries.Color = Color.Red;
+			chart.Series[1].Color = Color.Blue;
+			chart.Points[1, 2].Color = Color.Green;
+
+			Assert.Equal(Color.Red, chart.Series[0].Color);
+			Assert.Equal(Color.Blue, chart.Series[1].Color);
+			Assert.Equal(Color.Green, chart.Points[1, 2].Color);
+			Assert.Equal(Color.Blue, chart.Points[1, 3].Color);
+
+			chart.Series[1].ResetColor();
+			Assert.Equal(Color.Red, chart.Series[1].Color);
+		}
+
+		[Theory]
+		[InlineData(FileFormat.Binary)]
+		[InlineData(FileFormat.Xml)]
+		public void ExportedChartIsImportedWithItsSettingsAndData(FileFormat format)
+		{
+			Chart chart = ChartWithData(2, 3);
+			chart.Gallery = Gallery.Lines;
+			chart.PageColor = Color.Bisque;
+			MemoryStream stream = new MemoryStream();
+			chart.Export(format, stream);
+
+			Chart copy = LicensedChart.Create();
+			stream.Position = 0;
+			copy.Import(format, stream);
+
+			Assert.Equal(Gallery.Lines, copy.Gallery);
+			Assert.Equal(Color.Bisque.ToArgb(), copy.PageColor.ToArgb());
+			Assert.Equal(2, copy.Data.Series);
+			Assert.Equal(3, copy.Data.Points);
+			Assert.Equal(22.0, copy.Data[1, 2]);
+		}
+
+		[Fact]
+		public void TemplateCarriesTheLookButLeavesTheDataAlone()
+		{
+			Chart source = ChartWithData(1, 2);
+			source.Gallery = Gallery.Area;
+			MemoryStream template = new MemoryStream();
+			source.Export(FileFormat.BinaryTemplate, template);
+
+			Chart target = ChartWithData(3, 5);
+			template.Position = 0;
+			target.Import(FileFormat.BinaryTemplate, template);
+
+			Assert.Equal(Gallery.Area, target.Gallery);
+			Assert.Equal(3, target.Data.Series);
+			Assert.Equal(5, target.Data.Points);
+			Assert.Equal(34.0, target.Data[2, 4]);
+		}
+
+		[Fact]
+		public void PropertySetAndResetDecideWhatIsSaved()
+		{
+			Chart chart = LicensedChart.Create();
+			Assert.False(chart.ShouldSerializePalette());
+			chart.Palette = "Schemes.Pastel";
+			Assert.True(chart.ShouldSerializePalette());
+			chart.ResetPalette();
+			Assert.False(chart.ShouldSerializePalette());
+			Assert.Equal("Default", chart.Palette);
+		}
+
+		[Fact]
+		public void DataTableColumnsBecomeSeriesAndLabels()
+		{
+			DataTable table = new DataTable();
+			table.Columns.Add("Month", typeof(string));
+			table.Columns.Add("Sales", typeof(double));
+			table.Columns.Add("Costs", typeof(double));
+			table.Rows.Add("Jan", 10.0, 4.0);
+			table.Rows.Add("Feb", 20.0, 8.0);
+			table.Rows.Add("Mar", 30.0, 9.0);
+
+			Chart chart = LicensedChart.Create();
+			chart.DataSource = table;
+
+			Assert.Equal(2, chart.Data.Series);
+			Assert.Equal(3, chart.Data.Points);
+			Assert.Equal(20.0, chart.Data[0, 1]);
+			Assert.Equal(9.0, chart.Data[1, 2]);
+			Assert.Equal("Sales", chart.Series[0].Text);
+			Assert.Equal("Feb", chart.AxisX.Labels[1]);
+		}
+
+		[Fact]
+		public void DailyValuesCompactByMonthAndBack()
+		{
+			Chart chart = LicensedChart.Create();
+			chart.Data.Series = 1;
+			chart.Data.Points = 90;
+			DateTime start = new DateTime(2025, 1, 1);
+			for (int p = 0; p < 90; p++)
+			{
+				chart.Data.X[0, p] = start.AddDays(p);
+				chart.Data[0, p] = p < 31 ? 1 : p < 59 ? 2 : 3;
+			}
+			chart.Data.Compact(DataUnit.Month);
+			DravoTec.WinForms.Internal.IData shown = ((DravoTec.WinForms.Internal.IDualData)chart).Data;
+			Assert.Equal(3, shown.Points);
+			Assert.Equal(2.0, shown.Y[0, 1]);
+
+			chart.Data.UndoCompact();
+			Assert.Equal(90, ((DravoTec.WinForms.Internal.IDualData)chart).Data.Points);
+		}
+
+		[Fact]
+		public void CommandChangesTheChartAndUndoRestoresIt()
+		{
+			Chart chart = ChartWithData(1, 3);
+			bool before = chart.View3D.Enabled;
+
+			chart.Commands.FireCommand((int)CommandId.Show3D, 0, null);
+			Assert.NotEqual(before, chart.View3D.Enabled);
+
+			chart.UndoRedo.Undo();
+			Assert.Equal(before, chart.View3D.Enabled);
+		}
+	}
+}
