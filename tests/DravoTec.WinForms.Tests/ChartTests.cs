@@ -1,0 +1,95 @@
+using System.ComponentModel;
+using System.Drawing;
+using SysaVo.WinForms.Internal;
+using Xunit;
+
+namespace DravoTec.WinForms.Tests
+{
+	[Collection("Chart")]
+	public class ChartTests
+	{
+		private static Bitmap Paint(Chart chart)
+		{
+			Bitmap bitmap = new Bitmap(chart.Width, chart.Height);
+			chart.DrawToBitmap(bitmap, new Rectangle(0, 0, chart.Width, chart.Height));
+			return bitmap;
+		}
+
+		// The height in pixels of the run of the given colour in the column x.
+		private static int ColumnHeight(Bitmap bitmap, int x, Color color)
+		{
+			int count = 0;
+			for (int y = 0; y < bitmap.Height; y++)
+			{
+				if (bitmap.GetPixel(x, y).ToArgb() == color.ToArgb())
+					count++;
+			}
+			return count;
+		}
+
+		[Fact]
+		public void WithoutALicenceTheChartIsNotCreated()
+		{
+			LicensedChart.UseContext(null);
+			Assert.Throws<LicenseException>(() => new Chart());
+		}
+
+		[Fact]
+		public void BarsArePaintedWithTheHeightsAndColoursOfTheData()
+		{
+			Chart chart = LicensedChart.Create(400, 300);
+			chart.Gallery = Gallery.Bar;
+			chart.LegendBox.Visible = false;
+			chart.Data.Series = 1;
+			chart.Data.Points = 3;
+			chart.Data[0, 0] = 10;
+			chart.Data[0, 1] = 20;
+			chart.Data[0, 2] = 40;
+			chart.AxisY.Min = 0;
+			chart.AxisY.Max = 40;
+			chart.Series[0].Color = Color.FromArgb(200, 30, 40);
+
+			using (Bitmap bitmap = Paint(chart))
+			{
+				int[] heights = new int[3];
+				int column = 0;
+				for (int x = 0; x < bitmap.Width && column < 3; x++)
+				{
+					int height = ColumnHeight(bitmap, x, chart.Series[0].Color);
+					if (height == 0)
+						continue;
+					heights[column++] = height;
+					while (x < bitmap.Width && ColumnHeight(bitmap, x, chart.Series[0].Color) > 0)
+						x++;
+				}
+				Assert.Equal(3, column);
+				Assert.InRange(heights[1], 2 * heights[0] - 3, 2 * heights[0] + 3);
+				Assert.InRange(heights[2], 4 * heights[0] - 4, 4 * heights[0] + 4);
+			}
+		}
+
+		[Fact]
+		public void AKeyThatFailsVerificationShowsTheLicenceMessageInsteadOfTheData()
+		{
+			LicensedChart.UseContext(null);
+			Chart.SetLicenseString("not a licence key");
+			Chart chart = new Chart();
+			chart.Size = new Size(300, 200);
+			chart.Gallery = Gallery.Bar;
+			chart.LegendBox.Visible = false;
+			chart.Data.Series = 1;
+			chart.Data.Points = 2;
+			chart.Data[0, 0] = 5;
+			chart.Data[0, 1] = 7;
+			chart.Series[0].Color = Color.FromArgb(200, 30, 40);
+
+			Assert.False(chart.IsValidLicense);
+			using (Bitmap bitmap = Paint(chart))
+			{
+				for (int x = 0; x < bitmap.Width; x += 2)
+					Assert.Equal(0, ColumnHeight(bitmap, x, chart.Series[0].Color));
+			}
+			Chart.SetLicenseString(null);
+		}
+	}
+}
