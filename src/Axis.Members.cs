@@ -41,7 +41,7 @@ namespace DravoTec.WinForms
 		}
 
 		// The styles the current data adds for the time of a paint: grouped labels, and labels in the middle of
-		// their category on an axis of point indexes (points sit at index + 0.5, see AxisX.GetPointValue).
+		// their category on an axis of point indexes (point p sits at p + 1, see AxisX.GetPointValue).
 		private void t()
 		{
 			ApplyGroupingStyle();
@@ -134,7 +134,14 @@ namespace DravoTec.WinForms
 			if (!category)
 			{
 				IAxisScale layout = CreateScale(scaleInfo, null);
-				if ((styles & AxisStyles.ForceZero) != 0 || (styles & AxisStyles.RoundStep) != 0)
+				LogarithmicAxisScale log = FirstScale as LogarithmicAxisScale;
+				if (log != null)
+				{
+					// A logarithmic range runs from a power of the base to a power of the base, zero left out.
+					min = min > 0.0 ? log.Map(Math.Floor(log.Unmap(min) + 1e-9)) : 1.0;
+					max = Math.Max(log.Map(Math.Ceiling(log.Unmap(max) - 1e-9)), min);
+				}
+				else if ((styles & AxisStyles.ForceZero) != 0 || (styles & AxisStyles.RoundStep) != 0)
 					layout.AdjustRange(ref min, ref max);
 				if (scaleInfo.m_stacked == Stacked.Stacked100 && IsY)
 				{
@@ -180,8 +187,8 @@ namespace DravoTec.WinForms
 			int points = scaleInfo.m_pointCount;
 			if (category)
 			{
-				min = 0.0;
-				max = points;
+				min = 0.5;
+				max = points + 0.5;
 				return true;
 			}
 			bool useX = !IsY;

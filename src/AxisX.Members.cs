@@ -5,11 +5,11 @@ namespace DravoTec.WinForms
 {
 	public sealed partial class AxisX
 	{
-		// Position of a point on an axis of point indexes: the middle of its category.
-		// A category runs from its index to the next one: centred galleries put their point in its middle.
+		// Position of a point on an axis of point indexes: point p (from 0) is at p + 1, its category runs from
+		// p + 0.5 to p + 1.5; centred galleries put their point in its middle, the others get the category start.
 		internal double GetPointValue(int point, bool centered)
 		{
-			return centered ? point + 0.5 : point;
+			return centered ? point + 1.0 : point + 0.5;
 		}
 
 		internal int PixelX(ScaleInfoBase scaleInfo, AxisScale scale, double value)

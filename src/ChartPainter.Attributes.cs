@@ -38,7 +38,8 @@ namespace DravoTec.WinForms
 				{
 					attributes.galleryType = series.GalleryType;
 					attributes.galleryTypeEx = series.GalleryTypeEx;
-					attributes.typeProp = attributes.galleryType.GetProperties((int)attributes.gallery);
+					if (attributes.galleryType != null)
+						attributes.typeProp = attributes.galleryType.GetProperties((int)attributes.gallery);
 				}
 			}
 			attributes.seriesIndex = seriesIndex;

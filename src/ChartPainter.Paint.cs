@@ -29,6 +29,8 @@ namespace DravoTec.WinForms
 				int group = this.m_seriesSign >= 0 ? groups[n] : groups[groups.Count - 1 - n];
 				SeriesAttributes first = this.m_chart.GetSeries(group);
 				int count = Math.Max(first.RequiredSeries, 1);
+				if ((first.TypeProp & GalleryProp.MustCluster) != 0)
+					count = this.m_scaleInfo.m_seriesCount;
 				count = Math.Min(count, this.m_scaleInfo.m_seriesCount - group);
 				AttributesBase[] attributes = new AttributesBase[count];
 				for (int i = 0; i < count; i++)
@@ -101,7 +103,11 @@ namespace DravoTec.WinForms
 			{
 				SeriesAttributes attributes = this.m_chart.GetSeries(series);
 				required = Math.Max(attributes.RequiredSeries, 1);
-				if (attributes.Visible)
+				// a gallery that paints all series at once (a surface) takes them as one group
+				if ((attributes.TypeProp & GalleryProp.MustCluster) != 0)
+					required = last - series + 1;
+				// a gallery the library has no painter for paints nothing
+				if (attributes.Visible && attributes.GalleryType != null)
 					groups.Add(series);
 			}
 			return groups;
@@ -391,7 +397,8 @@ namespace DravoTec.WinForms
 				attributes[i].bounds = this.m_plotAreaBounds;
 			object previousObject = this.m_gx.CurrentObject;
 			this.m_gx.CurrentObject = this.m_chart.GetSeries(first);
-			attributes[0].galleryType.Paint(this, attributes, null);
+			if (attributes[0].galleryType != null)
+				attributes[0].galleryType.Paint(this, attributes, null);
 			this.m_gx.CurrentObject = previousObject;
 			this.m_highlightState = HighlightState.Normal;
 		}

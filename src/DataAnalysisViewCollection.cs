@@ -78,6 +78,8 @@ namespace DravoTec.WinForms
 			base.InsertItem(index, item);
 			if (this.ambient != null)
 				((IRequiresAmbient)item).SetAmbient(this.ambient);
+			if (this.current == null)
+				this.Current = item;
 		}
 
 		protected override void RemoveItem(int index)

@@ -96,7 +96,10 @@ namespace DravoTec.WinForms
 			set
 			{
 				this.TakeUserData();
+				int before = this.points;
 				this.Resize(this.series, value);
+				if (this.realTime != null && value != before)
+					this.realTime.ResetBufferState();
 			}
 		}
 
@@ -239,6 +242,17 @@ namespace DravoTec.WinForms
 		{
 			StreamWriter writer = new StreamWriter(stream, encoding);
 			bool writeX = exportXValues && this.x.HasData;
+			// the first line names the columns, as TextProvider reads them back
+			StringBuilder header = new StringBuilder();
+			for (int s = 0; s < this.series; s++)
+			{
+				if (s > 0)
+					header.Append('\t');
+				if (writeX)
+					header.Append("X").Append(s + 1).Append('\t');
+				header.Append("Series").Append(s + 1);
+			}
+			writer.WriteLine(header.ToString());
 			for (int p = 0; p < this.points; p++)
 			{
 				StringBuilder line = new StringBuilder();
@@ -508,7 +522,7 @@ namespace DravoTec.WinForms
 		{
 			if (this.realTime == null || this.realTime.BufferSize == 0)
 				return point;
-			return this.realTime.ToBufferIndex(point, false);
+			return this.realTime.ToBufferIndex(point, this.realTime.Mode == RealTimeMode.Loop);
 		}
 
 		public int GetPointIndexFromOffset(int point)
@@ -522,7 +536,7 @@ namespace DravoTec.WinForms
 		{
 			if (this.realTime == null || this.realTime.BufferSize == 0)
 				return index;
-			int logical = this.realTime.ToLogicalIndex(index, false);
+			int logical = this.realTime.ToLogicalIndex(index, this.realTime.Mode == RealTimeMode.Loop);
 			return logical < 0 ? logical + this.realTime.BufferSize : logical;
 		}
 
@@ -558,8 +572,9 @@ namespace DravoTec.WinForms
 			if (!array.HasData || array == this.x)
 				array.SetSize(this.series, this.points, true);
 			this.valuesChanged = true;
+			// new values: the scale, the studies and the conditions are computed again at the next paint
 			if (this.updateLevel == 0 && this.ambient != null)
-				this.ambient.Repaint(RepaintFlags.Invalidate);
+				this.ambient.Repaint(RepaintFlags.RecalcScale | RepaintFlags.Invalidate);
 		}
 
 		void IDataEx.ScaleChanged()

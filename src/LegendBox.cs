@@ -634,10 +634,10 @@ namespace DravoTec.WinForms
 					info.Bounds = itemRect;
 					hitInfo = info;
 				}
-				else if (command is SeriesAttributes)
+				else if (legendItem is SeriesAttributes)
 				{
 					HitTestInfo info = new HitTestInfo();
-					info.Tag = new SeriesPointIndex(((SeriesAttributes) command).Series, -1);
+					info.Tag = new SeriesPointIndex(((SeriesAttributes) legendItem).Series, -1);
 					info.Bounds = itemRect;
 					hitInfo = info;
 				}

@@ -9,7 +9,7 @@ namespace DravoTec.WinForms
 {
 	// Lets the end user keep his changes to a chart: Save writes the chart's template (look, not data) to the
 	// user's isolated storage under the chart's name, Load reads it back, and RestoreDefault goes back to the look
-	// the chart had before (kept in memory by SetAsDefault).
+	// the chart had before (kept in memory by SetAsDefault). The Personalizing event lets the application supply the Stream.
 	[TypeConverter(typeof(ExpandableObjectConverter))]
 	public sealed class PersonalizeAttributes : IPersistable, IDisposable
 	{
@@ -112,10 +112,30 @@ namespace DravoTec.WinForms
 				this.SetAsDefault();
 		}
 
+		// Raised before each action: the application may supply its own Stream, or set Handled when it did the work.
+		public event EventHandler<PersonalizeEventArgs> Personalizing;
+
+		private PersonalizeEventArgs Raise(PersonalizeAction action)
+		{
+			PersonalizeEventArgs args = new PersonalizeEventArgs(action, null);
+			EventHandler<PersonalizeEventArgs> handler = this.Personalizing;
+			if (handler != null)
+				handler(this, args);
+			return args;
+		}
+
 		public void Save()
 		{
 			if (!this.enabled || this.chart == null)
 				return;
+			PersonalizeEventArgs args = this.Raise(PersonalizeAction.Save);
+			if (args.Handled)
+				return;
+			if (args.Stream != null)
+			{
+				this.chart.Export(FileFormat.BinaryTemplate, args.Stream);
+				return;
+			}
 			using (IsolatedStorageFile store = IsolatedStorageFile.GetUserStoreForAssembly())
 			using (IsolatedStorageFileStream stream = new IsolatedStorageFileStream(this.StorageName, FileMode.Create, FileAccess.Write, store))
 			{
@@ -127,6 +147,14 @@ namespace DravoTec.WinForms
 		{
 			if (!this.enabled || this.chart == null)
 				return;
+			PersonalizeEventArgs args = this.Raise(PersonalizeAction.Load);
+			if (args.Handled)
+				return;
+			if (args.Stream != null)
+			{
+				this.chart.Import(FileFormat.BinaryTemplate, args.Stream);
+				return;
+			}
 			using (IsolatedStorageFile store = IsolatedStorageFile.GetUserStoreForAssembly())
 			{
 				if (store.GetFileNames(this.StorageName).Length == 0)
@@ -138,10 +166,20 @@ namespace DravoTec.WinForms
 			}
 		}
 
-		// Goes back to the default look and forgets the saved personalization.
+		// Goes back to the default look (the application's stream when it supplies one) and forgets the saved personalization.
 		public void RestoreDefault()
 		{
-			if (this.defaultState == null || this.chart == null)
+			if (this.chart == null)
+				return;
+			PersonalizeEventArgs args = this.enabled ? this.Raise(PersonalizeAction.RestoreDefault) : new PersonalizeEventArgs(PersonalizeAction.RestoreDefault, null);
+			if (args.Handled)
+				return;
+			if (args.Stream != null)
+			{
+				this.chart.Import(FileFormat.BinaryTemplate, args.Stream);
+				return;
+			}
+			if (this.defaultState == null)
 				return;
 			using (MemoryStream stream = new MemoryStream(this.defaultState))
 			{

@@ -31,7 +31,7 @@ namespace DravoTec.WinForms
 			for (int i = 0; i < this.Count; i++)
 			{
 				SeriesAttributes series = this[reverse ? this.Count - 1 - i : i];
-				if (includeHidden || series.Visible)
+				if ((includeHidden || series.Visible) && (!textOnly || !string.IsNullOrEmpty(series.Text)))
 					yield return series;
 			}
 		}

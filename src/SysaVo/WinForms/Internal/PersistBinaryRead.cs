@@ -17,9 +17,16 @@ namespace SysaVo.WinForms.Internal
 		{
 			using (BinaryReader reader = new BinaryReader(stream, Encoding.UTF8, true))
 			{
-				if (reader.ReadString() != PersistBinaryWrite.Magic)
-					throw new FormatException();
-				return ReadNode(reader);
+				// A foreign or damaged file gives an empty document without signature: the reader's owner refuses it.
+				try
+				{
+					if (reader.ReadString() == PersistBinaryWrite.Magic)
+						return ReadNode(reader);
+				}
+				catch (Exception e) when (e is IOException || e is FormatException || e is OverflowException)
+				{
+				}
+				return new PersistNode(PersistNodeKind.Object, null);
 			}
 		}
 

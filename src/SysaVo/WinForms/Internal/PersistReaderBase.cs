@@ -68,6 +68,10 @@ namespace SysaVo.WinForms.Internal
 		public virtual bool Start(object root, string signature)
 		{
 			EnsureDocument();
+			// A template is read as embedded (no header read): the contents it was written with still apply.
+			PersistNode contents = document.Children.Find(n => n.Name == "FileContents" && n.Kind == PersistNodeKind.Enum);
+			if (fileContents == -1 && contents != null)
+				fileContents = (int)ulong.Parse(contents.Value, CultureInfo.InvariantCulture);
 			return (document.TypeName ?? string.Empty) == (signature ?? string.Empty);
 		}
 

@@ -1,0 +1,110 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Globalization;
+using Xunit;
+
+namespace DravoTec.WinForms.Tests
+{
+	[Collection("Chart")]
+	public class AxisTests
+	{
+		private static Chart ChartWithValues(params double[] values)
+		{
+			Chart chart = LicensedChart.Create();
+			chart.Gallery = Gallery.Lines;
+			chart.Data.Series = 1;
+			chart.Data.Points = values.Length;
+			for (int p = 0; p < values.Length; p++)
+				chart.Data[0, p] = values[p];
+			return chart;
+		}
+
+		private static Chart ChartOfDays(int days)
+		{
+			Chart chart = ChartWithValues(new double[days]);
+			for (int p = 0; p < days; p++)
+				chart.Data.X[0, p] = new DateTime(2025, 1, 1).AddDays(p);
+			chart.AxisX.LabelsFormat.Format = AxisFormat.Date;
+			return chart;
+		}
+
+		// Paints the chart and returns the labels the axis drew, in order.
+		private static List<string> PaintedLabels(Chart chart, Axis axis)
+		{
+			List<string> texts = new List<string>();
+			axis.LabelsFormat.Culture = CultureInfo.InvariantCulture;
+			axis.Style |= AxisStyles.Notify;
+			chart.GetAxisLabel += (sender, e) => { if (e.Axis == axis) texts.Add(e.Text); };
+			using (Bitmap bitmap = new Bitmap(chart.Width, chart.Height))
+				chart.DrawToBitmap(bitmap, new Rectangle(Point.Empty, chart.Size));
+			return texts;
+		}
+
+		[Fact]
+		public void AutoScaleOfKnownDataGivesRoundMinMaxAndStep()
+		{
+			Chart chart = ChartWithValues(12, 47, 83);
+			chart.UpdateSizeNow();
+			Assert.Equal(0.0, (double)chart.AxisY.Min);
+			Assert.Equal(90.0, (double)chart.AxisY.Max);
+			Assert.Equal(10.0, (double)chart.AxisY.Step);
+		}
+
+		[Fact]
+		public void ValueToPixelIsLinearAndPixelToValueGoesBack()
+		{
+			Chart chart = ChartWithValues(12, 47, 83);
+			chart.UpdateSizeNow();
+			int bottom = chart.AxisY.ValueToPixel(0.0);
+			int top = chart.AxisY.ValueToPixel(90.0);
+			Assert.True(top < bottom);
+			Assert.InRange(chart.AxisY.ValueToPixel(45.0), (top + bottom) / 2 - 1, (top + bottom) / 2 + 1);
+			double perPixel = 90.0 / (bottom - top);
+			Assert.InRange((double)chart.AxisY.PixelToValue(chart.AxisY.ValueToPixel(47.0)), 47.0 - perPixel, 47.0 + perPixel);
+		}
+
+		[Fact]
+		public void CategoryLabelsSitUnderTheirPoints()
+		{
+			Chart chart = ChartWithValues(10, 20, 40);
+			chart.AxisX.Labels[0] = "A";
+			chart.AxisX.Labels[1] = "B";
+			chart.AxisX.Labels[2] = "C";
+			Assert.Equal(new[] { "A", "B", "C" }, PaintedLabels(chart, chart.AxisX));
+			Assert.Equal(0.5, (double)chart.AxisX.Min);
+			Assert.Equal(3.5, (double)chart.AxisX.Max);
+			for (int p = 0; p < 3; p++)
+				Assert.Equal(chart.AxisX.ValueToPixel(p + 1), chart.MarkerToPixel(0, p).X);
+		}
+
+		[Fact]
+		public void LogarithmicScaleRunsAndIsLabelledByPowersOfTheBase()
+		{
+			Chart chart = ChartWithValues(3, 450, 7000);
+			chart.AxisY.LogBase = 10;
+			Assert.Equal(new[] { "1", "10", "100", "1,000", "10,000" }, PaintedLabels(chart, chart.AxisY));
+			Assert.Equal(1.0, (double)chart.AxisY.Min);
+			Assert.Equal(10000.0, (double)chart.AxisY.Max);
+			int middle = (chart.AxisY.ValueToPixel(1.0) + chart.AxisY.ValueToPixel(10000.0)) / 2;
+			Assert.InRange(chart.AxisY.ValueToPixel(100.0), middle - 1, middle + 1);
+		}
+
+		[Fact]
+		public void DateTimeTicksOfAFewDaysFallOnEachDay()
+		{
+			Chart chart = ChartOfDays(4);
+			Assert.Equal(new[] { "01/01/2025", "01/02/2025", "01/03/2025", "01/04/2025" }, PaintedLabels(chart, chart.AxisX));
+			Assert.Equal(TimeSpan.FromDays(1), (TimeSpan)chart.AxisX.Step);
+		}
+
+		[Fact]
+		public void DateTimeTicksOfFourMonthsFallOnEachMonth()
+		{
+			Chart chart = ChartOfDays(120);
+			Assert.Equal(new[] { "Jan `25", "Feb", "Mar", "Apr" }, PaintedLabels(chart, chart.AxisX));
+			Assert.Equal(TimeSpan.FromDays(30), (TimeSpan)chart.AxisX.Step);
+			Assert.Equal(new DateTime(2025, 1, 1), (DateTime)chart.AxisX.Min);
+		}
+	}
+}

@@ -1,0 +1,130 @@
+using System;
+using System.Data;
+using DravoTec.WinForms.Internal;
+using SysaVo.WinForms.Data;
+using SysaVo.WinForms.Data.Expressions;
+using SysaVo.WinForms.Data.Internal;
+using Xunit;
+
+namespace DravoTec.WinForms.Tests
+{
+	[Collection("Chart")]
+	public class DataAnalysisTests
+	{
+		private static Chart BoundToSales()
+		{
+			DataTable table = new DataTable();
+			table.Columns.Add("Region", typeof(string));
+			table.Columns.Add("Amount", typeof(double));
+			table.Rows.Add("North", 10.0);
+			table.Rows.Add("South", 200.0);
+			table.Rows.Add("North", 150.0);
+			table.Rows.Add("South", 5.0);
+			table.Rows.Add("East", 300.0);
+			table.Rows.Add("North", 250.0);
+
+			Chart chart = LicensedChart.Create();
+			chart.DataSourceSettings.DataAnalysisTransformer = new DataAnalysisTransformer();
+			chart.DataSource = table;
+			chart.DataSourceSettings.DataAnalysisTransformer.Grouping.Add(chart.DataSourceSettings.DataFields["Region"]);
+			chart.DataSourceSettings.ReadData();
+			return chart;
+		}
+
+		private static Chart RealTimeChart(RealTimeMode mode, RealTimeAction action, int added)
+		{
+			Chart chart = LicensedChart.Create();
+			chart.Data.Series = 1;
+			chart.RealTime.BufferSize = 5;
+			chart.RealTime.Mode = mode;
+			for (int i = 0; i < added; i++)
+			{
+				chart.RealTime.BeginAddData(1, action);
+				chart.Data[0, 0] = i;
+				chart.RealTime.EndAddData(false, false);
+			}
+			return chart;
+		}
+
+		private static void AssertValues(Chart chart, params double[] values)
+		{
+			Assert.Equal(values.Length, chart.Data.Points);
+			for (int p = 0; p < values.Length; p++)
+				Assert.Equal(values[p], chart.Data[0, p]);
+		}
+
+		[Fact]
+		public void FilteredRowsAreGroupedAndSummedIntoPoints()
+		{
+			Chart chart = BoundToSales();
+			DataField amount = chart.DataSourceSettings.DataFields["Amount"];
+			IDataAnalysisTransformer transformer = chart.DataSourceSettings.DataAnalysisTransformer;
+			FilterConditionCollection filter = FilterConditionCollection.Create(transformer.ItemsFilter, chart.DataSourceSettings.DataFields);
+			IDataFieldEx operand = amount;
+			filter[amount].Conditions.Add(new TreeFieldFilteringConditionContainer(amount,
+				new Compare(operand.CreateLeafOperand(), ComparisonOperator.GreaterThan, operand.CreateLeafOperand(100.0))));
+			filter[amount].FilterOn = true;
+			transformer.ItemsFilter = filter;
+			chart.DataSourceSettings.ReadData();
+
+			Assert.Equal(1, chart.Data.Series);
+			Assert.Equal("Amount", chart.Series[0].Text);
+			Assert.Equal("North", chart.AxisX.Labels[1]);
+			AssertValues(chart, 300, 400, 200);
+		}
+
+		[Fact]
+		public void DrillingIntoAGroupShowsItsRowsAndDrillingUpRegroups()
+		{
+			Chart chart = BoundToSales();
+			AssertValues(chart, 300, 410, 205);
+			chart.DrillDownType = DrillDownType.InPlace;
+
+			chart.PerformDrillDown(0, 1);
+			chart.DataSourceSettings.ReadData();
+			AssertValues(chart, 10, 150, 250);
+
+			chart.PerformDrillUp();
+			chart.DataSourceSettings.ReadData();
+			AssertValues(chart, 300, 410, 205);
+		}
+
+		[Fact]
+		public void ScrollKeepsTheNewestPointsAtTheEnd()
+		{
+			Chart chart = RealTimeChart(RealTimeMode.Scroll, RealTimeAction.AllPoints, 8);
+			Assert.True(chart.RealTime.IsBufferFull);
+			AssertValues(chart, 3, 4, 5, 6, 7);
+			Assert.Throws<InvalidOperationException>(() => chart.RealTime.EndAddData(false, false));
+		}
+
+		[Fact]
+		public void LoopOverwritesTheOldestPointsInPlace()
+		{
+			Chart chart = RealTimeChart(RealTimeMode.Loop, RealTimeAction.AllPoints, 8);
+			AssertValues(chart, 5, 6, 7, 3, 4);
+		}
+
+		[Fact]
+		public void TheOtherActionInsertsTheNewPointsInFront()
+		{
+			AssertValues(RealTimeChart(RealTimeMode.Scroll, RealTimeAction.Append, 3), 2, 1, 0);
+			AssertValues(RealTimeChart(RealTimeMode.Scroll, RealTimeAction.Append, 8), 7, 6, 5, 4, 3);
+		}
+
+		[Fact]
+		public void RandomDataFillsTheSeriesPointsAndColumnsSet()
+		{
+			Chart chart = LicensedChart.Create();
+			chart.RandomData.Style = RandomDataStyles.XValues | RandomDataStyles.Labels;
+			chart.RandomData.Series = 2;
+			chart.RandomData.Points = 7;
+
+			Assert.Equal(2, chart.Data.Series);
+			Assert.Equal(7, chart.Data.Points);
+			Assert.False(DataUnit.IsValueHidden(chart.Data[1, 6]));
+			Assert.True(chart.Data.X[0, 6] > chart.Data.X[0, 0]);
+			Assert.False(string.IsNullOrEmpty(chart.AxisX.Labels[6]));
+		}
+	}
+}

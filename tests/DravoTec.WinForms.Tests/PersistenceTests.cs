@@ -1,0 +1,148 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Drawing.Imaging;
+using System.IO;
+using DravoTec.WinForms.Internal;
+using SysaVo.WinForms.Internal;
+using Xunit;
+
+namespace DravoTec.WinForms.Tests
+{
+	[Collection("Chart")]
+	public class PersistenceTests
+	{
+		private static Chart ChartWithData(int series, int points)
+		{
+			Chart chart = LicensedChart.Create();
+			chart.Data.Series = series;
+			chart.Data.Points = points;
+			for (int s = 0; s < series; s++)
+			{
+				for (int p = 0; p < points; p++)
+					chart.Data[s, p] = 10 * (s + 1) + p + 0.5;
+			}
+			return chart;
+		}
+
+		private static int CountRed(Bitmap bitmap)
+		{
+			int count = 0;
+			for (int y = 0; y < bitmap.Height; y++)
+			{
+				for (int x = 0; x < bitmap.Width; x++)
+				{
+					Color c = bitmap.GetPixel(x, y);
+					if (c.R > 200 && c.G < 60 && c.B < 60)
+						count++;
+				}
+			}
+			return count;
+		}
+
+		[Fact]
+		public void TextExportIsImportedAsTheSameValues()
+		{
+			Chart chart = ChartWithData(2, 3);
+			MemoryStream stream = new MemoryStream();
+			chart.Export(FileFormat.Text, stream);
+
+			Chart copy = LicensedChart.Create();
+			copy.Import(FileFormat.Text, new MemoryStream(stream.ToArray()));
+
+			Assert.Equal(2, copy.Data.Series);
+			Assert.Equal(3, copy.Data.Points);
+			Assert.Equal(10.5, copy.Data[0, 0]);
+			Assert.Equal(22.5, copy.Data[1, 2]);
+		}
+
+		[Fact]
+		public void BitmapExportIsAPngOfTheExportImageSizeWithTheData()
+		{
+			Chart chart = ChartWithData(1, 3);
+			chart.Gallery = Gallery.Bar;
+			chart.AllSeries.Color = Color.FromArgb(255, 0, 0);
+			chart.ExportImageSize = new Size(320, 200);
+			MemoryStream stream = new MemoryStream();
+			chart.Export(FileFormat.Bitmap, stream);
+
+			stream.Position = 0;
+			using (Bitmap image = new Bitmap(stream))
+			{
+				Assert.Equal(ImageFormat.Png.Guid, image.RawFormat.Guid);
+				Assert.Equal(new Size(320, 200), image.Size);
+				Assert.True(CountRed(image) > 100);
+			}
+		}
+
+		[Fact]
+		public void PrintPaintDrawsTheData()
+		{
+			Chart chart = ChartWithData(1, 3);
+			chart.Gallery = Gallery.Bar;
+			chart.AllSeries.Color = Color.FromArgb(255, 0, 0);
+			using (Bitmap bitmap = new Bitmap(400, 300))
+			{
+				using (Graphics g = Graphics.FromImage(bitmap))
+				{
+					g.Clear(Color.White);
+					chart.Paint(g, new Rectangle(0, 0, 400, 300), PaintStyles.Print);
+				}
+				Assert.True(CountRed(bitmap) > 100);
+			}
+		}
+
+		[Fact]
+		public void PersonalizeKeepsTheLookInTheStreamTheApplicationSupplies()
+		{
+			Chart chart = ChartWithData(1, 3);
+			chart.Gallery = Gallery.Bar;
+			chart.Personalize.Enabled = true;
+			chart.Personalize.SetAsDefault();
+			List<PersonalizeAction> actions = new List<PersonalizeAction>();
+			MemoryStream store = new MemoryStream();
+			chart.Personalize.Personalizing += delegate(object sender, PersonalizeEventArgs e)
+			{
+				actions.Add(e.Action);
+				if (e.Action == PersonalizeAction.Save)
+					e.Stream = store;
+				else if (e.Action == PersonalizeAction.Load)
+					e.Stream = new MemoryStream(store.ToArray());
+			};
+
+			chart.Gallery = Gallery.Lines;
+			chart.Personalize.Save();
+			Assert.True(store.Length > 0);
+			chart.Gallery = Gallery.Area;
+			chart.Data[0, 1] = 99;
+			chart.Personalize.Load();
+			Assert.Equal(Gallery.Lines, chart.Gallery);
+			Assert.Equal(99.0, chart.Data[0, 1]);
+
+			chart.Personalize.RestoreDefault();
+			Assert.Equal(Gallery.Bar, chart.Gallery);
+			Assert.Equal(new[] { PersonalizeAction.Save, PersonalizeAction.Load, PersonalizeAction.RestoreDefault }, actions.ToArray());
+		}
+
+		[Fact]
+		public void ImportRefusesAForeignOrNewerFileAndKeepsTheData()
+		{
+			Chart chart = ChartWithData(1, 2);
+			byte[] garbage = new byte[64];
+			new Random(7).NextBytes(garbage);
+			FormatException foreign = Assert.Throws<FormatException>(() => chart.Import(FileFormat.Binary, new MemoryStream(garbage)));
+			Assert.Equal("The file is not a chart file.", foreign.Message);
+
+			MemoryStream newer = new MemoryStream();
+			using (PersistBinaryWrite writer = new PersistBinaryWrite(newer))
+			{
+				writer.Start(null, "CFX8");
+				writer.Write("_Build", 28);
+			}
+			newer.Position = 0;
+			FormatException version = Assert.Throws<FormatException>(() => chart.Import(FileFormat.Binary, newer));
+			Assert.Equal("The file was saved by a newer version.", version.Message);
+			Assert.Equal(11.5, chart.Data[0, 1]);
+		}
+	}
+}
