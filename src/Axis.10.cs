@@ -336,7 +336,7 @@ namespace DravoTec.WinForms
 
 			Ambient.GetCommand(CommandId.MoveAxisToNewPane).Visible = SentToNewPaneVisible;
 						
-			return GetCommandsInternal()[0];
+			return (int)CommandId.ContextMenuAxis;
 		}
 
 		#endregion

@@ -36,7 +36,7 @@ namespace DravoTec.WinForms
         {
             get
             {
-                return null;
+                return string.Empty;
             }
 
             set

@@ -158,7 +158,7 @@ namespace DravoTec.WinForms
 
 		string IStringAmbient.GetStringFromTable(string id)
 		{
-			return GetStringResource(id);
+			return this.LookupString(id);
 		}
 
 		object IFrameAmbient.Control

@@ -53,9 +53,9 @@ namespace DravoTec.WinForms
 			attributes.bounds = this.m_plotAreaBounds;
 			attributes.color = this.AdjustColor(attributes.color);
 			attributes.alternateColor = this.AdjustColor(attributes.alternateColor);
+			this.CompleteAttributes(attributes);
 			if (this.m_modeHighlight != HighlightModes.None && (this.m_flags & (PaintMarkFlags.HighlightPoint | PaintMarkFlags.HighlightMarker)) == PaintMarkFlags.None)
 				this.DimOrHighlight(attributes, seriesIndex, -1, false);
-			this.CompleteAttributes(attributes);
 			return attributes;
 		}
 

@@ -44,7 +44,7 @@ namespace DravoTec.WinForms
 
 		AttributesBase ILegendItem.GetAttributes(PaintMarkBase paintMark)
 		{
-			return this.b(paintMark);
+			return paintMark.GetSeriesAttributes(this.Series);
 		}
 
 		bool ILegendItem.ShouldDrawLine(AttributesBase attributes)

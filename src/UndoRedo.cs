@@ -132,12 +132,22 @@ namespace DravoTec.WinForms
 				stack.RemoveAt(0);
 		}
 
+		// A snapshot leaves this history out: restoring it must not replace the history.
 		private byte[] Save()
 		{
-			using (MemoryStream stream = new MemoryStream())
+			FileContents contents = this.chart.FileContents;
+			this.chart.FileContents = contents & ~FileContents.UndoStack;
+			try
 			{
-				this.chart.Export(stream);
-				return stream.ToArray();
+				using (MemoryStream stream = new MemoryStream())
+				{
+					this.chart.Export(stream);
+					return stream.ToArray();
+				}
+			}
+			finally
+			{
+				this.chart.FileContents = contents;
 			}
 		}
 

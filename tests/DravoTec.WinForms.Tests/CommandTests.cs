@@ -1,0 +1,171 @@
+using System;
+using System.Drawing;
+using System.IO;
+using System.Resources;
+using System.Text;
+using System.Windows.Forms;
+using DravoTec.WinForms.Internal;
+using DravoTec.WinForms.Internal.UI;
+using SysaVo.WinForms;
+using SysaVo.WinForms.Internal;
+using Xunit;
+using ContextMenu = SysaVo.WinForms.Internal.ContextMenu;
+using FillMode = DravoTec.WinForms.Internal.FillMode;
+
+namespace DravoTec.WinForms.Tests
+{
+	[Collection("Chart")]
+	public class CommandTests
+	{
+		private static Chart ChartWithData()
+		{
+			Chart chart = LicensedChart.Create();
+			chart.Data.Series = 2;
+			chart.Data.Points = 3;
+			for (int s = 0; s < 2; s++)
+			{
+				for (int p = 0; p < 3; p++)
+					chart.Data[s, p] = 10 * (s + 1) + p;
+			}
+			return chart;
+		}
+
+		private static Rectangle PaintedPlotArea(Chart chart)
+		{
+			using (Bitmap bitmap = new Bitmap(chart.Width, chart.Height))
+				chart.DrawToBitmap(bitmap, new Rectangle(0, 0, chart.Width, chart.Height));
+			return ((IAmbient)chart).ScaleInfo.m_plotAreaBounds;
+		}
+
+		private static T Find<T>(Control parent) where T : Control
+		{
+			foreach (Control child in parent.Controls)
+			{
+				T found = child as T ?? Find<T>(child);
+				if (found != null)
+					return found;
+			}
+			return null;
+		}
+
+		[Fact]
+		public void CommandTableLoadsEveryNamedCommandWithItsText()
+		{
+			Chart chart = LicensedChart.Create();
+			ICommandCollection commands = chart.Commands;
+			ResourceSet table = chart.LoadResourceSet(ChartCommandController.ToolsCommandsKey, null);
+
+			foreach (CommandId id in Enum.GetValues(typeof(CommandId)))
+			{
+				int index = commands.GetCommandIndexFromID((int)id);
+				Assert.True(index >= 0, id.ToString());
+				ICommand command = commands.GetCommandFromIndex(index);
+				Assert.Equal((int)id, command.ID);
+				Assert.False(string.IsNullOrEmpty(command.Text), id.ToString());
+				Assert.Equal(table.GetString(((int)id).ToString()).Split('|')[0], command.Text);
+			}
+		}
+
+		[Fact]
+		public void ToolBarShowsItsCommandsAboveThePlotAndRunsTheOneClicked()
+		{
+			Chart chart = ChartWithData();
+			Rectangle before = PaintedPlotArea(chart);
+			chart.ToolBar.Visible = true;
+			Rectangle after = PaintedPlotArea(chart);
+
+			ContextMenuHostToolbar bar = (ContextMenuHostToolbar)chart.ToolBar.InnerToolBar;
+			Assert.Equal(before.Top + bar.Size.Height, after.Top);
+			ToolBarItem legend = bar.Items.Find(item => item.CommandId == (int)CommandId.LegendBox);
+			Assert.True(legend.bounds.Top >= 0 && legend.bounds.Bottom <= after.Top);
+
+			bool shown = chart.LegendBox.Visible;
+			Point center = new Point(legend.bounds.X + legend.bounds.Width / 2, legend.bounds.Y + legend.bounds.Height / 2);
+			bar.HandleMouseDown(new MouseEventArgs(MouseButtons.Left, 1, center.X, center.Y, 0));
+			bar.HandleMouseUp(new MouseEventArgs(MouseButtons.Left, 1, center.X, center.Y, 0));
+			Assert.NotEqual(shown, chart.LegendBox.Visible);
+		}
+
+		[Fact]
+		public void RightClickMenuOfAnAxisFollowsTheAxis()
+		{
+			Chart chart = ChartWithData();
+			chart.AxisX.LabelsFormat.Format = AxisFormat.Date;
+			chart.AxisX.Grids.Major.Visible = true;
+			string title;
+			Command axisMenu = chart.Commands[((ICommandContext)chart.AxisX).GetCommandMenu(out title)];
+
+			ContextMenu menu = CommandUI.ShowContextMenu(null, chart.Commands, chart.AxisX, new Point(10, 10));
+			Assert.NotNull(menu);
+			Assert.True(menu.Visible);
+			Assert.Equal(title, menu.Text);
+			foreach (IContextMenuItem item in menu.MenuItems)
+				Assert.Contains(item.ID, axisMenu.SubCommands);
+			Assert.True(menu.GetItem((int)CommandId.ShowHideGridLines).Checked);
+			Assert.NotNull(menu.GetItem(29535));
+			menu.Close();
+
+			chart.AxisY.Grids.Major.Visible = false;
+			menu = CommandUI.ShowContextMenu(null, chart.Commands, chart.AxisY, new Point(10, 10));
+			Assert.False(menu.GetItem((int)CommandId.ShowHideGridLines).Checked);
+			Assert.Null(menu.GetItem(29535));
+			menu.Close();
+		}
+
+		[Fact]
+		public void UndoAndRedoCommandsWalkTheHistory()
+		{
+			Chart chart = ChartWithData();
+			FillMode fill = chart.AllSeries.FillMode;
+			chart.Commands.FireCommand((int)CommandId.Show3D, 0, null);
+			chart.Commands.FireCommand(29487, 0, null);
+			Assert.Equal(FillMode.Pattern, chart.AllSeries.FillMode);
+
+			chart.Commands.FireCommand((int)CommandId.Undo, 0, null);
+			Assert.Equal(fill, chart.AllSeries.FillMode);
+			Assert.True(chart.View3D.Enabled);
+			chart.Commands.FireCommand((int)CommandId.Undo, 0, null);
+			Assert.False(chart.View3D.Enabled);
+			chart.Commands.FireCommand((int)CommandId.Redo, 0, null);
+			Assert.True(chart.View3D.Enabled);
+			Assert.Equal(fill, chart.AllSeries.FillMode);
+		}
+
+		[Fact]
+		public void ThreeDOptionsOpenAsADropDownAndApplyWhatIsSet()
+		{
+			Chart chart = ChartWithData();
+			int id = (int)CommandId.Options3D;
+			ContextMenu menu = CommandUI.CreateMenu(chart, chart.Commands, chart.Commands[id], null, CommandMenuFlags.ForceContent, null, null, null);
+			menu.PrepareLayout();
+			menu.Show();
+			menu.GetItem(id).OnClick(new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0));
+
+			Assert.Single(menu.OwnedForms);
+			ThreeDOptionsForm form = Find<ThreeDOptionsForm>(menu.OwnedForms[0]);
+			Assert.Same(chart, form.Chart);
+			CheckBox enable3D = Find<CheckBox>(form);
+			Assert.Equal(((IStringAmbient)chart).GetStringFromTable("3D"), enable3D.Text);
+			Assert.False(enable3D.Checked);
+			enable3D.Checked = true;
+			Assert.True(chart.View3D.Enabled);
+			menu.Close();
+		}
+
+		[Fact]
+		public void StringTableAnswersAndTheChartsOwnTableOverridesIt()
+		{
+			IStringAmbient strings = LicensedChart.Create();
+			Assert.Equal("No data to display", strings.GetStringFromTable("NoData"));
+
+			MemoryStream file = new MemoryStream();
+			((Chart)strings).Export(FileFormat.Xml, file);
+			string xml = Encoding.UTF8.GetString(file.ToArray())
+				.Replace("<Array name=\"StringTableKeys\" type=\"System.String[]\" />", "<Array name=\"StringTableKeys\" type=\"System.String[]\"><Object type=\"System.String\" value=\"NoData\" /></Array>")
+				.Replace("<Array name=\"StringTableValues\" type=\"System.String[]\" />", "<Array name=\"StringTableValues\" type=\"System.String[]\"><Object type=\"System.String\" value=\"Nothing yet\" /></Array>");
+			Chart chart = LicensedChart.Create();
+			chart.Import(FileFormat.Xml, new MemoryStream(Encoding.UTF8.GetBytes(xml)));
+			Assert.Equal("Nothing yet", ((IStringAmbient)chart).GetStringFromTable("NoData"));
+		}
+	}
+}

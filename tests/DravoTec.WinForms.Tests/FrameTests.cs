@@ -1,0 +1,148 @@
+using System;
+using System.Drawing;
+using System.Windows.Forms;
+using DravoTec.WinForms.Internal;
+using Xunit;
+
+namespace DravoTec.WinForms.Tests
+{
+	[Collection("Chart")]
+	public class FrameTests
+	{
+		private static Chart BarChart()
+		{
+			Chart chart = LicensedChart.Create(400, 300);
+			chart.Gallery = Gallery.Bar;
+			chart.Data.Series = 2;
+			chart.Data.Points = 3;
+			for (int s = 0; s < 2; s++)
+			{
+				for (int p = 0; p < 3; p++)
+					chart.Data[s, p] = 10 * (s + 1) + 5 * p;
+			}
+			return chart;
+		}
+
+		private static Bitmap Paint(Chart chart)
+		{
+			Bitmap bitmap = new Bitmap(400, 300);
+			chart.DrawToBitmap(bitmap, new Rectangle(0, 0, 400, 300));
+			return bitmap;
+		}
+
+		// the middle of the bar of a series at a point, a little above the X axis
+		private static Point InBar(Rectangle plot, int series, int point)
+		{
+			int category = plot.Width / 3;
+			return new Point(plot.X + category * point + category / 2 + (series == 0 ? -category / 8 : category / 8), plot.Bottom - 5);
+		}
+
+		[Fact]
+		public void LegendDockedRightAndTitleOnTopShrinkThePlotArea()
+		{
+			Chart plain = BarChart();
+			plain.LegendBox.Visible = false;
+			Paint(plain);
+			Rectangle bare = plain.Panes[0].BoundingRectangle;
+
+			Chart chart = BarChart();
+			chart.Series[0].Text = "Sales";
+			chart.Series[1].Text = "Costs";
+			Font font = new Font(FontFamily.GenericSansSerif, 30);
+			chart.Titles.Add(new TitleDockable("Quarterly"));
+			chart.Titles[0].Font = font;
+			Paint(chart);
+			Rectangle plot = chart.Panes[0].BoundingRectangle;
+			Rectangle legend = ((IDockableBar)chart.LegendBox).ClientRectangle;
+
+			Assert.Equal(bare.Right + 30, legend.Right);
+			Assert.Equal(legend.Left - 10, plot.Right);
+			Assert.InRange(plot.Top - 4, (int)font.GetHeight(), (int)font.GetHeight() + 10);
+			Assert.Equal(bare.Left, plot.Left);
+			Assert.Equal(bare.Bottom, plot.Bottom);
+		}
+
+		[Fact]
+		public void HitTestOnABarFindsItsSeriesAndPoint()
+		{
+			Chart chart = BarChart();
+			Paint(chart);
+			Rectangle plot = chart.Panes[0].BoundingRectangle;
+
+			Point bar = InBar(plot, 1, 2);
+			HitTestEventArgs hit = chart.HitTest(bar.X, bar.Y);
+			Assert.Equal(HitType.Point, hit.HitType);
+			Assert.Equal(1, hit.Series);
+			Assert.Equal(2, hit.Point);
+
+			Point low = InBar(plot, 0, 0);
+			HitTestEventArgs above = chart.HitTest(low.X, plot.Top + 2);
+			Assert.NotEqual(HitType.Point, above.HitType);
+			Assert.Equal(-1, above.Series);
+		}
+
+		[Fact]
+		public void MouseOverABarDimsTheOtherSeries()
+		{
+			Chart chart = BarChart();
+			chart.ToolTips = false;
+			Bitmap before = Paint(chart);
+			Rectangle plot = chart.Panes[0].BoundingRectangle;
+			Point first = InBar(plot, 0, 1);
+			Point second = InBar(plot, 1, 1);
+
+			((IDisplayAmbient)chart).DispatchMouseMessage(DockableBarMouseMessage.MouseMove, new MouseEventArgs(MouseButtons.None, 0, first.X, first.Y, 0));
+			Assert.True(chart.Highlight.IsHighlighting);
+			Bitmap after = Paint(chart);
+
+			Assert.Equal(before.GetPixel(first.X, first.Y), after.GetPixel(first.X, first.Y));
+			Color dimmed = after.GetPixel(second.X, second.Y);
+			Assert.NotEqual(before.GetPixel(second.X, second.Y), dimmed);
+			Assert.True(dimmed.GetBrightness() > before.GetPixel(second.X, second.Y).GetBrightness());
+		}
+
+		[Fact]
+		public void LegendBoxPaintsTheKeysInTheSeriesColours()
+		{
+			Chart chart = BarChart();
+			chart.Series[0].Text = "Sales";
+			chart.Series[1].Text = "Costs";
+			Bitmap bitmap = Paint(chart);
+			Rectangle plot = chart.Panes[0].BoundingRectangle;
+			Rectangle legend = ((IDockableBar)chart.LegendBox).ClientRectangle;
+
+			for (int s = 0; s < 2; s++)
+			{
+				Point bar = InBar(plot, s, 0);
+				Color colour = bitmap.GetPixel(bar.X, bar.Y);
+				bool found = false;
+				for (int x = legend.Left; x < legend.Right && !found; x++)
+				{
+					for (int y = legend.Top; y < legend.Bottom && !found; y++)
+						found = bitmap.GetPixel(x, y) == colour;
+				}
+				Assert.True(found, "no key of series " + s);
+			}
+		}
+
+		[Fact]
+		public void LegendListsTheTitledSeriesAndHitTestFindsThem()
+		{
+			Chart chart = BarChart();
+			chart.Series[1].Text = "Costs";
+			Paint(chart);
+			Rectangle legend = ((IDockableBar)chart.LegendBox).ClientRectangle;
+
+			int hits = 0;
+			for (int y = legend.Top; y < legend.Bottom; y++)
+			{
+				HitTestEventArgs hit = chart.HitTest(legend.Left + legend.Width / 2, y);
+				if (hit.HitType != HitType.LegendBox)
+					continue;
+				hits++;
+				Assert.Equal(1, hit.Series);
+			}
+			Assert.NotEqual(0, hits);
+		}
+	}
+}
