@@ -361,7 +361,8 @@ namespace DravoTec.WinForms
 		private int a(ChartPainter painter, Rectangle[] bounds, AxisPaintState state, out DrawTextStyles textStyles)
 		{
 			textStyles = (DrawTextStyles)0;
-			int angle = labelAngle;
+			// LabelAngle is in degrees; the text is drawn in tenths of a degree
+			int angle = labelAngle * 10;
 			if (state.isInside)
 			{
 				state.horizontalAlign = angle == 0 ? StringAlignment.Center : (state.isVisible ? StringAlignment.Near : StringAlignment.Far);

@@ -626,7 +626,7 @@ namespace DravoTec.WinForms
 				if (angle == 0)
 					g.DrawString(plain, this.Font, brush, r, format);
 				else
-					g.DrawStringAngle(plain, this.Font, brush, r, format, angle);
+					g.DrawStringAngle(plain, this.Font, brush, r, format, -angle / 10f);
 			}
 
 			g.CurrentObject = previous;

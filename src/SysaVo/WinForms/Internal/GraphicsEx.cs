@@ -292,13 +292,29 @@ namespace SysaVo.WinForms.Internal
 		public virtual void DrawString(string text, Font font, Brush brush, float x, float y, StringFormat format)
 		{
 			SmoothText();
-			this.graphics.DrawString(text, font, brush, x, y, format);
+			StringFormat layout = WithTrailingSpaces(text, format);
+			this.graphics.DrawString(text, font, brush, x, y, layout);
+			if (layout != format)
+				layout.Dispose();
 		}
 
 		public virtual void DrawString(string text, Font font, Brush brush, RectangleF rect, StringFormat format)
 		{
 			SmoothText();
-			this.graphics.DrawString(text, font, brush, rect, format);
+			StringFormat layout = WithTrailingSpaces(text, format);
+			this.graphics.DrawString(text, font, brush, rect, layout);
+			if (layout != format)
+				layout.Dispose();
+		}
+
+		// text that ends in spaces is laid out with them, as MeasureString counts them
+		private static StringFormat WithTrailingSpaces(string text, StringFormat format)
+		{
+			if (format == null || string.IsNullOrEmpty(text) || text[text.Length - 1] != ' ' || (format.FormatFlags & StringFormatFlags.MeasureTrailingSpaces) != 0)
+				return format;
+			StringFormat layout = (StringFormat)format.Clone();
+			layout.FormatFlags |= StringFormatFlags.MeasureTrailingSpaces;
+			return layout;
 		}
 
 		// angles are in degrees, clockwise
@@ -346,6 +362,8 @@ namespace SysaVo.WinForms.Internal
 		{
 			using (StringFormat format = new StringFormat(StringFormat.GenericDefault))
 			{
+				// a text run's trailing spaces take room before the run that follows it
+				format.FormatFlags |= StringFormatFlags.MeasureTrailingSpaces;
 				if (!wrap)
 					format.FormatFlags |= StringFormatFlags.NoWrap;
 				if (width > 0)
