@@ -170,6 +170,18 @@ namespace DravoTec.WinForms
 				return Gallery.Bubble;
 			if (galleryType is Surface)
 				return Gallery.Surface;
+			if (galleryType is Doughnut)
+				return Gallery.Doughnut;
+			if (galleryType is Pie)
+				return Gallery.Pie;
+			if (galleryType is AreaGallery)
+				return Gallery.Area;
+			if (galleryType is Radar)
+				return Gallery.Radar;
+			if (galleryType is Candlestick)
+				return Gallery.Candlestick;
+			if (galleryType is HighLow)
+				return Gallery.HighLowClose;
 			return Gallery.None;
 		}
 
@@ -187,9 +199,14 @@ namespace DravoTec.WinForms
 				case Gallery.Gantt:
 					return new Bar();
 				case Gallery.Area:
+					return new AreaGallery();
 				case Gallery.Curve:
 				case Gallery.CurveArea:
 					return new Curve();
+				case Gallery.Pie:
+					return new Pie();
+				case Gallery.Doughnut:
+					return new Doughnut();
 				case Gallery.Scatter:
 					return new Scatter();
 				case Gallery.Pareto:
@@ -201,6 +218,13 @@ namespace DravoTec.WinForms
 				case Gallery.Surface:
 				case Gallery.Contour:
 					return new Surface();
+				case Gallery.Radar:
+					return new Radar();
+				case Gallery.HighLowClose:
+				case Gallery.OpenHighLowClose:
+					return new HighLow();
+				case Gallery.Candlestick:
+					return new Candlestick();
 				default:
 					return null;
 			}

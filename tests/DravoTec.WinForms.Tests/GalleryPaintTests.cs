@@ -1,0 +1,72 @@
+using System.Drawing;
+using Xunit;
+
+namespace DravoTec.WinForms.Tests
+{
+	[Collection("Chart")]
+	public class GalleryPaintTests
+	{
+		private static readonly Color First = Color.FromArgb(200, 30, 40);
+		private static readonly Color Second = Color.FromArgb(30, 60, 200);
+
+		private static Chart ChartOf(Gallery gallery, params double[] values)
+		{
+			Chart chart = LicensedChart.Create(400, 300);
+			chart.Gallery = gallery;
+			chart.LegendBox.Visible = false;
+			chart.Data.Series = 1;
+			chart.Data.Points = values.Length;
+			for (int p = 0; p < values.Length; p++)
+				chart.Data[0, p] = values[p];
+			return chart;
+		}
+
+		private static Bitmap Paint(Chart chart)
+		{
+			Bitmap bitmap = new Bitmap(chart.Width, chart.Height);
+			chart.DrawToBitmap(bitmap, new Rectangle(0, 0, chart.Width, chart.Height));
+			return bitmap;
+		}
+
+		private static int Count(Bitmap bitmap, Color color, int x0, int x1)
+		{
+			int count = 0;
+			for (int x = x0; x < x1; x++)
+			{
+				for (int y = 0; y < bitmap.Height; y++)
+				{
+					if (bitmap.GetPixel(x, y).ToArgb() == color.ToArgb())
+						count++;
+				}
+			}
+			return count;
+		}
+
+		[Fact]
+		public void PieSlicesShareTheirValuesAndAreaFillsDownToTheAxis()
+		{
+			Chart pie = ChartOf(Gallery.Pie, 1, 3);
+			pie.Points[0, 0].Color = First;
+			pie.Points[0, 1].Color = Second;
+			using (Bitmap bitmap = Paint(pie))
+			{
+				int first = Count(bitmap, First, 0, bitmap.Width);
+				int second = Count(bitmap, Second, 0, bitmap.Width);
+				Assert.True(first > 1000, "the first slice is painted in its colour");
+				Assert.InRange(second, 2.8 * first, 3.2 * first);
+			}
+
+			Chart area = ChartOf(Gallery.Area, 10, 30, 10);
+			area.AxisY.Min = 0;
+			area.AxisY.Max = 40;
+			area.Series[0].Color = First;
+			using (Bitmap bitmap = Paint(area))
+			{
+				Point peak = area.MarkerToPixel(0, 1);
+				int baseline = area.AxisY.ValueToPixel(0);
+				int filled = Count(bitmap, First, peak.X, peak.X + 1);
+				Assert.InRange(filled, baseline - peak.Y - 4, baseline - peak.Y + 1);
+			}
+		}
+	}
+}
