@@ -199,7 +199,16 @@ namespace DravoTec.WinForms
                 return Point.Empty;
             }
             Point location = GetMarkerScreenPoint(ref item, attributes);
-            PaintPointMarkerAtLocation(attributes, location);
+            if (m_measureOnly || m_chart == null)
+            {
+                PaintPointMarkerAtLocation(attributes, location);
+                return location;
+            }
+            PaintMarkerEventArgs e = new PaintMarkerEventArgs(m_gx.Graphics, attributes.seriesIndex, item.pointIndex, location);
+            m_chart.OnPrePaintMarker(e);
+            if (!e.Handled)
+                PaintPointMarkerAtLocation(attributes, location);
+            m_chart.OnPaintMarker(e);
             return location;
         }
 

@@ -91,5 +91,34 @@ namespace DravoTec.WinForms.Tests
 			}
 			Chart.SetLicenseString(null);
 		}
+
+		[Fact]
+		public void MarkerEventsLetTheApplicationPaintThePointMarkers()
+		{
+			Chart chart = LicensedChart.Create(300, 200);
+			chart.Gallery = Gallery.Lines;
+			chart.LegendBox.Visible = false;
+			chart.Data.Series = 1;
+			chart.Data.Points = 3;
+			chart.Data[0, 0] = 1;
+			chart.Data[0, 1] = 2;
+			chart.Data[0, 2] = 3;
+			int painted = 0;
+			chart.PrePaintMarker += (sender, e) =>
+			{
+				e.Graphics.FillRectangle(Brushes.Lime, e.Position.X - 3, e.Position.Y - 3, 7, 7);
+				e.Handled = true;
+			};
+			chart.PaintMarker += (sender, e) => painted++;
+
+			using (Bitmap bitmap = Paint(chart))
+			{
+				int lime = 0;
+				for (int x = 0; x < bitmap.Width; x++)
+					lime += ColumnHeight(bitmap, x, Color.Lime);
+				Assert.InRange(lime, 3 * 40, 3 * 49);
+			}
+			Assert.Equal(3, painted);
+		}
 	}
 }
