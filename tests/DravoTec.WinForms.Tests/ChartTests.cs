@@ -120,5 +120,47 @@ namespace DravoTec.WinForms.Tests
 			}
 			Assert.Equal(3, painted);
 		}
+
+		[Fact]
+		public void HoveringAPointAsksForItsTipWithTheFormatExpanded()
+		{
+			Chart chart = LicensedChart.Create(300, 200);
+			chart.Gallery = Gallery.Bar;
+			chart.LegendBox.Visible = false;
+			chart.ToolTipFormat = "Value %v";
+			chart.Data.Series = 1;
+			chart.Data.Points = 3;
+			chart.Data[0, 0] = 10;
+			chart.Data[0, 1] = 30;
+			chart.Data[0, 2] = 20;
+			chart.Series[0].Color = Color.FromArgb(200, 30, 40);
+			string tip = null;
+			int tipPoint = -1;
+			chart.GetTip += (sender, e) =>
+			{
+				tip = e.Text;
+				tipPoint = e.Point;
+				e.Text = null;
+			};
+
+			Point inBar = Point.Empty;
+			using (Bitmap bitmap = Paint(chart))
+			{
+				int bars = 0;
+				for (int x = 0; x < bitmap.Width && inBar.IsEmpty; x++)
+				{
+					if (ColumnHeight(bitmap, x, chart.Series[0].Color) == 0)
+						continue;
+					if (++bars == 2)
+						inBar = new Point(x + 3, bitmap.Height / 2);
+					while (ColumnHeight(bitmap, x, chart.Series[0].Color) > 0)
+						x++;
+				}
+			}
+			((DravoTec.WinForms.Internal.IDisplayAmbient)chart).DispatchMouseMessage(DravoTec.WinForms.Internal.DockableBarMouseMessage.MouseMove, new System.Windows.Forms.MouseEventArgs(System.Windows.Forms.MouseButtons.None, 0, inBar.X, inBar.Y, 0));
+
+			Assert.Equal("Value 30", tip);
+			Assert.Equal(1, tipPoint);
+		}
 	}
 }
