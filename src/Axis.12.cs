@@ -383,6 +383,7 @@ namespace DravoTec.WinForms
             {
                 if (value < 0)
                     value = 0;
+                drawOrder = -1;
                 if (value != labelPadding)
                 {
                     labelPadding = propertyManager.Set<int>(value, 21);

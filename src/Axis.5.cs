@@ -214,8 +214,8 @@ namespace DravoTec.WinForms
 			if (ScaleInfoDirty) {
 				if (totalPixels != 0)
 					size = totalPixels;
-				int start = ValueToPixel (scaleInfo, MinimumValue);
-				int end = ValueToPixel (scaleInfo, MaximumValue);
+				int start = ValueToOffset (scaleInfo, MinimumValue);
+				int end = ValueToOffset (scaleInfo, MaximumValue);
 				int range = Math.Abs (end - start);
 				if (range > 0) {
 					TotalSizeInPixels = size*availablePixels/range;

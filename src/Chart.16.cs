@@ -164,6 +164,7 @@ namespace DravoTec.WinForms {
 				default:
 					break;
 			}
+			if ( e.KeyCode >= System.Windows.Forms.Keys.Prior && e.KeyCode <= System.Windows.Forms.Keys.Down ) OnUserScroll( new AxisEventArgs( ( e.KeyCode == System.Windows.Forms.Keys.Prior || e.KeyCode == System.Windows.Forms.Keys.Next || e.KeyCode == System.Windows.Forms.Keys.Up || e.KeyCode == System.Windows.Forms.Keys.Down ) == aem.m_horizontalChart ? (Axis) AxisX : AxisY ) );
 		}
 
 		/// <summary>
@@ -301,11 +302,11 @@ namespace DravoTec.WinForms {
 					using ( System.IO.MemoryStream memStream = new System.IO.MemoryStream() )
 					{
 						WriteValues( memStream, new UnicodeEncoding( false, false ) );
-						char[] chars = Encoding.Unicode.GetChars( memStream.GetBuffer() );
+						char[] chars = Encoding.Unicode.GetChars( memStream.GetBuffer(), 0, (int) memStream.Length );
 						StringBuilder sb = new StringBuilder( chars.Length );
 						sb.Append( chars );
 
-						Clipboard.SetDataObject( new DataObject( DataFormats.UnicodeText, sb ), true );
+						Clipboard.SetDataObject( new DataObject( DataFormats.UnicodeText, sb.ToString() ), true );
 						memStream.Close();
 					}
 					return;

@@ -139,7 +139,7 @@ namespace DravoTec.WinForms
 				return;
 			if (dataAnalysisViewList.Count == 0)
 				return;
-			if (dataAnalysisViewList.Current.IsLoaded)
+			if (dataAnalysisViewList.Current == null || dataAnalysisViewList.Current.IsLoaded)
 				return;
 			dataAnalysisViewList.Current.Load(this);
 		}

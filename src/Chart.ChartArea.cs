@@ -121,7 +121,7 @@ namespace DravoTec.WinForms
 				if (args.Handled || e.Button != MouseButtons.Left)
 					return;
 				ITrackableHitTestElement trackable = this.downElement as ITrackableHitTestElement;
-				if (trackable != null && trackable.BeginMouseTrack(e.X, e.Y) != UITrackDirection.None)
+				if (trackable != null && trackable.MouseTrack(e.X, e.Y) && trackable.BeginMouseTrack(e.X, e.Y) != UITrackDirection.None)
 				{
 					this.tracking = trackable;
 					this.chart.Capture = true;
@@ -163,9 +163,15 @@ namespace DravoTec.WinForms
 				}
 			}
 
+			// The click is told to the application, then the link of the element clicked, if it has one.
 			void IDockableBarMouse.OnMouseClick(MouseEventArgs e)
 			{
-				((IChartComponent)this.chart).d(new HitTestEventArgs(e, this.downElement));
+				HitTestEventArgs args = new HitTestEventArgs(e, this.downElement);
+				((IChartComponent)this.chart).d(args);
+				IHotSpot hotSpot = this.downElement as IHotSpot;
+				ILink link = hotSpot == null ? null : hotSpot.Link;
+				if (!args.Handled && link != null && !string.IsNullOrEmpty(link.FinalUrl))
+					this.chart.OnProcessUrl(this.downElement);
 			}
 
 			void IDockableBarMouse.OnMouseDoubleClick(MouseEventArgs e)

@@ -31,6 +31,8 @@ namespace DravoTec.WinForms
 				if (value != null && !this.Contains(value))
 					this.Add(value);
 				this.current = value;
+				if (value != null && !value.IsLoaded && this.ambient is Chart)
+					value.Load((Chart)this.ambient);
 				if (this.ambient != null)
 					this.ambient.Repaint(RepaintFlags.DataBind | RepaintFlags.RecalcScale | RepaintFlags.Invalidate);
 			}

@@ -245,7 +245,7 @@ namespace DravoTec.WinForms
 			}
 			if ((fileContents & FileContents.DataAnalysisViews) != 0)
 			{
-				if (this.propertyManager.ShouldSerialize(writer, 44))
+				if (this.propertyManager.ShouldSerialize(writer, 44) || (this.dataAnalysisViewList != null && this.dataAnalysisViewList.Count > 0))
 				{
 					writer.WriteCollection("DataAnalysisViews", this.dataAnalysisViewList, typeof(DataAnalysisViewCollection), typeof(DataAnalysisView));
 				}

@@ -308,7 +308,7 @@ namespace DravoTec.WinForms.Internal
         {
             get 
             {
-				Link link = (Link)GetAttribute(AttributeCode.Link);
+				Link link = ((Link)GetAttribute(AttributeCode.Link))?.Bind(this, m_pChart);
                 if (link == null || !m_pChart.Selection.Enabled || !String.IsNullOrEmpty(link.Url))
                     return link;
                 link = (Link)link.Clone();

@@ -54,7 +54,7 @@ namespace DravoTec.WinForms.Internal.UI
 			l_new.DataFields = A_0.DataSourceSettings.DataFields;
 			if(A_0.DataSourceSettings.HasDataAnalysisTransformer)
 			{
-				l_new.Transformer = A_0.DataSourceSettings.DataAnalysisTransformer;
+				l_new.Transformer = l_new.CloneTransformer(A_0.DataSourceSettings.DataAnalysisTransformer);
 			}
 			l_new.DataSource = A_0.DataSource;
 			A_0.DataAnalysisViews.Current = l_new;

@@ -76,6 +76,15 @@ namespace SysaVo.WinForms
 				linkHost.HasUrls = true;
 		}
 
+		// A copy for one element of the host, whose FinalUrl expands the macros for that element.
+		internal Link Bind(IHotSpot hotSpot, object host)
+		{
+			Link link = (Link)Clone();
+			link.hotSpot = hotSpot;
+			link.host = host;
+			return link;
+		}
+
 		public object Clone()
 		{
 			Link link = (Link)MemberwiseClone();

@@ -1,0 +1,131 @@
+using System;
+using System.Drawing;
+using System.Reflection;
+using System.Windows.Forms;
+using DravoTec.WinForms.Internal;
+using Xunit;
+
+namespace DravoTec.WinForms.Tests
+{
+	[Collection("Chart")]
+	public class ZoomTests
+	{
+		private static Chart ChartWithData()
+		{
+			Chart chart = LicensedChart.Create();
+			chart.Data.Series = 1;
+			chart.Data.Points = 20;
+			for (int p = 0; p < 20; p++)
+				chart.Data[0, p] = 5 * p;
+			return chart;
+		}
+
+		private static Rectangle PaintedPlotArea(Chart chart)
+		{
+			using (Bitmap bitmap = new Bitmap(chart.Width, chart.Height))
+				chart.DrawToBitmap(bitmap, new Rectangle(0, 0, chart.Width, chart.Height));
+			return ((IAmbient)chart).ScaleInfo.m_plotAreaBounds;
+		}
+
+		private static double[] View(Axis axis)
+		{
+			DataUnit min, max;
+			axis.GetScrollView(out min, out max);
+			return new double[] { (double)min, (double)max };
+		}
+
+		private static void PressKey(Chart chart, Keys key)
+		{
+			MethodInfo onKeyDown = typeof(Control).GetMethod("OnKeyDown", BindingFlags.Instance | BindingFlags.NonPublic);
+			onKeyDown.Invoke(chart, new object[] { new KeyEventArgs(key) });
+		}
+
+		[Fact]
+		public void ZoomToWindowShowsTheValuesUnderTheRectangle()
+		{
+			Chart chart = ChartWithData();
+			chart.Zoom = true;
+			Rectangle plot = PaintedPlotArea(chart);
+			int x1 = plot.Left + plot.Width / 4, x2 = plot.Left + plot.Width / 2;
+			int y1 = plot.Top + plot.Height / 4, y2 = plot.Top + plot.Height / 2;
+			double fromX = (double)chart.AxisX.PixelToValue(x1), toX = (double)chart.AxisX.PixelToValue(x2);
+			double fromY = (double)chart.AxisY.PixelToValue(y2), toY = (double)chart.AxisY.PixelToValue(y1);
+			string raised = "";
+			chart.UserZooming += (s, e) => raised += "zooming(" + e.X1 + "," + e.Y1 + ")";
+			chart.UserZoom += (s, e) => raised += "zoom";
+
+			chart.ZoomToWindow(x1, y1, x2, y2);
+
+			Assert.Equal("zooming(" + x1 + "," + y1 + ")zoom", raised);
+			PaintedPlotArea(chart);
+			double[] x = View(chart.AxisX), y = View(chart.AxisY);
+			double pixelX = (toX - fromX) / (x2 - x1), pixelY = (toY - fromY) / (y2 - y1);
+			Assert.InRange(x[0], fromX - pixelX, fromX + pixelX);
+			Assert.InRange(x[1], toX - pixelX, toX + pixelX);
+			Assert.InRange(y[0], fromY - pixelY, fromY + pixelY);
+			Assert.InRange(y[1], toY - pixelY, toY + pixelY);
+			Assert.True(toX - fromX < 19 && toY - fromY < 95);
+		}
+
+		[Fact]
+		public void CancelledUserZoomingKeepsTheView()
+		{
+			Chart chart = ChartWithData();
+			Rectangle plot = PaintedPlotArea(chart);
+			double[] before = View(chart.AxisX);
+			bool zoomed = false;
+			chart.UserZooming += (s, e) => e.Handled = true;
+			chart.UserZoom += (s, e) => zoomed = true;
+
+			chart.Zoom = true;
+			chart.ZoomToWindow(plot.Left + 10, plot.Top + 10, plot.Left + plot.Width / 3, plot.Top + plot.Height / 3);
+
+			Assert.False(zoomed);
+			Assert.Equal(before, View(chart.AxisX));
+		}
+
+		[Fact]
+		public void KeysScrollAZoomedChart()
+		{
+			Chart chart = ChartWithData();
+			Rectangle plot = PaintedPlotArea(chart);
+			chart.Zoom = true;
+			chart.ZoomToWindow(plot.Left, plot.Top, plot.Left + plot.Width / 4, plot.Bottom);
+			PaintedPlotArea(chart);
+			int scrolled = 0;
+			chart.UserScroll += (s, e) => scrolled++;
+
+			PressKey(chart, Keys.End);
+			PaintedPlotArea(chart);
+			Assert.Equal(1.0, chart.AxisX.ScrollPositionPercentage, 2);
+			PressKey(chart, Keys.Left);
+			PaintedPlotArea(chart);
+			Assert.True(chart.AxisX.ScrollPositionPercentage < 1.0);
+			PressKey(chart, Keys.Home);
+			PaintedPlotArea(chart);
+			Assert.Equal(0.0, chart.AxisX.ScrollPositionPercentage, 2);
+			Assert.Equal(0.5, View(chart.AxisX)[0], 2);
+			Assert.Equal(3, scrolled);
+		}
+
+		[Fact]
+		public void ZoomOffAndZoomFalseRestoreTheFullView()
+		{
+			Chart chart = ChartWithData();
+			Rectangle plot = PaintedPlotArea(chart);
+			double[] x = View(chart.AxisX), y = View(chart.AxisY);
+			chart.Zoom = true;
+			chart.ZoomToWindow(plot.Left + 20, plot.Top + 20, plot.Left + plot.Width / 2, plot.Top + plot.Height / 2);
+			PaintedPlotArea(chart);
+
+			chart.AxisY.ZoomOff();
+			PaintedPlotArea(chart);
+			Assert.Equal(y, View(chart.AxisY));
+			Assert.NotEqual(x, View(chart.AxisX));
+
+			chart.Zoom = false;
+			PaintedPlotArea(chart);
+			Assert.Equal(x, View(chart.AxisX));
+		}
+	}
+}
