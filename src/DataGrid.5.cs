@@ -164,7 +164,11 @@ namespace DravoTec.WinForms
 				{
 					bounds = new Rectangle(0, 0, barBestSize.sizeAvail.Width, barBestSize.sizeAvail.Height);
 				}
+				// measuring keeps the placement that hit testing and the cells use
+				Rectangle placed = this.arg, placedCells = this.bounds;
 				this.LayoutContent(barBestSize.gx, ref bounds, barBestSize.printing);
+				this.arg = placed;
+				this.bounds = placedCells;
 				barBestSize.size = this.CalculateContentSize();
 				if (this.HasHorizontalScroll())
 				{
