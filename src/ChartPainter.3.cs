@@ -176,7 +176,7 @@ namespace DravoTec.WinForms
 				if (m_hitTesting)
 					breakTestDelegate = delegate(PaintMarkBase otherPaintSegment, AttributesBase a1, AttributesBase a2, LogicalItem[] i1, int p1, int p2)
 					{
-						return p1 == p2;
+						return p1 != p2;
 					};
 				else
 					breakTestDelegate = delegate(PaintMarkBase otherPaintSegment, AttributesBase a1, AttributesBase a2, LogicalItem[] i1, int p1, int p2)

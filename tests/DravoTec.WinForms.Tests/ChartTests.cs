@@ -162,5 +162,26 @@ namespace DravoTec.WinForms.Tests
 			Assert.Equal("Value 30", tip);
 			Assert.Equal(1, tipPoint);
 		}
+
+		[Fact]
+		public void HitTestAlongALineFindsThePointItsSegmentStartsAt()
+		{
+			Chart chart = LicensedChart.Create(400, 300);
+			chart.Gallery = Gallery.Lines;
+			chart.LegendBox.Visible = false;
+			chart.Data.Series = 1;
+			chart.Data.Points = 4;
+			for (int p = 0; p < 4; p++)
+				chart.Data[0, p] = 10;
+			Paint(chart).Dispose();
+
+			int y = chart.AxisY.ValueToPixel(10);
+			for (int p = 0; p < 3; p++)
+			{
+				HitTestEventArgs hit = chart.HitTest(chart.AxisX.ValueToPixel(p + 1) + 20, y);
+				Assert.Equal(0, hit.Series);
+				Assert.Equal(p, hit.Point);
+			}
+		}
 	}
 }
