@@ -59,10 +59,34 @@ namespace DravoTec.WinForms
 			private IHitTestElement tipElement;
 			private IHitTestElement downElement;
 			private ITrackableHitTestElement tracking;
+			private Point crosshairs = new Point(-1, -1);
 
 			internal ChartAreaElement(Chart chart)
 			{
 				this.chart = chart;
+			}
+
+			// With Chart.Crosshairs on, two lines across the plot area follow the mouse.
+			internal void PaintCrosshairs(Graphics g)
+			{
+				Rectangle plot = this.chart.chartScale.m_plotAreaBounds;
+				if (!this.chart.Crosshairs || !plot.Contains(this.crosshairs))
+					return;
+				g.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.None;
+				using (Pen pen = new Pen(this.chart.ForeColor))
+				{
+					pen.DashStyle = System.Drawing.Drawing2D.DashStyle.Dot;
+					g.DrawLine(pen, plot.Left, this.crosshairs.Y, plot.Right, this.crosshairs.Y);
+					g.DrawLine(pen, this.crosshairs.X, plot.Top, this.crosshairs.X, plot.Bottom);
+				}
+			}
+
+			private void MoveCrosshairs(Point location)
+			{
+				if (!this.chart.Crosshairs || location == this.crosshairs)
+					return;
+				this.crosshairs = location;
+				this.chart.Invalidate();
 			}
 
 			public IHitTestElement HitTest(Point point)
@@ -135,6 +159,7 @@ namespace DravoTec.WinForms
 					this.tracking.MouseTracking(e.X, e.Y);
 					return;
 				}
+				this.MoveCrosshairs(e.Location);
 				IHitTestElement element = this.HitTest(e.Location);
 				HitTestEventArgs args = new HitTestEventArgs(e, element);
 				((IChartComponent)this.chart).c(args);
@@ -189,6 +214,7 @@ namespace DravoTec.WinForms
 
 			void IDockableBarMouse.OnMouseLeave()
 			{
+				this.MoveCrosshairs(new Point(-1, -1));
 				this.n();
 				this.chart.Highlight.ShowHighlightedObject(null, false);
 			}

@@ -432,6 +432,7 @@ namespace DravoTec.WinForms
 		protected override void OnPaint(PaintEventArgs e)
 		{
 			this.Paint(e.Graphics, this.ClientRectangle, PaintStyles.None);
+			this.chartArea.PaintCrosshairs(e.Graphics);
 		}
 
 		#endregion

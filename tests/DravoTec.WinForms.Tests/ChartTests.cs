@@ -183,5 +183,33 @@ namespace DravoTec.WinForms.Tests
 				Assert.Equal(p, hit.Point);
 			}
 		}
+
+		[Fact]
+		public void CrosshairsFollowTheMouseAcrossThePlotArea()
+		{
+			Chart chart = LicensedChart.Create(300, 200);
+			chart.LegendBox.Visible = false;
+			chart.Crosshairs = true;
+			chart.ForeColor = Color.Magenta;
+			chart.Data.Series = 1;
+			chart.Data.Points = 3;
+			Paint(chart).Dispose();
+			Rectangle plot = chart.Panes[0].BoundingRectangle;
+			Point mouse = new Point(plot.Left + plot.Width / 3, plot.Top + plot.Height / 2);
+
+			((DravoTec.WinForms.Internal.IDisplayAmbient)chart).DispatchMouseMessage(DravoTec.WinForms.Internal.DockableBarMouseMessage.MouseMove, new System.Windows.Forms.MouseEventArgs(System.Windows.Forms.MouseButtons.None, 0, mouse.X, mouse.Y, 0));
+
+			using (Bitmap bitmap = Paint(chart))
+			{
+				int across = 0;
+				for (int x = plot.Left; x < plot.Right; x++)
+				{
+					if (bitmap.GetPixel(x, mouse.Y).ToArgb() == Color.Magenta.ToArgb())
+						across++;
+				}
+				Assert.InRange(across, plot.Width / 3, plot.Width);
+				Assert.True(ColumnHeight(bitmap, mouse.X, Color.Magenta) >= plot.Height / 3);
+			}
+		}
 	}
 }
