@@ -162,6 +162,14 @@ namespace DravoTec.WinForms
 			int keyWidth = Math.Max(keyRect.Width - charWidth / 2, halfLineHeight * 2);
 			Point center = new Point(keyRect.X + keyWidth / 2, centerY);
 
+			// galleries without markers (bars, areas, pies) show a box of their fill
+			if ((attributes.typeProp & GalleryProp.Marker) == 0)
+			{
+				int side = Math.Max(Math.Min(keyWidth, keyRect.Height) * 2 / 3, 4);
+				gx.PaintRectangle(painter.GetFillBrush(attributes), painter.GetBorderPen(attributes), center.X - side / 2, centerY - side / 2, side, side);
+				return;
+			}
+
 			if (item.ShouldDrawLine(attributes))
 				gx.DrawLine(painter.GetMarkerPen(attributes), keyRect.X, centerY, keyRect.X + keyWidth, centerY);
 
