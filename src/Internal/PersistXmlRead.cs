@@ -20,9 +20,17 @@ namespace DravoTec.WinForms.Internal
 			XmlDocument xml = new XmlDocument();
 			XmlReaderSettings settings = new XmlReaderSettings();
 			settings.CloseInput = false;
-			using (XmlReader reader = XmlReader.Create(stream, settings))
+			// A foreign or damaged file gives an empty document without signature: the reader's owner refuses it.
+			try
 			{
-				xml.Load(reader);
+				using (XmlReader reader = XmlReader.Create(stream, settings))
+				{
+					xml.Load(reader);
+				}
+			}
+			catch (XmlException)
+			{
+				return new PersistNode(PersistNodeKind.Object, null);
 			}
 			XmlElement root = xml.DocumentElement;
 			PersistNode document = new PersistNode(PersistNodeKind.Object, null);

@@ -132,6 +132,7 @@ namespace DravoTec.WinForms.Tests
 			new Random(7).NextBytes(garbage);
 			FormatException foreign = Assert.Throws<FormatException>(() => chart.Import(FileFormat.Binary, new MemoryStream(garbage)));
 			Assert.Equal("The file is not a chart file.", foreign.Message);
+			Assert.Throws<FormatException>(() => chart.Import(FileFormat.Xml, new MemoryStream(garbage)));
 
 			MemoryStream newer = new MemoryStream();
 			using (PersistBinaryWrite writer = new PersistBinaryWrite(newer))
