@@ -370,19 +370,26 @@ namespace DravoTec.WinForms
 		public void BeginUpdate()
 		{
 			this.updateCount++;
+			this.frame.IgnoreLayout++;
 		}
 
 		public void EndUpdate(RepaintFlags flags)
 		{
 			if (this.updateCount > 0)
+			{
 				this.updateCount--;
+				this.frame.IgnoreLayout--;
+			}
 			this.Repaint(flags | RepaintFlags.RecalcLayout | RepaintFlags.Invalidate);
 		}
 
 		internal void CancelUpdate()
 		{
 			if (this.updateCount > 0)
+			{
 				this.updateCount--;
+				this.frame.IgnoreLayout--;
+			}
 		}
 
 		private void RefreshFrameLayout()

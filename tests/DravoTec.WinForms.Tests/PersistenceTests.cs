@@ -2,7 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Drawing.Imaging;
+using System.Drawing.Printing;
 using System.IO;
+using System.Reflection;
 using DravoTec.WinForms.Internal;
 using SysaVo.WinForms.Internal;
 using Xunit;
@@ -89,6 +91,24 @@ namespace DravoTec.WinForms.Tests
 					chart.Paint(g, new Rectangle(0, 0, 400, 300), PaintStyles.Print);
 				}
 				Assert.True(CountRed(bitmap) > 100);
+			}
+
+			// the printer's own document paints its page (a bitmap here) inside the margins, left, right, top, bottom
+			chart.Printer.ForceColors = true;
+			chart.Printer.Margins = new System.Drawing.Printing.Margins(100, 100, 150, 150);
+			PrintDocument document = chart.Printer.Document;
+			System.Drawing.Printing.Margins m = chart.Printer.Margins;
+			Action<string, EventArgs> raise = (name, e) => typeof(PrintDocument).GetMethod(name, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(document, new object[] { e });
+			using (Bitmap page = new Bitmap(850, 1100))
+			{
+				using (Graphics g = Graphics.FromImage(page))
+				{
+					raise("OnBeginPrint", new PrintEventArgs());
+					raise("OnPrintPage", new PrintPageEventArgs(g, new Rectangle(m.Left, m.Top, 850 - m.Left - m.Right, 1100 - m.Top - m.Bottom), new Rectangle(0, 0, 850, 1100), document.DefaultPageSettings));
+					raise("OnEndPrint", new PrintEventArgs());
+				}
+				Assert.True(CountRed(page) > 1000);
+				Assert.Equal(0, page.GetPixel(120, 140).A);
 			}
 		}
 

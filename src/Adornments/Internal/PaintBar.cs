@@ -29,7 +29,7 @@ namespace DravoTec.WinForms.Adornments.Internal
 		CalledByChart = 0x80000,
 		HighlightEnabled = 0x100000,
 		InnerShadowEnabled = 0x200000,
-		Adornments = 0x400000,
+		Adornments = Client | Docked | Bars,
 		AxisLabels = 0x800000,
 		ChartArea = 0x1000000,
 		DoubleBufferDisable = 0x2000000,
