@@ -16,14 +16,14 @@ namespace DravoTec.WinForms
 		/// <param name="right">the right margin</param>
 		/// <param name="bottom">the bottom margin</param>
 		public PrintMargins( int left, int top, int right, int bottom )
-			:base( left, top, right, bottom )
+			:base( left, right, top, bottom )
 		{}
 		/// <summary>
 		/// Creator
 		/// </summary>
 		/// <param name="margins">the margins to copy</param>
 		public PrintMargins( System.Drawing.Printing.Margins margins )
-			:base( margins.Left, margins.Top, margins.Right, margins.Bottom )
+			:base( margins.Left, margins.Right, margins.Top, margins.Bottom )
 		{}
 
 		#region IPersistable Members

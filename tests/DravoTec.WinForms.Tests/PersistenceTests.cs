@@ -98,6 +98,7 @@ namespace DravoTec.WinForms.Tests
 			chart.Printer.Margins = new System.Drawing.Printing.Margins(100, 100, 150, 150);
 			PrintDocument document = chart.Printer.Document;
 			System.Drawing.Printing.Margins m = chart.Printer.Margins;
+			Assert.Equal(new[] { 100, 100, 150, 150 }, new[] { m.Left, m.Right, m.Top, m.Bottom });
 			Action<string, EventArgs> raise = (name, e) => typeof(PrintDocument).GetMethod(name, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(document, new object[] { e });
 			using (Bitmap page = new Bitmap(850, 1100))
 			{
