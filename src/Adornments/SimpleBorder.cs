@@ -38,7 +38,7 @@ namespace DravoTec.WinForms.Adornments
 
 		AdornmentFlags IAdornment.Flags
 		{
-			get { return AdornmentFlags.DrawBorder; }
+			get { return AdornmentFlags.DrawBorder | AdornmentFlags.NeedsBackgroundRecalc; }
 		}
 
 		Color IAdornment.Color

@@ -64,6 +64,7 @@ namespace DravoTec.WinForms.Tests
 			Chart chart = ChartWithData(1, 3);
 			chart.Gallery = Gallery.Bar;
 			chart.AllSeries.Color = Color.FromArgb(255, 0, 0);
+			chart.BackColor = Color.LightSteelBlue;
 			chart.ExportImageSize = new Size(320, 200);
 			MemoryStream stream = new MemoryStream();
 			chart.Export(FileFormat.Bitmap, stream);
@@ -74,6 +75,7 @@ namespace DravoTec.WinForms.Tests
 				Assert.Equal(ImageFormat.Png.Guid, image.RawFormat.Guid);
 				Assert.Equal(new Size(320, 200), image.Size);
 				Assert.True(CountRed(image) > 100);
+				Assert.Equal(Color.LightSteelBlue.ToArgb(), image.GetPixel(160, 5).ToArgb());
 			}
 		}
 
