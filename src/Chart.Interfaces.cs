@@ -23,6 +23,8 @@ namespace DravoTec.WinForms
 			containers.Add(this.attributes3D, 3);
 			containers.Add(this.highlightAttributes, 16);
 			containers.Add(this.globalAttributes, 30);
+			containers.Add(new PropertyManager.CollectionContainer<SeriesAttributes>(this.SeriesAttributes), 31);
+			containers.Add(this.TitleCollection, 34);
 			containers.Add(this.printer, 36);
 			containers.Add(this.primaryToolBar, 38);
 			containers.Add(this.bottomToolBar, 39);

@@ -117,12 +117,14 @@ namespace DravoTec.WinForms.Tests
 		{
 			Chart chart = ChartWithData();
 			FillMode fill = chart.AllSeries.FillMode;
+			chart.Series[0].Text = "Sales";
 			chart.Commands.FireCommand((int)CommandId.Show3D, 0, null);
 			chart.Commands.FireCommand(29487, 0, null);
 			Assert.Equal(FillMode.Pattern, chart.AllSeries.FillMode);
 
 			chart.Commands.FireCommand((int)CommandId.Undo, 0, null);
 			Assert.Equal(fill, chart.AllSeries.FillMode);
+			Assert.Equal("Sales", chart.Series[0].Text);
 			Assert.True(chart.View3D.Enabled);
 			chart.Commands.FireCommand((int)CommandId.Undo, 0, null);
 			Assert.False(chart.View3D.Enabled);

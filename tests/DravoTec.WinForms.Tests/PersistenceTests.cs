@@ -111,12 +111,18 @@ namespace DravoTec.WinForms.Tests
 			};
 
 			chart.Gallery = Gallery.Lines;
+			chart.Series[0].Color = Color.Red;
+			chart.Titles.Add(new TitleDockable("Sales"));
 			chart.Personalize.Save();
 			Assert.True(store.Length > 0);
 			chart.Gallery = Gallery.Area;
+			chart.Series[0].Color = Color.Blue;
+			chart.Titles.Clear();
 			chart.Data[0, 1] = 99;
 			chart.Personalize.Load();
 			Assert.Equal(Gallery.Lines, chart.Gallery);
+			Assert.Equal(Color.Red, chart.Series[0].Color);
+			Assert.Equal("Sales", chart.Titles[0].Text);
 			Assert.Equal(99.0, chart.Data[0, 1]);
 
 			chart.Personalize.RestoreDefault();
