@@ -22,6 +22,8 @@ namespace DravoTec.WinForms
 			PropertyManager.ContainerCollection containers = new PropertyManager.ContainerCollection(8);
 			containers.Add(this.attributes3D, 3);
 			containers.Add(this.highlightAttributes, 16);
+			containers.Add(this.PaneCollection, 27);
+			containers.Add(this.AxisXCollection, 28);
 			containers.Add(this.globalAttributes, 30);
 			containers.Add(new PropertyManager.CollectionContainer<SeriesAttributes>(this.SeriesAttributes), 31);
 			containers.Add(this.TitleCollection, 34);

@@ -6,14 +6,10 @@ namespace DravoTec.WinForms
 {
 	internal sealed partial class ChartScale
 	{
-		// Reads the gallery again (after the chart was loaded), measuring with a screen graphics.
+		// Reads the gallery again (after the chart was loaded) when the scales are next drawn: the series are not attached yet.
 		internal void UpdateGallery()
 		{
-			Rectangle bounds = this.m_plotAreaBounds;
-			using (IGraphicsEx g = GraphicsEx.CreateMeasuringGraphics())
-			{
-				this.UpdateGallery(g, this.IsPrinting, ref bounds);
-			}
+			this.m_pendingUpdates |= RepaintFlags.SizeChanged;
 		}
 	}
 }

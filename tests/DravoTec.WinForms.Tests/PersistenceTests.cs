@@ -57,6 +57,30 @@ namespace DravoTec.WinForms.Tests
 		}
 
 		[Fact]
+		public void ChartFileImportedIntoAFreshChartPlotsTheDataWithItsTitlesAndColours()
+		{
+			Chart chart = ChartWithData(3, 5);
+			chart.Gallery = Gallery.Bar;
+			chart.Series[0].Color = Color.FromArgb(255, 0, 0);
+			chart.Titles.Add(new TitleDockable("Quarterly sales"));
+			foreach (FileFormat format in new[] { FileFormat.Binary, FileFormat.Xml })
+			{
+				MemoryStream stream = new MemoryStream();
+				chart.Export(format, stream);
+				Chart copy = LicensedChart.Create();
+				copy.Import(format, new MemoryStream(stream.ToArray()));
+
+				Assert.Equal("Quarterly sales", copy.Titles[0].Text);
+				Assert.Same(copy.AxisY, copy.Series[0].AxisY);
+				using (Bitmap bitmap = new Bitmap(copy.Width, copy.Height))
+				{
+					copy.DrawToBitmap(bitmap, new Rectangle(Point.Empty, copy.Size));
+					Assert.True(CountRed(bitmap) > 1000);
+				}
+			}
+		}
+
+		[Fact]
 		public void BitmapExportIsAPngOfTheExportImageSizeWithTheData()
 		{
 			Chart chart = ChartWithData(1, 3);
