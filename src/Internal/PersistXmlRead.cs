@@ -34,6 +34,8 @@ namespace DravoTec.WinForms.Internal
 			}
 			XmlElement root = xml.DocumentElement;
 			PersistNode document = new PersistNode(PersistNodeKind.Object, null);
+			if (root.LocalName != "Persist")
+				return document;
 			document.TypeName = root.HasAttribute("signature") ? root.GetAttribute("signature") : null;
 			foreach (XmlNode child in root.ChildNodes)
 			{

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
+using System.Text;
 using DravoTec.WinForms.Internal;
 using SysaVo.WinForms.Internal;
 using Xunit;
@@ -163,6 +164,7 @@ namespace DravoTec.WinForms.Tests
 			FormatException foreign = Assert.Throws<FormatException>(() => chart.Import(FileFormat.Binary, new MemoryStream(garbage)));
 			Assert.Equal("The file is not a chart file.", foreign.Message);
 			Assert.Throws<FormatException>(() => chart.Import(FileFormat.Xml, new MemoryStream(garbage)));
+			Assert.Throws<FormatException>(() => chart.Import(FileFormat.Xml, new MemoryStream(Encoding.UTF8.GetBytes("<settings><item>1</item></settings>"))));
 
 			MemoryStream newer = new MemoryStream();
 			using (PersistBinaryWrite writer = new PersistBinaryWrite(newer))
