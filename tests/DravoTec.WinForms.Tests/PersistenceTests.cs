@@ -5,6 +5,7 @@ using System.Drawing.Imaging;
 using System.Drawing.Printing;
 using System.IO;
 using System.Reflection;
+using System.Text;
 using DravoTec.WinForms.Internal;
 using SysaVo.WinForms.Internal;
 using Xunit;
@@ -56,6 +57,30 @@ namespace DravoTec.WinForms.Tests
 			Assert.Equal(3, copy.Data.Points);
 			Assert.Equal(10.5, copy.Data[0, 0]);
 			Assert.Equal(22.5, copy.Data[1, 2]);
+		}
+
+		[Fact]
+		public void ChartFileImportedIntoAFreshChartPlotsTheDataWithItsTitlesAndColours()
+		{
+			Chart chart = ChartWithData(3, 5);
+			chart.Gallery = Gallery.Bar;
+			chart.Series[0].Color = Color.FromArgb(255, 0, 0);
+			chart.Titles.Add(new TitleDockable("Quarterly sales"));
+			foreach (FileFormat format in new[] { FileFormat.Binary, FileFormat.Xml })
+			{
+				MemoryStream stream = new MemoryStream();
+				chart.Export(format, stream);
+				Chart copy = LicensedChart.Create();
+				copy.Import(format, new MemoryStream(stream.ToArray()));
+
+				Assert.Equal("Quarterly sales", copy.Titles[0].Text);
+				Assert.Same(copy.AxisY, copy.Series[0].AxisY);
+				using (Bitmap bitmap = new Bitmap(copy.Width, copy.Height))
+				{
+					copy.DrawToBitmap(bitmap, new Rectangle(Point.Empty, copy.Size));
+					Assert.True(CountRed(bitmap) > 1000);
+				}
+			}
 		}
 
 		[Fact]
@@ -134,12 +159,18 @@ namespace DravoTec.WinForms.Tests
 			};
 
 			chart.Gallery = Gallery.Lines;
+			chart.Series[0].Color = Color.Red;
+			chart.Titles.Add(new TitleDockable("Sales"));
 			chart.Personalize.Save();
 			Assert.True(store.Length > 0);
 			chart.Gallery = Gallery.Area;
+			chart.Series[0].Color = Color.Blue;
+			chart.Titles.Clear();
 			chart.Data[0, 1] = 99;
 			chart.Personalize.Load();
 			Assert.Equal(Gallery.Lines, chart.Gallery);
+			Assert.Equal(Color.Red, chart.Series[0].Color);
+			Assert.Equal("Sales", chart.Titles[0].Text);
 			Assert.Equal(99.0, chart.Data[0, 1]);
 
 			chart.Personalize.RestoreDefault();
@@ -156,6 +187,7 @@ namespace DravoTec.WinForms.Tests
 			FormatException foreign = Assert.Throws<FormatException>(() => chart.Import(FileFormat.Binary, new MemoryStream(garbage)));
 			Assert.Equal("The file is not a chart file.", foreign.Message);
 			Assert.Throws<FormatException>(() => chart.Import(FileFormat.Xml, new MemoryStream(garbage)));
+			Assert.Throws<FormatException>(() => chart.Import(FileFormat.Xml, new MemoryStream(Encoding.UTF8.GetBytes("<settings><item>1</item></settings>"))));
 
 			MemoryStream newer = new MemoryStream();
 			using (PersistBinaryWrite writer = new PersistBinaryWrite(newer))
