@@ -175,6 +175,8 @@ namespace DravoTec.WinForms
 			get { return this.dock; }
 			set
 			{
+				if (value == this.dock)
+					return;
 				this.dock = this.propertyManager.Set(value, DockIndex);
 				this.Repaint(RepaintFlags.Margins | RepaintFlags.Invalidate);
 			}
@@ -482,7 +484,8 @@ namespace DravoTec.WinForms
 
 			IGraphicsEx g = painter.m_gx;
 			Size size = this.MeasureText(g, false);
-			bool vertical = this.IsVertical;
+			// a title in an area its owner supplies whole (a pane's strip) lies level; only a title beside what it docks against turns
+			bool vertical = this.IsVertical && !complete;
 			Rectangle area;
 
 			if (rects != null)
@@ -538,16 +541,16 @@ namespace DravoTec.WinForms
 
 			// a left title reads bottom to top: its near end is at the bottom
 			StringAlignment along = this.alignment;
-			if (this.dock == DockArea.Left && along != StringAlignment.Center)
+			if (vertical && this.dock == DockArea.Left && along != StringAlignment.Center)
 				along = along == StringAlignment.Near ? StringAlignment.Far : StringAlignment.Near;
 
 			Size textSize = vertical ? new Size(size.Height, size.Width) : size;
 			Rectangle textRect = AlphaColors.AlignRectangle(ref textArea, ref textSize, vertical ? this.lineAlignment : along, vertical ? along : this.lineAlignment, false, true);
 
 			int angle = 0;
-			if (this.dock == DockArea.Left)
+			if (vertical && this.dock == DockArea.Left)
 				angle = 900;
-			else if (this.dock == DockArea.Right)
+			else if (vertical)
 				angle = 2700;
 
 			this.PaintText(painter, ref textRect, angle, highlightState);

@@ -144,5 +144,40 @@ namespace DravoTec.WinForms.Tests
 			}
 			Assert.NotEqual(0, hits);
 		}
+
+		[Fact]
+		public void AxisAndPaneTitlesSettleAndThePaneTitleLiesLevelOverItsPane()
+		{
+			using (Form form = new Form())
+			{
+				Chart chart = BarChart();
+				chart.Panes.Add(new Pane());
+				chart.Series[1].Pane = chart.Panes[1];
+				form.ClientSize = chart.Size;
+				form.Controls.Add(chart);
+				int paints = 0;
+				// a layout that asks for one more paint each time repaints for ever: hiding the chart ends it
+				chart.PrePaint += (sender, e) => { if (++paints == 30) chart.Visible = false; };
+				form.Show();
+				chart.AxisY.Title.Text = "Sales";
+				chart.Panes[1].Title.Text = "Volume";
+				for (int i = 0; i < 50; i++)
+					Application.DoEvents();
+				Assert.InRange(paints, 1, 5);
+
+				Bitmap bitmap = Paint(chart);
+				Rectangle strip = Rectangle.FromLTRB(chart.Panes[1].BoundingRectangle.Left, chart.Panes[0].BoundingRectangle.Bottom + 3, chart.Panes[1].BoundingRectangle.Right, chart.Panes[1].BoundingRectangle.Top);
+				Rectangle ink = Rectangle.Empty;
+				for (int x = strip.Left; x < strip.Right; x++)
+				{
+					for (int y = strip.Top; y < strip.Bottom; y++)
+					{
+						if (bitmap.GetPixel(x, y).GetBrightness() < 0.3f)
+							ink = ink.IsEmpty ? new Rectangle(x, y, 1, 1) : Rectangle.Union(ink, new Rectangle(x, y, 1, 1));
+					}
+				}
+				Assert.True(ink.Width > 3 * ink.Height, ink.ToString());
+			}
+		}
 	}
 }
