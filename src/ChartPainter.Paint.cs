@@ -29,7 +29,7 @@ namespace DravoTec.WinForms
 				int group = this.m_seriesSign >= 0 ? groups[n] : groups[groups.Count - 1 - n];
 				SeriesAttributes first = this.m_chart.GetSeries(group);
 				int count = Math.Max(first.RequiredSeries, 1);
-				if ((first.TypeProp & GalleryProp.MustCluster) != 0)
+				if (this.PaintsAllSeries(first))
 					count = this.m_scaleInfo.m_seriesCount;
 				count = Math.Min(count, this.m_scaleInfo.m_seriesCount - group);
 				AttributesBase[] attributes = new AttributesBase[count];
@@ -104,13 +104,20 @@ namespace DravoTec.WinForms
 				SeriesAttributes attributes = this.m_chart.GetSeries(series);
 				required = Math.Max(attributes.RequiredSeries, 1);
 				// a gallery that paints all series at once (a surface) takes them as one group
-				if ((attributes.TypeProp & GalleryProp.MustCluster) != 0)
+				if (this.PaintsAllSeries(attributes))
 					required = last - series + 1;
 				// a gallery the library has no painter for paints nothing
 				if (attributes.Visible && attributes.GalleryType != null)
 					groups.Add(series);
 			}
 			return groups;
+		}
+
+		// A gallery that asks for all the series in one paint answers -1 for NumSeriesPaint.
+		private bool PaintsAllSeries(SeriesAttributes attributes)
+		{
+			IGalleryType type = attributes.GalleryType;
+			return type != null && object.Equals(type.GetAttr((int)attributes.Gallery, GalleryAttribute.NumSeriesPaint, null, this), -1);
 		}
 
 		private int GetPaneIndex(AxisY axisY)

@@ -67,6 +67,14 @@ namespace DravoTec.WinForms.Tests
 				int filled = Count(bitmap, First, peak.X, peak.X + 1);
 				Assert.InRange(filled, baseline - peak.Y - 4, baseline - peak.Y + 1);
 			}
+
+			Chart curves = ChartOf(Gallery.CurveArea, 10, 10, 10);
+			curves.Data.Series = 2;
+			for (int p = 0; p < 3; p++)
+				curves.Data[1, p] = 30;
+			curves.Series[1].Color = Second;
+			using (Bitmap bitmap = Paint(curves))
+				Assert.True(Count(bitmap, Second, 0, bitmap.Width) > 1000, "every series of a curve area is painted");
 		}
 	}
 }
