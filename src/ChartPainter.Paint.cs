@@ -33,8 +33,9 @@ namespace DravoTec.WinForms
 					count = this.m_scaleInfo.m_seriesCount;
 				count = Math.Min(count, this.m_scaleInfo.m_seriesCount - group);
 				AttributesBase[] attributes = new AttributesBase[count];
+				// in paint order (m_seriesSign), as the galleries read them
 				for (int i = 0; i < count; i++)
-					attributes[i] = this.GetSeriesAttributes(group + i);
+					attributes[i] = this.GetSeriesAttributes(this.m_seriesSign >= 0 ? group + i : group + count - 1 - i);
 
 				int pane = this.GetPaneIndex(attributes[0].axisY);
 				Rectangle paneBounds;
@@ -69,7 +70,7 @@ namespace DravoTec.WinForms
 
 				object previousObject = this.m_gx.CurrentObject;
 				this.m_gx.CurrentObject = first;
-				this.m_highlightState = this.GetHighlightState(attributes[0].seriesIndex, -1, false, false);
+				this.m_highlightState = this.GetHighlightState(group, -1, false, false);
 				attributes[0].galleryType.Paint(this, attributes, items);
 				// a marker hit is more precise than the bar or line under it: the markers are tested on a clean pixel
 				if (this.m_hitTesting && this.auu != null && this.HitTestCheck())

@@ -16,6 +16,7 @@ namespace DravoTec.WinForms.Galleries {
 			object IGalleryType.GetAttr(int coord, GalleryAttribute attr, object arg1, PaintMarkBase pb) { return null; }
 			public override string ToString() { return "HighLow"; }
 			void IGalleryType.Paint(PaintMarkBase pb, AttributesBase[] attrs, LogicalItem[][] points) {
+				Financial.InSeriesOrder(pb, ref attrs, ref points);
 				bool open = points.Length >= 4;
 				int first = open ? 1 : 0;
 				LogicalItem[] values = new LogicalItem[points.Length];
@@ -49,6 +50,7 @@ namespace DravoTec.WinForms.Galleries {
 			object IGalleryType.GetAttr(int coord, GalleryAttribute attr, object arg1, PaintMarkBase pb) { return null; }
 			public override string ToString() { return "Candlestick"; }
 			void IGalleryType.Paint(PaintMarkBase pb, AttributesBase[] attrs, LogicalItem[][] points) {
+				Financial.InSeriesOrder(pb, ref attrs, ref points);
 				if (points.Length < 4)
 					return;
 				LogicalItem[] values = new LogicalItem[4];
@@ -86,6 +88,15 @@ namespace DravoTec.WinForms.Galleries {
 		}
 
 		internal static class Financial {
+			// The painter hands the series of a group in paint order (m_seriesSign): back to series order.
+			internal static void InSeriesOrder(PaintMarkBase pb, ref AttributesBase[] attrs, ref LogicalItem[][] points) {
+				if (pb.m_seriesSign >= 0)
+					return;
+				attrs = (AttributesBase[])attrs.Clone();
+				points = (LogicalItem[][])points.Clone();
+				Array.Reverse(attrs);
+				Array.Reverse(points);
+			}
 			// The items of the point in every series (the series skip hidden or clipped values on their own);
 			// false when a series lacks the point. cursors: where each series was left, the points come in order.
 			internal static bool FindPoint(LogicalItem[][] points, int[] cursors, int pointIndex, LogicalItem[] values) {

@@ -75,6 +75,18 @@ namespace DravoTec.WinForms.Tests
 			curves.Series[1].Color = Second;
 			using (Bitmap bitmap = Paint(curves))
 				Assert.True(Count(bitmap, Second, 0, bitmap.Width) > 1000, "every series of a curve area is painted");
+
+			Chart bubble = ChartOf(Gallery.Bubble, 10, 20, 30, 40);
+			bubble.Data.Series = 2;
+			for (int p = 0; p < 4; p++)
+				bubble.Data[1, p] = 1 << p;
+			bubble.Series[0].Color = First;
+			using (Bitmap bitmap = Paint(bubble))
+			{
+				Point center = bubble.MarkerToPixel(0, 3);
+				Color color = bitmap.GetPixel(center.X, center.Y);
+				Assert.True(center.Y < bubble.AxisY.ValueToPixel(30) && color.R > color.B + 60, center + " " + color);
+			}
 		}
 	}
 }
