@@ -214,11 +214,19 @@ namespace DravoTec.WinForms
 					positive = new double[points];
 					negative = new double[points];
 				}
+				// on an accumulated scale (pareto) the values of a series add up along its points
+				bool accumulated = !useX && (scaleInfo.m_dwTypeProp & GalleryProp.AcumScale) != 0;
+				double sum = 0.0;
 				for (int point = 0; point < points; point++)
 				{
 					double value = useX ? data.X[series, point] : data.Y[series, point];
 					if (DataUnit.IsValueHidden(value))
 						continue;
+					if (accumulated)
+					{
+						sum += value;
+						value = sum;
+					}
 					if (stacked)
 					{
 						if (value >= 0.0)

@@ -184,6 +184,7 @@ namespace DravoTec.WinForms
 			bool stacked = attributes.stacked != Stacked.No;
 			bool hasFrom = !stacked && (attributes.typeProp & GalleryProp.UseIniValues) != 0 && data.YFrom.HasData;
 			bool interpolate = data.InterpolateHidden;
+			bool accumulated = (attributes.typeProp & GalleryProp.AcumScale) != 0 && !this.IsFlag(AttributesFlags.Show3D);
 
 			double offset;
 			double width;
@@ -265,6 +266,9 @@ namespace DravoTec.WinForms
 				this.ClipLogicalItem(connected, ref clipRect, count, items, false, hasFrom || stacked, out outside);
 				if (outside)
 					continue;
+				// flat, a gallery on the accumulated scale (pareto) is handed the end of the slot, where the sum reaches the point
+				if (accumulated)
+					items[count].xValuePixel += items[count].slotWidth;
 				if (gap && !interpolate && count > 0)
 					items[count].flags |= LogicalItemFlags.ForceBreak;
 				gap = false;

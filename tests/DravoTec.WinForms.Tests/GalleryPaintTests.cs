@@ -87,6 +87,15 @@ namespace DravoTec.WinForms.Tests
 				Color color = bitmap.GetPixel(center.X, center.Y);
 				Assert.True(center.Y < bubble.AxisY.ValueToPixel(30) && color.R > color.B + 60, center + " " + color);
 			}
+
+			Chart pareto = ChartOf(Gallery.Pareto, 50, 30, 10, 6, 4);
+			pareto.Series[0].Color = First;
+			using (Bitmap bitmap = Paint(pareto))
+			{
+				Point last = pareto.MarkerToPixel(0, 4);
+				Assert.Equal(First.ToArgb(), bitmap.GetPixel(last.X, last.Y + 2).ToArgb());
+				Assert.True(pareto.AxisY.Max >= 100, "the scale reaches the sum: " + pareto.AxisY.Max);
+			}
 		}
 	}
 }
