@@ -29,12 +29,13 @@ namespace DravoTec.WinForms
 				int group = this.m_seriesSign >= 0 ? groups[n] : groups[groups.Count - 1 - n];
 				SeriesAttributes first = this.m_chart.GetSeries(group);
 				int count = Math.Max(first.RequiredSeries, 1);
-				if ((first.TypeProp & GalleryProp.MustCluster) != 0)
+				if (this.PaintsAllSeries(first))
 					count = this.m_scaleInfo.m_seriesCount;
 				count = Math.Min(count, this.m_scaleInfo.m_seriesCount - group);
 				AttributesBase[] attributes = new AttributesBase[count];
+				// in paint order (m_seriesSign), as the galleries read them
 				for (int i = 0; i < count; i++)
-					attributes[i] = this.GetSeriesAttributes(group + i);
+					attributes[i] = this.GetSeriesAttributes(this.m_seriesSign >= 0 ? group + i : group + count - 1 - i);
 
 				int pane = this.GetPaneIndex(attributes[0].axisY);
 				Rectangle paneBounds;
@@ -69,7 +70,7 @@ namespace DravoTec.WinForms
 
 				object previousObject = this.m_gx.CurrentObject;
 				this.m_gx.CurrentObject = first;
-				this.m_highlightState = this.GetHighlightState(attributes[0].seriesIndex, -1, false, false);
+				this.m_highlightState = this.GetHighlightState(group, -1, false, false);
 				attributes[0].galleryType.Paint(this, attributes, items);
 				// a marker hit is more precise than the bar or line under it: the markers are tested on a clean pixel
 				if (this.m_hitTesting && this.auu != null && this.HitTestCheck())
@@ -104,13 +105,20 @@ namespace DravoTec.WinForms
 				SeriesAttributes attributes = this.m_chart.GetSeries(series);
 				required = Math.Max(attributes.RequiredSeries, 1);
 				// a gallery that paints all series at once (a surface) takes them as one group
-				if ((attributes.TypeProp & GalleryProp.MustCluster) != 0)
+				if (this.PaintsAllSeries(attributes))
 					required = last - series + 1;
 				// a gallery the library has no painter for paints nothing
 				if (attributes.Visible && attributes.GalleryType != null)
 					groups.Add(series);
 			}
 			return groups;
+		}
+
+		// A gallery that asks for all the series in one paint answers -1 for NumSeriesPaint.
+		private bool PaintsAllSeries(SeriesAttributes attributes)
+		{
+			IGalleryType type = attributes.GalleryType;
+			return type != null && object.Equals(type.GetAttr((int)attributes.Gallery, GalleryAttribute.NumSeriesPaint, null, this), -1);
 		}
 
 		private int GetPaneIndex(AxisY axisY)
@@ -176,6 +184,7 @@ namespace DravoTec.WinForms
 			bool stacked = attributes.stacked != Stacked.No;
 			bool hasFrom = !stacked && (attributes.typeProp & GalleryProp.UseIniValues) != 0 && data.YFrom.HasData;
 			bool interpolate = data.InterpolateHidden;
+			bool accumulated = (attributes.typeProp & GalleryProp.AcumScale) != 0 && !this.IsFlag(AttributesFlags.Show3D);
 
 			double offset;
 			double width;
@@ -257,6 +266,9 @@ namespace DravoTec.WinForms
 				this.ClipLogicalItem(connected, ref clipRect, count, items, false, hasFrom || stacked, out outside);
 				if (outside)
 					continue;
+				// flat, a gallery on the accumulated scale (pareto) is handed the end of the slot, where the sum reaches the point
+				if (accumulated)
+					items[count].xValuePixel += items[count].slotWidth;
 				if (gap && !interpolate && count > 0)
 					items[count].flags |= LogicalItemFlags.ForceBreak;
 				gap = false;

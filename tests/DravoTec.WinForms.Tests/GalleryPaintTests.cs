@@ -67,6 +67,35 @@ namespace DravoTec.WinForms.Tests
 				int filled = Count(bitmap, First, peak.X, peak.X + 1);
 				Assert.InRange(filled, baseline - peak.Y - 4, baseline - peak.Y + 1);
 			}
+
+			Chart curves = ChartOf(Gallery.CurveArea, 10, 10, 10);
+			curves.Data.Series = 2;
+			for (int p = 0; p < 3; p++)
+				curves.Data[1, p] = 30;
+			curves.Series[1].Color = Second;
+			using (Bitmap bitmap = Paint(curves))
+				Assert.True(Count(bitmap, Second, 0, bitmap.Width) > 1000, "every series of a curve area is painted");
+
+			Chart bubble = ChartOf(Gallery.Bubble, 10, 20, 30, 40);
+			bubble.Data.Series = 2;
+			for (int p = 0; p < 4; p++)
+				bubble.Data[1, p] = 1 << p;
+			bubble.Series[0].Color = First;
+			using (Bitmap bitmap = Paint(bubble))
+			{
+				Point center = bubble.MarkerToPixel(0, 3);
+				Color color = bitmap.GetPixel(center.X, center.Y);
+				Assert.True(center.Y < bubble.AxisY.ValueToPixel(30) && color.R > color.B + 60, center + " " + color);
+			}
+
+			Chart pareto = ChartOf(Gallery.Pareto, 50, 30, 10, 6, 4);
+			pareto.Series[0].Color = First;
+			using (Bitmap bitmap = Paint(pareto))
+			{
+				Point last = pareto.MarkerToPixel(0, 4);
+				Assert.Equal(First.ToArgb(), bitmap.GetPixel(last.X, last.Y + 2).ToArgb());
+				Assert.True(pareto.AxisY.Max >= 100, "the scale reaches the sum: " + pareto.AxisY.Max);
+			}
 		}
 	}
 }
