@@ -357,21 +357,21 @@ namespace DravoTec.WinForms
 			set { this.originalPosition = value; }
 		}
 
-		// Paints the series last (in front of the others).
+		// Moves the series first: the series are painted from the last to the first, so it comes in front of the others.
 		public void BringToFront()
 		{
-			Chart chart = (Chart)this.Ambient;
-			chart.Series.Remove(this);
-			chart.Series.Add(this);
+			System.Collections.ObjectModel.Collection<SeriesAttributes> series = ((Chart)this.Ambient).Series;
+			series.Remove(this);
+			series.Insert(0, this);
 			this.Invalidate(RepaintFlags.ReorderSeries | RepaintFlags.Invalidate);
 		}
 
-		// Paints the series first (behind the others).
+		// Moves the series last (behind the others).
 		public void SendToBack()
 		{
-			Chart chart = (Chart)this.Ambient;
-			chart.Series.Remove(this);
-			chart.Series.Insert(0, this);
+			System.Collections.ObjectModel.Collection<SeriesAttributes> series = ((Chart)this.Ambient).Series;
+			series.Remove(this);
+			series.Add(this);
 			this.Invalidate(RepaintFlags.ReorderSeries | RepaintFlags.Invalidate);
 		}
 

@@ -40,6 +40,20 @@ namespace DravoTec.WinForms.Tests
 			Assert.Equal(Color.Red, chart.Series[1].Color);
 		}
 
+		[Fact]
+		public void BringToFrontMovesTheSeriesFirstAndSendToBackLast()
+		{
+			Chart chart = ChartWithData(3, 2);
+			chart.Series[2].BringToFront();
+			chart.DrawToBitmap(new Bitmap(400, 300), new Rectangle(0, 0, 400, 300));
+			Assert.Equal(3, chart.Series.Count);
+			Assert.Equal(new[] { 30.0, 10.0, 20.0 }, new[] { chart.Data[0, 0], chart.Data[1, 0], chart.Data[2, 0] });
+
+			chart.Series[0].SendToBack();
+			chart.DrawToBitmap(new Bitmap(400, 300), new Rectangle(0, 0, 400, 300));
+			Assert.Equal(new[] { 10.0, 20.0, 30.0 }, new[] { chart.Data[0, 0], chart.Data[1, 0], chart.Data[2, 0] });
+		}
+
 		[Theory]
 		[InlineData(FileFormat.Binary)]
 		[InlineData(FileFormat.Xml)]
