@@ -53,6 +53,7 @@ namespace DravoTec.WinForms
 	{
 		void IDataAmbient.DataChanged(IData data)
 		{
+			EnsureSeriesAttributes();
 			AllSeries.AllCalculators.ApplyData(data);
 			if (data == this.dataValues)
 			{

@@ -32,17 +32,18 @@ namespace DravoTec.WinForms.Internal
 		public const int MarginFromMax = 28;
 	}
 
+	// Index of each statistic in AllSeriesCalculator's results, as AxisSection.CalculateMinIndex asks for them.
 	internal enum AxisCollection2
 	{
-		YAverage,
-		YMedian,
 		YStdDev,
 		YQ1,
 		YQ3,
-		Y2Average,
-		Y2Median,
+		YMedian,
+		YAverage,
 		Y2StdDev,
 		Y2Q1,
 		Y2Q3,
+		Y2Median,
+		Y2Average,
 	}
 }

@@ -1,21 +1,21 @@
 namespace DravoTec.WinForms.Internal
 {
-	// Index of each statistic in SeriesStatistics' table.
+	// Index of each statistic in SeriesStatistics' table, as AxisSection.CalculateMinIndex asks for them.
 	public enum ValueKind
 	{
-		YAverage = 0,
-		Y2Average,
+		Median = 0,
 		Mean,
-		MeanX,
 		StandardDeviation,
+		LowerQuartile,
+		UpperQuartile,
+		MedianX,
+		MeanX,
 		StandardDeviationX,
+		LowerQuartileX,
+		UpperQuartileX,
 		Slope,
 		Intercept,
-		Median,
-		MedianX,
-		LowerQuartile,
-		LowerQuartileX,
-		UpperQuartile,
-		UpperQuartileX
+		YAverage = Mean,
+		Y2Average = MeanX
 	}
 }

@@ -79,6 +79,25 @@ namespace DravoTec.WinForms.Tests
 		}
 
 		[Fact]
+		public void CalculatedSectionsSpanTheStandardDeviationAndTheQuartiles()
+		{
+			Chart chart = ChartWithValues(10, 15, 20, 25, 30, 35, 40, 45, 50, 55, 60);
+			AxisSectionValue deviation = new AxisSectionValue(SysaVo.WinForms.Internal.AxisSectionCalculation.StandardDeviation1);
+			AxisSection all = new AxisSection(deviation, deviation, Color.Yellow);
+			AxisSectionValue quartile = new AxisSectionValue(SysaVo.WinForms.Internal.AxisSectionCalculation.Quartile);
+			AxisSection series = new AxisSection(quartile, quartile, Color.Green);
+			series.Series.SeriesIndex = 0;
+			chart.AxisY.Sections.Add(all);
+			chart.AxisY.Sections.Add(series);
+			PaintedLabels(chart, chart.AxisY);
+
+			double spread = 5 * Math.Sqrt(10);
+			Assert.Equal(35 - spread, all.FromNumeric, 9);
+			Assert.Equal(35 + spread, all.ToNumeric, 9);
+			Assert.Equal(new[] { 20.0, 50.0 }, new[] { series.FromNumeric, series.ToNumeric });
+		}
+
+		[Fact]
 		public void LogarithmicScaleRunsAndIsLabelledByPowersOfTheBase()
 		{
 			Chart chart = ChartWithValues(3, 450, 7000);
