@@ -7,7 +7,8 @@ namespace DravoTec.WinForms
 		Background = 0,
 		Point = 1,
 		Between = 2,
-		Marker = 3,
+		// A hit between two points is also called a hit on the marker line.
+		Marker = Between,
 		InsideArea = 4,
 		Axis = 5,
 		AxisSection = 6,

@@ -44,6 +44,18 @@ namespace DravoTec.WinForms.Tests
 		}
 
 		[Fact]
+		public void HitTestTellsTheLineBetweenPointsFromAPoint()
+		{
+			Chart chart = LineChart();
+			Point first = Marker(chart, 0, 10), second = Marker(chart, 1, 20);
+
+			HitTestEventArgs between = chart.HitTest((first.X + second.X) / 2, (first.Y + second.Y) / 2);
+			Assert.Equal(HitType.Between, between.HitType);
+			Assert.Equal(0, between.Point);
+			Assert.Equal(HitType.Point, chart.HitTest(second.X, second.Y).HitType);
+		}
+
+		[Fact]
 		public void DraggingAMarkerChangesItsValueAndTellsTheApplication()
 		{
 			Chart chart = LineChart();
