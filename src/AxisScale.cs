@@ -516,9 +516,10 @@ namespace DravoTec.WinForms
 			get { return HitType.Axis; }
 		}
 
+		// The value under the mouse, which the axis keeps from its hit test.
 		object IHitTestElement.Context
 		{
-			get { return this; }
+			get { return ((IHitTestElement)this.axis).Context; }
 		}
 
 		void IRequiresAmbient.SetAmbient(IAmbient ambient)

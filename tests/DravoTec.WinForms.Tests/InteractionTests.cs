@@ -44,7 +44,7 @@ namespace DravoTec.WinForms.Tests
 		}
 
 		[Fact]
-		public void HitTestTellsTheLineBetweenPointsFromAPoint()
+		public void HitTestTellsTheLineBetweenPointsFromAPointAndTheAxisValue()
 		{
 			Chart chart = LineChart();
 			Point first = Marker(chart, 0, 10), second = Marker(chart, 1, 20);
@@ -53,6 +53,11 @@ namespace DravoTec.WinForms.Tests
 			Assert.Equal(HitType.Between, between.HitType);
 			Assert.Equal(0, between.Point);
 			Assert.Equal(HitType.Point, chart.HitTest(second.X, second.Y).HitType);
+
+			HitTestEventArgs label = chart.HitTest(((IAmbient)chart).ScaleInfo.m_plotAreaBounds.Left - 10, Marker(chart, 2, 30).Y);
+			Assert.Equal(HitType.Axis, label.HitType);
+			Assert.Same(chart.AxisY, ((AxisScale)label.Object).Axis);
+			Assert.InRange((double)label.Value, 29.0, 31.0);
 		}
 
 		[Fact]
