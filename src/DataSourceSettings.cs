@@ -125,6 +125,9 @@ namespace DravoTec.WinForms
 				this.transformers.Clear();
 				if (value != null)
 					this.transformers.Add(value);
+				DataAnalysisTransformer transformer = value as DataAnalysisTransformer;
+				if (transformer != null)
+					transformer.ResolveReferences(this.dataFields);
 			}
 		}
 

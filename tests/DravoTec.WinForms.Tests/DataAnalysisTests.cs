@@ -1,5 +1,6 @@
 using System;
 using System.Data;
+using System.Drawing;
 using DravoTec.WinForms.Internal;
 using SysaVo.WinForms.Data;
 using SysaVo.WinForms.Data.Expressions;
@@ -46,6 +47,12 @@ namespace DravoTec.WinForms.Tests
 			return chart;
 		}
 
+		private static void Paint(Chart chart)
+		{
+			using (Bitmap bitmap = new Bitmap(chart.Width, chart.Height))
+				chart.DrawToBitmap(bitmap, new Rectangle(0, 0, chart.Width, chart.Height));
+		}
+
 		private static void AssertValues(Chart chart, params double[] values)
 		{
 			Assert.Equal(values.Length, chart.Data.Points);
@@ -71,6 +78,12 @@ namespace DravoTec.WinForms.Tests
 			Assert.Equal("Amount", chart.Series[0].Text);
 			Assert.Equal("North", chart.AxisX.Labels[1]);
 			AssertValues(chart, 300, 400, 200);
+
+			// A field chosen in the Sorting menu takes effect on the next paint.
+			Paint(chart);
+			transformer.Sorting.Add(amount);
+			Paint(chart);
+			AssertValues(chart, 200, 300, 400);
 		}
 
 		[Fact]

@@ -66,12 +66,14 @@ namespace SysaVo.WinForms.Data
 			set { this.enableUI = this.propertyManager.Set(value, 0); }
 		}
 
-		// After loading, the field lists hold references by ID; this swaps them for the bound fields.
+		// After loading, the field lists hold references by ID; this swaps them for the bound fields,
+		// whose owner then reads its data again when the lists change.
 		internal void ResolveReferences(DataFieldCollection fields)
 		{
 			Resolve(this.grouping, fields);
 			Resolve(this.pivoting, fields);
 			Resolve(this.sorting, fields);
+			this.grouping.Owner = this.pivoting.Owner = this.sorting.Owner = fields.Owner;
 		}
 
 		private static void Resolve(DataFieldCollection list, DataFieldCollection fields)

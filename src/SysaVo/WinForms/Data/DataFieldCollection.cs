@@ -8,7 +8,7 @@ namespace SysaVo.WinForms.Data
 	public class DataFieldCollection : Collection<DataField>
 	{
 		private static readonly ListChangedEventArgs ResetArgs = new ListChangedEventArgs(ListChangedType.Reset, -1);
-		private readonly IDataFieldContainer owner;
+		private IDataFieldContainer owner;
 
 		public DataFieldCollection()
 		{
@@ -17,6 +17,13 @@ namespace SysaVo.WinForms.Data
 		public DataFieldCollection(IDataFieldContainer owner)
 		{
 			this.owner = owner;
+		}
+
+		// The container told of the changes (a selection takes the one of the fields it selects from).
+		internal IDataFieldContainer Owner
+		{
+			get { return this.owner; }
+			set { this.owner = value; }
 		}
 
 		public DataField this[string id]
