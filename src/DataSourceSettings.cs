@@ -220,6 +220,18 @@ namespace DravoTec.WinForms
 			}
 		}
 
+		// Whether the field holds one value in all the rows read: a view drilled down into a group
+		// reads the rows where each field its parent grouped by is the group's value.
+		private bool IsDrilledGroupField(DataField field)
+		{
+			for (DataAnalysisView view = this.CurrentView; view != null && view.FromGroup && view.Parent != null; view = view.Parent)
+			{
+				if (view.Parent.Transformer.Grouping.Contains(field))
+					return true;
+			}
+			return false;
+		}
+
 		private bool IsAnalysing
 		{
 			get
@@ -338,7 +350,7 @@ namespace DravoTec.WinForms
 				DataFieldUsage usage = random ? DataFieldUsage.Default : field.GetChartExtendedSettings().Usage;
 				if (usage == DataFieldUsage.Default)
 					usage = DataFieldMappingCollection.FieldUsageFromType(field, this.style);
-				if (usage == DataFieldUsage.Default)
+				if (usage == DataFieldUsage.Default || (usage == DataFieldUsage.Label && this.IsDrilledGroupField(field)))
 					continue;
 				mappings.Add(field, descriptor, usage);
 			}

@@ -17,6 +17,7 @@ namespace DravoTec.WinForms.Tests
 			DataTable table = new DataTable();
 			table.Columns.Add("Region", typeof(string));
 			table.Columns.Add("Amount", typeof(double));
+			table.Columns.Add("Product", typeof(string), "'P' + Amount");
 			table.Rows.Add("North", 10.0);
 			table.Rows.Add("South", 200.0);
 			table.Rows.Add("North", 150.0);
@@ -96,6 +97,7 @@ namespace DravoTec.WinForms.Tests
 			chart.PerformDrillDown(0, 1);
 			chart.DataSourceSettings.ReadData();
 			AssertValues(chart, 10, 150, 250);
+			Assert.Equal("P150", chart.AxisX.Labels[1]);
 
 			chart.PerformDrillUp();
 			chart.DataSourceSettings.ReadData();
