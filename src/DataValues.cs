@@ -15,6 +15,7 @@ namespace DravoTec.WinForms
 	{
 		private const int DefaultRandomSeries = 3;
 		private const int DefaultRandomPoints = 10;
+		private const double Quarter = 3 * DataUnit.Month;
 
 		private IDataAmbient ambient;
 		private readonly DataArray y;
@@ -173,8 +174,8 @@ namespace DravoTec.WinForms
 			this.OnSizeChanged();
 		}
 
-		// Groups the points by the given interval of their X values (calendar months and years for
-		// Month and Year, the point index when there are no X values) and shows the compacted data.
+		// Groups the points by the given interval of their X values (calendar months, quarters and years for
+		// Month, 3 Months and Year, the point index when there are no X values) and shows the compacted data.
 		public void Compact(DataUnit interval)
 		{
 			this.compactedBy = interval;
@@ -423,10 +424,10 @@ namespace DravoTec.WinForms
 			double value = ((IDataElement)this.x)[0, point];
 			if (DataUnit.IsValueHidden(value))
 				return double.NaN;
-			if (interval == DataUnit.Month || interval == DataUnit.Year)
+			if (interval == DataUnit.Month || interval == Quarter || interval == DataUnit.Year)
 			{
 				DateTime date = DataUnit.DoubleToDate(value);
-				return interval == DataUnit.Year ? date.Year : date.Year * 12 + date.Month - 1;
+				return interval == DataUnit.Year ? date.Year : Math.Floor((date.Year * 12 + date.Month - 1) / (interval / DataUnit.Month));
 			}
 			return Math.Floor(value / interval);
 		}
@@ -434,10 +435,11 @@ namespace DravoTec.WinForms
 		private double GroupX(int series, int first, double interval)
 		{
 			double value = ((IDataElement)this.x)[series, first];
-			if (interval == DataUnit.Month || interval == DataUnit.Year)
+			if (interval == DataUnit.Month || interval == Quarter || interval == DataUnit.Year)
 			{
 				DateTime date = DataUnit.DoubleToDate(value);
-				date = interval == DataUnit.Year ? new DateTime(date.Year, 1, 1) : new DateTime(date.Year, date.Month, 1);
+				int month = interval == Quarter ? date.Month - (date.Month - 1) % 3 : date.Month;
+				date = interval == DataUnit.Year ? new DateTime(date.Year, 1, 1) : new DateTime(date.Year, month, 1);
 				return DataUnit.DateToDouble(date);
 			}
 			return value;

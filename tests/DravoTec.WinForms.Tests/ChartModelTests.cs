@@ -131,6 +131,10 @@ namespace DravoTec.WinForms.Tests
 			Assert.Equal(3, shown.Points);
 			Assert.Equal(2.0, shown.Y[0, 1]);
 
+			// The Quarter command compacts by 90 days: a calendar quarter, as 30 days is a month.
+			chart.Data.Compact((DataUnit)(90 * DataUnit.Day));
+			Assert.Equal(1, ((DravoTec.WinForms.Internal.IDualData)chart).Data.Points);
+
 			chart.Data.UndoCompact();
 			Assert.Equal(90, ((DravoTec.WinForms.Internal.IDualData)chart).Data.Points);
 		}
