@@ -304,7 +304,7 @@ namespace DravoTec.WinForms
 			DataFieldCollection fields = new DataFieldCollection();
 			foreach (PropertyDescriptor pd in provider.GetItemProperties())
 				fields.Add(CreateField(pd));
-			this.Read(provider, fields, provider is RandomDataProvider);
+			this.Read(provider, fields, true);
 		}
 
 		// The data item (row) the chart read at the given index.

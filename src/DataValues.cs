@@ -142,6 +142,8 @@ namespace DravoTec.WinForms
 			{
 				this.randomDataFile = value;
 				this.randomDirty = true;
+				if (this.ambient != null && !this.hasUserData)
+					((IDataEx)this).RandomIfNeeded(true);
 			}
 		}
 
@@ -644,11 +646,19 @@ namespace DravoTec.WinForms
 				return false;
 			if (this.randomActive && !this.randomDirty && !dataBind)
 				return false;
-			RandomDataProvider provider = new RandomDataProvider(this.ambient, this.randomSeries, this.randomPoints, null);
+			IDataProvider provider = this.randomDataFile != null ? ReadFile(this.randomDataFile) :
+				new RandomDataProvider(this.ambient, this.randomSeries, this.randomPoints, null);
 			this.ambient.ReadFromDataProvider(provider);
 			this.randomActive = true;
 			this.randomDirty = false;
 			return true;
+		}
+
+		// The sample data of a tab separated text file (RandomData.File).
+		private static IDataProvider ReadFile(string path)
+		{
+			using (StreamReader reader = new StreamReader(path))
+				return new TextProvider(reader);
 		}
 
 		public void RecalculateScale()

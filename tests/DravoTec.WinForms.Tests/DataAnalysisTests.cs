@@ -140,6 +140,15 @@ namespace DravoTec.WinForms.Tests
 			Assert.False(DataUnit.IsValueHidden(chart.Data[1, 6]));
 			Assert.True(chart.Data.X[0, 6] > chart.Data.X[0, 0]);
 			Assert.False(string.IsNullOrEmpty(chart.AxisX.Labels[6]));
+
+			// A data file takes the place of the random values.
+			string file = System.IO.Path.GetTempFileName();
+			System.IO.File.WriteAllText(file, "Month\tSales\nJan\t5\nFeb\t7\nMar\t9\n");
+			chart.RandomData.File = file;
+			System.IO.File.Delete(file);
+			Assert.Equal(3, chart.Data.Points);
+			Assert.Equal(7.0, chart.Data[0, 1]);
+			Assert.Equal("Feb", chart.AxisX.Labels[1]);
 		}
 	}
 }
