@@ -54,7 +54,10 @@ namespace DravoTec.WinForms.Internal
 		Portrait = 1,
 		Landscape = 2,
 	}
+}
 
+namespace DravoTec.WinForms
+{
 	public enum RealTimeAction
 	{
 		Append = 0,

@@ -109,6 +109,9 @@ namespace DravoTec.WinForms.Tests
 		{
 			Chart chart = RealTimeChart(RealTimeMode.Scroll, RealTimeAction.AllPoints, 8);
 			Assert.True(chart.RealTime.IsBufferFull);
+			// A host sets the mode and the action without the Internal namespace.
+			Assert.Equal(typeof(Chart).Namespace, typeof(RealTimeMode).Namespace);
+			Assert.Equal(typeof(Chart).Namespace, typeof(RealTimeAction).Namespace);
 			AssertValues(chart, 3, 4, 5, 6, 7);
 			Assert.Throws<InvalidOperationException>(() => chart.RealTime.EndAddData(false, false));
 		}
