@@ -110,6 +110,7 @@ namespace DravoTec.WinForms.Tests
 			DataAnalysisSaveCurrentForm.ImportView(chart, second);
 
 			string imported = "By region " + chart.GetMessageText("Imported");
+			Assert.Equal("By region (imported)", imported);
 			Assert.Equal(imported, first.ID);
 			Assert.Equal(imported + " 2", second.ID);
 			Assert.Equal(3, chart.DataAnalysisViews.Count);
