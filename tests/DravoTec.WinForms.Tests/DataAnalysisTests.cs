@@ -1,5 +1,6 @@
 using System;
 using System.Data;
+using System.Drawing;
 using DravoTec.WinForms.Internal;
 using SysaVo.WinForms.Data;
 using SysaVo.WinForms.Data.Expressions;
@@ -16,6 +17,7 @@ namespace DravoTec.WinForms.Tests
 			DataTable table = new DataTable();
 			table.Columns.Add("Region", typeof(string));
 			table.Columns.Add("Amount", typeof(double));
+			table.Columns.Add("Product", typeof(string), "'P' + Amount");
 			table.Rows.Add("North", 10.0);
 			table.Rows.Add("South", 200.0);
 			table.Rows.Add("North", 150.0);
@@ -46,6 +48,12 @@ namespace DravoTec.WinForms.Tests
 			return chart;
 		}
 
+		private static void Paint(Chart chart)
+		{
+			using (Bitmap bitmap = new Bitmap(chart.Width, chart.Height))
+				chart.DrawToBitmap(bitmap, new Rectangle(0, 0, chart.Width, chart.Height));
+		}
+
 		private static void AssertValues(Chart chart, params double[] values)
 		{
 			Assert.Equal(values.Length, chart.Data.Points);
@@ -71,6 +79,12 @@ namespace DravoTec.WinForms.Tests
 			Assert.Equal("Amount", chart.Series[0].Text);
 			Assert.Equal("North", chart.AxisX.Labels[1]);
 			AssertValues(chart, 300, 400, 200);
+
+			// A field chosen in the Sorting menu takes effect on the next paint.
+			Paint(chart);
+			transformer.Sorting.Add(amount);
+			Paint(chart);
+			AssertValues(chart, 200, 300, 400);
 		}
 
 		[Fact]
@@ -83,6 +97,7 @@ namespace DravoTec.WinForms.Tests
 			chart.PerformDrillDown(0, 1);
 			chart.DataSourceSettings.ReadData();
 			AssertValues(chart, 10, 150, 250);
+			Assert.Equal("P150", chart.AxisX.Labels[1]);
 
 			chart.PerformDrillUp();
 			chart.DataSourceSettings.ReadData();
@@ -94,6 +109,9 @@ namespace DravoTec.WinForms.Tests
 		{
 			Chart chart = RealTimeChart(RealTimeMode.Scroll, RealTimeAction.AllPoints, 8);
 			Assert.True(chart.RealTime.IsBufferFull);
+			// A host sets the mode and the action without the Internal namespace.
+			Assert.Equal(typeof(Chart).Namespace, typeof(RealTimeMode).Namespace);
+			Assert.Equal(typeof(Chart).Namespace, typeof(RealTimeAction).Namespace);
 			AssertValues(chart, 3, 4, 5, 6, 7);
 			Assert.Throws<InvalidOperationException>(() => chart.RealTime.EndAddData(false, false));
 		}
@@ -125,6 +143,15 @@ namespace DravoTec.WinForms.Tests
 			Assert.False(DataUnit.IsValueHidden(chart.Data[1, 6]));
 			Assert.True(chart.Data.X[0, 6] > chart.Data.X[0, 0]);
 			Assert.False(string.IsNullOrEmpty(chart.AxisX.Labels[6]));
+
+			// A data file takes the place of the random values.
+			string file = System.IO.Path.GetTempFileName();
+			System.IO.File.WriteAllText(file, "Month\tSales\nJan\t5\nFeb\t7\nMar\t9\n");
+			chart.RandomData.File = file;
+			System.IO.File.Delete(file);
+			Assert.Equal(3, chart.Data.Points);
+			Assert.Equal(7.0, chart.Data[0, 1]);
+			Assert.Equal("Feb", chart.AxisX.Labels[1]);
 		}
 	}
 }
