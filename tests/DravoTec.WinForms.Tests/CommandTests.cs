@@ -48,6 +48,13 @@ namespace DravoTec.WinForms.Tests
 			return null;
 		}
 
+		// clicks the item of an option form in a shown menu and returns the form
+		private static T OpenForm<T>(ContextMenu menu, int id) where T : Control
+		{
+			menu.GetItem(id).OnClick(new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0));
+			return Find<T>(menu.OwnedForms[menu.OwnedForms.Length - 1]);
+		}
+
 		[Fact]
 		public void CommandTableLoadsEveryNamedCommandWithItsText()
 		{
@@ -149,6 +156,14 @@ namespace DravoTec.WinForms.Tests
 			Assert.False(enable3D.Checked);
 			enable3D.Checked = true;
 			Assert.True(chart.View3D.Enabled);
+			menu.Close();
+
+			menu = CommandUI.ShowContextMenu(chart, chart.Commands, chart.LegendBox, new Point(10, 10));
+			Assert.NotNull(OpenForm<LegendBoxForm>(menu, (int)CommandId.LegendBoxEdit));
+			menu.Close();
+			menu = CommandUI.CreateMenu(chart, chart.Commands, chart.Commands[29568], null, CommandMenuFlags.ForceContent, null, null, null);
+			menu.Show();
+			Assert.NotNull(OpenForm<DataAnalysisLoadViewForm>(menu, 29568));
 			menu.Close();
 		}
 
