@@ -590,7 +590,7 @@ namespace DravoTec.WinForms
 
 		internal bool ShouldSerializeCommands()
 		{
-			return this.commands != null && this.propertyManager.IsSet(37);
+			return this.commands != null;
 		}
 
 		internal bool ShouldSerializePoint()

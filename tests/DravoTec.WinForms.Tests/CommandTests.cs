@@ -87,10 +87,12 @@ namespace DravoTec.WinForms.Tests
 			Assert.True(legend.bounds.Top >= 0 && legend.bounds.Bottom <= after.Top);
 
 			bool shown = chart.LegendBox.Visible;
+			Assert.Equal(shown, legend.Command.Checked);
 			Point center = new Point(legend.bounds.X + legend.bounds.Width / 2, legend.bounds.Y + legend.bounds.Height / 2);
 			bar.HandleMouseDown(new MouseEventArgs(MouseButtons.Left, 1, center.X, center.Y, 0));
 			bar.HandleMouseUp(new MouseEventArgs(MouseButtons.Left, 1, center.X, center.Y, 0));
 			Assert.NotEqual(shown, chart.LegendBox.Visible);
+			Assert.NotEqual(shown, legend.Command.Checked);
 		}
 
 		[Fact]
