@@ -669,6 +669,15 @@ namespace DravoTec.WinForms {
 				command.Enabled = (chart.SeriesAttributes.Count > 0) && chart.CanChange(AllowChanges.GlobalGallery);
 			}
 
+			if ((flags & RepaintFlags.CommandsGallery) != 0)
+			{
+				Type controlType = GalleryMenuContainer.GetContainerType(this.ambient.GlobalAttributes);
+				command = this.GetCommand(CommandId.AllSeriesGallery);
+				if (controlType != null)
+					command.ControlTypeName = controlType.AssemblyQualifiedName;
+				command.Visible = (controlType != null) && chart.CanChange(AllowChanges.GlobalGallery);
+			}
+
 			command = this.GetCommand(CommandId.Options3D);
 
 			GalleryProp properties = chart.AllSeries.GalleryType.GetProperties((int) chart.AllSeries.Gallery);

@@ -145,6 +145,7 @@ namespace DravoTec.WinForms
 			this.attributes.galleryType = type;
 			this.attributes.galleryTypeEx = typeEx;
 			d();
+			Invalidate(RepaintFlags.CommandsGallery);
 		}
 
 		// Re-reads the properties of the current gallery object.

@@ -93,6 +93,12 @@ namespace DravoTec.WinForms.Tests
 			bar.HandleMouseUp(new MouseEventArgs(MouseButtons.Left, 1, center.X, center.Y, 0));
 			Assert.NotEqual(shown, chart.LegendBox.Visible);
 			Assert.NotEqual(shown, legend.Command.Checked);
+
+			chart.Gallery = Gallery.Bar;
+			bar.Execute(bar.Items.Find(item => item.CommandId == (int)CommandId.Gallery));
+			ContextMenu dropDown = (ContextMenu)Application.OpenForms[Application.OpenForms.Count - 1];
+			Assert.IsType<GalleryBarContainer>(OpenForm<GalleryMenuContainer>(dropDown, (int)CommandId.AllSeriesGallery));
+			dropDown.Close();
 		}
 
 		[Fact]

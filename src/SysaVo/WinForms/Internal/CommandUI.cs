@@ -62,7 +62,10 @@ namespace SysaVo.WinForms.Internal
 		public static Control ShowContainer(ContextMenu menu, IContextMenuItem item, object chart)
 		{
 			MenuContainer container = MenuContainer.Create(item.ControlTypeName);
-			if (container == null || !container.CanShow(chart))
+			if (container == null)
+				return null;
+			container.Initialize(chart as global::DravoTec.WinForms.Chart, menu, item, item.ID, menu.MenuContext ?? chart);
+			if (!container.CanShow(chart))
 				return null;
 			Form popup = new Form();
 			popup.FormBorderStyle = FormBorderStyle.None;
@@ -70,7 +73,6 @@ namespace SysaVo.WinForms.Internal
 			popup.StartPosition = FormStartPosition.Manual;
 			popup.AutoSize = true;
 			popup.AutoSizeMode = AutoSizeMode.GrowAndShrink;
-			container.Initialize(chart as global::DravoTec.WinForms.Chart, menu, item, item.ID, menu.MenuContext ?? chart);
 			popup.Controls.Add(container);
 			popup.Location = menu.PointToScreen(new Point(item.Location.X + item.Width, item.Location.Y));
 			popup.Deactivate += delegate (object sender, System.EventArgs e)
