@@ -597,7 +597,7 @@ namespace DravoTec.WinForms
 
 		internal bool ShouldSerializeCommands()
 		{
-			return this.commands != null && this.propertyManager.IsSet(37);
+			return this.commands != null;
 		}
 
 		internal bool ShouldSerializePoint()
