@@ -646,8 +646,8 @@ namespace DravoTec.WinForms
 				return false;
 			if (this.randomActive && !this.randomDirty && !dataBind)
 				return false;
-			IDataProvider provider = this.randomDataFile != null ? ReadFile(this.randomDataFile) :
-				new RandomDataProvider(this.ambient, this.randomSeries, this.randomPoints, null);
+			IDataProvider provider = string.IsNullOrEmpty(this.randomDataFile) ?
+				new RandomDataProvider(this.ambient, this.randomSeries, this.randomPoints, null) : ReadFile(this.randomDataFile);
 			this.ambient.ReadFromDataProvider(provider);
 			this.randomActive = true;
 			this.randomDirty = false;
