@@ -191,6 +191,8 @@ namespace DravoTec.WinForms
 			IDataAnalysisTransformer loaded = (IDataAnalysisTransformer)reader.ReadObject("Transformer", null, typeof(DataAnalysisTransformer), out read);
 			if (read && loaded != null)
 				this.transformer = loaded;
+			// the loaded field lists hold references by ID: the view takes the chart's fields again
+			this.isLoaded = false;
 			DataAnalysisView child = (DataAnalysisView)reader.ReadObject("DrillDownView", null, typeof(DataAnalysisView), out read);
 			if (read && child != null)
 				this.DrillDownView = child;

@@ -31,7 +31,7 @@ namespace DravoTec.WinForms
 				if (value != null && !this.Contains(value))
 					this.Add(value);
 				this.current = value;
-				if (value != null && !value.IsLoaded && this.ambient is Chart)
+				if (value != null && !value.IsLoaded && this.ambient is Chart && !((Chart)this.ambient).IsSerializing)
 					value.Load((Chart)this.ambient);
 				if (this.ambient != null)
 					this.ambient.Repaint(RepaintFlags.DataBind | RepaintFlags.RecalcScale | RepaintFlags.Invalidate);

@@ -267,6 +267,8 @@ namespace DravoTec.WinForms
 			{
 				if (this.dataFields.Count == 0)
 					this.FillFromSchema();
+				if (this.chart != null)
+					this.chart.LoadCurrentAnalysisView();
 				this.Read(provider, this.dataFields, false);
 			}
 			catch (FormatException)

@@ -94,6 +94,17 @@ namespace DravoTec.WinForms.Tests
 			other.DataSourceSettings.ReadData();
 			Assert.Equal("By region", other.DataAnalysisViews.Current.Name);
 			Assert.Equal(saved, Labels(other));
+
+			// The chart file itself: read into a chart without the views, then again over the views it read.
+			Chart imported = LicensedChart.Create();
+			Assert.Empty(imported.DataAnalysisViews);
+			for (int i = 0; i < 2; i++)
+			{
+				file.Position = 0;
+				imported.Import(FileFormat.Binary, file);
+				imported.DataSource = other.DataSource;
+				Assert.Equal(saved, Labels(imported));
+			}
 		}
 
 		[Fact]
