@@ -8,7 +8,7 @@ namespace DravoTec.WinForms.Internal
 {
 	// Projects the chart's 3D points (x right, y down, z into the screen) to the screen and paints solids.
 	// Without rotation the view is oblique (depth goes up and right); with rotation the points turn around the
-	// center of the box by AngleY and AngleX, optionally with perspective, and the view box is fitted to the chart area.
+	// center of the box by AngleY and AngleX, optionally with perspective, and the view box is fitted to the plot area (its view bounds).
 	public sealed class Renderer3D : IEngine3D, IDisposable
 	{
 		private const double ObliqueFactor = 0.35355;
@@ -45,6 +45,7 @@ namespace DravoTec.WinForms.Internal
 		private double m_cx, m_cy, m_cz;
 		private double m_distance;
 		private double m_scale = 1;
+		private double m_scaleX = 1, m_scaleY = 1;
 		private double m_projCx, m_projCy;
 		private double m_viewCx, m_viewCy;
 
@@ -105,7 +106,7 @@ namespace DravoTec.WinForms.Internal
 			m_cy = (bounds.Top + bounds.Bottom) / 2.0;
 			m_cz = (zMin + zMax) / 2.0;
 			m_distance = m_perspective > 0 ? 2.0 * Math.Max(Math.Max(bounds.Width, bounds.Height), zMax - zMin) * 100 / m_perspective : 0;
-			m_scale = 1;
+			m_scale = m_scaleX = m_scaleY = 1;
 			m_projCx = m_projCy = 0;
 			m_viewCx = m_cx;
 			m_viewCy = m_cy;
@@ -130,11 +131,14 @@ namespace DravoTec.WinForms.Internal
 			double height = maxY - minY;
 			if (width <= 0 || height <= 0)
 				return;
-			m_scale = Math.Min(bounds.Width / width, bounds.Height / height);
+			// the box fills the plot area both ways (a top view of any depth fills it too)
+			m_scaleX = viewBounds.Width / width;
+			m_scaleY = viewBounds.Height / height;
+			m_scale = Math.Min(m_scaleX, m_scaleY);
 			m_projCx = (minX + maxX) / 2;
 			m_projCy = (minY + maxY) / 2;
-			m_viewCx = (bounds.Left + bounds.Right) / 2.0;
-			m_viewCy = (bounds.Top + bounds.Bottom) / 2.0;
+			m_viewCx = (viewBounds.Left + viewBounds.Right) / 2.0;
+			m_viewCy = (viewBounds.Top + viewBounds.Bottom) / 2.0;
 		}
 
 		private Vec RotateDirection(Vec v)
@@ -168,7 +172,7 @@ namespace DravoTec.WinForms.Internal
 				return new PointF((float)(p.x + ObliqueFactor * p.z), (float)(p.y - ObliqueFactor * p.z));
 			double px, py;
 			RawProject(p, out px, out py);
-			return new PointF((float)(m_viewCx + (px - m_projCx) * m_scale), (float)(m_viewCy + (py - m_projCy) * m_scale));
+			return new PointF((float)(m_viewCx + (px - m_projCx) * m_scaleX), (float)(m_viewCy + (py - m_projCy) * m_scaleY));
 		}
 
 		private Point ProjectPoint(Vec p)

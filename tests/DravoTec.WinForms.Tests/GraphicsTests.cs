@@ -176,15 +176,16 @@ namespace DravoTec.WinForms.Tests
 			Renderer3D side = new Renderer3D(chart.View3D);
 			side.Resize(ref bounds, 0, 100, 1);
 			side.SelectView(ref bounds, ref bounds, 0, 100);
-			Assert.Equal(new Point(50, 20), side.Project(ref frontLeft));
-			Assert.Equal(new Point(50, 20), side.Project(ref frontRight));
-			Assert.Equal(new Point(150, 20), side.Project(ref backLeft));
+			Assert.Equal(new Point(0, 20), side.Project(ref frontLeft));
+			Assert.Equal(new Point(0, 20), side.Project(ref frontRight));
+			Assert.Equal(new Point(200, 20), side.Project(ref backLeft));
 
 			chart.View3D.AngleX = 90;
 			chart.View3D.AngleY = 0;
 			Renderer3D top = new Renderer3D(chart.View3D);
 			top.Resize(ref bounds, 0, 100, 1);
-			top.SelectView(ref bounds, ref bounds, 0, 100);
+			Rectangle chartArea = new Rectangle(-50, -40, 300, 200);
+			top.SelectView(ref chartArea, ref bounds, 0, 100);
 			Assert.Equal(new Point(0, 100), top.Project(ref frontLeft));
 			Assert.Equal(new Point(200, 100), top.Project(ref frontRight));
 			Assert.Equal(new Point(0, 0), top.Project(ref backLeft));
