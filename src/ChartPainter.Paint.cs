@@ -17,13 +17,17 @@ namespace DravoTec.WinForms
 
 		// Paints the visible series from m_firstSeries to m_lastSeries (in m_seriesSign order), each group of the
 		// series its gallery needs at once: their logical items are built, clipped to the scale, painted by the
-		// gallery, then their markers and point labels. With one graphics per pane (measuring), each series paints
-		// into the graphics of its pane.
+		// gallery; a second pass paints the markers and point labels over all the series (hit testing tests the
+		// markers of each group right after it), the organized labels last. With one graphics per pane (measuring),
+		// each series paints into the graphics of its pane.
 		internal void PaintBars(IGraphicsEx[] paneGraphics)
 		{
 			List<int> groups = this.GetSeriesGroups();
 			IGraphicsEx graphics = this.m_gx;
 			bool clip = paneGraphics == null && !this.IsFlag(AttributesFlags.Show3D);
+			// pass 0 paints the galleries, the last pass the markers and point labels
+			int passes = this.m_hitTesting ? 1 : 2;
+			for (int pass = 0; pass < passes; pass++)
 			for (int n = 0; n < groups.Count; n++)
 			{
 				int group = this.m_seriesSign >= 0 ? groups[n] : groups[groups.Count - 1 - n];
@@ -71,11 +75,15 @@ namespace DravoTec.WinForms
 				object previousObject = this.m_gx.CurrentObject;
 				this.m_gx.CurrentObject = first;
 				this.m_highlightState = this.GetHighlightState(group, -1, false, false);
-				attributes[0].galleryType.Paint(this, attributes, items);
-				// a marker hit is more precise than the bar or line under it: the markers are tested on a clean pixel
-				if (this.m_hitTesting && this.auu != null && this.HitTestCheck())
-					this.ResetHitTest();
-				this.PaintSeriesMarkers(attributes, items);
+				if (pass == 0)
+				{
+					attributes[0].galleryType.Paint(this, attributes, items);
+					// a marker hit is more precise than the bar or line under it: the markers are tested on a clean pixel
+					if (this.m_hitTesting && this.auu != null && this.HitTestCheck())
+						this.ResetHitTest();
+				}
+				if (pass == passes - 1)
+					this.PaintSeriesMarkers(attributes, items);
 				this.m_gx.CurrentObject = previousObject;
 
 				if (clip)
@@ -91,6 +99,8 @@ namespace DravoTec.WinForms
 				if (this.ShouldResetHitTest())
 					return;
 			}
+			if (paneGraphics == null && !this.m_hitTesting && this.m_labelArranger != null)
+				this.m_labelArranger.Render(this, true);
 		}
 
 		// The first series of each group of visible series painted together, in series order.

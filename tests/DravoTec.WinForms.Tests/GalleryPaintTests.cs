@@ -97,5 +97,27 @@ namespace DravoTec.WinForms.Tests
 				Assert.True(pareto.AxisY.Max >= 100, "the scale reaches the sum: " + pareto.AxisY.Max);
 			}
 		}
+
+		[Fact]
+		public void PointLabelsArePaintedOverEverySeries()
+		{
+			Chart chart = ChartOf(Gallery.Bar, 40, 40);
+			chart.Data.Series = 2;
+			chart.Data[1, 0] = chart.Data[1, 1] = 20;
+			chart.AllSeries.Volume = 100;
+			chart.Series[0].Color = First;
+			chart.AllSeries.PointLabels.Visible = true;
+			chart.AllSeries.PointLabels.Format = "%v units sold in all of the shops";
+			chart.Series[1].PointLabels.TextColor = Second;
+			using (Bitmap bitmap = Paint(chart))
+			{
+				Point bar = chart.MarkerToPixel(0, 1);
+				Assert.True(Count(bitmap, Second, bar.X - 30, bar.X) > 5, "the label of the second series lies over the next bar of the first");
+			}
+
+			chart.AllSeries.PointLabelOrganizer.Enabled = true;
+			using (Bitmap bitmap = Paint(chart))
+				Assert.True(Count(bitmap, Second, 0, bitmap.Width) > 20, "the organizer paints the labels");
+		}
 	}
 }
