@@ -270,10 +270,10 @@ namespace DravoTec.WinForms
 			get { return this.chartScale.m_chartAreaBounds; }
 		}
 
-		// The plot area has no background of the chart's own: each pane paints its own colour or adornment.
+		// The plot area colour, once set, fills the panes that have no background of their own.
 		internal object PlotAreaBackground
 		{
-			get { return null; }
+			get { return this.ShouldSerializePlotAreaColor() ? new SolidBackground(this.PlotAreaColor) : null; }
 		}
 
 		#endregion

@@ -53,7 +53,7 @@ namespace DravoTec.WinForms.Internal
 			BeginPaint(g, ref bounds, paintBar, out file, out interactive);
 
 			bounds = r;
-			Paint(g, ref bounds, paintBar | PaintBar.NoPaint | PaintBar.Bars | PaintBar.Docked | PaintBar.Client | PaintBar.Border, Rectangle.Empty);
+			Paint(g, ref bounds, paintBar | PaintBar.NoPaint | PaintBar.Background | PaintBar.Bars | PaintBar.Docked | PaintBar.Client | PaintBar.Border, Rectangle.Empty);
 
 			((IFrame)this).HasSize = hadSize;
 			EndPaint(null, interactive);

@@ -65,6 +65,7 @@ namespace DravoTec.WinForms.Tests
 			chart.Gallery = Gallery.Bar;
 			chart.AllSeries.Color = Color.FromArgb(255, 0, 0);
 			chart.BackColor = Color.LightSteelBlue;
+			chart.PlotAreaColor = Color.Yellow;
 			chart.ExportImageSize = new Size(320, 200);
 			MemoryStream stream = new MemoryStream();
 			chart.Export(FileFormat.Bitmap, stream);
@@ -76,6 +77,13 @@ namespace DravoTec.WinForms.Tests
 				Assert.Equal(new Size(320, 200), image.Size);
 				Assert.True(CountRed(image) > 100);
 				Assert.Equal(Color.LightSteelBlue.ToArgb(), image.GetPixel(160, 5).ToArgb());
+				int plotArea = 0;
+				for (int x = 0; x < image.Width; x++)
+				{
+					for (int y = 0; y < image.Height; y++)
+						plotArea += image.GetPixel(x, y).ToArgb() == Color.Yellow.ToArgb() ? 1 : 0;
+				}
+				Assert.True(plotArea > 3000);
 			}
 		}
 
