@@ -41,6 +41,9 @@ namespace DravoTec.WinForms
 
 		Color IDisplayAmbient.GetElementColor(ElementColor color)
 		{
+			// the text colour set on the chart is the one of its titles
+			if (color == ElementColor.TitlesFore && this.ShouldSerializeForeColor())
+				return this.foreColor;
 			return elementColors[(int)color];
 		}
 	}

@@ -221,7 +221,7 @@ namespace DravoTec.WinForms.Tests
 			chart.AxisX.LabelAngle = 90;
 			TitleDockable title = new TitleDockable("Left Title Text");
 			title.Dock = DockArea.Left;
-			title.TextColor = Color.FromArgb(0, 0, 255);
+			chart.ForeColor = Color.FromArgb(0, 0, 255);
 			chart.Titles.Add(title);
 			Bitmap bitmap = Paint(chart);
 
