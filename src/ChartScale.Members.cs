@@ -9,6 +9,16 @@ namespace DravoTec.WinForms
 	{
 		internal void a(IGraphicsEx g, bool printing, ref Rectangle bounds)
 		{
+			// a side about to be measured starts from the margin set on the chart (0: as much as its contents need)
+			Margins margins = m_chart.PlotAreaMargin;
+			if ((m_pendingUpdates & RepaintFlags.LeftMargin) != 0)
+				LayoutMargins.Left = margins.Left;
+			if ((m_pendingUpdates & RepaintFlags.TopMargin) != 0)
+				LayoutMargins.Top = margins.Top;
+			if ((m_pendingUpdates & RepaintFlags.RightMargin) != 0)
+				LayoutMargins.Right = margins.Right;
+			if ((m_pendingUpdates & RepaintFlags.BottomMargin) != 0)
+				LayoutMargins.Bottom = margins.Bottom;
 			DrawScales(g, printing, ref bounds);
 		}
 

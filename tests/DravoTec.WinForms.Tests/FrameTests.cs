@@ -60,6 +60,14 @@ namespace DravoTec.WinForms.Tests
 			Assert.InRange(plot.Top - 4, (int)font.GetHeight(), (int)font.GetHeight() + 10);
 			Assert.Equal(bare.Left, plot.Left);
 			Assert.Equal(bare.Bottom, plot.Bottom);
+
+			// without the title the plot grows back; a margin set on the chart is kept
+			chart.Titles.Clear();
+			chart.PlotAreaMargin.Left = 75;
+			Paint(chart);
+			plot = chart.Panes[0].BoundingRectangle;
+			Assert.Equal(bare.Top, plot.Top);
+			Assert.Equal(bare.Left + 40, plot.Left);
 		}
 
 		[Fact]
