@@ -96,7 +96,7 @@ namespace DravoTec.WinForms
 
 		[EditorBrowsable(EditorBrowsableState.Never)]
 		public void ResetMonochrome() {
-			chartStyles = propertyManager.Reset<ChartStyles>(11, chartStyles & ~ChartStyles.ToolTipText);
+			chartStyles = propertyManager.Reset<ChartStyles>(11, chartStyles & ~ChartStyles.Monochrome);
 		}
 		
 		private bool ShouldSerializeToolTipFormat() {

@@ -90,6 +90,10 @@ namespace DravoTec.WinForms.Tests
 			chart.ResetPalette();
 			Assert.False(chart.ShouldSerializePalette());
 			Assert.Equal("Default", chart.Palette);
+
+			chart.Monochrome = true;
+			chart.ResetMonochrome();
+			Assert.False(chart.Monochrome);
 		}
 
 		[Fact]
