@@ -25,7 +25,11 @@ namespace DravoTec.WinForms
 			foreach (ILegendItemCollection collection in collections)
 			{
 				foreach (ILegendItem item in collection.GetItems(false, true, false))
-					list.Add(item);
+				{
+					LegendItemAttributes attributes = itemAttributes == null ? null : itemAttributes.a((ILegendBoxItemCollection)item.Collection, item.Index);
+					if (attributes == null || attributes.Visible)
+						list.Add(item);
+				}
 			}
 
 			itemCount = list.Count;
@@ -116,10 +120,14 @@ namespace DravoTec.WinForms
 					Rectangle cell = new Rectangle(clientRectangle.X + column * cellWidth, clientRectangle.Y + row * cellHeight, cellWidth, boxHeight - boxLineGap);
 					Rectangle keyRect = new Rectangle(cell.X, cell.Y, maxKeyWidth, cell.Height);
 					Rectangle textRect = new Rectangle(cell.X + maxKeyWidth, cell.Y, cell.Width - maxKeyWidth, cell.Height);
+					Color itemColor = color;
+					Font itemFont = font;
 
 					if (itemAttributes != null)
 					{
 						LegendItemAttributes attributes = itemAttributes.a((ILegendBoxItemCollection)item.Collection, item.Index);
+						if (attributes != null)
+							attributes.ApplyAppearance(ref itemColor, ref itemFont);
 						if (attributes != null && attributes.HasChildren)
 						{
 							expandableItems++;
@@ -132,7 +140,12 @@ namespace DravoTec.WinForms
 
 					string text = item.LegendText;
 					if (!string.IsNullOrEmpty(text))
-						gx.DrawString(text, font, textBrush, textRect, format);
+					{
+						using (SolidBrush itemBrush = new SolidBrush(itemColor))
+							gx.DrawString(text, itemFont, itemBrush, textRect, format);
+					}
+					if (itemFont != font)
+						itemFont.Dispose();
 					gx.CurrentObject = null;
 				}
 			}

@@ -143,6 +143,25 @@ namespace DravoTec.WinForms.Tests
 				Assert.Equal(1, hit.Series);
 			}
 			Assert.NotEqual(0, hits);
+
+			chart.Series[0].Text = "Sales";
+			chart.LegendBox.ItemAttributes[(ILegendBoxItemCollection)chart.Series, 1].Visible = false;
+			chart.LegendBox.ItemAttributes[(ILegendBoxItemCollection)chart.Series, 0].TextColor = Color.Lime;
+			Bitmap bitmap = Paint(chart);
+			legend = ((IDockableBar)chart.LegendBox).ClientRectangle;
+			int lime = 0;
+			for (int y = legend.Top; y < legend.Bottom; y++)
+			{
+				HitTestEventArgs hit = chart.HitTest(legend.Left + legend.Width / 2, y);
+				if (hit.HitType == HitType.LegendBox)
+					Assert.Equal(0, hit.Series);
+				for (int x = legend.Left; x < legend.Right; x++)
+				{
+					Color colour = bitmap.GetPixel(x, y);
+					lime += colour.G > 160 && colour.R < 100 && colour.B < 100 ? 1 : 0;
+				}
+			}
+			Assert.NotEqual(0, lime);
 		}
 
 		[Fact]
