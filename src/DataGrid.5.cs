@@ -253,7 +253,7 @@ namespace DravoTec.WinForms
 			int series;
 			int pointIndex;
 			this.HitTestCell(point, out row, out column);
-			this.MapToSeries(row, column, out series, out pointIndex);
+			this.ComputeVisibleRange(row, column, out series, out pointIndex);
 			this.seriesPointIndex = new SeriesPointIndex(series, pointIndex);
 			if (this.seriesPointIndex.SeriesInternal == null || this.seriesPointIndex.series < 0)
 			{

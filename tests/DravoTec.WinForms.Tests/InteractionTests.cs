@@ -182,6 +182,11 @@ namespace DravoTec.WinForms.Tests
 
 				Assert.Null(DoubleClickLastCellOfFirstSeries(chart));
 				Assert.Equal(12, chart.Data[0, 2]);
+				Rectangle grid = ((IDockableBar)chart.DataGrid).ClientRectangle;
+				HitTestEventArgs hit = chart.HitTest(grid.Right - 10, grid.Top + grid.Height / 2);
+				Assert.Equal(HitType.DataGrid, hit.HitType);
+				Assert.Equal(0, hit.Series);
+				Assert.Equal(2, hit.Point);
 			}
 		}
 	}
