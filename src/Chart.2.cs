@@ -78,7 +78,7 @@ namespace DravoTec.WinForms
 
 		[EditorBrowsable(EditorBrowsableState.Never)]
 		public void ResetCrosshairs() {
-			chartStyles = propertyManager.Reset<ChartStyles>(9, chartStyles & ~ChartStyles.ArrowCursor);
+			chartStyles = propertyManager.Reset<ChartStyles>(9, chartStyles & ~ChartStyles.Crosshairs);
 		}
 		
 		private bool ShouldSerializeToolTips() {

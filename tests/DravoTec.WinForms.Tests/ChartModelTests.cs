@@ -108,6 +108,9 @@ namespace DravoTec.WinForms.Tests
 			chart.Monochrome = true;
 			chart.ResetMonochrome();
 			Assert.False(chart.Monochrome);
+			chart.Crosshairs = true;
+			chart.ResetCrosshairs();
+			Assert.False(chart.Crosshairs);
 		}
 
 		[Fact]
