@@ -59,6 +59,7 @@ namespace DravoTec.WinForms
 			private IHitTestElement tipElement;
 			private IHitTestElement downElement;
 			private ITrackableHitTestElement tracking;
+			private Point zoomFrom = new Point(-1, -1);
 			private Point crosshairs = new Point(-1, -1);
 
 			internal ChartAreaElement(Chart chart)
@@ -150,6 +151,12 @@ namespace DravoTec.WinForms
 					this.tracking = trackable;
 					this.chart.Capture = true;
 				}
+				else if (this.chart.Zoom && this.chart.chartScale.m_plotAreaBounds.Contains(e.Location))
+				{
+					// With Chart.Zoom on, a rectangle dragged across the plot area is zoomed to.
+					this.zoomFrom = e.Location;
+					this.chart.Capture = true;
+				}
 			}
 
 			void IDockableBarMouse.OnMouseMove(MouseEventArgs e)
@@ -176,6 +183,14 @@ namespace DravoTec.WinForms
 					this.tracking.EndMouseTrack(e.X, e.Y);
 					this.tracking = null;
 					this.chart.Capture = false;
+				}
+				else if (this.zoomFrom.X >= 0)
+				{
+					Rectangle zoom = Rectangle.FromLTRB(System.Math.Min(this.zoomFrom.X, e.X), System.Math.Min(this.zoomFrom.Y, e.Y), System.Math.Max(this.zoomFrom.X, e.X), System.Math.Max(this.zoomFrom.Y, e.Y));
+					this.zoomFrom = new Point(-1, -1);
+					this.chart.Capture = false;
+					if (zoom.Width > 0 && zoom.Height > 0)
+						this.chart.ApplyUserZoom(zoom.Left, zoom.Top, zoom.Right, zoom.Bottom);
 				}
 				HitTestEventArgs args = new HitTestEventArgs(e, this.downElement);
 				((IChartComponent)this.chart).b(args);
@@ -222,6 +237,7 @@ namespace DravoTec.WinForms
 			void IDockableBarMouse.OnCancel()
 			{
 				this.tracking = null;
+				this.zoomFrom = new Point(-1, -1);
 				this.n();
 			}
 

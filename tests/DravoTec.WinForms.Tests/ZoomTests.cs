@@ -67,6 +67,41 @@ namespace DravoTec.WinForms.Tests
 			Assert.True(toX - fromX < 19 && toY - fromY < 95);
 		}
 
+		private static void Mouse(Chart chart, string message, MouseButtons button, int x, int y)
+		{
+			MethodInfo on = typeof(Chart).GetMethod(message, BindingFlags.Instance | BindingFlags.NonPublic, null, new[] { typeof(MouseEventArgs) }, null);
+			on.Invoke(chart, new object[] { new MouseEventArgs(button, 1, x, y, 0) });
+			Application.DoEvents();
+		}
+
+		[Fact]
+		public void DraggingARectangleOverThePlotZoomsToIt()
+		{
+			using (Form form = new Form())
+			{
+				Chart chart = ChartWithData();
+				form.ClientSize = chart.Size;
+				form.Controls.Add(chart);
+				form.Show();
+				chart.Zoom = true;
+				Rectangle plot = PaintedPlotArea(chart);
+				int x1 = plot.Left + plot.Width / 4, x2 = plot.Left + plot.Width / 2, y = plot.Top + plot.Height / 2;
+				double fromX = (double)chart.AxisX.PixelToValue(x1), toX = (double)chart.AxisX.PixelToValue(x2);
+				string raised = "";
+				chart.UserZooming += (s, e) => raised += "zooming(" + e.X1 + "," + e.Y1 + ")";
+
+				Mouse(chart, "OnMouseDown", MouseButtons.Left, x2, y + 20);
+				Mouse(chart, "OnMouseMove", MouseButtons.Left, x1, y);
+				Mouse(chart, "OnMouseUp", MouseButtons.Left, x1, y);
+
+				Assert.Equal("zooming(" + x1 + "," + y + ")", raised);
+				PaintedPlotArea(chart);
+				double pixelX = (toX - fromX) / (x2 - x1);
+				Assert.InRange(View(chart.AxisX)[0], fromX - pixelX, fromX + pixelX);
+				Assert.InRange(View(chart.AxisX)[1], toX - pixelX, toX + pixelX);
+			}
+		}
+
 		[Fact]
 		public void CancelledUserZoomingKeepsTheView()
 		{
