@@ -335,6 +335,7 @@ namespace DravoTec.WinForms
                 totalPixels = labelGap;
             else
                 ResetTotalSizeInPixels ();
+            ScrollPositionPixel = 0;
             ResetZoomed ();
             RepaintFlags flags = RepaintFlags.SizeChanged | RepaintFlags.Invalidate | RepaintFlags.ApplyToAll;
             if (IsMainXAxis)

@@ -152,11 +152,16 @@ namespace DravoTec.WinForms.Tests
 			chart.Zoom = true;
 			chart.ZoomToWindow(plot.Left + 20, plot.Top + 20, plot.Left + plot.Width / 2, plot.Top + plot.Height / 2);
 			PaintedPlotArea(chart);
+			PressKey(chart, Keys.PageUp);
+			PaintedPlotArea(chart);
 
 			chart.AxisY.ZoomOff();
 			PaintedPlotArea(chart);
 			Assert.Equal(y, View(chart.AxisY));
 			Assert.NotEqual(x, View(chart.AxisX));
+			chart.AxisY.Zoom(10, 30);
+			PaintedPlotArea(chart);
+			Assert.Equal(10.0, View(chart.AxisY)[0], 0);
 
 			chart.Zoom = false;
 			PaintedPlotArea(chart);
