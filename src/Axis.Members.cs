@@ -208,7 +208,7 @@ namespace DravoTec.WinForms
 					if ((object)(useX ? (Axis)axisX : (Axis)axisY) != (object)this)
 						continue;
 				}
-				bool stacked = !useX && scaleInfo.m_stacked != Stacked.No && Ambient != null && Ambient.IsSeriesStacked(series);
+				bool stacked = !useX && scaleInfo.m_stacked != Stacked.No && scaleInfo.IsSeriesStacked(series);
 				if (stacked && positive == null)
 				{
 					positive = new double[points];

@@ -52,6 +52,22 @@ namespace DravoTec.WinForms.Tests
 		}
 
 		[Fact]
+		public void StackingSeriesAfterAPaintScalesToTheStacks()
+		{
+			Chart chart = ChartWithValues(8, 8);
+			chart.Gallery = Gallery.Bar;
+			chart.Data[1, 0] = chart.Data[1, 1] = 16;
+			chart.Data[2, 0] = chart.Data[2, 1] = 24;
+			PaintedLabels(chart, chart.AxisY);
+
+			chart.Series[1].Stacked = chart.Series[2].Stacked = true;
+			chart.AllSeries.Stacked = DravoTec.WinForms.Internal.Stacked.Normal;
+			chart.Series[0].Stacked = false;
+			PaintedLabels(chart, chart.AxisY);
+			Assert.True((double)chart.AxisY.Max >= 48.0, "AxisY ends at " + chart.AxisY.Max);
+		}
+
+		[Fact]
 		public void ValueToPixelIsLinearAndPixelToValueGoesBack()
 		{
 			Chart chart = ChartWithValues(12, 47, 83);
