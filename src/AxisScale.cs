@@ -10,7 +10,7 @@ namespace DravoTec.WinForms
 	// One segment of an axis: its range (fixed by From/To or taken from the data), its steps, and the mapping
 	// between its values and pixel offsets along the axis. Scale space is what Unmap gives (the value itself for
 	// a linear scale, its logarithm for a logarithmic one); pixels are proportional to scale space.
-	public abstract class AxisScale : IPropertyManagerContainer, IPersistable, IRequiresAmbient, IHitTestElement
+	public abstract class AxisScale : IPropertyManagerContainer, IPersistable, IRequiresAmbient, IHitTestElement, ICommandContext
 	{
 		private static readonly string[] propertyNames = new string[] { "From", "To", "Step", "MinorStep", "ScaleUnit", "LabelValue", "Proportion", "FirstLabel" };
 
@@ -524,6 +524,21 @@ namespace DravoTec.WinForms
 		void IRequiresAmbient.SetAmbient(IAmbient ambient)
 		{
 			this.ambient = ambient;
+		}
+
+		#endregion
+
+		#region ICommandContext
+
+		// the menu of a scale (the element an axis is hit at) is its axis' menu
+		int ICommandContext.GetCommandMenu(out string title)
+		{
+			return ((ICommandContext)this.axis).GetCommandMenu(out title);
+		}
+
+		void ICommandContext.OnCommandEvent(object sender, CommandsEventArgs e, ref bool handled)
+		{
+			((ICommandContext)this.axis).OnCommandEvent(sender, e, ref handled);
 		}
 
 		#endregion

@@ -15,11 +15,8 @@ namespace DravoTec.WinForms
 		// the alpha of what is dimmed while something else is highlighted (DimColorEffect's default)
 		private const int DimmedAlpha = 32;
 
-		// The element the last hit test found (a point, a marker or a segment of a series).
-		internal IHitTestElement HitTestElement
-		{
-			get { return this.auu; }
-		}
+		// The element the hit test found among the titles: the title whose painting covered the point.
+		internal IHitTestElement HitTestElement { get; set; }
 
 		#region Series and point attributes
 

@@ -526,6 +526,8 @@ namespace DravoTec.WinForms
 			{
 				g.PaintRectangle(Brushes.Black, null, area);
 				this.bounds = area;
+				if (painter.HitTestCheck())
+					painter.HitTestElement = this;
 				return;
 			}
 

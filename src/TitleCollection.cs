@@ -89,7 +89,7 @@ namespace DravoTec.WinForms
 
 			foreach (TitleDockable td in this)
 			{
-				if (painter.HitTestCheck())
+				if (!painter.HitTestCheck())
 				{
 					Rectangle bounds = Rectangle.Empty;
 					td.a(painter, rects, ref bounds, false, HighlightState.Normal);

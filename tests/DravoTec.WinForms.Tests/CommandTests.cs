@@ -55,6 +55,14 @@ namespace DravoTec.WinForms.Tests
 			return Find<T>(menu.OwnedForms[menu.OwnedForms.Length - 1]);
 		}
 
+		// right-clicks the chart through its mouse handlers and returns the menu that opened
+		private static ContextMenu RightClick(Chart chart, Point at)
+		{
+			((IDisplayAmbient)chart).DispatchMouseMessage(DockableBarMouseMessage.MouseDown, new MouseEventArgs(MouseButtons.Right, 1, at.X, at.Y, 0));
+			((IDisplayAmbient)chart).DispatchMouseMessage(DockableBarMouseMessage.MouseUp, new MouseEventArgs(MouseButtons.Right, 1, at.X, at.Y, 0));
+			return (ContextMenu)Application.OpenForms[Application.OpenForms.Count - 1];
+		}
+
 		[Fact]
 		public void CommandTableLoadsEveryNamedCommandWithItsText()
 		{
@@ -124,6 +132,17 @@ namespace DravoTec.WinForms.Tests
 			menu = CommandUI.ShowContextMenu(null, chart.Commands, chart.AxisY, new Point(10, 10));
 			Assert.False(menu.GetItem((int)CommandId.ShowHideGridLines).Checked);
 			Assert.Null(menu.GetItem(29535));
+			menu.Close();
+
+			// a right-click on the Y axis' labels opens the axis' menu and its forms; on a title, the title's menu
+			chart.Titles.Add(new TitleDockable("Sales"));
+			Rectangle plot = PaintedPlotArea(chart);
+			menu = RightClick(chart, new Point(plot.Left - 10, chart.AxisY.ValueToPixel(10)));
+			Assert.Equal((int)CommandId.ContextMenuAxis, menu.Command.ID);
+			Assert.NotNull(OpenForm<AxisGridlinesForm>(menu, 29610));
+			menu.Close();
+			menu = RightClick(chart, new Point(chart.Width / 2, 8));
+			Assert.Equal(29476, menu.Command.ID);
 			menu.Close();
 		}
 
