@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
 using DravoTec.WinForms.Adornments.Internal;
@@ -33,6 +34,12 @@ namespace DravoTec.WinForms
 		internal IToolBar InnerToolBar
 		{
 			get { return this.toolBar; }
+		}
+
+		// The buttons of the bar, in order: a host adds or removes ToolBarItems here.
+		public List<ToolBarItem> Items
+		{
+			get { return this.toolBar.Items; }
 		}
 
 		protected override bool PaintClient(PaintBar paint, ref PaintInfo paintInfo)

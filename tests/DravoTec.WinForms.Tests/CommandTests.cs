@@ -102,6 +102,11 @@ namespace DravoTec.WinForms.Tests
 			Assert.NotEqual(shown, chart.LegendBox.Visible);
 			Assert.NotEqual(shown, legend.Command.Checked);
 
+			chart.ToolBar.Items.Add(new ToolBarItem(CommandId.Show3D));
+			PaintedPlotArea(chart);
+			bar.Execute(chart.ToolBar.Items[chart.ToolBar.Items.Count - 1]);
+			Assert.True(chart.View3D.Enabled);
+
 			chart.Gallery = Gallery.Bar;
 			bar.Execute(bar.Items.Find(item => item.CommandId == (int)CommandId.Gallery));
 			ContextMenu dropDown = (ContextMenu)Application.OpenForms[Application.OpenForms.Count - 1];

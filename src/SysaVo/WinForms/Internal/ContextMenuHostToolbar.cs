@@ -116,6 +116,8 @@ namespace SysaVo.WinForms.Internal
 			int y = this.origin.Y + this.padding;
 			foreach (ToolBarItem item in this.items)
 			{
+				if (item.ToolBar == null && this.commands != null)
+					item.ToolBar = this;
 				if (IsSeparator(item))
 				{
 					item.bounds = new Rectangle(x, y, SeparatorWidth, height);
