@@ -376,6 +376,22 @@ namespace DravoTec.WinForms
 			}
 		}
 
+		// The link of the series or point: a click on it raises ProcessUrl with the macros of its Url expanded.
+		[DesignerSerializationVisibility(DesignerSerializationVisibility.Content)]
+		public SysaVo.WinForms.Link Link
+		{
+			get
+			{
+				SysaVo.WinForms.Link link = (SysaVo.WinForms.Link)this.GetAttribute(AttributeCode.Link, false);
+				if (link == null)
+				{
+					link = new SysaVo.WinForms.Link(null, this.ambient);
+					this.SetAttribute(AttributeCode.Link, link);
+				}
+				return link;
+			}
+		}
+
 		[DesignerSerializationVisibility(DesignerSerializationVisibility.Content)]
 		public BorderAttributes Border
 		{

@@ -91,10 +91,9 @@ namespace DravoTec.WinForms.Tests
 		{
 			Chart chart = LineChart();
 			chart.Series[0].Text = "Sales";
-			Link link = new Link();
-			link.Url = "http://example.org/?s=%s&v=%v";
-			link.Target = "_blank";
-			chart.Series[0].SetAttribute(AttributeCode.Link, link);
+			chart.Series[0].Link.Url = "http://example.org/?s=%s&v=%v";
+			chart.Series[0].Link.Target = "_blank";
+			chart.Points[0, 1].Link.Url = "http://example.org/one";
 			List<ProcessUrlEventArgs> urls = new List<ProcessUrlEventArgs>();
 			chart.ProcessUrl += (sender, e) => urls.Add(e);
 			HitTestEventArgs clicked = null;
@@ -112,6 +111,11 @@ namespace DravoTec.WinForms.Tests
 			Assert.Equal("http://example.org/?s=Sales&v=30", url.Url);
 			Assert.Equal("_blank", url.Target);
 			Assert.Equal(2, url.Point);
+
+			marker = Marker(chart, 1, 20);
+			Mouse(chart, DockableBarMouseMessage.MouseDown, marker);
+			Mouse(chart, DockableBarMouseMessage.MouseClick, marker);
+			Assert.Equal("http://example.org/one", urls[1].Url);
 		}
 
 		// a bar chart on a shown form (the cell editor needs the focus) whose data grid shows under the plot
