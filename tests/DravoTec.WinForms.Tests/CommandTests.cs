@@ -193,6 +193,11 @@ namespace DravoTec.WinForms.Tests
 			menu = CommandUI.ShowContextMenu(chart, chart.Commands, chart.LegendBox, new Point(10, 10));
 			Assert.NotNull(OpenForm<LegendBoxForm>(menu, (int)CommandId.LegendBoxEdit));
 			menu.Close();
+			menu = CommandUI.ShowContextMenu(chart, chart.Commands, (ICommandContext)chart.Panes[0], new Point(10, 10));
+			Assert.NotNull(OpenForm<BackgroundColorForm>(menu, 29529));
+			((CheckBox)OpenForm<FontStyleSelector>(menu, 29465).Controls["m_checkBold"]).Checked = true;
+			Assert.True(chart.Font.Bold);
+			menu.Close();
 			menu = CommandUI.CreateMenu(chart, chart.Commands, chart.Commands[29568], null, CommandMenuFlags.ForceContent, null, null, null);
 			menu.Show();
 			Assert.NotNull(OpenForm<DataAnalysisLoadViewForm>(menu, 29568));
