@@ -86,8 +86,14 @@ namespace DravoTec.WinForms.Tests
 			Assert.False(chart.IsValidLicense);
 			using (Bitmap bitmap = Paint(chart))
 			{
+				int message = 0;
 				for (int x = 0; x < bitmap.Width; x += 2)
+				{
 					Assert.Equal(0, ColumnHeight(bitmap, x, chart.Series[0].Color));
+					for (int y = bitmap.Height / 2 - 8; y < bitmap.Height / 2 + 8; y++)
+						message += bitmap.GetPixel(x, y).GetBrightness() < 0.5f ? 1 : 0;
+				}
+				Assert.True(message > 0);
 			}
 			Chart.SetLicenseString(null);
 		}

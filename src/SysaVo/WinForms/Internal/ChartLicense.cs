@@ -333,10 +333,11 @@ namespace SysaVo.WinForms.Internal
 			return GetNagText();
 		}
 
-		// The licence text keeps its place even when there is nothing else to show.
+		// The evaluation text keeps its place even when there is nothing else to show; an invalid licence
+		// shows its message (ChartPainter.ResolveStatusText) in the chart area instead.
 		public bool t()
 		{
-			return !aa();
+			return aa() && IsEvaluation();
 		}
 
 		private static bool Split(string licenseKey, out string content, out string signature)
