@@ -335,6 +335,7 @@ namespace DravoTec.WinForms
 			Ambient.GetCommand(CommandId.MoveToRightLeft).Checked = Position == AxisPosition.Far;
 
 			Ambient.GetCommand(CommandId.MoveAxisToNewPane).Visible = SentToNewPaneVisible;
+			Ambient.GetCommand((CommandId)29545).Visible = this is AxisX && ((Chart)Ambient).GroupingCommandVisible;
 						
 			return (int)CommandId.ContextMenuAxis;
 		}

@@ -1,4 +1,5 @@
 using System;
+using System.Data;
 using System.Drawing;
 using System.IO;
 using System.Resources;
@@ -7,6 +8,7 @@ using System.Windows.Forms;
 using DravoTec.WinForms.Internal;
 using DravoTec.WinForms.Internal.UI;
 using SysaVo.WinForms;
+using SysaVo.WinForms.Data;
 using SysaVo.WinForms.Internal;
 using Xunit;
 using ContextMenu = SysaVo.WinForms.Internal.ContextMenu;
@@ -149,6 +151,19 @@ namespace DravoTec.WinForms.Tests
 			menu = RightClick(chart, new Point(chart.Width / 2, 8));
 			Assert.Equal(29476, menu.Command.ID);
 			menu.Close();
+
+			// with data fields to group by, the X axis' menu (not the Y axis') opens its grouping form
+			DataTable table = new DataTable();
+			table.Columns.Add("Region", typeof(string));
+			table.Rows.Add("North");
+			chart.DataSourceSettings.DataAnalysisTransformer = new DataAnalysisTransformer();
+			chart.DataSource = table;
+			menu = CommandUI.ShowContextMenu(chart, chart.Commands, chart.AxisY, new Point(10, 10));
+			Assert.Null(menu.GetItem(29545));
+			menu.Close();
+			menu = CommandUI.ShowContextMenu(chart, chart.Commands, chart.AxisX, new Point(10, 10));
+			Assert.NotNull(OpenForm<GroupingDropDown>(menu, 29545));
+			menu.Close();
 		}
 
 		[Fact]
@@ -197,6 +212,12 @@ namespace DravoTec.WinForms.Tests
 			Assert.NotNull(OpenForm<BackgroundColorForm>(menu, 29529));
 			((CheckBox)OpenForm<FontStyleSelector>(menu, 29465).Controls["m_checkBold"]).Checked = true;
 			Assert.True(chart.Font.Bold);
+			menu.Close();
+			AxisSection section = new AxisSection(12, 18, Color.Yellow);
+			chart.AxisY.Sections.Add(section);
+			menu = CommandUI.ShowContextMenu(chart, chart.Commands, section, new Point(10, 10));
+			Assert.Equal("18", OpenForm<SectionGridLineDataOptionForm>(menu, 29565).Controls["m_toValueTextBox"].Text);
+			Assert.NotNull(OpenForm<SectionGridLineHighlightForm>(menu, 29566));
 			menu.Close();
 			menu = CommandUI.CreateMenu(chart, chart.Commands, chart.Commands[29568], null, CommandMenuFlags.ForceContent, null, null, null);
 			menu.Show();
