@@ -1,4 +1,5 @@
 using System;
+using System.Data;
 using System.Drawing;
 using System.IO;
 using System.Resources;
@@ -7,6 +8,7 @@ using System.Windows.Forms;
 using DravoTec.WinForms.Internal;
 using DravoTec.WinForms.Internal.UI;
 using SysaVo.WinForms;
+using SysaVo.WinForms.Data;
 using SysaVo.WinForms.Internal;
 using Xunit;
 using ContextMenu = SysaVo.WinForms.Internal.ContextMenu;
@@ -55,6 +57,14 @@ namespace DravoTec.WinForms.Tests
 			return Find<T>(menu.OwnedForms[menu.OwnedForms.Length - 1]);
 		}
 
+		// right-clicks the chart through its mouse handlers and returns the menu that opened
+		private static ContextMenu RightClick(Chart chart, Point at)
+		{
+			((IDisplayAmbient)chart).DispatchMouseMessage(DockableBarMouseMessage.MouseDown, new MouseEventArgs(MouseButtons.Right, 1, at.X, at.Y, 0));
+			((IDisplayAmbient)chart).DispatchMouseMessage(DockableBarMouseMessage.MouseUp, new MouseEventArgs(MouseButtons.Right, 1, at.X, at.Y, 0));
+			return (ContextMenu)Application.OpenForms[Application.OpenForms.Count - 1];
+		}
+
 		[Fact]
 		public void CommandTableLoadsEveryNamedCommandWithItsText()
 		{
@@ -94,6 +104,11 @@ namespace DravoTec.WinForms.Tests
 			Assert.NotEqual(shown, chart.LegendBox.Visible);
 			Assert.NotEqual(shown, legend.Command.Checked);
 
+			chart.ToolBar.Items.Add(new ToolBarItem(CommandId.Show3D));
+			PaintedPlotArea(chart);
+			bar.Execute(chart.ToolBar.Items[chart.ToolBar.Items.Count - 1]);
+			Assert.True(chart.View3D.Enabled);
+
 			chart.Gallery = Gallery.Bar;
 			bar.Execute(bar.Items.Find(item => item.CommandId == (int)CommandId.Gallery));
 			ContextMenu dropDown = (ContextMenu)Application.OpenForms[Application.OpenForms.Count - 1];
@@ -124,6 +139,30 @@ namespace DravoTec.WinForms.Tests
 			menu = CommandUI.ShowContextMenu(null, chart.Commands, chart.AxisY, new Point(10, 10));
 			Assert.False(menu.GetItem((int)CommandId.ShowHideGridLines).Checked);
 			Assert.Null(menu.GetItem(29535));
+			menu.Close();
+
+			// a right-click on the Y axis' labels opens the axis' menu and its forms; on a title, the title's menu
+			chart.Titles.Add(new TitleDockable("Sales"));
+			Rectangle plot = PaintedPlotArea(chart);
+			menu = RightClick(chart, new Point(plot.Left - 10, chart.AxisY.ValueToPixel(10)));
+			Assert.Equal((int)CommandId.ContextMenuAxis, menu.Command.ID);
+			Assert.NotNull(OpenForm<AxisGridlinesForm>(menu, 29610));
+			menu.Close();
+			menu = RightClick(chart, new Point(chart.Width / 2, 8));
+			Assert.Equal(29476, menu.Command.ID);
+			menu.Close();
+
+			// with data fields to group by, the X axis' menu (not the Y axis') opens its grouping form
+			DataTable table = new DataTable();
+			table.Columns.Add("Region", typeof(string));
+			table.Rows.Add("North");
+			chart.DataSourceSettings.DataAnalysisTransformer = new DataAnalysisTransformer();
+			chart.DataSource = table;
+			menu = CommandUI.ShowContextMenu(chart, chart.Commands, chart.AxisY, new Point(10, 10));
+			Assert.Null(menu.GetItem(29545));
+			menu.Close();
+			menu = CommandUI.ShowContextMenu(chart, chart.Commands, chart.AxisX, new Point(10, 10));
+			Assert.NotNull(OpenForm<GroupingDropDown>(menu, 29545));
 			menu.Close();
 		}
 
@@ -170,6 +209,17 @@ namespace DravoTec.WinForms.Tests
 
 			menu = CommandUI.ShowContextMenu(chart, chart.Commands, chart.LegendBox, new Point(10, 10));
 			Assert.NotNull(OpenForm<LegendBoxForm>(menu, (int)CommandId.LegendBoxEdit));
+			menu.Close();
+			menu = CommandUI.ShowContextMenu(chart, chart.Commands, (ICommandContext)chart.Panes[0], new Point(10, 10));
+			Assert.NotNull(OpenForm<BackgroundColorForm>(menu, 29529));
+			((CheckBox)OpenForm<FontStyleSelector>(menu, 29465).Controls["m_checkBold"]).Checked = true;
+			Assert.True(chart.Font.Bold);
+			menu.Close();
+			AxisSection section = new AxisSection(12, 18, Color.Yellow);
+			chart.AxisY.Sections.Add(section);
+			menu = CommandUI.ShowContextMenu(chart, chart.Commands, section, new Point(10, 10));
+			Assert.Equal("18", OpenForm<SectionGridLineDataOptionForm>(menu, 29565).Controls["m_toValueTextBox"].Text);
+			Assert.NotNull(OpenForm<SectionGridLineHighlightForm>(menu, 29566));
 			menu.Close();
 			menu = CommandUI.CreateMenu(chart, chart.Commands, chart.Commands[29568], null, CommandMenuFlags.ForceContent, null, null, null);
 			menu.Show();
