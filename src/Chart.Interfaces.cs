@@ -200,6 +200,9 @@ namespace DravoTec.WinForms
 
 		void IFrameClient.PaintClient(PaintBar paintBar, IGraphicsEx g, ref Rectangle r)
 		{
+			// what changed since the last layout (the printer scrolls to its next page) is laid out within r first
+			Rectangle bounds = r;
+			this.MeasureLayout(g, false, ref bounds);
 			this.PaintBarSurface(paintBar, g, r);
 		}
 

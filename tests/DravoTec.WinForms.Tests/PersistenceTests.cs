@@ -118,6 +118,7 @@ namespace DravoTec.WinForms.Tests
 			Chart chart = ChartWithData(1, 3);
 			chart.Gallery = Gallery.Bar;
 			chart.AllSeries.Color = Color.FromArgb(255, 0, 0);
+			chart.BackColor = Color.LightSteelBlue;
 			using (Bitmap bitmap = new Bitmap(400, 300))
 			{
 				using (Graphics g = Graphics.FromImage(bitmap))
@@ -145,7 +146,31 @@ namespace DravoTec.WinForms.Tests
 				}
 				Assert.True(CountRed(page) > 1000);
 				Assert.Equal(0, page.GetPixel(120, 140).A);
+				Assert.Equal(0, page.GetPixel(120, 160).A);
 			}
+
+			// zoomed to one point a page, each page is laid out after the scroll; DrawBackground prints the background
+			chart.AxisX.Zoom(0.5, 1.5);
+			chart.Printer.DrawBackground = true;
+			List<int> red = new List<int>();
+			PrintPageEventArgs args;
+			raise("OnBeginPrint", new PrintEventArgs());
+			do
+			{
+				using (Bitmap page = new Bitmap(850, 1100))
+				{
+					using (Graphics g = Graphics.FromImage(page))
+					{
+						args = new PrintPageEventArgs(g, new Rectangle(m.Left, m.Top, 850 - m.Left - m.Right, 1100 - m.Top - m.Bottom), new Rectangle(0, 0, 850, 1100), document.DefaultPageSettings);
+						raise("OnPrintPage", args);
+					}
+					red.Add(CountRed(page));
+					Assert.Equal(Color.LightSteelBlue.ToArgb(), page.GetPixel(120, 160).ToArgb());
+				}
+			} while (args.HasMorePages);
+			raise("OnEndPrint", new PrintEventArgs());
+			Assert.Equal(3, red.Count);
+			Assert.True(red.TrueForAll(n => n > 1000));
 		}
 
 		[Fact]

@@ -8,7 +8,8 @@ namespace DravoTec.WinForms.Adornments.Internal
 	{
 		Normal = 0,
 		Client = 0x1,
-		Background = 0x2,
+		// the backgrounds, the frame's own included, which the frame paints under NoPaint
+		Background = 0x2 | NoPaint,
 		Fixed = 0x4,
 		Docked = 0x8,
 		Border = 0x10,
