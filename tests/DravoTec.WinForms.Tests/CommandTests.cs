@@ -210,6 +210,17 @@ namespace DravoTec.WinForms.Tests
 			menu = CommandUI.ShowContextMenu(chart, chart.Commands, chart.LegendBox, new Point(10, 10));
 			Assert.NotNull(OpenForm<LegendBoxForm>(menu, (int)CommandId.LegendBoxEdit));
 			menu.Close();
+			// from a legend item's menu, the Legend Box sub-menu opens the same form
+			chart.Series[0].Text = "North";
+			PaintedPlotArea(chart);
+			Rectangle legend = ((IDockableBar)chart.LegendBox).ClientRectangle;
+			Point north = new Point(legend.Left + legend.Width / 2, legend.Top);
+			while (north.Y < legend.Bottom && chart.HitTest(north.X, north.Y).HitType != HitType.LegendBox)
+				north.Y++;
+			menu = RightClick(chart, north);
+			menu.GetItem(29600).OnClick(new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0));
+			Assert.Same(chart, OpenForm<LegendBoxForm>((ContextMenu)menu.OwnedForms[0], (int)CommandId.LegendBoxEdit).Chart);
+			menu.Close();
 			menu = CommandUI.ShowContextMenu(chart, chart.Commands, (ICommandContext)chart.Panes[0], new Point(10, 10));
 			Assert.NotNull(OpenForm<BackgroundColorForm>(menu, 29529));
 			((CheckBox)OpenForm<FontStyleSelector>(menu, 29465).Controls["m_checkBold"]).Checked = true;

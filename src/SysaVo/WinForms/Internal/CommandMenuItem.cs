@@ -215,7 +215,7 @@ namespace SysaVo.WinForms.Internal
 
 			if (HasSubItems && this.menu != null)
 			{
-				Control owner = this.menu.Owner ?? (Control)this.menu;
+				Control owner = this.menu.ParentControl ?? (Control)this.menu;
 				ContextMenu sub = CommandUI.CreateMenu(owner, this.commands, this.command, this.handler, CommandMenuFlags.None, null, this.context, null);
 				sub.Location = this.menu.PointToScreen(new Point(this.location.X + this.width, this.location.Y));
 				sub.PrepareLayout();
