@@ -707,6 +707,10 @@ namespace DravoTec.WinForms
 				handled = false;
 				this.Edit();
 			}
+			else if ((CommandId)e.nID == CommandId.TextColor)
+				this.TextColor = Color.FromArgb(this.TextColor.A, this.ambient.GetPaletteColor(e.nID2));
+			else
+				e.bContinue = true;
 		}
 
 		HitType IHitTestElement.HitType

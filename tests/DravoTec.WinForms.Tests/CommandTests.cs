@@ -150,6 +150,11 @@ namespace DravoTec.WinForms.Tests
 			menu.Close();
 			menu = RightClick(chart, new Point(chart.Width / 2, 8));
 			Assert.Equal(29476, menu.Command.ID);
+			menu.GetItem((int)CommandId.AddTitle).OnClick(new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0));
+			Assert.Equal(2, chart.Titles.Count);
+			menu.GetItem((int)CommandId.TextColor).OnClick(new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0));
+			((ContextMenu)menu.OwnedForms[0]).MenuItems[3].OnClick(new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0));
+			Assert.Equal(((IAmbient)chart).GetPaletteColor(3), chart.Titles[0].TextColor);
 			menu.Close();
 
 			// with data fields to group by, the X axis' menu (not the Y axis') opens its grouping form
