@@ -227,7 +227,8 @@ namespace DravoTec.WinForms.Tests
 			Assert.Same(chart, OpenForm<LegendBoxForm>((ContextMenu)menu.OwnedForms[0], (int)CommandId.LegendBoxEdit).Chart);
 			menu.Close();
 			menu = CommandUI.ShowContextMenu(chart, chart.Commands, (ICommandContext)chart.Panes[0], new Point(10, 10));
-			Assert.NotNull(OpenForm<BackgroundColorForm>(menu, 29529));
+			Assert.Equal("Background...", menu.GetItem(29530).Text);
+			Assert.NotNull(OpenForm<BackgroundColorForm>(menu, 29530));
 			((CheckBox)OpenForm<FontStyleSelector>(menu, 29465).Controls["m_checkBold"]).Checked = true;
 			Assert.True(chart.Font.Bold);
 			menu.Close();
