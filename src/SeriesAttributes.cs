@@ -132,6 +132,12 @@ namespace DravoTec.WinForms
 			this.Repaint(flags);
 		}
 
+		// The series' text, or "Series N" (1-based) while it has none.
+		public override string ToString()
+		{
+			return string.IsNullOrEmpty(this.Text) ? "Series " + (this.Series + 1) : this.Text;
+		}
+
 		#region Gallery
 
 		[NotifyParentProperty(true)]

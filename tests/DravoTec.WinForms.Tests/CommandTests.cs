@@ -2,6 +2,7 @@ using System;
 using System.Data;
 using System.Drawing;
 using System.IO;
+using System.Linq;
 using System.Resources;
 using System.Text;
 using System.Windows.Forms;
@@ -235,7 +236,9 @@ namespace DravoTec.WinForms.Tests
 			AxisSection section = new AxisSection(12, 18, Color.Yellow);
 			chart.AxisY.Sections.Add(section);
 			menu = CommandUI.ShowContextMenu(chart, chart.Commands, section, new Point(10, 10));
-			Assert.Equal("18", OpenForm<SectionGridLineDataOptionForm>(menu, 29565).Controls["m_toValueTextBox"].Text);
+			SectionGridLineDataOptionForm range = OpenForm<SectionGridLineDataOptionForm>(menu, 29565);
+			Assert.Equal("18", range.Controls["m_toValueTextBox"].Text);
+			Assert.Equal(new object[] { "North", "Series 2" }, ((ComboBox)range.Controls["m_seriesDropdown"]).Items.Cast<object>());
 			Assert.NotNull(OpenForm<SectionGridLineHighlightForm>(menu, 29566));
 			menu.Close();
 			menu = CommandUI.CreateMenu(chart, chart.Commands, chart.Commands[29568], null, CommandMenuFlags.ForceContent, null, null, null);
