@@ -283,7 +283,7 @@ namespace DravoTec.WinForms
 					AxisY axisY = s.AxisY;
 					int paneIndex = axisY.Pane.Index;
 
-					bool stackedOnPrevious = s.Stacked && (galleryProp & GalleryProp.Stacked) != 0 &&
+					bool stackedOnPrevious = m_stacked != Stacked.No && s.Stacked && (galleryProp & GalleryProp.Stacked) != 0 &&
 						gallery == lastGallery && paneIndex == lastPane && (object) lastAxisY == axisY;
 
 					if (!stackedOnPrevious)

@@ -61,10 +61,16 @@ namespace DravoTec.WinForms.Tests
 			PaintedLabels(chart, chart.AxisY);
 
 			chart.Series[1].Stacked = chart.Series[2].Stacked = true;
+			PaintedLabels(chart, chart.AxisY);
 			chart.AllSeries.Stacked = DravoTec.WinForms.Internal.Stacked.Normal;
 			chart.Series[0].Stacked = false;
 			PaintedLabels(chart, chart.AxisY);
 			Assert.True((double)chart.AxisY.Max >= 48.0, "AxisY ends at " + chart.AxisY.Max);
+
+			// unstacked again, the axis fits the values
+			chart.AllSeries.Stacked = DravoTec.WinForms.Internal.Stacked.No;
+			PaintedLabels(chart, chart.AxisY);
+			Assert.InRange((double)chart.AxisY.Max, 24.0, 30.0);
 		}
 
 		[Fact]
