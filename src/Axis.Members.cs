@@ -209,7 +209,7 @@ namespace DravoTec.WinForms
 						continue;
 				}
 				bool stacked = !useX && scaleInfo.m_stacked != Stacked.No && scaleInfo.IsSeriesStacked(series);
-				if (stacked && positive == null)
+				if (stacked && (positive == null || (scaleInfo.m_stackedInfo[series] & SeriesStackedFlags.Counted) == 0))
 				{
 					positive = new double[points];
 					negative = new double[points];

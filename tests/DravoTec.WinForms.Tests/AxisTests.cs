@@ -67,7 +67,11 @@ namespace DravoTec.WinForms.Tests
 			PaintedLabels(chart, chart.AxisY);
 			Assert.True((double)chart.AxisY.Max >= 48.0, "AxisY ends at " + chart.AxisY.Max);
 
-			// unstacked again, the axis fits the values
+			// two stacks (8 + 16 and 24 + 8) are added up apart; unstacked again, the axis fits the values
+			chart.Data[3, 0] = chart.Data[3, 1] = 8;
+			chart.Series[2].Stacked = false;
+			PaintedLabels(chart, chart.AxisY);
+			Assert.InRange((double)chart.AxisY.Max, 32.0, 40.0);
 			chart.AllSeries.Stacked = DravoTec.WinForms.Internal.Stacked.No;
 			PaintedLabels(chart, chart.AxisY);
 			Assert.InRange((double)chart.AxisY.Max, 24.0, 30.0);
