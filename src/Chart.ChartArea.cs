@@ -187,6 +187,7 @@ namespace DravoTec.WinForms
 				else if (this.zoomFrom.X >= 0)
 				{
 					Rectangle zoom = Rectangle.FromLTRB(System.Math.Min(this.zoomFrom.X, e.X), System.Math.Min(this.zoomFrom.Y, e.Y), System.Math.Max(this.zoomFrom.X, e.X), System.Math.Max(this.zoomFrom.Y, e.Y));
+					zoom.Intersect(this.chart.chartScale.m_plotAreaBounds);
 					this.zoomFrom = new Point(-1, -1);
 					this.chart.Capture = false;
 					if (zoom.Width > 0 && zoom.Height > 0)

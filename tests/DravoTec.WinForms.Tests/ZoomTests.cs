@@ -99,6 +99,15 @@ namespace DravoTec.WinForms.Tests
 				double pixelX = (toX - fromX) / (x2 - x1);
 				Assert.InRange(View(chart.AxisX)[0], fromX - pixelX, fromX + pixelX);
 				Assert.InRange(View(chart.AxisX)[1], toX - pixelX, toX + pixelX);
+
+				// a drag past the plot to the control's corner stops at the plot's right and bottom edges
+				plot = PaintedPlotArea(chart);
+				double[] viewX = View(chart.AxisX), viewY = View(chart.AxisY);
+				Mouse(chart, "OnMouseDown", MouseButtons.Left, plot.Left + plot.Width / 2, plot.Top + plot.Height / 2);
+				Mouse(chart, "OnMouseUp", MouseButtons.Left, chart.Width - 1, chart.Height - 1);
+				PaintedPlotArea(chart);
+				Assert.InRange(View(chart.AxisX)[1], viewX[1] - 0.05, viewX[1] + 0.05);
+				Assert.InRange(View(chart.AxisY)[0], viewY[0] - 0.1, viewY[0] + 0.1);
 			}
 		}
 
