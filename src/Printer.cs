@@ -35,6 +35,7 @@ namespace DravoTec.WinForms
 		private int					iPagesTo;
 		private PrintDocument		iPrintDocument;
 		private int					iCurrentPage;
+		private double				iPageScroll;
 		private bool				iSerializePrintChart;
 		private bool				iPrintRangeSelection;
 
@@ -519,8 +520,15 @@ namespace DravoTec.WinForms
 					RepaintFlags.Commands3D | RepaintFlags.CommandsAxis);
 				iChart.Frame.BeginPaint(graphics, ref margins, paintBar, out iPaintFlag, out iLayoutFlag);
 				int			pageCount = 0;
-				if (scaleInfo.m_pointsPerPage != 0)
-					pageCount = (scaleInfo.m_pointCount + scaleInfo.m_pointsPerPage - 1) / scaleInfo.m_pointsPerPage;
+				int			pointsPerPage = scaleInfo.m_pointsPerPage;
+				double		min, max;
+				iChart.AxisX.GetScaleRange(out min, out max);
+				// a scrolled page holds the points it shows whole; the next page starts at the point after them
+				if (pointsPerPage < scaleInfo.m_pointCount)
+					pointsPerPage = Math.Max((int)(max - min), 1);
+				iPageScroll = pointsPerPage * iChart.AxisX.ScrollPageSize / (max - min);
+				if (pointsPerPage != 0)
+					pageCount = (scaleInfo.m_pointCount + pointsPerPage - 1) / pointsPerPage;
 				if (iPagesTo <= 0 || iPagesTo > pageCount)
 				{
 					iPagesTo = pageCount;
@@ -534,7 +542,7 @@ namespace DravoTec.WinForms
 
 			if (!iPrintRangeSelection)
 			{
-				iChart.AxisXCollection.a((iCurrentPage - 1) * iChart.AxisX.ScrollPageSize);
+				iChart.AxisXCollection.a((iCurrentPage - 1) * iPageScroll);
 			}
 
 			paintBar |= PaintBar.Immediate | PaintBar.DoubleBufferDisable;

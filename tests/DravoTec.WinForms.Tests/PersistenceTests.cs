@@ -4,6 +4,7 @@ using System.Drawing;
 using System.Drawing.Imaging;
 using System.Drawing.Printing;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Text;
 using DravoTec.WinForms.Internal;
@@ -171,6 +172,35 @@ namespace DravoTec.WinForms.Tests
 			raise("OnEndPrint", new PrintEventArgs());
 			Assert.Equal(3, red.Count);
 			Assert.True(red.TrueForAll(n => n > 1000));
+
+			// zoomed to 2.5 of 8 points (as a drag zooms), the pages hold whole points: each bar is printed once
+			chart.Data.Points = 8;
+			for (int p = 0; p < 8; p++)
+				chart.Data[0, p] = 10 + p;
+			chart.AxisX.Zoom(0.5, 3.0);
+			Func<Bitmap, int, int, bool> isRed = (b, x, y) => b.GetPixel(x, y).R > 200 && b.GetPixel(x, y).G < 60;
+			List<int> heights = new List<int>();
+			raise("OnBeginPrint", new PrintEventArgs());
+			do
+			{
+				using (Bitmap page = new Bitmap(850, 1100))
+				{
+					using (Graphics g = Graphics.FromImage(page))
+					{
+						args = new PrintPageEventArgs(g, new Rectangle(m.Left, m.Top, 850 - m.Left - m.Right, 1100 - m.Top - m.Bottom), new Rectangle(0, 0, 850, 1100), document.DefaultPageSettings);
+						raise("OnPrintPage", args);
+					}
+					int bottom = ((IAmbient)chart).ScaleInfo.m_plotAreaBounds.Bottom - 2;
+					for (int x = 1; x < page.Width - 10; x++)
+					{
+						if (isRed(page, x, bottom) && !isRed(page, x - 1, bottom))
+							heights.Add(Enumerable.Range(0, bottom).Count(y => isRed(page, x + 10, y)));
+					}
+				}
+			} while (args.HasMorePages);
+			raise("OnEndPrint", new PrintEventArgs());
+			Assert.Equal(8, heights.Distinct().Count());
+			Assert.Equal(8, heights.Count);
 		}
 
 		[Fact]
