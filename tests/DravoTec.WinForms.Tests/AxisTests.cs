@@ -61,10 +61,20 @@ namespace DravoTec.WinForms.Tests
 			PaintedLabels(chart, chart.AxisY);
 
 			chart.Series[1].Stacked = chart.Series[2].Stacked = true;
+			PaintedLabels(chart, chart.AxisY);
 			chart.AllSeries.Stacked = DravoTec.WinForms.Internal.Stacked.Normal;
 			chart.Series[0].Stacked = false;
 			PaintedLabels(chart, chart.AxisY);
 			Assert.True((double)chart.AxisY.Max >= 48.0, "AxisY ends at " + chart.AxisY.Max);
+
+			// two stacks (8 + 16 and 24 + 8) are added up apart; unstacked again, the axis fits the values
+			chart.Data[3, 0] = chart.Data[3, 1] = 8;
+			chart.Series[2].Stacked = false;
+			PaintedLabels(chart, chart.AxisY);
+			Assert.InRange((double)chart.AxisY.Max, 32.0, 40.0);
+			chart.AllSeries.Stacked = DravoTec.WinForms.Internal.Stacked.No;
+			PaintedLabels(chart, chart.AxisY);
+			Assert.InRange((double)chart.AxisY.Max, 24.0, 30.0);
 		}
 
 		[Fact]
