@@ -60,6 +60,7 @@ namespace DravoTec.WinForms
 		internal virtual void SetAmbient(IAmbient ambient)
 		{
 			this.ambient = ambient;
+			this.FindAxes();
 		}
 
 		// The index of the series these attributes belong to; -1 when they apply to all series.
@@ -557,6 +558,22 @@ namespace DravoTec.WinForms
 				if (found)
 					this.values[i] = this.propertyManager.Set<object>(value, i);
 			}
+			this.FindAxes();
+		}
+
+		// An axis is read as its place in the chart (see WriteValue): once the chart is known, it is the chart's axis there.
+		private void FindAxes()
+		{
+			Chart chart = this.ambient as Chart;
+			if (chart == null)
+				return;
+			if (this.values[(int)AttributeCode.AxisX] is Point)
+				this.values[(int)AttributeCode.AxisX] = chart.AxesX[((Point)this.values[(int)AttributeCode.AxisX]).Y];
+			if (this.values[(int)AttributeCode.AxisY] is Point)
+			{
+				Point place = (Point)this.values[(int)AttributeCode.AxisY];
+				this.values[(int)AttributeCode.AxisY] = chart.Panes[place.X].Axes[place.Y];
+			}
 		}
 
 		private static void WriteValue(IPersistWriter writer, AttributeCode code, object value)
@@ -581,6 +598,13 @@ namespace DravoTec.WinForms
 				Point point = (Point)value;
 				writer.Write(name + ".X", point.X);
 				writer.Write(name + ".Y", point.Y);
+			}
+			else if (value is Axis)
+			{
+				// the chart's axis is written as its place: its index, and the index of its pane for a Y axis
+				writer.Write(name, ((Axis)value).Index);
+				if (value is AxisY)
+					writer.Write(name + ".Pane", ((AxisY)value).Pane.Index);
 			}
 			else if (value != null)
 				writer.WriteObject(name, value, null);
@@ -649,9 +673,13 @@ namespace DravoTec.WinForms
 				case AttributeCode.Picture:
 					return reader.ReadObject(name, null, typeof(Image), out found);
 				case AttributeCode.AxisX:
-					return reader.ReadObject(name, null, typeof(AxisX), out found);
 				case AttributeCode.AxisY:
-					return reader.ReadObject(name, null, typeof(AxisY), out found);
+				{
+					int pane = 0, index = 0;
+					found = reader.Read(name, ref index);
+					reader.Read(name + ".Pane", ref pane);
+					return new Point(pane, index);
+				}
 			}
 			return null;
 		}

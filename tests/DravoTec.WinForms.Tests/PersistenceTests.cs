@@ -65,6 +65,7 @@ namespace DravoTec.WinForms.Tests
 			Chart chart = ChartWithData(3, 5);
 			chart.Gallery = Gallery.Bar;
 			chart.Series[0].Color = Color.FromArgb(255, 0, 0);
+			chart.Series[1].AxisY = chart.AxisY2;
 			chart.Titles.Add(new TitleDockable("Quarterly sales"));
 			foreach (FileFormat format in new[] { FileFormat.Binary, FileFormat.Xml })
 			{
@@ -75,6 +76,7 @@ namespace DravoTec.WinForms.Tests
 
 				Assert.Equal("Quarterly sales", copy.Titles[0].Text);
 				Assert.Same(copy.AxisY, copy.Series[0].AxisY);
+				Assert.Same(copy.AxisY2, copy.Series[1].AxisY);
 				using (Bitmap bitmap = new Bitmap(copy.Width, copy.Height))
 				{
 					copy.DrawToBitmap(bitmap, new Rectangle(Point.Empty, copy.Size));
