@@ -548,6 +548,7 @@ namespace DravoTec.WinForms
 		protected virtual void Load(IPersistReader reader)
 		{
 			this.propertyManager.Load(reader);
+			bool resetMissing = ((int)reader.Style & 1) == 0;
 			for (int i = 0; i < this.values.Length; i++)
 			{
 				if (!this.propertyManager.ShouldSerialize(reader, i))
@@ -557,6 +558,8 @@ namespace DravoTec.WinForms
 				object value = ReadValue(reader, code, out found);
 				if (found)
 					this.values[i] = this.propertyManager.Set<object>(value, i);
+				else if (resetMissing && this.propertyManager.IsSet(i))
+					this.RemoveAttribute(code);
 			}
 			this.FindAxes();
 		}

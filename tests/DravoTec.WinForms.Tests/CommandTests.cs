@@ -185,6 +185,13 @@ namespace DravoTec.WinForms.Tests
 			chart.Commands.FireCommand((int)CommandId.Redo, 0, null);
 			Assert.True(chart.View3D.Enabled);
 			Assert.Equal(fill, chart.AllSeries.FillMode);
+
+			// undo takes back a setting of all series that was not set before, and keeps the ones that were
+			chart.Gallery = Gallery.Bar;
+			chart.Commands.FireCommand((int)CommandId.PointLabels, 0, null);
+			chart.Commands.FireCommand((int)CommandId.Undo, 0, null);
+			Assert.False(chart.AllSeries.PointLabels.Visible);
+			Assert.Equal(Gallery.Bar, chart.Gallery);
 		}
 
 		[Fact]
