@@ -544,10 +544,12 @@ namespace DravoTec.WinForms
 			return series == null ? null : series.Text;
 		}
 
+		// A chart read from a stream has attributes for each data series; it keeps the ones read beyond its data
+		// (a template applied before the data comes), which the data's series take when they come.
 		private void SynchronizeSeries()
 		{
 			if (this.SeriesAttributes != null)
-				this.SeriesAttributes.SyncWithData(this.chartData);
+				this.SeriesAttributes.a(this.chartData);
 		}
 
 		private void SynchronizePoints()

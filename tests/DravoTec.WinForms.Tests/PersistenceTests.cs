@@ -83,6 +83,15 @@ namespace DravoTec.WinForms.Tests
 					Assert.True(CountRed(bitmap) > 1000);
 				}
 			}
+
+			// a template applied before the data keeps its series colours for the data that comes
+			MemoryStream template = new MemoryStream();
+			chart.Export(FileFormat.BinaryTemplate, template);
+			Chart themed = LicensedChart.Create();
+			themed.Data.Clear();
+			themed.Import(FileFormat.BinaryTemplate, new MemoryStream(template.ToArray()));
+			themed.Data.Series = 3;
+			Assert.Equal(Color.FromArgb(255, 0, 0).ToArgb(), themed.Series[0].Color.ToArgb());
 		}
 
 		[Fact]
