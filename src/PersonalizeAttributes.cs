@@ -39,7 +39,12 @@ namespace DravoTec.WinForms
 		public bool Enabled
 		{
 			get { return this.enabled; }
-			set { this.enabled = value; }
+			set
+			{
+				this.enabled = value;
+				if (this.chart != null)
+					this.chart.RequestRepaint(RepaintFlags.CommandsOther);
+			}
 		}
 
 		// Loads the saved personalization when the chart is first painted.

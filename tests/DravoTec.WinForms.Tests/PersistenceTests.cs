@@ -189,7 +189,11 @@ namespace DravoTec.WinForms.Tests
 		{
 			Chart chart = ChartWithData(1, 3);
 			chart.Gallery = Gallery.Bar;
+			using (Bitmap bitmap = new Bitmap(chart.Width, chart.Height))
+				chart.DrawToBitmap(bitmap, new Rectangle(Point.Empty, chart.Size));
 			chart.Personalize.Enabled = true;
+			Assert.True(chart.Commands[(int)CommandId.LoadPersonalized].Enabled);
+			Assert.True(chart.Commands[(int)CommandId.SavePersonalized].Enabled);
 			chart.Personalize.SetAsDefault();
 			List<PersonalizeAction> actions = new List<PersonalizeAction>();
 			MemoryStream store = new MemoryStream();
