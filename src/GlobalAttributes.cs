@@ -118,6 +118,12 @@ namespace DravoTec.WinForms
 			this.attributes.ResetAttribute(attributeCode);
 			if (attributeCode == AttributeCode.Gallery)
 				UpdateGallery();
+			// series go back on the main axes
+			Chart chart = this.Ambient as Chart;
+			if (attributeCode == AttributeCode.AxisX && chart != null)
+				this.attributes.axisX = chart.AxisX;
+			if (attributeCode == AttributeCode.AxisY && chart != null)
+				this.attributes.axisY = chart.AxisY;
 		}
 
 		private void Store(AttributeCode attributeCode, object attributeValue)

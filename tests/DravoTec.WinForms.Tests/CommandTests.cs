@@ -192,6 +192,11 @@ namespace DravoTec.WinForms.Tests
 			chart.Commands.FireCommand((int)CommandId.Undo, 0, null);
 			Assert.False(chart.AllSeries.PointLabels.Visible);
 			Assert.Equal(Gallery.Bar, chart.Gallery);
+			chart.UndoRedo.BeginOperation();
+			chart.AllSeries.AxisY = chart.AxisY2;
+			chart.UndoRedo.EndOperation(null);
+			chart.UndoRedo.Undo();
+			Assert.Same(chart.AxisY, chart.Series[0].AxisY);
 		}
 
 		[Fact]
