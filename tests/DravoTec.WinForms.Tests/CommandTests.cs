@@ -191,6 +191,18 @@ namespace DravoTec.WinForms.Tests
 			chart.Commands.FireCommand((int)CommandId.Redo, 0, null);
 			Assert.True(chart.View3D.Enabled);
 			Assert.Equal(fill, chart.AllSeries.FillMode);
+
+			// undo takes back a setting of all series that was not set before, and keeps the ones that were
+			chart.Gallery = Gallery.Bar;
+			chart.Commands.FireCommand((int)CommandId.PointLabels, 0, null);
+			chart.Commands.FireCommand((int)CommandId.Undo, 0, null);
+			Assert.False(chart.AllSeries.PointLabels.Visible);
+			Assert.Equal(Gallery.Bar, chart.Gallery);
+			chart.UndoRedo.BeginOperation();
+			chart.AllSeries.AxisY = chart.AxisY2;
+			chart.UndoRedo.EndOperation(null);
+			chart.UndoRedo.Undo();
+			Assert.Same(chart.AxisY, chart.Series[0].AxisY);
 		}
 
 		[Fact]

@@ -66,6 +66,7 @@ namespace DravoTec.WinForms.Tests
 			Chart chart = ChartWithData(3, 5);
 			chart.Gallery = Gallery.Bar;
 			chart.Series[0].Color = Color.FromArgb(255, 0, 0);
+			chart.Series[1].AxisY = chart.AxisY2;
 			chart.Titles.Add(new TitleDockable("Quarterly sales"));
 			foreach (FileFormat format in new[] { FileFormat.Binary, FileFormat.Xml })
 			{
@@ -76,12 +77,22 @@ namespace DravoTec.WinForms.Tests
 
 				Assert.Equal("Quarterly sales", copy.Titles[0].Text);
 				Assert.Same(copy.AxisY, copy.Series[0].AxisY);
+				Assert.Same(copy.AxisY2, copy.Series[1].AxisY);
 				using (Bitmap bitmap = new Bitmap(copy.Width, copy.Height))
 				{
 					copy.DrawToBitmap(bitmap, new Rectangle(Point.Empty, copy.Size));
 					Assert.True(CountRed(bitmap) > 1000);
 				}
 			}
+
+			// a template applied before the data keeps its series colours for the data that comes
+			MemoryStream template = new MemoryStream();
+			chart.Export(FileFormat.BinaryTemplate, template);
+			Chart themed = LicensedChart.Create();
+			themed.Data.Clear();
+			themed.Import(FileFormat.BinaryTemplate, new MemoryStream(template.ToArray()));
+			themed.Data.Series = 3;
+			Assert.Equal(Color.FromArgb(255, 0, 0).ToArgb(), themed.Series[0].Color.ToArgb());
 		}
 
 		[Fact]
@@ -208,7 +219,11 @@ namespace DravoTec.WinForms.Tests
 		{
 			Chart chart = ChartWithData(1, 3);
 			chart.Gallery = Gallery.Bar;
+			using (Bitmap bitmap = new Bitmap(chart.Width, chart.Height))
+				chart.DrawToBitmap(bitmap, new Rectangle(Point.Empty, chart.Size));
 			chart.Personalize.Enabled = true;
+			Assert.True(chart.Commands[(int)CommandId.LoadPersonalized].Enabled);
+			Assert.True(chart.Commands[(int)CommandId.SavePersonalized].Enabled);
 			chart.Personalize.SetAsDefault();
 			List<PersonalizeAction> actions = new List<PersonalizeAction>();
 			MemoryStream store = new MemoryStream();
