@@ -680,7 +680,7 @@ namespace DravoTec.WinForms {
 
 			command = this.GetCommand(CommandId.Options3D);
 
-			GalleryProp properties = chart.AllSeries.GalleryType.GetProperties((int) chart.AllSeries.Gallery);
+			GalleryProp properties = chart.AllSeries.TypeProp;
 
 			command.Enabled = ((properties & GalleryProp.No3D) == 0 &&
 				(chart.CanChange(AllowChanges.View3D) || chart.CanChange(AllowChanges.Rotate)));

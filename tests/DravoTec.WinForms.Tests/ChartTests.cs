@@ -49,6 +49,12 @@ namespace DravoTec.WinForms.Tests
 			chart.AxisY.Max = 40;
 			chart.Series[0].Color = Color.FromArgb(200, 30, 40);
 
+			// no gallery leaves the plot blank, and the bars come back with Bar
+			chart.Gallery = Gallery.None;
+			using (Bitmap blank = Paint(chart))
+				Assert.Equal(0, ColumnHeight(blank, blank.Width / 2, chart.Series[0].Color));
+			chart.Gallery = Gallery.Bar;
+
 			using (Bitmap bitmap = Paint(chart))
 			{
 				int[] heights = new int[3];
