@@ -595,9 +595,10 @@ namespace DravoTec.WinForms
 			return this.extensions != null && this.extensions.Count > 0;
 		}
 
+		// The command states follow the chart once its commands exist, but not while Reset has taken its X axes away.
 		internal bool ShouldSerializeCommands()
 		{
-			return this.commands != null;
+			return this.commands != null && this.AxisXCollection.Count != 0;
 		}
 
 		internal bool ShouldSerializePoint()

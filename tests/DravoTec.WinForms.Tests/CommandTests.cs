@@ -114,6 +114,12 @@ namespace DravoTec.WinForms.Tests
 			ContextMenu dropDown = (ContextMenu)Application.OpenForms[Application.OpenForms.Count - 1];
 			Assert.IsType<GalleryBarContainer>(OpenForm<GalleryMenuContainer>(dropDown, (int)CommandId.AllSeriesGallery));
 			dropDown.Close();
+
+			// Reset brings the legend back, its command checked, on a chart that still paints
+			chart.Reset();
+			Assert.True(chart.Commands[(int)CommandId.LegendBox].Checked);
+			Assert.NotNull(chart.Series[0]);
+			PaintedPlotArea(chart);
 		}
 
 		[Fact]
