@@ -217,7 +217,8 @@ namespace DravoTec.WinForms.Tests
 			Assert.NotNull(OpenForm<LegendBoxForm>(menu, (int)CommandId.LegendBoxEdit));
 			menu.Close();
 			menu = CommandUI.ShowContextMenu(chart, chart.Commands, (ICommandContext)chart.Panes[0], new Point(10, 10));
-			Assert.NotNull(OpenForm<BackgroundColorForm>(menu, 29529));
+			((RadioButton)OpenForm<BackgroundColorForm>(menu, 29529).Controls["m_radioGradient"]).Checked = true;
+			Assert.IsType<GradientBackground>(chart.Background);
 			((CheckBox)OpenForm<FontStyleSelector>(menu, 29465).Controls["m_checkBold"]).Checked = true;
 			Assert.True(chart.Font.Bold);
 			menu.Close();
@@ -231,6 +232,7 @@ namespace DravoTec.WinForms.Tests
 			menu.Show();
 			Assert.NotNull(OpenForm<DataAnalysisLoadViewForm>(menu, 29568));
 			menu.Close();
+			chart.Dispose();
 		}
 
 		[Fact]

@@ -8,7 +8,7 @@ using DravoTec.WinForms.Internal;
 namespace SysaVo.WinForms.Internal
 {
 	// a background that blends ColorFrom into ColorTo across the area it fills
-	public class GradientBackground : IAdornment
+	public class GradientBackground : IAdornment, IDisposable
 	{
 		private IAdornmentHost host;
 		private GradientType type;
@@ -114,6 +114,11 @@ namespace SysaVo.WinForms.Internal
 				return AdornmentFlags.None;
 			Fill(graphics, bounds);
 			return AdornmentFlags.Painted;
+		}
+
+		void IDisposable.Dispose()
+		{
+			this.host = null;
 		}
 	}
 }

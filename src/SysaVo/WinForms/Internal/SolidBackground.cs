@@ -7,7 +7,7 @@ using DravoTec.WinForms.Internal;
 namespace SysaVo.WinForms.Internal
 {
 	// a background filled with one color
-	public class SolidBackground : IAdornment
+	public class SolidBackground : IAdornment, IDisposable
 	{
 		private IAdornmentHost host;
 		private Color color;
@@ -82,6 +82,11 @@ namespace SysaVo.WinForms.Internal
 				return AdornmentFlags.None;
 			Fill(graphics, bounds, this.color.IsEmpty ? info.clrBack : this.color);
 			return AdornmentFlags.Painted;
+		}
+
+		void IDisposable.Dispose()
+		{
+			this.host = null;
 		}
 	}
 }
