@@ -194,9 +194,11 @@ namespace DravoTec.WinForms
 			RectangleF clipBounds = originalBounds;
 			GraphicsRegion clip = g.CreateRegion(clipBounds);
 			g.Clip = clip;
-			this.previousBackground.Draw(g, originalBounds, Color.Empty);
+			if (this.previousBackground != null)
+				this.previousBackground.Draw(g, originalBounds, Color.Empty);
 
-			if (bounds.Height < chartTop + messageHeight)
+			// the evaluation text the chart writes under itself holds the bottom line
+			if (bounds.Height < chartTop + messageHeight || this.chart.License.t())
 			{
 				messageHeight = 0;
 				messageFontSize = 0;

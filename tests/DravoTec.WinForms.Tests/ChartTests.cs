@@ -1,4 +1,6 @@
+using System;
 using System.ComponentModel;
+using System.Text;
 using System.Drawing;
 using SysaVo.WinForms.Internal;
 using Xunit;
@@ -102,6 +104,37 @@ namespace DravoTec.WinForms.Tests
 				Assert.True(message > 0);
 			}
 			Chart.SetLicenseString(null);
+
+			// a saved evaluation key paints the data with only its own text under the chart; an expired one its message
+			foreach (string expires in new[] { "2099-12-31", "2001-01-01" })
+			{
+				LicensedChart.UseContext(Convert.ToBase64String(Encoding.UTF8.GetBytes("Type=DravoTec.WinForms.Chart;Expires=" + expires)));
+				chart = new Chart();
+				chart.Size = new Size(400, 300);
+				chart.Gallery = Gallery.Bar;
+				chart.LegendBox.Visible = false;
+				chart.Data[0, 0] = 5;
+				chart.Series[0].Color = Color.FromArgb(200, 30, 40);
+				bool evaluation = expires == "2099-12-31";
+				Assert.Equal(evaluation, chart.IsValidLicense);
+				using (Bitmap bitmap = Paint(chart))
+				{
+					int red = 0, message = 0, sides = 0;
+					for (int x = 0; x < bitmap.Width; x += 2)
+					{
+						red += ColumnHeight(bitmap, x, chart.Series[0].Color);
+						for (int y = bitmap.Height / 2 - 8; y < bitmap.Height / 2 + 8; y++)
+							message += bitmap.GetPixel(x, y).GetBrightness() < 0.5f ? 1 : 0;
+						for (int y = bitmap.Height - 20; y < bitmap.Height - 4 && (x >= 10 && x < 40 || x > 360 && x < 390); y++)
+							sides += bitmap.GetPixel(x, y).GetBrightness() < 0.5f ? 1 : 0;
+					}
+					Assert.Equal(evaluation, red > 0);
+					if (evaluation)
+						Assert.Equal(0, sides);
+					else
+						Assert.True(message > 0);
+				}
+			}
 		}
 
 		[Fact]
