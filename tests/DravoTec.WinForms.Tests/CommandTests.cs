@@ -115,6 +115,12 @@ namespace DravoTec.WinForms.Tests
 			ContextMenu dropDown = (ContextMenu)Application.OpenForms[Application.OpenForms.Count - 1];
 			Assert.IsType<GalleryBarContainer>(OpenForm<GalleryMenuContainer>(dropDown, (int)CommandId.AllSeriesGallery));
 			dropDown.Close();
+
+			// Reset brings the legend back, its command checked, on a chart that still paints
+			chart.Reset();
+			Assert.True(chart.Commands[(int)CommandId.LegendBox].Checked);
+			Assert.NotNull(chart.Series[0]);
+			PaintedPlotArea(chart);
 		}
 
 		[Fact]
@@ -241,7 +247,8 @@ namespace DravoTec.WinForms.Tests
 			menu.Close();
 			menu = CommandUI.ShowContextMenu(chart, chart.Commands, (ICommandContext)chart.Panes[0], new Point(10, 10));
 			Assert.Equal("Background...", menu.GetItem(29530).Text);
-			Assert.NotNull(OpenForm<BackgroundColorForm>(menu, 29530));
+			((RadioButton)OpenForm<BackgroundColorForm>(menu, 29530).Controls["m_radioGradient"]).Checked = true;
+			Assert.IsType<GradientBackground>(chart.Background);
 			((CheckBox)OpenForm<FontStyleSelector>(menu, 29465).Controls["m_checkBold"]).Checked = true;
 			Assert.True(chart.Font.Bold);
 			menu.Close();
@@ -257,6 +264,7 @@ namespace DravoTec.WinForms.Tests
 			menu.Show();
 			Assert.NotNull(OpenForm<DataAnalysisLoadViewForm>(menu, 29568));
 			menu.Close();
+			chart.Dispose();
 		}
 
 		[Fact]
