@@ -22,6 +22,7 @@ namespace DravoTec.WinForms
 			PropertyManager.ContainerCollection containers = new PropertyManager.ContainerCollection(8);
 			containers.Add(this.attributes3D, 3);
 			containers.Add(this.highlightAttributes, 16);
+			containers.Add(this.dataSourceOptions, 25);
 			containers.Add(this.PaneCollection, 27);
 			containers.Add(this.AxisXCollection, 28);
 			containers.Add(this.globalAttributes, 30);

@@ -8,10 +8,11 @@ using SysaVo.WinForms.Internal;
 namespace DravoTec.WinForms
 {
 	// The analysis views of a chart, and the one the chart shows (Current).
-	public class DataAnalysisViewCollection : Collection<DataAnalysisView>, IRequiresAmbient
+	public class DataAnalysisViewCollection : Collection<DataAnalysisView>, IRequiresAmbient, IPersistable
 	{
 		private IAmbient ambient;
 		private DataAnalysisView current;
+		private string currentId;
 
 		public DataAnalysisViewCollection()
 		{
@@ -80,7 +81,7 @@ namespace DravoTec.WinForms
 			base.InsertItem(index, item);
 			if (this.ambient != null)
 				((IRequiresAmbient)item).SetAmbient(this.ambient);
-			if (this.current == null)
+			if (this.current == null || (this.currentId != null && item.ID == this.currentId))
 				this.Current = item;
 		}
 
@@ -102,6 +103,20 @@ namespace DravoTec.WinForms
 			this.ambient = ambient;
 			foreach (DataAnalysisView view in this)
 				((IRequiresAmbient)view).SetAmbient(ambient);
+		}
+
+		// A file keeps which view was current: the views read after it (or already there) take it back.
+		void IPersistable.Save(IPersistWriter writer)
+		{
+			if (this.current != null)
+				writer.Write("Current", this.current.ID);
+		}
+
+		void IPersistable.Load(IPersistReader reader)
+		{
+			this.currentId = null;
+			if (reader.Read("Current", ref this.currentId) && this.currentId != null && this.Contains(this.currentId))
+				this.Current = this[this.currentId];
 		}
 	}
 }

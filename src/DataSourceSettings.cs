@@ -17,7 +17,7 @@ namespace DravoTec.WinForms
 	// X value, label, key label) from its type or its ExtendedDataFieldChartSettings.Usage, and the rows
 	// fill Chart.Data, after the analysis transformer (filter, group, pivot, sort) when there is one.
 	[TypeConverter(typeof(ExpandableObjectConverter))]
-	public class DataSourceSettings : IDataFieldContainer, IPersistable
+	public class DataSourceSettings : IDataFieldContainer, IPersistable, IPropertyManagerContainer
 	{
 		private Chart chart;
 		private object dataSource;
@@ -824,6 +824,24 @@ namespace DravoTec.WinForms
 					resolved.ResolveReferences(this.dataFields);
 				this.DataAnalysisTransformer = transformer;
 			}
+		}
+
+		// The settings count as set in the chart (and are saved with it) when they hold fields or a transformer.
+		void IPropertyManagerContainer.ResolveNestedProperties(BinaryWriter savedPropertyManagers, int level, int index, bool reverseOperations, out bool isAnyPropertySet, out bool isAnyPropertyDirty)
+		{
+			isAnyPropertySet = isAnyPropertyDirty = this.dataFields.Count > 0 || this.transformers.Count > 0;
+		}
+
+		void IPropertyManagerContainer.RestorePropertyManagers(BinaryReader savedPropertyManagers, int level, int index, bool reverseOperations)
+		{
+		}
+
+		void IPropertyManagerContainer.ResetDirty()
+		{
+		}
+
+		void IPropertyManagerContainer.MakeSetDirty()
+		{
 		}
 
 		#endregion

@@ -105,6 +105,24 @@ namespace DravoTec.WinForms.Tests
 				imported.DataSource = other.DataSource;
 				Assert.Equal(saved, Labels(imported));
 			}
+
+			// Saved on a second view: the file brings back the fields and that view, and undo keeps the binding.
+			SaveNewView(chart, "By product");
+			GroupBy(chart, "Product");
+			chart.DataSourceSettings.ReadData();
+			saved = Labels(chart);
+			file = new MemoryStream();
+			chart.Export(FileFormat.Binary, file);
+			imported = LicensedChart.Create();
+			file.Position = 0;
+			imported.Import(FileFormat.Binary, file);
+			Assert.Equal(3, imported.DataSourceSettings.DataFields.Count);
+			Assert.Equal("By product", imported.DataAnalysisViews.Current.Name);
+			imported.DataSource = other.DataSource;
+			Assert.Equal(saved, Labels(imported));
+			imported.Commands.FireCommand((int)CommandId.Show3D, 0, null);
+			imported.Commands.FireCommand((int)CommandId.Undo, 0, null);
+			Assert.Same(other.DataSource, imported.DataSource);
 		}
 
 		[Fact]
