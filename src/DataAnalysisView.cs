@@ -121,7 +121,7 @@ namespace DravoTec.WinForms
 		{
 			this.ambient = chart;
 			this.BindDataFields(chart.DataSourceSettings.DataFields);
-			this.isLoaded = true;
+			this.isLoaded = chart.DataSourceSettings.DataFields.Count > 0;
 			this.Invalidate();
 		}
 

@@ -123,6 +123,14 @@ namespace DravoTec.WinForms.Tests
 			imported.Commands.FireCommand((int)CommandId.Show3D, 0, null);
 			imported.Commands.FireCommand((int)CommandId.Undo, 0, null);
 			Assert.Same(other.DataSource, imported.DataSource);
+
+			// The views alone, picked in a chart before it is bound, take its fields once it is.
+			Chart unbound = LicensedChart.Create();
+			file.Position = 0;
+			unbound.DataAnalysisViews.Import(FileFormat.Binary, file);
+			unbound.DataAnalysisViews.Current = unbound.DataAnalysisViews["By product"];
+			unbound.DataSource = other.DataSource;
+			Assert.Equal(saved, Labels(unbound));
 		}
 
 		[Fact]
