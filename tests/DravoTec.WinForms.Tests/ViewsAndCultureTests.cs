@@ -60,6 +60,14 @@ namespace DravoTec.WinForms.Tests
 		public void SwitchingTheCurrentViewRegroupsTheData()
 		{
 			Chart chart = BoundToSales();
+			// Opening the Views menu of the toolbar first makes the view to come back to.
+			chart.ToolBar.Visible = true;
+			using (Bitmap bitmap = new Bitmap(chart.Width, chart.Height))
+				chart.DrawToBitmap(bitmap, new Rectangle(0, 0, chart.Width, chart.Height));
+			ContextMenuHostToolbar bar = (ContextMenuHostToolbar)chart.ToolBar.InnerToolBar;
+			bar.Execute(bar.Items.Find(item => item.CommandId == (int)CommandId.DataAnalysisViews));
+			Application.OpenForms[Application.OpenForms.Count - 1].Close();
+			Assert.Equal("Default View", chart.DataAnalysisViews.Current.Name);
 			GroupBy(chart, "Region");
 			SaveNewView(chart, "By region");
 			SaveNewView(chart, "By product");

@@ -21,6 +21,11 @@ namespace SysaVo.WinForms.Internal
 				menu.Text = title;
 			menu.ParentControl = parent;
 
+			// the chart readies its data analysis (a default view) before a menu of it is filled
+			global::DravoTec.WinForms.Chart chart = parent as global::DravoTec.WinForms.Chart;
+			if (chart != null)
+				chart.ProcessCommand(command);
+
 			Command cmd = command as Command;
 			if (cmd != null && cmd.FillMenuSubItemsDelegate != null)
 				cmd.FillMenuSubItemsDelegate(new FillCommandMenuSubItemsArgs(menu.MenuItems, context));
