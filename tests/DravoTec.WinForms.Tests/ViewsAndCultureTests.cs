@@ -60,6 +60,14 @@ namespace DravoTec.WinForms.Tests
 		public void SwitchingTheCurrentViewRegroupsTheData()
 		{
 			Chart chart = BoundToSales();
+			// Opening the Views menu of the toolbar first makes the view to come back to.
+			chart.ToolBar.Visible = true;
+			using (Bitmap bitmap = new Bitmap(chart.Width, chart.Height))
+				chart.DrawToBitmap(bitmap, new Rectangle(0, 0, chart.Width, chart.Height));
+			ContextMenuHostToolbar bar = (ContextMenuHostToolbar)chart.ToolBar.InnerToolBar;
+			bar.Execute(bar.Items.Find(item => item.CommandId == (int)CommandId.DataAnalysisViews));
+			Application.OpenForms[Application.OpenForms.Count - 1].Close();
+			Assert.Equal("Default View", chart.DataAnalysisViews.Current.Name);
 			GroupBy(chart, "Region");
 			SaveNewView(chart, "By region");
 			SaveNewView(chart, "By product");
@@ -105,6 +113,32 @@ namespace DravoTec.WinForms.Tests
 				imported.DataSource = other.DataSource;
 				Assert.Equal(saved, Labels(imported));
 			}
+
+			// Saved on a second view: the file brings back the fields and that view, and undo keeps the binding.
+			SaveNewView(chart, "By product");
+			GroupBy(chart, "Product");
+			chart.DataSourceSettings.ReadData();
+			saved = Labels(chart);
+			file = new MemoryStream();
+			chart.Export(FileFormat.Binary, file);
+			imported = LicensedChart.Create();
+			file.Position = 0;
+			imported.Import(FileFormat.Binary, file);
+			Assert.Equal(3, imported.DataSourceSettings.DataFields.Count);
+			Assert.Equal("By product", imported.DataAnalysisViews.Current.Name);
+			imported.DataSource = other.DataSource;
+			Assert.Equal(saved, Labels(imported));
+			imported.Commands.FireCommand((int)CommandId.Show3D, 0, null);
+			imported.Commands.FireCommand((int)CommandId.Undo, 0, null);
+			Assert.Same(other.DataSource, imported.DataSource);
+
+			// The views alone, picked in a chart before it is bound, take its fields once it is.
+			Chart unbound = LicensedChart.Create();
+			file.Position = 0;
+			unbound.DataAnalysisViews.Import(FileFormat.Binary, file);
+			unbound.DataAnalysisViews.Current = unbound.DataAnalysisViews["By product"];
+			unbound.DataSource = other.DataSource;
+			Assert.Equal(saved, Labels(unbound));
 		}
 
 		[Fact]
