@@ -125,9 +125,16 @@ namespace DravoTec.WinForms
 
 					if (itemAttributes != null)
 					{
+						// the attributes of the whole collection, then the item's own over them
+						LegendItemAttributes collectionAttributes = itemAttributes.a((ILegendBoxItemCollection)item.Collection);
+						if (collectionAttributes != null)
+							collectionAttributes.ApplyAppearance(ref itemColor, ref itemFont);
+						Font collectionFont = itemFont;
 						LegendItemAttributes attributes = itemAttributes.a((ILegendBoxItemCollection)item.Collection, item.Index);
 						if (attributes != null)
 							attributes.ApplyAppearance(ref itemColor, ref itemFont);
+						if (collectionFont != font && collectionFont != itemFont)
+							collectionFont.Dispose();
 						if (attributes != null && attributes.HasChildren)
 						{
 							expandableItems++;

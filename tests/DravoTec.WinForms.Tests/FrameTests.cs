@@ -170,6 +170,22 @@ namespace DravoTec.WinForms.Tests
 				}
 			}
 			Assert.NotEqual(0, lime);
+
+			// attributes set on the whole collection reach its items
+			chart.LegendBox.ItemAttributes[(ILegendBoxItemCollection)chart.Series, 1].Visible = true;
+			chart.LegendBox.ItemAttributes[(ILegendBoxItemCollection)chart.Series].TextColor = Color.Fuchsia;
+			bitmap = Paint(chart);
+			legend = ((IDockableBar)chart.LegendBox).ClientRectangle;
+			int fuchsia = 0;
+			for (int y = legend.Top; y < legend.Bottom; y++)
+			{
+				for (int x = legend.Left; x < legend.Right; x++)
+				{
+					Color colour = bitmap.GetPixel(x, y);
+					fuchsia += colour.R > 160 && colour.G < 100 && colour.B > 160 ? 1 : 0;
+				}
+			}
+			Assert.NotEqual(0, fuchsia);
 		}
 
 		[Fact]
