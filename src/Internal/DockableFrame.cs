@@ -823,6 +823,7 @@ namespace DravoTec.WinForms.Internal
             m_lastMouseBar = GetBarFromPoint(arguments.Location, out m_lastMouseRect);
             if(m_lastMouseBar != null)
             {
+                m_lastMouseBar.OnMouseEnter();
                 dispatchMessage(m_lastMouseBar, message, arguments);
             }
         }

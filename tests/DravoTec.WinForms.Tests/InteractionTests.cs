@@ -191,6 +191,13 @@ namespace DravoTec.WinForms.Tests
 				Assert.Equal(0, change.Series);
 				Assert.Equal(2, change.Point);
 				Assert.Equal("99", change.Text);
+
+				// once the mouse has left the grid, hovering a cell highlights its bar again
+				Rectangle grid = ((IDockableBar)chart.DataGrid).ClientRectangle;
+				Mouse(chart, DockableBarMouseMessage.MouseMove, new Point(grid.Right - 10, grid.Top - 20));
+				Assert.False(chart.Highlight.IsHighlighting);
+				Mouse(chart, DockableBarMouseMessage.MouseMove, new Point(grid.Right - 10, grid.Top + grid.Height / 2));
+				Assert.True(chart.Highlight.IsHighlighting);
 			}
 		}
 
