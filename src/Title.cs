@@ -484,8 +484,9 @@ namespace DravoTec.WinForms
 
 			IGraphicsEx g = painter.m_gx;
 			Size size = this.MeasureText(g, false);
-			// a title in an area its owner supplies whole (a pane's strip) lies level; only a title beside what it docks against turns
-			bool vertical = this.IsVertical && !complete;
+			// a title in an area its owner supplies whole (a pane's strip) lies along it, level unless the area is tall;
+			// a title beside what it docks against turns when docked left or right
+			bool vertical = complete ? bounds.Height > bounds.Width : this.IsVertical;
 			Rectangle area;
 
 			if (rects != null)

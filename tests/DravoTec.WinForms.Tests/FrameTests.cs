@@ -208,19 +208,29 @@ namespace DravoTec.WinForms.Tests
 					Application.DoEvents();
 				Assert.InRange(paints, 1, 5);
 
-				Bitmap bitmap = Paint(chart);
-				Rectangle strip = Rectangle.FromLTRB(chart.Panes[1].BoundingRectangle.Left, chart.Panes[0].BoundingRectangle.Bottom + 3, chart.Panes[1].BoundingRectangle.Right, chart.Panes[1].BoundingRectangle.Top);
-				Rectangle ink = Rectangle.Empty;
-				for (int x = strip.Left; x < strip.Right; x++)
-				{
-					for (int y = strip.Top; y < strip.Bottom; y++)
-					{
-						if (bitmap.GetPixel(x, y).GetBrightness() < 0.3f)
-							ink = ink.IsEmpty ? new Rectangle(x, y, 1, 1) : Rectangle.Union(ink, new Rectangle(x, y, 1, 1));
-					}
-				}
+				Rectangle ink = Ink(Paint(chart), Rectangle.FromLTRB(chart.Panes[1].BoundingRectangle.Left, chart.Panes[0].BoundingRectangle.Bottom + 3, chart.Panes[1].BoundingRectangle.Right, chart.Panes[1].BoundingRectangle.Top));
 				Assert.True(ink.Width > 3 * ink.Height, ink.ToString());
+
+				// a horizontal chart sets its panes side by side: the title turns in the tall strip between them
+				chart.Gallery = Gallery.Gantt;
+				ink = Ink(Paint(chart), Rectangle.FromLTRB(chart.Panes[1].BoundingRectangle.Right, chart.Panes[1].BoundingRectangle.Top, chart.Panes[0].BoundingRectangle.Left - 3, chart.Panes[1].BoundingRectangle.Bottom));
+				Assert.True(ink.Height > 3 * ink.Width, ink.ToString());
 			}
+		}
+
+		// the bounds of the dark pixels in a strip
+		private static Rectangle Ink(Bitmap bitmap, Rectangle strip)
+		{
+			Rectangle ink = Rectangle.Empty;
+			for (int x = strip.Left; x < strip.Right; x++)
+			{
+				for (int y = strip.Top; y < strip.Bottom; y++)
+				{
+					if (bitmap.GetPixel(x, y).GetBrightness() < 0.3f)
+						ink = ink.IsEmpty ? new Rectangle(x, y, 1, 1) : Rectangle.Union(ink, new Rectangle(x, y, 1, 1));
+				}
+			}
+			return ink;
 		}
 	}
 }
