@@ -378,7 +378,8 @@ namespace DravoTec.WinForms
 			}
 			else
 			{
-				state.horizontalAlign = state.isVisible ? StringAlignment.Near : StringAlignment.Far;
+				// seen from behind, labels turned to the far side are laid a label further out (ComputeLabelBounds) and end at their point
+				state.horizontalAlign = state.isVisible && painter.m_scaleInfo.m_zSig > 0 ? StringAlignment.Near : StringAlignment.Far;
 				state.verticalAlign = StringAlignment.Center;
 			}
 			if ((styles & AxisStyles.SingleLine) != 0)

@@ -212,6 +212,13 @@ namespace DravoTec.WinForms.Tests
 			Rectangle side = Bounds(bitmap, c => c.R == 178 && c.G == 0 && c.B == 0);
 			Assert.False(front.IsEmpty || top.IsEmpty || side.IsEmpty);
 			Assert.True(top.Top < front.Top && side.Right > front.Right, front + " " + top + " " + side);
+
+			// seen from behind, the Y labels stand whole on the right of the box, inside the chart
+			chart.View3D.AngleY = 120;
+			bitmap = Paint(chart);
+			Rectangle bars = Bounds(bitmap, c => c.R > 150 && c.G < 60 && c.B < 60);
+			Rectangle labels = Bounds(bitmap, Rectangle.FromLTRB(bars.Right, 0, bitmap.Width, bitmap.Height), c => c.R + c.G + c.B < 150);
+			Assert.True(!labels.IsEmpty && labels.Right < bitmap.Width - 5, bars + " " + labels);
 		}
 
 		[Fact]
