@@ -193,6 +193,8 @@ namespace DravoTec.WinForms.Tests
 				Assert.Equal("99", change.Text);
 
 				// once the mouse has left the grid, hovering a cell highlights its bar again
+				// (the action bar, which a move over a bar wakes, keeps a timer that outlives the chart)
+				((Control)chart.ActionBar).Enabled = false;
 				Rectangle grid = ((IDockableBar)chart.DataGrid).ClientRectangle;
 				Mouse(chart, DockableBarMouseMessage.MouseMove, new Point(grid.Right - 10, grid.Top - 20));
 				Assert.False(chart.Highlight.IsHighlighting);
