@@ -170,6 +170,22 @@ namespace DravoTec.WinForms.Tests
 				}
 			}
 			Assert.NotEqual(0, lime);
+
+			// attributes set on the whole collection reach its items
+			chart.LegendBox.ItemAttributes[(ILegendBoxItemCollection)chart.Series, 1].Visible = true;
+			chart.LegendBox.ItemAttributes[(ILegendBoxItemCollection)chart.Series].TextColor = Color.Fuchsia;
+			bitmap = Paint(chart);
+			legend = ((IDockableBar)chart.LegendBox).ClientRectangle;
+			int fuchsia = 0;
+			for (int y = legend.Top; y < legend.Bottom; y++)
+			{
+				for (int x = legend.Left; x < legend.Right; x++)
+				{
+					Color colour = bitmap.GetPixel(x, y);
+					fuchsia += colour.R > 160 && colour.G < 100 && colour.B > 160 ? 1 : 0;
+				}
+			}
+			Assert.NotEqual(0, fuchsia);
 		}
 
 		[Fact]
@@ -192,19 +208,29 @@ namespace DravoTec.WinForms.Tests
 					Application.DoEvents();
 				Assert.InRange(paints, 1, 5);
 
-				Bitmap bitmap = Paint(chart);
-				Rectangle strip = Rectangle.FromLTRB(chart.Panes[1].BoundingRectangle.Left, chart.Panes[0].BoundingRectangle.Bottom + 3, chart.Panes[1].BoundingRectangle.Right, chart.Panes[1].BoundingRectangle.Top);
-				Rectangle ink = Rectangle.Empty;
-				for (int x = strip.Left; x < strip.Right; x++)
-				{
-					for (int y = strip.Top; y < strip.Bottom; y++)
-					{
-						if (bitmap.GetPixel(x, y).GetBrightness() < 0.3f)
-							ink = ink.IsEmpty ? new Rectangle(x, y, 1, 1) : Rectangle.Union(ink, new Rectangle(x, y, 1, 1));
-					}
-				}
+				Rectangle ink = Ink(Paint(chart), Rectangle.FromLTRB(chart.Panes[1].BoundingRectangle.Left, chart.Panes[0].BoundingRectangle.Bottom + 3, chart.Panes[1].BoundingRectangle.Right, chart.Panes[1].BoundingRectangle.Top));
 				Assert.True(ink.Width > 3 * ink.Height, ink.ToString());
+
+				// a horizontal chart sets its panes side by side: the title turns in the tall strip between them
+				chart.Gallery = Gallery.Gantt;
+				ink = Ink(Paint(chart), Rectangle.FromLTRB(chart.Panes[1].BoundingRectangle.Right, chart.Panes[1].BoundingRectangle.Top, chart.Panes[0].BoundingRectangle.Left - 3, chart.Panes[1].BoundingRectangle.Bottom));
+				Assert.True(ink.Height > 3 * ink.Width, ink.ToString());
 			}
+		}
+
+		// the bounds of the dark pixels in a strip
+		private static Rectangle Ink(Bitmap bitmap, Rectangle strip)
+		{
+			Rectangle ink = Rectangle.Empty;
+			for (int x = strip.Left; x < strip.Right; x++)
+			{
+				for (int y = strip.Top; y < strip.Bottom; y++)
+				{
+					if (bitmap.GetPixel(x, y).GetBrightness() < 0.3f)
+						ink = ink.IsEmpty ? new Rectangle(x, y, 1, 1) : Rectangle.Union(ink, new Rectangle(x, y, 1, 1));
+				}
+			}
+			return ink;
 		}
 	}
 }
