@@ -483,7 +483,7 @@ namespace DravoTec.WinForms
 				return;
 			foreach (DataFieldMapping mapping in mappings)
 			{
-				if (mapping.Usage != DataFieldUsage.YValue && mapping.Usage != DataFieldUsage.FromValue)
+				if (mapping.Usage != DataFieldUsage.YValue && mapping.Usage != DataFieldUsage.FromValue && mapping.Usage != DataFieldUsage.XValue)
 					continue;
 				if (mapping.BindingIndex >= series.Count)
 					continue;
@@ -492,6 +492,8 @@ namespace DravoTec.WinForms
 					bindings.Y = mapping.DataField;
 				else if (mapping.Usage == DataFieldUsage.FromValue && bindings.YFrom != mapping.DataField)
 					bindings.YFrom = mapping.DataField;
+				else if (mapping.Usage == DataFieldUsage.XValue && bindings.X != mapping.DataField)
+					bindings.X = mapping.DataField;
 			}
 		}
 

@@ -2,6 +2,7 @@ using System;
 using System.Data;
 using System.Drawing;
 using System.IO;
+using DravoTec.WinForms.Internal;
 using SysaVo.WinForms.Internal;
 using Xunit;
 
@@ -133,6 +134,23 @@ namespace DravoTec.WinForms.Tests
 			Assert.Equal(9.0, chart.Data[1, 2]);
 			Assert.Equal("Sales", chart.Series[0].Text);
 			Assert.Equal("Feb", chart.AxisX.Labels[1]);
+
+			// Costs as the X values of Sales: kept when the data is read again, and by the chart file.
+			Chart xy = LicensedChart.Create();
+			xy.DataSourceSettings.DataFields.Add(new NumericDataField("Sales"));
+			xy.DataSourceSettings.DataFields.Add(new NumericDataField("Costs"));
+			xy.DataSourceSettings.DataFields["Costs"].GetChartExtendedSettings().Usage = DataFieldUsage.XValue;
+			xy.DataSource = table;
+			xy.DataSourceSettings.ReadData();
+			Assert.Equal(9.0, (double)xy.Data.X[0, 2]);
+			MemoryStream file = new MemoryStream();
+			xy.Export(FileFormat.Binary, file);
+			Chart imported = LicensedChart.Create();
+			file.Position = 0;
+			imported.Import(FileFormat.Binary, file);
+			imported.DataSource = table;
+			Assert.Equal(1, imported.Data.Series);
+			Assert.Equal(9.0, (double)imported.Data.X[0, 2]);
 		}
 
 		[Fact]

@@ -50,6 +50,7 @@ namespace SysaVo.WinForms.Data
 		private Dictionary<string, object> dynamicProperties;
 		private EventHandler readStart;
 		private EventHandler rowRead;
+		private bool savingChartSettings;
 
 		public DataField()
 		{
@@ -467,6 +468,13 @@ namespace SysaVo.WinForms.Data
 				writer.Write("Format", this.format);
 			if (this.propertyManager.ShouldSerialize(writer, 4))
 				writer.Write("Visible", this.visible);
+			// The chart settings (the field's use in the chart) write their field in turn: they are written once.
+			if (!this.savingChartSettings)
+			{
+				this.savingChartSettings = true;
+				writer.WriteObject("ChartExtendedSettings", this.GetChartExtendedSettings(), null);
+				this.savingChartSettings = false;
+			}
 		}
 
 		void IPersistable.Load(IPersistReader reader)
@@ -487,6 +495,7 @@ namespace SysaVo.WinForms.Data
 				this.format = this.propertyManager.Set(text, 3);
 			if (this.propertyManager.ShouldSerialize(reader, 4) && reader.Read("Visible", ref flag))
 				this.visible = this.propertyManager.Set(flag, 4);
+			reader.ReadObject("ChartExtendedSettings", this.GetChartExtendedSettings(), null, out flag);
 		}
 
 		#endregion
