@@ -195,7 +195,7 @@ namespace DravoTec.WinForms
 				child.DataSource = chart.DataSourceSettings.DataSource;
 				child.DataFields = chart.DataSourceSettings.DataFields;
 
-				child.Transformer = child.CloneTransformer(chart.DataSourceSettings.DataAnalysisTransformer);
+				child.Transformer = chart.DataSourceSettings.DataAnalysisTransformer;
 
 				chart.DataAnalysisViews.Add(child);
 			}

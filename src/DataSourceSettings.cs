@@ -122,6 +122,15 @@ namespace DravoTec.WinForms
 			}
 			set
 			{
+				// the views that show the chart's own transformer (its Default View) take the new one
+				if (this.chart != null && this.transformers.Count > 0)
+				{
+					foreach (DataAnalysisView view in this.chart.DataAnalysisViews)
+					{
+						if (view.Transformer == this.transformers[0])
+							view.Transformer = value;
+					}
+				}
 				this.transformers.Clear();
 				if (value != null)
 					this.transformers.Add(value);

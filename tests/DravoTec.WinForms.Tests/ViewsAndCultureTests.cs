@@ -60,6 +60,7 @@ namespace DravoTec.WinForms.Tests
 		public void SwitchingTheCurrentViewRegroupsTheData()
 		{
 			Chart chart = BoundToSales();
+			IDataAnalysisTransformer own = chart.DataSourceSettings.DataAnalysisTransformer;
 			// Opening the Views menu of the toolbar first makes the view to come back to.
 			chart.ToolBar.Visible = true;
 			using (Bitmap bitmap = new Bitmap(chart.Width, chart.Height))
@@ -68,6 +69,15 @@ namespace DravoTec.WinForms.Tests
 			bar.Execute(bar.Items.Find(item => item.CommandId == (int)CommandId.DataAnalysisViews));
 			Application.OpenForms[Application.OpenForms.Count - 1].Close();
 			Assert.Equal("Default View", chart.DataAnalysisViews.Current.Name);
+			// The transformer the host set still drives it, changed in place or replaced.
+			own.Grouping.Add(chart.DataSourceSettings.DataFields["Region"]);
+			chart.DataSourceSettings.ReadData();
+			Assert.Equal(new[] { "East=300", "North=160", "South=205" }, Labels(chart));
+			DataAnalysisTransformer byProduct = new DataAnalysisTransformer();
+			byProduct.Grouping.Add(chart.DataSourceSettings.DataFields["Product"]);
+			chart.DataSourceSettings.DataAnalysisTransformer = byProduct;
+			chart.DataSourceSettings.ReadData();
+			Assert.Equal(new[] { "Bolts=350", "Nuts=315" }, Labels(chart));
 			GroupBy(chart, "Region");
 			SaveNewView(chart, "By region");
 			SaveNewView(chart, "By product");
