@@ -93,6 +93,13 @@ namespace DravoTec.WinForms.Tests
 			themed.Import(FileFormat.BinaryTemplate, new MemoryStream(template.ToArray()));
 			themed.Data.Series = 3;
 			Assert.Equal(Color.FromArgb(255, 0, 0).ToArgb(), themed.Series[0].Color.ToArgb());
+			// the points given before the series too
+			themed = LicensedChart.Create();
+			themed.Data.Clear();
+			themed.Import(FileFormat.BinaryTemplate, new MemoryStream(template.ToArray()));
+			themed.Data.Points = 4;
+			themed.Data.Series = 3;
+			Assert.Equal(Color.FromArgb(255, 0, 0).ToArgb(), themed.Series[0].Color.ToArgb());
 		}
 
 		[Fact]
