@@ -229,6 +229,7 @@ namespace DravoTec.WinForms
 			AlphaColors.DisposeObject(primaryToolBar);
 			AlphaColors.DisposeObject(bottomToolBar);
 			AlphaColors.DisposeObject(legendBox);
+			AlphaColors.DisposeObject(actionBarInstance);
 			AlphaColors.DisposeObject(dataEditor);
 			AlphaColors.DisposeObject(highlightAttributes);
 			AlphaColors.DisposeObject(printer);

@@ -49,6 +49,13 @@ namespace DravoTec.WinForms
 
 		}
 
+		protected override void Dispose(bool disposing)
+		{
+			if (disposing && timer != null)
+				timer.Dispose();
+			base.Dispose(disposing);
+		}
+
 		#endregion
 
 		#region serialization

@@ -193,13 +193,16 @@ namespace DravoTec.WinForms.Tests
 				Assert.Equal("99", change.Text);
 
 				// once the mouse has left the grid, hovering a cell highlights its bar again
-				// (the action bar, which a move over a bar wakes, keeps a timer that outlives the chart)
-				((Control)chart.ActionBar).Enabled = false;
 				Rectangle grid = ((IDockableBar)chart.DataGrid).ClientRectangle;
 				Mouse(chart, DockableBarMouseMessage.MouseMove, new Point(grid.Right - 10, grid.Top - 20));
 				Assert.False(chart.Highlight.IsHighlighting);
 				Mouse(chart, DockableBarMouseMessage.MouseMove, new Point(grid.Right - 10, grid.Top + grid.Height / 2));
 				Assert.True(chart.Highlight.IsHighlighting);
+
+				// the action bar the hover woke ends with the chart when the form closes at once
+				form.Close();
+				for (System.Diagnostics.Stopwatch watch = System.Diagnostics.Stopwatch.StartNew(); watch.ElapsedMilliseconds < 600; )
+					Application.DoEvents();
 			}
 		}
 
