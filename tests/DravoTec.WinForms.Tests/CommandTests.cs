@@ -258,6 +258,17 @@ namespace DravoTec.WinForms.Tests
 			SectionGridLineDataOptionForm range = OpenForm<SectionGridLineDataOptionForm>(menu, 29565);
 			Assert.Equal("18", range.Controls["m_toValueTextBox"].Text);
 			Assert.Equal(new object[] { "North", "Series 2" }, ((ComboBox)range.Controls["m_seriesDropdown"]).Items.Cast<object>());
+			menu.Close();
+			// series texts with braces are listed as they are, and picking one links the section to it
+			chart.Series[0].Text = "Q{1} sales";
+			chart.Series[1].Text = "{{East}}";
+			menu = CommandUI.ShowContextMenu(chart, chart.Commands, section, new Point(10, 10));
+			range = OpenForm<SectionGridLineDataOptionForm>(menu, 29565);
+			ComboBox series = (ComboBox)range.Controls["m_seriesDropdown"];
+			Assert.Equal(new object[] { "Q{1} sales", "{{East}}" }, series.Items.Cast<object>());
+			((RadioButton)range.Controls["m_seriesLinkRadio"]).Checked = true;
+			series.SelectedIndex = 1;
+			Assert.Equal(1, section.Series.SeriesIndex);
 			Assert.NotNull(OpenForm<SectionGridLineHighlightForm>(menu, 29566));
 			menu.Close();
 			menu = CommandUI.CreateMenu(chart, chart.Commands, chart.Commands[29568], null, CommandMenuFlags.ForceContent, null, null, null);

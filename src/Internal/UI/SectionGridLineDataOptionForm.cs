@@ -133,7 +133,7 @@ namespace DravoTec.WinForms.Internal.UI
 			this.m_seriesDropdown.Items.Clear();
 			foreach (SeriesAttributes series in chart.Series)
 			{
-				string formatted = String.Format(series.ToString());
+				string formatted = series.ToString();
 
 				this.m_seriesDropdown.Items.Add(formatted);
 			}
