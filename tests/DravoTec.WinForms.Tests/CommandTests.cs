@@ -116,6 +116,14 @@ namespace DravoTec.WinForms.Tests
 			Assert.IsType<GalleryBarContainer>(OpenForm<GalleryMenuContainer>(dropDown, (int)CommandId.AllSeriesGallery));
 			dropDown.Close();
 
+			// after an undo the buttons show and run the chart's commands
+			ToolBarItem labels = bar.Items.Find(item => item.CommandId == (int)CommandId.PointLabels);
+			bar.Execute(labels);
+			chart.Commands.FireCommand((int)CommandId.Undo, 0, null);
+			Assert.Same(chart.Commands[(int)CommandId.PointLabels], labels.Command);
+			Assert.False(labels.Command.Checked);
+			Assert.True(bar.Items.Find(item => item.CommandId == (int)CommandId.Gallery).Command.Enabled);
+
 			// Reset brings the legend back, its command checked, on a chart that still paints
 			chart.Reset();
 			Assert.True(chart.Commands[(int)CommandId.LegendBox].Checked);

@@ -100,10 +100,13 @@ namespace SysaVo.WinForms
 		public void Init(ResourceSet resources, int groupSize, int firstId, int lastId, int rootId)
 		{
 			List<Command> userCommands = new List<Command>();
+			Dictionary<int, Command> builtInCommands = new Dictionary<int, Command>();
 			foreach (Command command in this.commands)
 			{
 				if (!IsBuiltIn(command.ID))
 					userCommands.Add(command);
+				else
+					builtInCommands[command.ID] = command;
 			}
 
 			this.firstId = firstId;
@@ -111,9 +114,17 @@ namespace SysaVo.WinForms
 			this.rootId = rootId;
 			this.commands.Clear();
 
+			// a command read again from the table stays the object the toolbars and the menu fillers hold
 			for (int id = firstId; id <= lastId; id++)
 			{
-				Command command = new Command(id, this);
+				Command command;
+				if (builtInCommands.TryGetValue(id, out command))
+				{
+					command.State = CommandStates.Enabled | CommandStates.Visible;
+					command.SubCommands.Clear();
+				}
+				else
+					command = new Command(id, this);
 				string row = (resources != null) ? resources.GetString(id.ToString(CultureInfo.InvariantCulture)) : null;
 				if (row != null)
 					ParseRow(command, row);
