@@ -31,6 +31,7 @@ namespace DravoTec.WinForms
 		private LayoutFlag			iLayoutFlag;
 		private ChartStyles			iCurrentChartStyle;
 		private int[]				iCurrentScrollPositions;
+		private double[][]			iCurrentViews;
 		private int					iPages;
 		private int					iPagesTo;
 		private PrintDocument		iPrintDocument;
@@ -444,6 +445,7 @@ namespace DravoTec.WinForms
 			iCurrentChartStyle = iChart.ExtraStyle;
 			Axis[]		axis = iChart.c(true);
 			iCurrentScrollPositions = new int[axis.Length];
+			iCurrentViews = new double[axis.Length][];
 			Axis		currentAxis;
 			int			ix = 0;
 			foreach (Axis a in axis)
@@ -451,6 +453,12 @@ namespace DravoTec.WinForms
 				currentAxis = a;
 				if (a == null)
 					continue;
+				// a zoom the chart has not laid out yet is laid out by the pages; it is set again after them
+				if (currentAxis.FreezeCurrentView)
+				{
+					iCurrentViews[ix] = new double[2];
+					currentAxis.GetScaleRange(out iCurrentViews[ix][0], out iCurrentViews[ix][1]);
+				}
 				iCurrentScrollPositions[ix++] = currentAxis.ScrollPositionPixel;
 			}
 			if (iCompress)
@@ -482,6 +490,8 @@ namespace DravoTec.WinForms
 				currentAxis = a;
 				if (a == null)
 					continue;
+				if (iCurrentViews[ix] != null)
+					currentAxis.SetScaleRange(iCurrentViews[ix][0], iCurrentViews[ix][1]);
 				currentAxis.ScrollPositionPixel = iCurrentScrollPositions[ix++];
 			}
 			
@@ -519,6 +529,8 @@ namespace DravoTec.WinForms
 				iChart.a(RepaintFlags.SizeChanged | RepaintFlags.CommandsOther | RepaintFlags.CommandsGallery | 
 					RepaintFlags.Commands3D | RepaintFlags.CommandsAxis);
 				iChart.Frame.BeginPaint(graphics, ref margins, paintBar, out iPaintFlag, out iLayoutFlag);
+				// the pages scroll from the view laid out for them, also before the first page is painted
+				iChart.AxisX.FreezeCurrentView = false;
 				int			pageCount = 0;
 				int			pointsPerPage = scaleInfo.m_pointsPerPage;
 				double		min, max;

@@ -190,28 +190,41 @@ namespace DravoTec.WinForms.Tests
 				chart.Data[0, p] = 10 + p;
 			chart.AxisX.Zoom(0.5, 3.0);
 			Func<Bitmap, int, int, bool> isRed = (b, x, y) => b.GetPixel(x, y).R > 200 && b.GetPixel(x, y).G < 60;
-			List<int> heights = new List<int>();
-			raise("OnBeginPrint", new PrintEventArgs());
-			do
+			Func<List<int>> print = () =>
 			{
-				using (Bitmap page = new Bitmap(850, 1100))
+				List<int> bars = new List<int>();
+				raise("OnBeginPrint", new PrintEventArgs());
+				do
 				{
-					using (Graphics g = Graphics.FromImage(page))
+					using (Bitmap page = new Bitmap(850, 1100))
 					{
-						args = new PrintPageEventArgs(g, new Rectangle(m.Left, m.Top, 850 - m.Left - m.Right, 1100 - m.Top - m.Bottom), new Rectangle(0, 0, 850, 1100), document.DefaultPageSettings);
-						raise("OnPrintPage", args);
+						using (Graphics g = Graphics.FromImage(page))
+						{
+							args = new PrintPageEventArgs(g, new Rectangle(m.Left, m.Top, 850 - m.Left - m.Right, 1100 - m.Top - m.Bottom), new Rectangle(0, 0, 850, 1100), document.DefaultPageSettings);
+							raise("OnPrintPage", args);
+						}
+						int bottom = ((IAmbient)chart).ScaleInfo.m_plotAreaBounds.Bottom - 2;
+						for (int x = 1; x < page.Width - 10; x++)
+						{
+							if (isRed(page, x, bottom) && !isRed(page, x - 1, bottom))
+								bars.Add(Enumerable.Range(0, bottom).Count(y => isRed(page, x + 10, y)));
+						}
 					}
-					int bottom = ((IAmbient)chart).ScaleInfo.m_plotAreaBounds.Bottom - 2;
-					for (int x = 1; x < page.Width - 10; x++)
-					{
-						if (isRed(page, x, bottom) && !isRed(page, x - 1, bottom))
-							heights.Add(Enumerable.Range(0, bottom).Count(y => isRed(page, x + 10, y)));
-					}
-				}
-			} while (args.HasMorePages);
-			raise("OnEndPrint", new PrintEventArgs());
+				} while (args.HasMorePages);
+				raise("OnEndPrint", new PrintEventArgs());
+				return bars;
+			};
+			List<int> heights = print();
 			Assert.Equal(8, heights.Distinct().Count());
 			Assert.Equal(8, heights.Count);
+
+			// zoomed to 3 points and printed, the chart keeps its zoom: pages 2 to 3 print again the bars after page 1, up to the last
+			chart.Printer.Margins = m = new System.Drawing.Printing.Margins(120, 120, 150, 150);
+			chart.AxisX.Zoom(0.5, 3.5);
+			heights = print();
+			document.PrinterSettings.FromPage = 2;
+			document.PrinterSettings.ToPage = 3;
+			Assert.Equal(heights.Skip(3), print());
 		}
 
 		[Fact]
