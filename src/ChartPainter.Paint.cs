@@ -419,7 +419,8 @@ namespace DravoTec.WinForms
 				attributes[i].bounds = this.m_plotAreaBounds;
 			object previousObject = this.m_gx.CurrentObject;
 			this.m_gx.CurrentObject = this.m_chart.GetSeries(first);
-			if (attributes[0].galleryType != null)
+			// a series whose own gallery draws on axes has none here: like a gallery without a painter, it paints nothing
+			if (attributes[0].galleryType != null && (attributes[0].typeProp & GalleryProp.Axis) == 0)
 				attributes[0].galleryType.Paint(this, attributes, null);
 			this.m_gx.CurrentObject = previousObject;
 			this.m_highlightState = HighlightState.Normal;

@@ -32,7 +32,8 @@ namespace DravoTec.WinForms.Internal
             xTraits.Configure((Axis)attributes.axisX, points, true,
                 (randomDataStyles & RandomDataStyles.NegativeValues) != 0);
 
-            design = (IGalleryDesign)attributes.galleryType.GetAttr((int)attributes.gallery, GalleryAttribute.DesignObject, 0, null);
+            if (attributes.galleryType != null)
+                design = (IGalleryDesign)attributes.galleryType.GetAttr((int)attributes.gallery, GalleryAttribute.DesignObject, 0, null);
             if (design != null)
             {
                 int desiredSeries = design.DesiredSeries;

@@ -55,6 +55,18 @@ namespace DravoTec.WinForms.Tests
 			chart.Gallery = Gallery.None;
 			using (Bitmap blank = Paint(chart))
 				Assert.Equal(0, ColumnHeight(blank, blank.Width / 2, chart.Series[0].Color));
+			// a series' own Bar has no axes to draw on with no gallery, an undefined one or Pie: it paints nothing
+			chart.Series[0].Gallery = Gallery.Bar;
+			foreach (Gallery gallery in new[] { Gallery.None, (Gallery)99, Gallery.Pie })
+			{
+				chart.Gallery = gallery;
+				using (Bitmap blank = Paint(chart))
+					Assert.Equal(0, ColumnHeight(blank, blank.Width / 2, chart.Series[0].Color));
+			}
+			// with no data of its own, the chart shows its sample data with no gallery too
+			Chart sample = LicensedChart.Create(400, 300);
+			sample.Gallery = Gallery.None;
+			Paint(sample).Dispose();
 			chart.Gallery = Gallery.Bar;
 
 			using (Bitmap bitmap = Paint(chart))
