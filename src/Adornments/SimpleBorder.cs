@@ -47,13 +47,14 @@ namespace DravoTec.WinForms.Adornments
 			set { this.Color = value; }
 		}
 
-		// None: the line lies on the edge of the outside rectangle, which is also the background;
+		// None: the line lies on the edge of the outside rectangle, the background, bars and client inside it;
 		// Null: bars and client go inside the line; All, Left: the line around a docked bar
 		void IAdornment.RecalcLayout(AdornmentItem item, ref Rectangle rOutside, ref Rectangle rBack, int param)
 		{
 			switch (item)
 			{
 				case AdornmentItem.None:
+					rOutside.Inflate(-width, -width);
 					rBack = rOutside;
 					break;
 				case AdornmentItem.Null:

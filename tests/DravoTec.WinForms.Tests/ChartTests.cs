@@ -119,16 +119,19 @@ namespace DravoTec.WinForms.Tests
 				Assert.Equal(evaluation, chart.IsValidLicense);
 				using (Bitmap bitmap = Paint(chart))
 				{
-					int red = 0, message = 0, sides = 0;
+					int red = 0, message = 0, sides = 0, edge = 0;
 					for (int x = 0; x < bitmap.Width; x += 2)
 					{
 						red += ColumnHeight(bitmap, x, chart.Series[0].Color);
+						edge += bitmap.GetPixel(x, bitmap.Height - 1).GetBrightness() < 0.5f ? 1 : 0;
 						for (int y = bitmap.Height / 2 - 8; y < bitmap.Height / 2 + 8; y++)
 							message += bitmap.GetPixel(x, y).GetBrightness() < 0.5f ? 1 : 0;
 						for (int y = bitmap.Height - 20; y < bitmap.Height - 4 && (x >= 10 && x < 40 || x > 360 && x < 390); y++)
 							sides += bitmap.GetPixel(x, y).GetBrightness() < 0.5f ? 1 : 0;
 					}
 					Assert.Equal(evaluation, red > 0);
+					// the text under the chart stands inside the border, off the chart's last row
+					Assert.Equal(0, edge);
 					if (evaluation)
 						Assert.Equal(0, sides);
 					else
