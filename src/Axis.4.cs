@@ -221,6 +221,9 @@ namespace DravoTec.WinForms {
       state.lowValue=0;
       state.highValue=0;
       state.rowIndex=state.offsetX;
+      // seen from behind, the labels turned to the far side lie a label further out (ComputeLabelBounds)
+      if (state.isWrapped && state.isVisible && scaleInfo.m_zSig<0)
+        state.rowIndex+=state.offsetX;
 
       if ((styles & AxisStyles.HideText)!=0)
         state.rowIndex=0;

@@ -219,6 +219,19 @@ namespace DravoTec.WinForms.Tests
 			Rectangle bars = Bounds(bitmap, c => c.R > 150 && c.G < 60 && c.B < 60);
 			Rectangle labels = Bounds(bitmap, Rectangle.FromLTRB(bars.Right, 0, bitmap.Width, bitmap.Height), c => c.R + c.G + c.B < 150);
 			Assert.True(!labels.IsEmpty && labels.Right < bitmap.Width - 5, bars + " " + labels);
+
+			// wide labels too, beside three series in perspective
+			chart.Data.Series = 3;
+			for (int s = 0; s < 3; s++)
+				for (int p = 0; p < 3; p++)
+					chart.Data[s, p] = 4400 - 1000 * p;
+			chart.View3D.AngleX = 20;
+			chart.View3D.Perspective = 80;
+			chart.View3D.AngleY = 240;
+			bitmap = Paint(chart);
+			bars = Bounds(bitmap, c => c.R > 150 && c.G < 60 && c.B < 60);
+			labels = Bounds(bitmap, Rectangle.FromLTRB(bars.Right, 0, bitmap.Width, bitmap.Height), c => c.R + c.G + c.B < 150);
+			Assert.True(!labels.IsEmpty && labels.Right < bitmap.Width - 5, bars + " " + labels);
 		}
 
 		[Fact]
