@@ -92,7 +92,10 @@ namespace DravoTec.WinForms
 			{
 				this.m_hasAxes = false;
 				this.h();
-				galleryType.Paint(this, array, null);
+				if (galleryType != null && (array[0].typeProp & GalleryProp.Axis) == 0)
+				{
+					galleryType.Paint(this, array, null);
+				}
 				this.g();
 			}
 			else

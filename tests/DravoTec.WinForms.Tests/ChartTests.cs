@@ -55,6 +55,7 @@ namespace DravoTec.WinForms.Tests
 			chart.Gallery = Gallery.None;
 			using (Bitmap blank = Paint(chart))
 				Assert.Equal(0, ColumnHeight(blank, blank.Width / 2, chart.Series[0].Color));
+			Assert.Equal(HitType.Background, chart.HitTest(chart.Width / 2, chart.Height / 2).HitType);
 			// a series' own Bar has no axes to draw on with no gallery, an undefined one or Pie: it paints nothing
 			chart.Series[0].Gallery = Gallery.Bar;
 			foreach (Gallery gallery in new[] { Gallery.None, (Gallery)99, Gallery.Pie })
@@ -62,6 +63,7 @@ namespace DravoTec.WinForms.Tests
 				chart.Gallery = gallery;
 				using (Bitmap blank = Paint(chart))
 					Assert.Equal(0, ColumnHeight(blank, blank.Width / 2, chart.Series[0].Color));
+				Assert.Equal(HitType.Background, chart.HitTest(chart.Width / 2, chart.Height / 2).HitType);
 			}
 			// with no data of its own, the chart shows its sample data with no gallery too
 			Chart sample = LicensedChart.Create(400, 300);
@@ -86,6 +88,12 @@ namespace DravoTec.WinForms.Tests
 				Assert.InRange(heights[1], 2 * heights[0] - 3, 2 * heights[0] + 3);
 				Assert.InRange(heights[2], 4 * heights[0] - 4, 4 * heights[0] + 4);
 			}
+			// a series' own Lines in its cell of a Doughnut paints nothing either, and the mouse over it finds nothing
+			chart.Data.Series = 2;
+			chart.Gallery = Gallery.Doughnut;
+			chart.Series[1].Gallery = Gallery.Lines;
+			Paint(chart).Dispose();
+			Assert.Equal(HitType.Background, chart.HitTest(chart.Width * 3 / 4, chart.Height / 2).HitType);
 		}
 
 		[Fact]
