@@ -197,6 +197,7 @@ namespace DravoTec.WinForms
 			Rectangle r = e.m_rect;
 			this.chartScale.m_pendingUpdates |= RepaintFlags.SizeChanged;
 			this.MeasureLayout(e.m_gx, false, ref r);
+			this.frameSize = this.ClientSize;
 		}
 
 		void IFrameClient.PaintClient(PaintBar paintBar, IGraphicsEx g, ref Rectangle r)

@@ -31,6 +31,7 @@ namespace DravoTec.WinForms
 		private ChartLicense errorCodeProvider;
 		private GlobalAttributes globalAttributes;
 		private IFrame frame;
+		private Size frameSize;
 		private ChartScale chartScale;
 		private ChartPainter aen;
 		private ChartFlags internalFlags;
@@ -408,9 +409,10 @@ namespace DravoTec.WinForms
 			this.chartScale.m_pendingUpdates &= ~RepaintFlags.RecalcLayout;
 		}
 
+		// the chart's rectangle inside the border and the bars as the frame laid it out, while the control has that size
 		private Rectangle d()
 		{
-			return this.ClientRectangle;
+			return this.ClientSize == this.frameSize ? this.frame.InsideRectangle : this.ClientRectangle;
 		}
 
 		private void a(Color color)

@@ -108,6 +108,21 @@ namespace DravoTec.WinForms.Tests
 				PaintedPlotArea(chart);
 				Assert.InRange(View(chart.AxisX)[1], viewX[1] - 0.05, viewX[1] + 0.05);
 				Assert.InRange(View(chart.AxisY)[0], viewY[0] - 0.1, viewY[0] + 0.1);
+
+				// and one to the top-left corner at the plot's left and top edges: the ends of the axes
+				chart.Zoom = false;
+				chart.Zoom = true;
+				plot = PaintedPlotArea(chart);
+				viewX = View(chart.AxisX);
+				viewY = View(chart.AxisY);
+				// the chart on screen is painted before the drag
+				Application.DoEvents();
+				Mouse(chart, "OnMouseDown", MouseButtons.Left, plot.Left + plot.Width / 2, plot.Top + plot.Height / 2);
+				Mouse(chart, "OnMouseUp", MouseButtons.Left, 0, 0);
+				PaintedPlotArea(chart);
+				Assert.True(View(chart.AxisY)[0] > viewY[0] + 10);
+				Assert.InRange(View(chart.AxisX)[0], viewX[0] - 0.05, viewX[0] + 0.05);
+				Assert.InRange(View(chart.AxisY)[1], viewY[1] - 0.1, viewY[1] + 0.1);
 			}
 		}
 
