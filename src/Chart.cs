@@ -560,6 +560,10 @@ namespace DravoTec.WinForms
 					DataAnalysisViewCollection views = (DataAnalysisViewCollection)reader.ReadCollection("DataAnalysisViews", dataAnalysisViewList, typeof(DataAnalysisViewCollection), typeof(DataAnalysisView), out isRead);
 					if (isRead)
 						dataAnalysisViewList = propertyManager.Set<DataAnalysisViewCollection>(views, 44);
+					// the Default View shows the chart's own transformer, not a copy of its own
+					DataAnalysisView defaultView = isRead && views != null ? views["Default View"] : null;
+					if (defaultView != null && dataSourceOptions != null && dataSourceOptions.Transformers.Count > 0)
+						defaultView.Transformer = dataSourceOptions.Transformers[0];
 				}
 				if (resetMissing && !isRead)
 					dataAnalysisViewList = propertyManager.Reset<DataAnalysisViewCollection>(44, null);

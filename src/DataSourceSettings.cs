@@ -827,7 +827,10 @@ namespace DravoTec.WinForms
 					this.dataFields.Add(field);
 				this.fillingFields--;
 			}
-			IDataAnalysisTransformer transformer = (IDataAnalysisTransformer)reader.ReadObject("DataAnalysisTransformer", null, null, out read);
+			// read in place: the transformer the host holds stays the chart's own
+			this.fillingFields++;
+			IDataAnalysisTransformer transformer = (IDataAnalysisTransformer)reader.ReadObject("DataAnalysisTransformer", this.transformers.Count > 0 ? this.transformers[0] : null, null, out read);
+			this.fillingFields--;
 			if (read && transformer != null)
 			{
 				DataAnalysisTransformer resolved = transformer as DataAnalysisTransformer;

@@ -78,6 +78,23 @@ namespace DravoTec.WinForms.Tests
 			chart.DataSourceSettings.DataAnalysisTransformer = byProduct;
 			chart.DataSourceSettings.ReadData();
 			Assert.Equal(new[] { "Bolts=350", "Nuts=315" }, Labels(chart));
+			// So it does after an undo, and in a chart that imports the file of this one.
+			chart.Commands.FireCommand((int)CommandId.Show3D, 0, null);
+			chart.Commands.FireCommand((int)CommandId.Undo, 0, null);
+			byProduct.Grouping[0] = chart.DataSourceSettings.DataFields["Region"];
+			chart.DataSourceSettings.ReadData();
+			Assert.Equal(new[] { "East=300", "North=160", "South=205" }, Labels(chart));
+			MemoryStream file = new MemoryStream();
+			chart.Export(FileFormat.Binary, file);
+			Chart imported = BoundToSales();
+			IDataAnalysisTransformer kept = imported.DataSourceSettings.DataAnalysisTransformer;
+			file.Position = 0;
+			imported.Import(FileFormat.Binary, file);
+			imported.DataSource = chart.DataSource;
+			kept.Grouping.Clear();
+			kept.Grouping.Add(imported.DataSourceSettings.DataFields["Product"]);
+			imported.DataSourceSettings.ReadData();
+			Assert.Equal(new[] { "Bolts=350", "Nuts=315" }, Labels(imported));
 			GroupBy(chart, "Region");
 			SaveNewView(chart, "By region");
 			SaveNewView(chart, "By product");
