@@ -184,7 +184,7 @@ namespace DravoTec.WinForms
 			if (data == null)
 				return;
 			this.a(data);
-			while (this.Count > data.Series && data.Series > 0)
+			while (this.Count > data.Series && (data.Series > 0 || data.Points == 0))
 				this.Items.RemoveAt(this.Count - 1);
 		}
 

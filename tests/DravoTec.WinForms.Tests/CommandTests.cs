@@ -279,6 +279,21 @@ namespace DravoTec.WinForms.Tests
 			Assert.Equal(1, section.Series.SeriesIndex);
 			Assert.NotNull(OpenForm<SectionGridLineHighlightForm>(menu, 29566));
 			menu.Close();
+			// of two series with the same text the one picked is linked; a section of all series keeps them all
+			chart.Series[1].Text = chart.Series[0].Text;
+			menu = CommandUI.ShowContextMenu(chart, chart.Commands, section, new Point(10, 10));
+			series = (ComboBox)OpenForm<SectionGridLineDataOptionForm>(menu, 29565).Controls["m_seriesDropdown"];
+			series.SelectedIndex = 0;
+			series.SelectedIndex = 1;
+			Assert.Equal(1, section.Series.SeriesIndex);
+			menu.Close();
+			section = new AxisSection(AxisSectionCalculation.StandardDeviation1, AxisSectionCalculation.StandardDeviation1, Color.Yellow);
+			chart.AxisY.Sections.Add(section);
+			menu = CommandUI.ShowContextMenu(chart, chart.Commands, section, new Point(10, 10));
+			((ComboBox)OpenForm<SectionGridLineDataOptionForm>(menu, 29565).Controls["m_fromCalculationDropdown"]).SelectedIndex = 0;
+			Assert.Equal(AxisSectionCalculation.Quartile, section.From.Calculation);
+			Assert.Equal(-1, section.Series.SeriesIndex);
+			menu.Close();
 			menu = CommandUI.CreateMenu(chart, chart.Commands, chart.Commands[29568], null, CommandMenuFlags.ForceContent, null, null, null);
 			menu.Show();
 			Assert.NotNull(OpenForm<DataAnalysisLoadViewForm>(menu, 29568));

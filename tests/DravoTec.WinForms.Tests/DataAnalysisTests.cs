@@ -1,11 +1,16 @@
 using System;
 using System.Data;
 using System.Drawing;
+using System.Threading.Tasks;
+using System.Windows.Forms;
 using DravoTec.WinForms.Internal;
+using SysaVo.WinForms;
 using SysaVo.WinForms.Data;
 using SysaVo.WinForms.Data.Expressions;
 using SysaVo.WinForms.Data.Internal;
+using SysaVo.WinForms.Internal;
 using Xunit;
+using ContextMenu = SysaVo.WinForms.Internal.ContextMenu;
 
 namespace DravoTec.WinForms.Tests
 {
@@ -85,6 +90,20 @@ namespace DravoTec.WinForms.Tests
 			transformer.Sorting.Add(amount);
 			Paint(chart);
 			AssertValues(chart, 200, 300, 400);
+
+			// pivoted, each series bound to Amount: with the rows gone, a click on Amount in the Y axis fields menu returns
+			transformer.Pivoting.Add(chart.DataSourceSettings.DataFields["Product"]);
+			chart.DataSourceSettings.ReadData();
+			foreach (SeriesAttributes series in chart.Series)
+				series.Bindings.Y = amount;
+			((DataTable)chart.DataSource).Rows.Clear();
+			chart.DataSourceSettings.ReadData();
+			ContextMenu menu = CommandUI.CreateMenu(chart, chart.Commands, chart.Commands[(int)CommandId.YAxisFields], null, CommandMenuFlags.ForceContent, null, null, null);
+			menu.Show();
+			IContextMenuItem item = menu.MenuItems[0];
+			MouseEventArgs onRemoveIcon = new MouseEventArgs(MouseButtons.Left, 1, item.Location.X + item.Width - 12, item.Location.Y + item.Height / 2, 0);
+			Assert.True(Task.Run(() => item.OnClick(onRemoveIcon)).Wait(5000));
+			menu.Close();
 		}
 
 		[Fact]

@@ -180,7 +180,7 @@ namespace DravoTec.WinForms.Internal.UI
 			}
 		}
 
-		internal static void ApplyFromInputs(object AdornmentValue, Chart chart, bool useValueLink, string fromVal, string toVal, string calcName, string fromCalcVal, string toCalcVal, bool isAxisSection)
+		internal static void ApplyFromInputs(object AdornmentValue, Chart chart, bool useValueLink, string fromVal, string toVal, int seriesIndex, string fromCalcVal, string toCalcVal, bool isAxisSection)
 		{
 			if (useValueLink == false)
 			{
@@ -188,14 +188,8 @@ namespace DravoTec.WinForms.Internal.UI
 				{
 					AxisSection axisSec = (AxisSection)AdornmentValue;
 
-					int seriesIndex = 0;
-					foreach (SeriesAttributes series in chart.Series)
-						if (series.ToString() != calcName)
-							seriesIndex++;
-						else
-							break;
-
-					axisSec.Series.SeriesIndex = seriesIndex;
+					if (seriesIndex >= 0)
+						axisSec.Series.SeriesIndex = seriesIndex;
 					AxisSectionCalculation fromIntervalCalculation = (AxisSectionCalculation)Enum.Parse(typeof(AxisSectionCalculation), fromCalcVal);
 					AxisSectionCalculation toIntervalCalculation = (AxisSectionCalculation)Enum.Parse(typeof(AxisSectionCalculation), toCalcVal);
 
@@ -209,14 +203,8 @@ namespace DravoTec.WinForms.Internal.UI
 
 					gridLn.Value = gridLnCalc;
 
-					int seriesIndex = 0;
-					foreach (SeriesAttributes series in chart.Series)
-						if (series.ToString() != calcName)
-							seriesIndex++;
-						else
-							break;
-
-					gridLn.Series.SeriesIndex = seriesIndex;
+					if (seriesIndex >= 0)
+						gridLn.Series.SeriesIndex = seriesIndex;
 				}
 			}
 			else
@@ -285,7 +273,7 @@ namespace DravoTec.WinForms.Internal.UI
 
 			bool isAxisSection = (AdornmentValue is AxisSection);
 
-			SectionGridLineDataOptionForm.ApplyFromInputs(AdornmentValue, Chart, !isChecked, m_fromIntervalValueTextBox.Text, m_toIntervalValueTextBox.Text, m_seriesDropdown.Text, m_fromIntervalCalculationDropdown.Text, m_toIntervalCalculationDropdown.Text, isAxisSection);
+			SectionGridLineDataOptionForm.ApplyFromInputs(AdornmentValue, Chart, !isChecked, m_fromIntervalValueTextBox.Text, m_toIntervalValueTextBox.Text, m_seriesDropdown.SelectedIndex, m_fromIntervalCalculationDropdown.Text, m_toIntervalCalculationDropdown.Text, isAxisSection);
 
 			AttachEvents();
 		}
