@@ -214,12 +214,12 @@ namespace DravoTec.WinForms
 			if (ScaleInfoDirty) {
 				if (totalPixels != 0)
 					size = totalPixels;
-				int start = ValueToOffset (scaleInfo, MinimumValue);
-				int end = ValueToOffset (scaleInfo, MaximumValue);
-				int range = Math.Abs (end - start);
+				double start = ValueToOffset (scaleInfo, MinimumValue);
+				double end = ValueToOffset (scaleInfo, MaximumValue);
+				double range = Math.Abs (end - start);
 				if (range > 0) {
-					TotalSizeInPixels = size*availablePixels/range;
-					labelPadding = propertyManager.Set<int> (Math.Max (0, start*totalPixels/size), 21);
+					TotalSizeInPixels = (int)Math.Round (size*availablePixels/range);
+					labelPadding = propertyManager.Set<int> (Math.Max (0, (int)Math.Round (start*totalPixels/size)), 21);
 					size = totalPixels;
 				}
 			}

@@ -296,11 +296,11 @@ namespace DravoTec.WinForms
         /// <param name="value">
         /// The direct value.
         /// </param>
-        /// <returns>An integer containing the offset.</returns>
-        internal int ValueToOffset(ScaleInfoBase scaleInfo, double value)
+        /// <returns>A double containing the offset, in fractions of a pixel.</returns>
+        internal double ValueToOffset(ScaleInfoBase scaleInfo, double value)
         {
             AxisScale scale = this.FindScaleByValue(value);
-            return scale.b(value) + scale.Offset;
+            return scale.GetOffset(value) + scale.Offset;
         }
     }
 }

@@ -374,6 +374,12 @@ namespace DravoTec.WinForms
 			return (int)Math.Round((Unmap(value) - Unmap(validatedMin)) * factor);
 		}
 
+		// The same offset in fractions of a pixel.
+		internal double GetOffset(double value)
+		{
+			return (Unmap(value) - Unmap(validatedMin)) * factor;
+		}
+
 		internal int GetSegmentOffset(double value)
 		{
 			double pixels = (Unmap(value) - Unmap(validatedMin)) * factor;

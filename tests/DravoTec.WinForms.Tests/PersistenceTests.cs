@@ -210,6 +210,7 @@ namespace DravoTec.WinForms.Tests
 							args = new PrintPageEventArgs(g, new Rectangle(m.Left, m.Top, 850 - m.Left - m.Right, 1100 - m.Top - m.Bottom), new Rectangle(0, 0, 850, 1100), document.DefaultPageSettings);
 							raise("OnPrintPage", args);
 						}
+						red.Add(CountRed(page));
 						int bottom = ((IAmbient)chart).ScaleInfo.m_plotAreaBounds.Bottom - 2;
 						for (int x = 1; x < page.Width - 10; x++)
 						{
@@ -232,6 +233,30 @@ namespace DravoTec.WinForms.Tests
 			document.PrinterSettings.FromPage = 2;
 			document.PrinterSettings.ToPage = 3;
 			Assert.Equal(heights.Skip(3), print());
+
+			// zoomed again and not painted, a second print prints the same pages as the first, so do pages 2 to 3, and the chart shows the zoom after them
+			chart.Data.Points = 10;
+			chart.Data[0, 8] = 18;
+			chart.Data[0, 9] = 19;
+			chart.AxisX.Zoom(0.5, 3.0);
+			document.PrinterSettings.FromPage = 1;
+			document.PrinterSettings.ToPage = 0;
+			red.Clear();
+			print();
+			List<int> pages = red.ToList();
+			red.Clear();
+			print();
+			Assert.Equal(pages, red);
+			document.PrinterSettings.FromPage = 2;
+			document.PrinterSettings.ToPage = 3;
+			red.Clear();
+			print();
+			Assert.Equal(pages.Skip(1).Take(2), red);
+			using (Bitmap bitmap = new Bitmap(chart.Width, chart.Height))
+				chart.DrawToBitmap(bitmap, new Rectangle(Point.Empty, chart.Size));
+			DataUnit min, max;
+			chart.AxisX.GetScrollView(out min, out max);
+			Assert.Equal(new[] { 0.5, 3.0 }, new[] { (double)min, (double)max });
 		}
 
 		[Fact]
