@@ -832,12 +832,7 @@ namespace DravoTec.WinForms
 			IDataAnalysisTransformer transformer = (IDataAnalysisTransformer)reader.ReadObject("DataAnalysisTransformer", this.transformers.Count > 0 ? this.transformers[0] : null, null, out read);
 			this.fillingFields--;
 			if (read && transformer != null)
-			{
-				DataAnalysisTransformer resolved = transformer as DataAnalysisTransformer;
-				if (resolved != null)
-					resolved.ResolveReferences(this.dataFields);
 				this.DataAnalysisTransformer = transformer;
-			}
 		}
 
 		// The settings count as set in the chart (and are saved with it) when they hold fields or a transformer.
