@@ -296,7 +296,12 @@ namespace DravoTec.WinForms.Internal
 
             // record client rectangle
             m_rInside = e.m_rect;
-            m_lastMouseBar = null;
+            // the bar under the mouse keeps it where it is laid out now, so it is told when the mouse leaves
+            IDockableBar lastBar = m_lastMouseBar as IDockableBar;
+            if(m_lastMouseBar == m_clientMouse)
+                m_lastMouseRect = m_rInside;
+            else if(lastBar != null)
+                m_lastMouseRect = m_bars.Contains(lastBar) && lastBar.Visible ? lastBar.ClientRectangle : Rectangle.Empty;
         }
 
         public PaintBar Paint(IGraphicsEx g, ref Rectangle r, PaintBar paintBar,

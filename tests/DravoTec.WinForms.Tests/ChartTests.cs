@@ -278,6 +278,11 @@ namespace DravoTec.WinForms.Tests
 				Assert.InRange(across, plot.Width / 3, plot.Width);
 				Assert.True(ColumnHeight(bitmap, mouse.X, Color.Magenta) >= plot.Height / 3);
 			}
+
+			// after that paint, a move into the border strip leaves the plot area and takes the lines away
+			((DravoTec.WinForms.Internal.IDisplayAmbient)chart).DispatchMouseMessage(DravoTec.WinForms.Internal.DockableBarMouseMessage.MouseMove, new System.Windows.Forms.MouseEventArgs(System.Windows.Forms.MouseButtons.None, 0, 1, mouse.Y, 0));
+			using (Bitmap bitmap = Paint(chart))
+				Assert.Equal(0, ColumnHeight(bitmap, mouse.X, Color.Magenta));
 		}
 	}
 }

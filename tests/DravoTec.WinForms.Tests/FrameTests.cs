@@ -107,6 +107,10 @@ namespace DravoTec.WinForms.Tests
 			Color dimmed = after.GetPixel(second.X, second.Y);
 			Assert.NotEqual(before.GetPixel(second.X, second.Y), dimmed);
 			Assert.True(dimmed.GetBrightness() > before.GetPixel(second.X, second.Y).GetBrightness());
+
+			// the mouse leaving the chart after that paint takes the dimming away
+			((IDisplayAmbient)chart).DispatchMouseMessage(DockableBarMouseMessage.MouseLeave, new MouseEventArgs(MouseButtons.None, 0, 0, 0, 0));
+			Assert.False(chart.Highlight.IsHighlighting);
 		}
 
 		[Fact]

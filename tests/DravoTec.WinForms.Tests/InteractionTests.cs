@@ -198,6 +198,10 @@ namespace DravoTec.WinForms.Tests
 				Assert.False(chart.Highlight.IsHighlighting);
 				Mouse(chart, DockableBarMouseMessage.MouseMove, new Point(grid.Right - 10, grid.Top + grid.Height / 2));
 				Assert.True(chart.Highlight.IsHighlighting);
+				// and after the form paints it, the mouse leaving the control takes it away
+				Application.DoEvents();
+				Mouse(chart, DockableBarMouseMessage.MouseLeave, Point.Empty);
+				Assert.False(chart.Highlight.IsHighlighting);
 
 				// the action bar the hover woke ends with the chart when the form closes at once
 				form.Close();
