@@ -71,7 +71,9 @@ namespace DravoTec.WinForms
                 return AxisPartFlags.a;
             }
 
-            ScaleInfoDirty = false;
+            // a hit test before the paint leaves a zoom not laid out yet to the paint
+            if (!painter.m_hitTesting)
+                ScaleInfoDirty = false;
             ScaleInfoBase scaleInfo = painter.m_scaleInfo;
             IGraphicsEx gx = painter.m_gx;
             bool is3d = painter.IsFlag(AttributesFlags.Show3D);

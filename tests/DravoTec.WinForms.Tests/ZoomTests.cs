@@ -67,11 +67,12 @@ namespace DravoTec.WinForms.Tests
 			Assert.True(toX - fromX < 19 && toY - fromY < 95);
 		}
 
-		private static void Mouse(Chart chart, string message, MouseButtons button, int x, int y)
+		private static void Mouse(Chart chart, string message, MouseButtons button, int x, int y, bool paint = true)
 		{
 			MethodInfo on = typeof(Chart).GetMethod(message, BindingFlags.Instance | BindingFlags.NonPublic, null, new[] { typeof(MouseEventArgs) }, null);
 			on.Invoke(chart, new object[] { new MouseEventArgs(button, 1, x, y, 0) });
-			Application.DoEvents();
+			if (paint)
+				Application.DoEvents();
 		}
 
 		[Fact]
@@ -92,7 +93,9 @@ namespace DravoTec.WinForms.Tests
 
 				Mouse(chart, "OnMouseDown", MouseButtons.Left, x2, y + 20);
 				Mouse(chart, "OnMouseMove", MouseButtons.Left, x1, y);
-				Mouse(chart, "OnMouseUp", MouseButtons.Left, x1, y);
+				// the mouse moves on before the chart paints the zoom
+				Mouse(chart, "OnMouseUp", MouseButtons.Left, x1, y, false);
+				Mouse(chart, "OnMouseMove", MouseButtons.None, x1 + 5, y);
 
 				Assert.Equal("zooming(" + x1 + "," + y + ")", raised);
 				PaintedPlotArea(chart);
