@@ -146,8 +146,10 @@ namespace DravoTec.WinForms
 				if (args.Handled || e.Button != MouseButtons.Left)
 					return;
 				ITrackableHitTestElement trackable = this.downElement as ITrackableHitTestElement;
-				if (trackable != null && trackable.MouseTrack(e.X, e.Y) && trackable.BeginMouseTrack(e.X, e.Y) != UITrackDirection.None)
+				if (trackable != null && trackable.MouseTrack(e.X, e.Y))
 				{
+					// an arrow or the track of a scroll bar has no direction, but repeats until the mouse is up
+					trackable.BeginMouseTrack(e.X, e.Y);
 					this.tracking = trackable;
 					this.chart.Capture = true;
 				}

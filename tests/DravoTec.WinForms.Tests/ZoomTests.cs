@@ -103,6 +103,18 @@ namespace DravoTec.WinForms.Tests
 				Assert.InRange(View(chart.AxisX)[0], fromX - pixelX, fromX + pixelX);
 				Assert.InRange(View(chart.AxisX)[1], toX - pixelX, toX + pixelX);
 
+				// one click on the scroll bar's right arrow scrolls one point, and no more once the button is up
+				int bar = plot.Bottom;
+				while (bar < chart.Height && chart.HitTest(plot.Right - 4, bar).HitType != HitType.Scroll)
+					bar++;
+				Mouse(chart, "OnMouseDown", MouseButtons.Left, plot.Right - 4, bar);
+				Mouse(chart, "OnMouseUp", MouseButtons.Left, plot.Right - 4, bar);
+				double[] scrolled = View(chart.AxisX);
+				Assert.InRange(scrolled[0], fromX + 1 - pixelX, fromX + 1 + pixelX);
+				for (System.Diagnostics.Stopwatch watch = System.Diagnostics.Stopwatch.StartNew(); watch.ElapsedMilliseconds < 600; )
+					Application.DoEvents();
+				Assert.Equal(scrolled, View(chart.AxisX));
+
 				// a drag past the plot to the control's corner stops at the plot's right and bottom edges
 				plot = PaintedPlotArea(chart);
 				double[] viewX = View(chart.AxisX), viewY = View(chart.AxisY);
