@@ -67,11 +67,12 @@ namespace DravoTec.WinForms.Tests
 			Assert.True(toX - fromX < 19 && toY - fromY < 95);
 		}
 
-		private static void Mouse(Chart chart, string message, MouseButtons button, int x, int y)
+		private static void Mouse(Chart chart, string message, MouseButtons button, int x, int y, bool paint = true)
 		{
 			MethodInfo on = typeof(Chart).GetMethod(message, BindingFlags.Instance | BindingFlags.NonPublic, null, new[] { typeof(MouseEventArgs) }, null);
 			on.Invoke(chart, new object[] { new MouseEventArgs(button, 1, x, y, 0) });
-			Application.DoEvents();
+			if (paint)
+				Application.DoEvents();
 		}
 
 		[Fact]
@@ -92,13 +93,27 @@ namespace DravoTec.WinForms.Tests
 
 				Mouse(chart, "OnMouseDown", MouseButtons.Left, x2, y + 20);
 				Mouse(chart, "OnMouseMove", MouseButtons.Left, x1, y);
-				Mouse(chart, "OnMouseUp", MouseButtons.Left, x1, y);
+				// the mouse moves on before the chart paints the zoom
+				Mouse(chart, "OnMouseUp", MouseButtons.Left, x1, y, false);
+				Mouse(chart, "OnMouseMove", MouseButtons.None, x1 + 5, y);
 
 				Assert.Equal("zooming(" + x1 + "," + y + ")", raised);
 				PaintedPlotArea(chart);
 				double pixelX = (toX - fromX) / (x2 - x1);
 				Assert.InRange(View(chart.AxisX)[0], fromX - pixelX, fromX + pixelX);
 				Assert.InRange(View(chart.AxisX)[1], toX - pixelX, toX + pixelX);
+
+				// one click on the scroll bar's right arrow scrolls one point, and no more once the button is up
+				int bar = plot.Bottom;
+				while (bar < chart.Height && chart.HitTest(plot.Right - 4, bar).HitType != HitType.Scroll)
+					bar++;
+				Mouse(chart, "OnMouseDown", MouseButtons.Left, plot.Right - 4, bar);
+				Mouse(chart, "OnMouseUp", MouseButtons.Left, plot.Right - 4, bar);
+				double[] scrolled = View(chart.AxisX);
+				Assert.InRange(scrolled[0], fromX + 1 - pixelX, fromX + 1 + pixelX);
+				for (System.Diagnostics.Stopwatch watch = System.Diagnostics.Stopwatch.StartNew(); watch.ElapsedMilliseconds < 600; )
+					Application.DoEvents();
+				Assert.Equal(scrolled, View(chart.AxisX));
 
 				// a drag past the plot to the control's corner stops at the plot's right and bottom edges
 				plot = PaintedPlotArea(chart);
