@@ -337,6 +337,9 @@ namespace DravoTec.WinForms
 		{
 			double low = !double.IsNaN(from) ? from : (Axis.IsValidLimit(minValue) ? minValue : min);
 			double high = !double.IsNaN(to) ? to : (Axis.IsValidLimit(maxValue) ? maxValue : max);
+			// an axis without a range keeps the range it last had
+			if (!Axis.IsValidLimit(low) || !Axis.IsValidLimit(high))
+				return;
 			if (low > high)
 			{
 				double swap = low;

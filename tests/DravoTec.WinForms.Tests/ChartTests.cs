@@ -65,10 +65,13 @@ namespace DravoTec.WinForms.Tests
 					Assert.Equal(0, ColumnHeight(blank, blank.Width / 2, chart.Series[0].Color));
 				Assert.Equal(HitType.Background, chart.HitTest(chart.Width / 2, chart.Height / 2).HitType);
 			}
-			// with no data of its own, the chart shows its sample data with no gallery too
+			// with no data of its own, the chart shows its sample data with no gallery too, and its bars once it has Bar
 			Chart sample = LicensedChart.Create(400, 300);
 			sample.Gallery = Gallery.None;
 			Paint(sample).Dispose();
+			sample.Gallery = Gallery.Bar;
+			Paint(sample).Dispose();
+			Assert.NotEqual(HitType.Background, sample.HitTest(sample.Width / 2, sample.Height / 2).HitType);
 			chart.Gallery = Gallery.Bar;
 
 			using (Bitmap bitmap = Paint(chart))
