@@ -197,7 +197,11 @@ namespace DravoTec.WinForms
 			Rectangle r = e.m_rect;
 			this.chartScale.m_pendingUpdates |= RepaintFlags.SizeChanged;
 			this.MeasureLayout(e.m_gx, false, ref r);
+			// a page or an image is laid out in its own rectangle, not in the control's
+			if ((e.m_flags & LayoutFlag.ClientImage) != 0)
+				return;
 			this.frameSize = this.ClientSize;
+			this.frameInside = e.m_rect;
 		}
 
 		void IFrameClient.PaintClient(PaintBar paintBar, IGraphicsEx g, ref Rectangle r)

@@ -32,6 +32,7 @@ namespace DravoTec.WinForms
 		private GlobalAttributes globalAttributes;
 		private IFrame frame;
 		private Size frameSize;
+		private Rectangle frameInside;
 		private ChartScale chartScale;
 		private ChartPainter aen;
 		private ChartFlags internalFlags;
@@ -412,7 +413,7 @@ namespace DravoTec.WinForms
 		// the chart's rectangle inside the border and the bars as the frame laid it out, while the control has that size
 		private Rectangle d()
 		{
-			return this.ClientSize == this.frameSize ? this.frame.InsideRectangle : this.ClientRectangle;
+			return this.ClientSize == this.frameSize ? this.frameInside : this.ClientRectangle;
 		}
 
 		private void a(Color color)

@@ -257,6 +257,18 @@ namespace DravoTec.WinForms.Tests
 			DataUnit min, max;
 			chart.AxisX.GetScrollView(out min, out max);
 			Assert.Equal(new[] { 0.5, 3.0 }, new[] { (double)min, (double)max });
+
+			// zoomed in Y too and shown, a print keeps the Y view on screen
+			chart.AxisY.Zoom(4, 16);
+			using (Bitmap bitmap = new Bitmap(chart.Width, chart.Height))
+				chart.DrawToBitmap(bitmap, new Rectangle(Point.Empty, chart.Size));
+			chart.AxisY.GetScrollView(out min, out max);
+			double[] viewY = { (double)min, (double)max };
+			print();
+			using (Bitmap bitmap = new Bitmap(chart.Width, chart.Height))
+				chart.DrawToBitmap(bitmap, new Rectangle(Point.Empty, chart.Size));
+			chart.AxisY.GetScrollView(out min, out max);
+			Assert.Equal(viewY, new[] { (double)min, (double)max });
 		}
 
 		[Fact]
