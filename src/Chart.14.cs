@@ -49,7 +49,13 @@ namespace DravoTec.WinForms
             }
             g.ReleaseHdc(graphicsHandle);
 
+            // as Paint does, the chart on screen gets its views back and measures its margins again
+            int[] scrollPositions;
+            double[][] views;
+            SaveViews(out scrollPositions, out views);
             frame.PaintToMetafile(metafile, size);
+            RestoreViews(scrollPositions, views);
+            Repaint(RepaintFlags.Margins);
 
             if (stream != null)
             {
@@ -254,9 +260,55 @@ namespace DravoTec.WinForms
 			return new Point(pixelX, pixelY);
 		}
 
+		// the scroll positions of the axes and the zooms the chart has not laid out yet, set again after a page or an image of another size
+		internal void SaveViews(out int[] scrollPositions, out double[][] views)
+		{
+			Axis[]		axis = c(true);
+			scrollPositions = new int[axis.Length];
+			views = new double[axis.Length][];
+			Axis		currentAxis;
+			int			ix = 0;
+			foreach (Axis a in axis)
+			{
+				currentAxis = a;
+				if (a == null)
+					continue;
+				// a zoom the chart has not laid out yet is laid out by the pages or the image; it is set again after them
+				if (currentAxis.FreezeCurrentView)
+				{
+					views[ix] = new double[2];
+					currentAxis.GetScaleRange(out views[ix][0], out views[ix][1]);
+				}
+				scrollPositions[ix++] = currentAxis.ScrollPositionPixel;
+			}
+		}
+
+		internal void RestoreViews(int[] scrollPositions, double[][] views)
+		{
+			Axis		currentAxis;
+			int			ix = 0;
+			Axis[]		axis = c(true);
+			foreach (Axis a in axis)
+			{
+				currentAxis = a;
+				if (a == null)
+					continue;
+				if (views[ix] != null)
+					currentAxis.SetScaleRange(views[ix][0], views[ix][1]);
+				currentAxis.ScrollPositionPixel = scrollPositions[ix++];
+			}
+		}
+
 		public void Paint(Graphics g, Rectangle r, PaintStyles paintFlags)
 		{
 			RefreshLayout(false, false, true);
+
+			// painted in another size than the control's, the chart on screen gets its views back and measures its margins again
+			int[] scrollPositions = null;
+			double[][] views = null;
+			bool otherSize = r.Size != ClientSize;
+			if (otherSize)
+				SaveViews(out scrollPositions, out views);
 
             IGraphicsEx igraphicsEx = new GraphicsEx(g, false);
             PaintBar paintBarStyles = (PaintBar)paintFlags | PaintBar.CalledByChart;
@@ -291,6 +343,11 @@ namespace DravoTec.WinForms
 			}
 
             frame.PaintToGraphics(igraphicsEx, ref r, paintBarStyles);
+			if (otherSize)
+			{
+				RestoreViews(scrollPositions, views);
+				Repaint(RepaintFlags.Margins);
+			}
 
 			mainScale.m_logicalUnitsX = mainScale.m_logicalUnitsY = 0;
 			igraphicsEx.Dispose();

@@ -443,24 +443,7 @@ namespace DravoTec.WinForms
 					iPages = 1;
 			}
 			iCurrentChartStyle = iChart.ExtraStyle;
-			Axis[]		axis = iChart.c(true);
-			iCurrentScrollPositions = new int[axis.Length];
-			iCurrentViews = new double[axis.Length][];
-			Axis		currentAxis;
-			int			ix = 0;
-			foreach (Axis a in axis)
-			{
-				currentAxis = a;
-				if (a == null)
-					continue;
-				// a zoom the chart has not laid out yet is laid out by the pages; it is set again after them
-				if (currentAxis.FreezeCurrentView)
-				{
-					iCurrentViews[ix] = new double[2];
-					currentAxis.GetScaleRange(out iCurrentViews[ix][0], out iCurrentViews[ix][1]);
-				}
-				iCurrentScrollPositions[ix++] = currentAxis.ScrollPositionPixel;
-			}
+			iChart.SaveViews(out iCurrentScrollPositions, out iCurrentViews);
 			if (iCompress)
 				iChart.ExtraStyle &= ~ChartStyles.Monochrome;
 			if (!iPrintDocument.PrinterSettings.SupportsColor && !iForceColors)
@@ -480,20 +463,9 @@ namespace DravoTec.WinForms
 
 		private void iOnPrintDocumentEndPrint(object sender, PrintEventArgs e)
 		{
-			Axis		currentAxis;
-			int			ix = 0;
 			iAmbient.ScaleInfo.m_logicalUnitsX = iAmbient.ScaleInfo.m_logicalUnitsY = 0;
 			iChart.ExtraStyle = iCurrentChartStyle;
-			Axis[]		axis = iChart.c(true);
-			foreach (Axis a in axis)
-			{
-				currentAxis = a;
-				if (a == null)
-					continue;
-				if (iCurrentViews[ix] != null)
-					currentAxis.SetScaleRange(iCurrentViews[ix][0], iCurrentViews[ix][1]);
-				currentAxis.ScrollPositionPixel = iCurrentScrollPositions[ix++];
-			}
+			iChart.RestoreViews(iCurrentScrollPositions, iCurrentViews);
 			
 			iChart.Frame.EndPaint(null, iLayoutFlag);
 			++iChart.Frame.IgnoreLayout;

@@ -129,6 +129,38 @@ namespace DravoTec.WinForms.Tests
 				}
 				Assert.True(plotArea > 3000);
 			}
+
+			// an export or a paint at another size leaves the chart on screen as it was: its plot area, a zoom painted and one not painted yet
+			Func<Rectangle> painted = () =>
+			{
+				using (Bitmap bitmap = new Bitmap(chart.Width, chart.Height))
+					chart.DrawToBitmap(bitmap, new Rectangle(Point.Empty, chart.Size));
+				return ((IAmbient)chart).ScaleInfo.m_plotAreaBounds;
+			};
+			chart.Data[0, 2] = 125;
+			Rectangle plot = painted();
+			chart.ExportImageSize = new Size(100, 60);
+			chart.Export(FileFormat.Bitmap, new MemoryStream());
+			Assert.Equal(plot, painted());
+			DataUnit min, max;
+			chart.AxisY.Zoom(20, 120);
+			painted();
+			chart.AxisY.GetScrollView(out min, out max);
+			double[] view = { (double)min, (double)max };
+			chart.ExportImageSize = new Size(960, 640);
+			chart.Export(FileFormat.Metafile, new MemoryStream());
+			using (Bitmap bitmap = new Bitmap(960, 640))
+			using (Graphics g = Graphics.FromImage(bitmap))
+				chart.Paint(g, new Rectangle(0, 0, 960, 640), PaintStyles.None);
+			painted();
+			chart.AxisY.GetScrollView(out min, out max);
+			Assert.Equal(view, new[] { (double)min, (double)max });
+			chart.AxisX.Zoom(0.5, 1.5);
+			chart.ExportImageSize = new Size(960, 300);
+			chart.Export(FileFormat.Bitmap, new MemoryStream());
+			painted();
+			chart.AxisX.GetScrollView(out min, out max);
+			Assert.Equal(new[] { 0.5, 1.5 }, new[] { (double)min, (double)max });
 		}
 
 		[Fact]

@@ -123,6 +123,16 @@ namespace DravoTec.WinForms.Tests
 				Assert.True(View(chart.AxisY)[0] > viewY[0] + 10);
 				Assert.InRange(View(chart.AxisX)[0], viewX[0] - 0.05, viewX[0] + 0.05);
 				Assert.InRange(View(chart.AxisY)[1], viewY[1] - 0.1, viewY[1] + 0.1);
+
+				// a paint at another size leaves the zoom on screen as it was
+				viewX = View(chart.AxisX);
+				viewY = View(chart.AxisY);
+				using (Bitmap bitmap = new Bitmap(960, 640))
+				using (Graphics g = Graphics.FromImage(bitmap))
+					chart.Paint(g, new Rectangle(0, 0, 960, 640), PaintStyles.None);
+				PaintedPlotArea(chart);
+				Assert.Equal(viewX, View(chart.AxisX));
+				Assert.Equal(viewY, View(chart.AxisY));
 			}
 		}
 
