@@ -165,7 +165,12 @@ namespace DravoTec.WinForms
 		public void RemoveSeries(int series)
 		{
 			if (series < 0 || series >= this.series)
+			{
+				// attributes kept beyond the data's series (a template's, or data emptied by a read) go as well
+				if (this.ambient != null)
+					this.ambient.RemoveSeriesAttributes(series);
 				return;
+			}
 			this.y.RemoveSeries(series);
 			if (!this.x.Shared)
 				this.x.RemoveSeries(series);

@@ -177,14 +177,14 @@ namespace DravoTec.WinForms
 				series.RemoveAttribute(attributeCode);
 		}
 
-		// Adds the series the data has and drops the ones it no longer has; data with no series yet (its points
-		// given first) keeps them, as a template read before the data left them.
+		// Adds the series the data has and drops the ones it no longer has; data with no series (its points given
+		// first, or emptied by a read) keeps them, as a template read before the data left them.
 		internal void SyncWithData(IData data)
 		{
 			if (data == null)
 				return;
 			this.a(data);
-			while (this.Count > data.Series && (data.Series > 0 || data.Points == 0))
+			while (this.Count > data.Series && data.Series > 0)
 				this.Items.RemoveAt(this.Count - 1);
 		}
 

@@ -135,6 +135,18 @@ namespace DravoTec.WinForms.Tests
 			Assert.Equal("Sales", chart.Series[0].Text);
 			Assert.Equal("Feb", chart.AxisX.Labels[1]);
 
+			// The series keep their fields through an undo, and their colours through a read of no rows.
+			chart.Series[1].Color = Color.Red;
+			chart.Commands.FireCommand((int)CommandId.Show3D, 0, null);
+			chart.UndoRedo.Undo();
+			Assert.Equal("Costs", chart.Series[1].Bindings.Y.ID);
+			DataTable rows = table.Copy();
+			table.Rows.Clear();
+			chart.DataSourceSettings.ReadData();
+			table.Merge(rows);
+			chart.DataSourceSettings.ReadData();
+			Assert.Equal(Color.Red.ToArgb(), chart.Series[1].Color.ToArgb());
+
 			// Costs as the X values of Sales: kept when the data is read again, and by the chart file.
 			Chart xy = LicensedChart.Create();
 			xy.DataSourceSettings.DataFields.Add(new NumericDataField("Sales"));

@@ -100,6 +100,10 @@ namespace DravoTec.WinForms.Tests
 			themed.Data.Points = 4;
 			themed.Data.Series = 3;
 			Assert.Equal(Color.FromArgb(255, 0, 0).ToArgb(), themed.Series[0].Color.ToArgb());
+			// and the data emptied (a read of no rows) and given again
+			themed.Data.Clear();
+			themed.Data.Series = 3;
+			Assert.Equal(Color.FromArgb(255, 0, 0).ToArgb(), themed.Series[0].Color.ToArgb());
 		}
 
 		[Fact]
