@@ -711,6 +711,9 @@ namespace DravoTec.WinForms
 			reader.Read("Series", ref series);
 			reader.Read("Points", ref points);
 			this.Clear();
+			// compacted as the state read was (undo of a compaction, redo of it)
+			this.compactedBy = null;
+			this.compactedData = null;
 			if (series == 0 || points == 0)
 			{
 				this.hasUserData = false;
@@ -723,7 +726,10 @@ namespace DravoTec.WinForms
 			reader.ReadObject("YFrom", this.yFrom, typeof(DataArray), out read);
 			double compacted = 0;
 			if (reader.Read("CompactedBy", ref compacted) && compacted > 0)
+			{
 				this.compactedBy = compacted;
+				this.compactedData = this.Compact();
+			}
 		}
 
 		#endregion

@@ -188,6 +188,13 @@ namespace DravoTec.WinForms.Tests
 
 			chart.Data.UndoCompact();
 			Assert.Equal(90, ((DravoTec.WinForms.Internal.IDualData)chart).Data.Points);
+
+			// Compact Month is undone and redone.
+			chart.Commands.FireCommand((int)CommandId.CompactMonth, 0, null);
+			chart.UndoRedo.Undo();
+			Assert.Equal(90, ((DravoTec.WinForms.Internal.IDualData)chart).Data.Points);
+			chart.UndoRedo.Redo();
+			Assert.Equal(3, ((DravoTec.WinForms.Internal.IDualData)chart).Data.Points);
 		}
 
 		[Fact]
