@@ -32,6 +32,7 @@ namespace DravoTec.WinForms
 		private List<object> items = new List<object>();
 		private List<int> pointRows = new List<int>();
 		private List<string> seriesTexts = new List<string>();
+		private List<DataField> seriesMeasures = new List<DataField>();
 		private DataValues ownData;
 		private List<string> ownLabels;
 		private List<string> ownKeyLabels;
@@ -384,6 +385,7 @@ namespace DravoTec.WinForms
 
 			DataValues data = this.Data;
 			this.seriesTexts = new List<string>();
+			this.seriesMeasures = new List<DataField>();
 			data.BeginFill();
 			try
 			{
@@ -404,7 +406,11 @@ namespace DravoTec.WinForms
 				for (int i = 0; i < this.seriesTexts.Count; i++)
 				{
 					if (this.chart.Series != null && i < this.chart.Series.Count)
+					{
 						this.chart.Series[i].Text = this.seriesTexts[i];
+						if (i < this.seriesMeasures.Count && this.chart.Series[i].Bindings.Y != this.seriesMeasures[i])
+							this.chart.Series[i].Bindings.Y = this.seriesMeasures[i];
+					}
 				}
 				if (!random && !bound && !this.IsAnalysing)
 					this.KeepBindings(mappings);
@@ -443,7 +449,8 @@ namespace DravoTec.WinForms
 			foreach (SeriesAttributes attributes in series)
 			{
 				SeriesAttributes.SeriesBindings bindings = attributes.Bindings;
-				if (bindings.Y == null)
+				// the series of the other pivot groups repeat the fields of the first group's
+				if (bindings.Y == null || this.chart.FindSeriesByBinding(bindings.Y.ID) != attributes)
 					continue;
 				this.AddBinding(mappings, bindings.Y, DataFieldUsage.YValue, index, properties);
 				if (bindings.YFrom != null)
@@ -656,6 +663,9 @@ namespace DravoTec.WinForms
 					string text = pivotLabel.Length == 0 ? measures[m].DisplayName :
 						(measures.Count == 1 ? pivotLabel : pivotLabel + " " + measures[m].DisplayName);
 					this.SetSeriesText(pv * measures.Count + m, text);
+					// each pivot group's series are bound to their measures, as the series of a read without analysis
+					if (!(measures[m] is CountDataField))
+						this.seriesMeasures.Add(measures[m]);
 				}
 			}
 		}

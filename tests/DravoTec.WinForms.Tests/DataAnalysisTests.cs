@@ -91,19 +91,30 @@ namespace DravoTec.WinForms.Tests
 			Paint(chart);
 			AssertValues(chart, 200, 300, 400);
 
-			// pivoted, each series bound to Amount: with the rows gone, a click on Amount in the Y axis fields menu returns
+			// pivoted, each series is bound to Amount: Amount's remove icon in the Y axis fields menu removes them all,
+			// and with the rows gone the click returns; a bound read reads each measure once
 			transformer.Pivoting.Add(chart.DataSourceSettings.DataFields["Product"]);
 			chart.DataSourceSettings.ReadData();
-			foreach (SeriesAttributes series in chart.Series)
-				series.Bindings.Y = amount;
+			chart.DataSourceSettings.ReadData();
+			Assert.Equal(4, chart.Series.Count);
+			Assert.All(chart.Series, series => Assert.Same(amount, series.Bindings.Y));
+			Assert.True(ClickRemoveIcon(chart));
+			Assert.Equal(0, chart.Data.Series);
+			chart.DataSourceSettings.ReadData();
 			((DataTable)chart.DataSource).Rows.Clear();
 			chart.DataSourceSettings.ReadData();
+			Assert.True(ClickRemoveIcon(chart));
+		}
+
+		private static bool ClickRemoveIcon(Chart chart)
+		{
 			ContextMenu menu = CommandUI.CreateMenu(chart, chart.Commands, chart.Commands[(int)CommandId.YAxisFields], null, CommandMenuFlags.ForceContent, null, null, null);
 			menu.Show();
 			IContextMenuItem item = menu.MenuItems[0];
 			MouseEventArgs onRemoveIcon = new MouseEventArgs(MouseButtons.Left, 1, item.Location.X + item.Width - 12, item.Location.Y + item.Height / 2, 0);
-			Assert.True(Task.Run(() => item.OnClick(onRemoveIcon)).Wait(5000));
+			bool returned = Task.Run(() => item.OnClick(onRemoveIcon)).Wait(5000);
 			menu.Close();
+			return returned;
 		}
 
 		[Fact]
