@@ -165,7 +165,12 @@ namespace DravoTec.WinForms
 		public void RemoveSeries(int series)
 		{
 			if (series < 0 || series >= this.series)
+			{
+				// attributes kept beyond the data's series (a template's, or data emptied by a read) go as well
+				if (this.ambient != null)
+					this.ambient.RemoveSeriesAttributes(series);
 				return;
+			}
 			this.y.RemoveSeries(series);
 			if (!this.x.Shared)
 				this.x.RemoveSeries(series);
@@ -706,6 +711,9 @@ namespace DravoTec.WinForms
 			reader.Read("Series", ref series);
 			reader.Read("Points", ref points);
 			this.Clear();
+			// compacted as the state read was (undo of a compaction, redo of it)
+			this.compactedBy = null;
+			this.compactedData = null;
 			if (series == 0 || points == 0)
 			{
 				this.hasUserData = false;
@@ -718,7 +726,10 @@ namespace DravoTec.WinForms
 			reader.ReadObject("YFrom", this.yFrom, typeof(DataArray), out read);
 			double compacted = 0;
 			if (reader.Read("CompactedBy", ref compacted) && compacted > 0)
+			{
 				this.compactedBy = compacted;
+				this.compactedData = this.Compact();
+			}
 		}
 
 		#endregion
