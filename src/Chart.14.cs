@@ -268,6 +268,7 @@ namespace DravoTec.WinForms
 			views = new double[axis.Length][];
 			Axis		currentAxis;
 			int			ix = 0;
+			viewsSaved = true;
 			foreach (Axis a in axis)
 			{
 				currentAxis = a;
@@ -288,6 +289,7 @@ namespace DravoTec.WinForms
 			Axis		currentAxis;
 			int			ix = 0;
 			Axis[]		axis = c(true);
+			viewsSaved = false;
 			foreach (Axis a in axis)
 			{
 				currentAxis = a;

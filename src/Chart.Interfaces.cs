@@ -197,8 +197,8 @@ namespace DravoTec.WinForms
 			Rectangle r = e.m_rect;
 			this.chartScale.m_pendingUpdates |= RepaintFlags.SizeChanged;
 			this.MeasureLayout(e.m_gx, false, ref r);
-			// a page or an image is laid out in its own rectangle, not in the control's
-			if ((e.m_flags & LayoutFlag.ClientImage) != 0)
+			// a page or an image of another size is laid out in its own rectangle, not in the control's
+			if ((e.m_flags & LayoutFlag.ClientImage) != 0 && this.viewsSaved)
 				return;
 			this.frameSize = this.ClientSize;
 			this.frameInside = e.m_rect;

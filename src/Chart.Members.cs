@@ -33,6 +33,7 @@ namespace DravoTec.WinForms
 		private IFrame frame;
 		private Size frameSize;
 		private Rectangle frameInside;
+		private bool viewsSaved;
 		private ChartScale chartScale;
 		private ChartPainter aen;
 		private ChartFlags internalFlags;

@@ -148,6 +148,16 @@ namespace DravoTec.WinForms.Tests
 				PaintedPlotArea(chart);
 				Assert.Equal(viewX, View(chart.AxisX));
 				Assert.Equal(viewY, View(chart.AxisY));
+
+				// a zoom past the axes' ends is pulled back inside them, also when the first paint at a new size lays it out
+				chart.Size = new Size(360, 280);
+				chart.AxisX.Zoom(18, 30);
+				chart.AxisY.Zoom(90, 130);
+				Application.DoEvents();
+				Assert.InRange(View(chart.AxisX)[0], 8.45, 8.55);
+				Assert.InRange(View(chart.AxisX)[1], 20.45, 20.55);
+				Assert.InRange(View(chart.AxisY)[0], 59.9, 60.1);
+				Assert.InRange(View(chart.AxisY)[1], 99.9, 100.1);
 			}
 		}
 
