@@ -809,10 +809,10 @@ namespace DravoTec.WinForms.Internal
             if(message == DockableBarMouseMessage.MouseDown)
                 m_mouseDown = true;
 
-            // while the button is down, the bar keeps the mouse
+            // while the button is down, the bar keeps the mouse; a press reaches it only inside its rectangle
             if(m_lastMouseBar != null)
             {
-                if(m_mouseDown || m_lastMouseRect.Contains(arguments.Location))
+                if((m_mouseDown && message != DockableBarMouseMessage.MouseDown) || m_lastMouseRect.Contains(arguments.Location))
                 {
                     if(message == DockableBarMouseMessage.MouseUp)
                         m_mouseDown = false;

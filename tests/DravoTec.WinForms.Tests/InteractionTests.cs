@@ -203,6 +203,19 @@ namespace DravoTec.WinForms.Tests
 				Mouse(chart, DockableBarMouseMessage.MouseLeave, Point.Empty);
 				Assert.False(chart.Highlight.IsHighlighting);
 
+				// a click without a move after the grid is hidden goes to the bar now under the pointer
+				Point cell = new Point(grid.Right - 10, grid.Top + grid.Height / 2);
+				Mouse(chart, DockableBarMouseMessage.MouseMove, cell);
+				chart.DataGrid.Visible = false;
+				Application.DoEvents();
+				HitTestEventArgs clicked = null;
+				chart.MouseClick += (sender, e) => clicked = e;
+				Mouse(chart, DockableBarMouseMessage.MouseDown, cell);
+				Mouse(chart, DockableBarMouseMessage.MouseClick, cell);
+				Mouse(chart, DockableBarMouseMessage.MouseUp, cell);
+				Assert.Equal(chart.HitTest(cell.X, cell.Y).HitType, clicked.HitType);
+				Assert.NotEqual(HitType.DataGrid, clicked.HitType);
+
 				// the action bar the hover woke ends with the chart when the form closes at once
 				form.Close();
 				for (System.Diagnostics.Stopwatch watch = System.Diagnostics.Stopwatch.StartNew(); watch.ElapsedMilliseconds < 600; )
