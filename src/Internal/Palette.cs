@@ -1,11 +1,14 @@
 using System;
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.Drawing;
+using System.Globalization;
 
 namespace DravoTec.WinForms.Internal
 {
 	// A named set of series colors (Chart.Palette). Palettes come in groups; a palette is named "Group.Name", or just
 	// "Group" for the first palette of a group. Unknown names give the default palette.
+	[TypeConverter(typeof(PaletteConverter))]
 	public sealed class Palette
 	{
 		private sealed class Group
@@ -202,6 +205,21 @@ namespace DravoTec.WinForms.Internal
 		public override string ToString()
 		{
 			return this.name;
+		}
+	}
+
+	// A chart file stores a palette as its name (ToString); reads it back by that name.
+	public class PaletteConverter : TypeConverter
+	{
+		public override bool CanConvertFrom(ITypeDescriptorContext context, Type sourceType)
+		{
+			return sourceType == typeof(string) || base.CanConvertFrom(context, sourceType);
+		}
+
+		public override object ConvertFrom(ITypeDescriptorContext context, CultureInfo culture, object value)
+		{
+			string name = value as string;
+			return name != null ? new Palette(name) : base.ConvertFrom(context, culture, value);
 		}
 	}
 }

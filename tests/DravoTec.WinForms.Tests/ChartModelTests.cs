@@ -201,6 +201,7 @@ namespace DravoTec.WinForms.Tests
 		public void CommandChangesTheChartAndUndoRestoresIt()
 		{
 			Chart chart = ChartWithData(1, 3);
+			chart.Palette = "Schemes.Pastel";
 			bool before = chart.View3D.Enabled;
 
 			chart.Commands.FireCommand((int)CommandId.Show3D, 0, null);
@@ -208,6 +209,7 @@ namespace DravoTec.WinForms.Tests
 
 			chart.UndoRedo.Undo();
 			Assert.Equal(before, chart.View3D.Enabled);
+			Assert.Equal("Schemes.Pastel", chart.Palette);
 		}
 	}
 }

@@ -68,6 +68,7 @@ namespace DravoTec.WinForms.Tests
 			chart.Series[0].Color = Color.FromArgb(255, 0, 0);
 			chart.Series[1].AxisY = chart.AxisY2;
 			chart.Titles.Add(new TitleDockable("Quarterly sales"));
+			chart.Palette = "Schemes.Pastel";
 			foreach (FileFormat format in new[] { FileFormat.Binary, FileFormat.Xml })
 			{
 				MemoryStream stream = new MemoryStream();
@@ -76,6 +77,7 @@ namespace DravoTec.WinForms.Tests
 				copy.Import(format, new MemoryStream(stream.ToArray()));
 
 				Assert.Equal("Quarterly sales", copy.Titles[0].Text);
+				Assert.Equal("Schemes.Pastel", copy.Palette);
 				Assert.Same(copy.AxisY, copy.Series[0].AxisY);
 				Assert.Same(copy.AxisY2, copy.Series[1].AxisY);
 				using (Bitmap bitmap = new Bitmap(copy.Width, copy.Height))
