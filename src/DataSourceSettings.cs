@@ -426,6 +426,11 @@ namespace DravoTec.WinForms
 			SeriesAttributesCollection series = this.chart.SeriesAttributes;
 			if (series == null)
 				return false;
+			for (int i = series.Count - 1; i >= 0; i--)
+			{
+				if (this.IsLeftOut(series[i].Bindings, series[i].Bindings.Y, DataFieldUsage.YValue))
+					series.RemoveSeries(i);
+			}
 			bool any = false;
 			foreach (SeriesAttributes attributes in series)
 			{
@@ -453,9 +458,9 @@ namespace DravoTec.WinForms
 				if (bindings.Y == null || this.chart.FindSeriesByBinding(bindings.Y.ID) != attributes)
 					continue;
 				this.AddBinding(mappings, bindings.Y, DataFieldUsage.YValue, index, properties);
-				if (bindings.YFrom != null)
+				if (bindings.YFrom != null && !this.IsLeftOut(bindings, bindings.YFrom, DataFieldUsage.FromValue))
 					this.AddBinding(mappings, bindings.YFrom, DataFieldUsage.FromValue, index, properties);
-				if (bindings.X != null)
+				if (bindings.X != null && !this.IsLeftOut(bindings, bindings.X, DataFieldUsage.XValue))
 					this.AddBinding(mappings, bindings.X, DataFieldUsage.XValue, index, properties);
 				index++;
 			}
@@ -465,6 +470,17 @@ namespace DravoTec.WinForms
 			count.yValues = index;
 			mappings.UsageCount = count;
 			return true;
+		}
+
+		// A binding the automatic mapping made follows its field's Visible and usage as that mapping does: a field hidden
+		// or given another use since is left out (its series goes, as by the remove icon of the Y axis fields menu).
+		private bool IsLeftOut(SeriesAttributes.SeriesBindings bindings, DataField field, DataFieldUsage usage)
+		{
+			field = bindings.kept && field != null ? this.dataFields.Find(field.ID) : null;
+			if (field == null)
+				return false;
+			DataFieldUsage set = field.GetChartExtendedSettings().Usage;
+			return !field.Visible || (set != DataFieldUsage.Default && set != usage);
 		}
 
 		// The field set as the X axis labels (or key labels) replaces the automatic one.
@@ -510,6 +526,7 @@ namespace DravoTec.WinForms
 					bindings.YFrom = mapping.DataField;
 				else if (mapping.Usage == DataFieldUsage.XValue && bindings.X != mapping.DataField)
 					bindings.X = mapping.DataField;
+				bindings.kept = true;
 			}
 		}
 

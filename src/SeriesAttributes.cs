@@ -19,6 +19,8 @@ namespace DravoTec.WinForms
 			private DataField x;
 			private DataField y;
 			private DataField yFrom;
+			// set by the automatic mapping (a read keeps the fields it chose); a binding set afterwards is the host's
+			internal bool kept;
 
 			internal SeriesBindings(SeriesAttributes owner)
 			{
@@ -31,6 +33,7 @@ namespace DravoTec.WinForms
 				set
 				{
 					this.x = value;
+					this.kept = false;
 					this.owner.Invalidate(RepaintFlags.DataBind);
 				}
 			}
@@ -41,6 +44,7 @@ namespace DravoTec.WinForms
 				set
 				{
 					this.y = value;
+					this.kept = false;
 					this.owner.Invalidate(RepaintFlags.DataBind);
 				}
 			}
@@ -51,6 +55,7 @@ namespace DravoTec.WinForms
 				set
 				{
 					this.yFrom = value;
+					this.kept = false;
 					this.owner.Invalidate(RepaintFlags.DataBind);
 				}
 			}

@@ -147,6 +147,24 @@ namespace DravoTec.WinForms.Tests
 			chart.DataSourceSettings.ReadData();
 			Assert.Equal(Color.Red.ToArgb(), chart.Series[1].Color.ToArgb());
 
+			// A field hidden or given another use after the first read is no longer a series, as it would not be in the
+			// first; a series that the host binds itself keeps its field, hidden or not.
+			DataTable days = table.Copy();
+			days.Columns.Add("Day", typeof(double), "Sales / 10").SetOrdinal(1);
+			Chart daily = LicensedChart.Create();
+			daily.DataSource = days;
+			Assert.Equal(3, daily.Data.Series);
+			daily.DataSourceSettings.DataFields["Costs"].Visible = false;
+			daily.DataSourceSettings.ReadData();
+			Assert.Equal(2, daily.Data.Series);
+			daily.DataSourceSettings.DataFields["Day"].GetChartExtendedSettings().Usage = DataFieldUsage.Label;
+			daily.DataSourceSettings.ReadData();
+			Assert.Equal(1, daily.Data.Series);
+			Assert.Equal("Sales", daily.Series[0].Bindings.Y.ID);
+			daily.Series[0].Bindings.Y = daily.DataSourceSettings.DataFields["Costs"];
+			daily.DataSourceSettings.ReadData();
+			Assert.Equal(9.0, daily.Data[0, 2]);
+
 			// Costs as the X values of Sales: kept when the data is read again, and by the chart file.
 			Chart xy = LicensedChart.Create();
 			xy.DataSourceSettings.DataFields.Add(new NumericDataField("Sales"));
