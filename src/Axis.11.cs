@@ -26,6 +26,15 @@ namespace DravoTec.WinForms
                         Style |= AxisStyles.HideText;
                     }
                     break;
+                case CommandId.AxisInterlaced:
+                    Grids.Interlaced = !Grids.Interlaced;
+                    break;
+                case CommandId.AxisVertical:
+                    LabelAngle = (short) ((LabelAngle == 90) ? 0 : 90);
+                    break;
+                case CommandId.Axis2Levels:
+                    Staggered = !Staggered;
+                    break;
                 case CommandId.MoveToRightLeft:
                     Position = (Position == AxisPosition.Near) ? AxisPosition.Far : AxisPosition.Near;
                     break;

@@ -163,6 +163,25 @@ namespace DravoTec.WinForms.Tests
 			Assert.Equal((int)CommandId.ContextMenuAxis, menu.Command.ID);
 			Assert.NotNull(OpenForm<AxisGridlinesForm>(menu, 29610));
 			menu.Close();
+			// Interlaced, Vertical Labels and Two Levels toggle what their check marks read, on the Y axis and the X axis
+			foreach (int id in new[] { (int)CommandId.AxisInterlaced, (int)CommandId.AxisVertical, (int)CommandId.Axis2Levels })
+			{
+				menu = RightClick(chart, new Point(PaintedPlotArea(chart).Left - 10, chart.AxisY.ValueToPixel(0)));
+				Assert.False(menu.GetItem(id).Checked);
+				menu.GetItem(id).OnClick(new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0));
+				menu.Close();
+				menu = CommandUI.ShowContextMenu(chart, chart.Commands, chart.AxisY, new Point(10, 10));
+				Assert.True(menu.GetItem(id).Checked);
+				menu.Close();
+				chart.Commands.FireCommand(id + 6, 0, null);
+				menu = CommandUI.ShowContextMenu(chart, chart.Commands, chart.AxisX, new Point(10, 10));
+				Assert.True(menu.GetItem(id).Checked);
+				menu.Close();
+			}
+			Assert.True(chart.AxisY.Grids.Interlaced && chart.AxisY.LabelAngle == 90 && chart.AxisY.Staggered);
+			Assert.True(chart.AxisX.Grids.Interlaced && chart.AxisX.LabelAngle == 90 && chart.AxisX.Staggered);
+			chart.Commands.FireCommand((int)CommandId.AxisXVertical, 0, null);
+			Assert.Equal(0, chart.AxisX.LabelAngle);
 			menu = RightClick(chart, new Point(chart.Width / 2, 8));
 			Assert.Equal(29476, menu.Command.ID);
 			menu.GetItem((int)CommandId.AddTitle).OnClick(new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0));
