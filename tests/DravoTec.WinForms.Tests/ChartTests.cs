@@ -161,6 +161,23 @@ namespace DravoTec.WinForms.Tests
 						Assert.True(message > 0);
 				}
 			}
+
+			// zoomed in a shown form, the expired chart asks for no other paint after one
+			chart.Data.Series = 2;
+			chart.Data.Points = 6;
+			chart.AxisX.Zoom(2, 5);
+			using (System.Windows.Forms.Form form = new System.Windows.Forms.Form())
+			{
+				form.ClientSize = chart.Size;
+				form.Controls.Add(chart);
+				form.Show();
+				Paint(chart).Dispose();
+				int asked = 0;
+				chart.Invalidated += (sender, e) => asked++;
+				Paint(chart).Dispose();
+				Assert.Equal(0, asked);
+				System.Windows.Forms.Application.DoEvents();
+			}
 		}
 
 		[Fact]
