@@ -825,6 +825,9 @@ namespace DravoTec.WinForms.Internal
                 m_lastMouseBar = null;
             }
 
+            if(message == DockableBarMouseMessage.MouseUp)
+                m_mouseDown = false;
+
             m_lastMouseBar = GetBarFromPoint(arguments.Location, out m_lastMouseRect);
             if(m_lastMouseBar != null)
             {

@@ -111,6 +111,19 @@ namespace DravoTec.WinForms.Tests
 			// the mouse leaving the chart after that paint takes the dimming away
 			((IDisplayAmbient)chart).DispatchMouseMessage(DockableBarMouseMessage.MouseLeave, new MouseEventArgs(MouseButtons.None, 0, 0, 0, 0));
 			Assert.False(chart.Highlight.IsHighlighting);
+
+			// after a click on the border, which no bar has, a legend item takes the mouse from the bar hovered
+			chart.Series[1].Text = "Costs";
+			Paint(chart);
+			Rectangle legend = ((IDockableBar)chart.LegendBox).ClientRectangle;
+			Point key = new Point(legend.Left + legend.Width / 2, legend.Top);
+			while (chart.HitTest(key.X, key.Y).HitType != HitType.LegendBox)
+				key.Y++;
+			((IDisplayAmbient)chart).DispatchMouseMessage(DockableBarMouseMessage.MouseDown, new MouseEventArgs(MouseButtons.Left, 1, first.X, 2, 0));
+			((IDisplayAmbient)chart).DispatchMouseMessage(DockableBarMouseMessage.MouseUp, new MouseEventArgs(MouseButtons.Left, 1, first.X, 2, 0));
+			((IDisplayAmbient)chart).DispatchMouseMessage(DockableBarMouseMessage.MouseMove, new MouseEventArgs(MouseButtons.None, 0, first.X, first.Y, 0));
+			((IDisplayAmbient)chart).DispatchMouseMessage(DockableBarMouseMessage.MouseMove, new MouseEventArgs(MouseButtons.None, 0, key.X, key.Y, 0));
+			Assert.True(chart.Highlight.IsHighlighting);
 		}
 
 		[Fact]
