@@ -334,6 +334,8 @@ namespace DravoTec.WinForms
 			base.Height = 0;
 			base.FormBorderStyle = FormBorderStyle.None;
 			((ContextMenuHostToolbar)toolBar).SetPadding(3);
+			if (timer != null)
+				timer.Dispose();
 			timer = new System.Windows.Forms.Timer();
 			timer.Interval = timerInterval;
 			timer.Tick += new EventHandler(this.OnTimer);

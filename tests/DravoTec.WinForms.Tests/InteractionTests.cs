@@ -216,7 +216,11 @@ namespace DravoTec.WinForms.Tests
 				Assert.Equal(chart.HitTest(cell.X, cell.Y).HitType, clicked.HitType);
 				Assert.NotEqual(HitType.DataGrid, clicked.HitType);
 
-				// the action bar the hover woke ends with the chart when the form closes at once
+				// the action bar the hover woke ends with the chart when the form closes at once, also after an undo during the hover
+				chart.Commands.FireCommand((int)CommandId.DataGrid, 0, null);
+				Application.DoEvents();
+				Mouse(chart, DockableBarMouseMessage.MouseMove, new Point(grid.Left + 3, grid.Top + 3));
+				chart.UndoRedo.Undo();
 				form.Close();
 				for (System.Diagnostics.Stopwatch watch = System.Diagnostics.Stopwatch.StartNew(); watch.ElapsedMilliseconds < 600; )
 					Application.DoEvents();
