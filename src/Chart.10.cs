@@ -190,6 +190,9 @@ namespace DravoTec.WinForms
         {
             if (SeriesAttributes != null)
             {
+                SeriesAttributes removed = SeriesAttributes.a(series);
+                if (removed != null && removed.Bindings.Y != null)
+                    DataSourceSettings.removedFields.Add(removed.Bindings.Y.ID);
                 SeriesAttributes.RemoveSeries(series);
             }
         }

@@ -33,6 +33,9 @@ namespace DravoTec.WinForms
 		private List<int> pointRows = new List<int>();
 		private List<string> seriesTexts = new List<string>();
 		private List<DataField> seriesMeasures = new List<DataField>();
+		// the fields whose series were removed (Data.RemoveSeries: the remove icon of the Y axis fields menu) and that
+		// no series shows since
+		internal readonly HashSet<string> removedFields = new HashSet<string>();
 		private DataValues ownData;
 		private List<string> ownLabels;
 		private List<string> ownKeyLabels;
@@ -428,10 +431,13 @@ namespace DravoTec.WinForms
 				return false;
 			for (int i = series.Count - 1; i >= 0; i--)
 			{
+				if (series[i].Bindings.Y != null)
+					this.removedFields.Remove(series[i].Bindings.Y.ID);
 				if (this.IsLeftOut(series[i].Bindings, series[i].Bindings.Y, DataFieldUsage.YValue))
 					series.RemoveSeries(i);
 			}
 			bool any = false;
+			bool kept = this.chart.AllSeries.Bindings.X == null;
 			foreach (SeriesAttributes attributes in series)
 			{
 				DataField y = attributes.Bindings.Y;
@@ -440,9 +446,22 @@ namespace DravoTec.WinForms
 				if (this.dataFields.Find(y.ID) == null)
 					return false;
 				any = true;
+				kept &= attributes.Bindings.kept;
 			}
 			if (!any)
 				return false;
+			// series all bound by the chart itself read what the automatic mapping reads, less the fields the user removed:
+			// a field shown again or given another use is read as a fresh chart reads it
+			if (kept)
+			{
+				for (int i = mappings.Count - 1; i >= 0; i--)
+				{
+					if (mappings[i].Usage == DataFieldUsage.YValue && this.removedFields.Contains(mappings[i].DataField.ID))
+						mappings.RemoveAt(i);
+				}
+				mappings.Renumber();
+				return false;
+			}
 			for (int i = mappings.Count - 1; i >= 0; i--)
 			{
 				DataFieldUsage usage = mappings[i].Usage;

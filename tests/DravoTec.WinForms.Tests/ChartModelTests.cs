@@ -146,21 +146,35 @@ namespace DravoTec.WinForms.Tests
 			table.Merge(rows);
 			chart.DataSourceSettings.ReadData();
 			Assert.Equal(Color.Red.ToArgb(), chart.Series[1].Color.ToArgb());
+			// a series removed (the remove icon) stays out
+			chart.Data.RemoveSeries(1);
+			chart.DataSourceSettings.ReadData();
+			Assert.Equal(1, chart.Data.Series);
 
 			// A field hidden or given another use after the first read is no longer a series, as it would not be in the
-			// first; a series that the host binds itself keeps its field, hidden or not.
+			// first, and is one again when shown (here by undo); the X use gives the X values; a series that the host binds
+			// itself keeps its field, hidden or not.
 			DataTable days = table.Copy();
 			days.Columns.Add("Day", typeof(double), "Sales / 10").SetOrdinal(1);
 			Chart daily = LicensedChart.Create();
 			daily.DataSource = days;
 			Assert.Equal(3, daily.Data.Series);
+			daily.UndoRedo.BeginOperation();
 			daily.DataSourceSettings.DataFields["Costs"].Visible = false;
 			daily.DataSourceSettings.ReadData();
+			daily.UndoRedo.EndOperation("Hide");
 			Assert.Equal(2, daily.Data.Series);
+			daily.UndoRedo.Undo();
+			daily.DataSourceSettings.ReadData();
+			Assert.Equal(3, daily.Data.Series);
+			daily.UndoRedo.Redo();
 			daily.DataSourceSettings.DataFields["Day"].GetChartExtendedSettings().Usage = DataFieldUsage.Label;
 			daily.DataSourceSettings.ReadData();
 			Assert.Equal(1, daily.Data.Series);
 			Assert.Equal("Sales", daily.Series[0].Bindings.Y.ID);
+			daily.DataSourceSettings.DataFields["Day"].GetChartExtendedSettings().Usage = DataFieldUsage.XValue;
+			daily.DataSourceSettings.ReadData();
+			Assert.Equal(3.0, (double)daily.Data.X[0, 2]);
 			daily.Series[0].Bindings.Y = daily.DataSourceSettings.DataFields["Costs"];
 			daily.DataSourceSettings.ReadData();
 			Assert.Equal(9.0, daily.Data[0, 2]);
