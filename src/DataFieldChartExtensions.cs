@@ -101,6 +101,7 @@ namespace DravoTec.WinForms
 						chart.Series.Add(new SeriesAttributes());
 					chart.Series[idx].Bindings.Y = dataField;
 					chart.Series[idx].Bindings.YFrom = null;
+					chart.Series[idx].Bindings.kept = true;
 					dataField.GetChartExtendedSettings().ComputePreferredColorIndex(ref idx);
 					break;
 				case DataFieldUsage.FromValue:

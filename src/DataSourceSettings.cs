@@ -412,7 +412,10 @@ namespace DravoTec.WinForms
 					{
 						this.chart.Series[i].Text = this.seriesTexts[i];
 						if (i < this.seriesMeasures.Count && this.chart.Series[i].Bindings.Y != this.seriesMeasures[i])
+						{
 							this.chart.Series[i].Bindings.Y = this.seriesMeasures[i];
+							this.chart.Series[i].Bindings.kept = true;
+						}
 					}
 				}
 				if (!random && !bound && !this.IsAnalysing)

@@ -19,7 +19,8 @@ namespace DravoTec.WinForms
 			private DataField x;
 			private DataField y;
 			private DataField yFrom;
-			// set by the automatic mapping (a read keeps the fields it chose); a binding set afterwards is the host's
+			// set when the chart binds the series itself (the fields a read chose, a pivot group's measure, the fields
+			// menu's add); a binding set afterwards is the host's
 			internal bool kept;
 
 			internal SeriesBindings(SeriesAttributes owner)

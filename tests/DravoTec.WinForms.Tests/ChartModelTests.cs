@@ -146,8 +146,12 @@ namespace DravoTec.WinForms.Tests
 			table.Merge(rows);
 			chart.DataSourceSettings.ReadData();
 			Assert.Equal(Color.Red.ToArgb(), chart.Series[1].Color.ToArgb());
-			// a series removed (the remove icon) stays out
+			// a series removed (the remove icon) stays out; added back by the fields menu, it follows its field's Visible
 			chart.Data.RemoveSeries(1);
+			chart.DataSourceSettings.ReadData();
+			Assert.Equal(1, chart.Data.Series);
+			DataFieldChartExtensions.BindDataFieldToChart(chart.DataSourceSettings.DataFields["Costs"], chart);
+			chart.DataSourceSettings.DataFields["Costs"].Visible = false;
 			chart.DataSourceSettings.ReadData();
 			Assert.Equal(1, chart.Data.Series);
 

@@ -98,6 +98,11 @@ namespace DravoTec.WinForms.Tests
 			chart.DataSourceSettings.ReadData();
 			Assert.Equal(4, chart.Series.Count);
 			Assert.All(chart.Series, series => Assert.Same(amount, series.Bindings.Y));
+			amount.Visible = false;
+			chart.DataSourceSettings.ReadData();
+			Assert.DoesNotContain(chart.Series, series => series.Bindings.Y == amount);
+			amount.Visible = true;
+			chart.DataSourceSettings.ReadData();
 			Assert.True(ClickRemoveIcon(chart));
 			Assert.Equal(0, chart.Data.Series);
 			chart.DataSourceSettings.ReadData();
