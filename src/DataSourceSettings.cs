@@ -463,6 +463,16 @@ namespace DravoTec.WinForms
 						mappings.RemoveAt(i);
 				}
 				mappings.Renumber();
+				// a field read again gets a series of its own at its place; the others keep theirs
+				int position = 0;
+				foreach (DataFieldMapping mapping in mappings)
+				{
+					if (mapping.Usage != DataFieldUsage.YValue)
+						continue;
+					if (position < series.Count && this.chart.FindSeriesByBinding(mapping.DataField.ID) == null)
+						series.InsertSeries(position);
+					position++;
+				}
 				return false;
 			}
 			for (int i = mappings.Count - 1; i >= 0; i--)

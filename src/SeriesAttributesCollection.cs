@@ -204,6 +204,20 @@ namespace DravoTec.WinForms
 			this.Repaint(RepaintFlags.Invalidate | RepaintFlags.RecalcLayout);
 		}
 
+		// A data series was inserted: the following series move up one index and the new one has no attribute of its own.
+		internal void InsertSeries(int series)
+		{
+			for (int i = 0; i < this.Count; i++)
+			{
+				if (this[i].Series >= series)
+					this[i].Series++;
+				if (this[i].OriginalPosition >= series)
+					this[i].OriginalPosition++;
+			}
+			this.Items.Insert(series, this.NewSeries(series));
+			this.Repaint(RepaintFlags.Invalidate | RepaintFlags.RecalcLayout);
+		}
+
 		internal void ClearCaches()
 		{
 			foreach (SeriesAttributes series in this)

@@ -156,13 +156,19 @@ namespace DravoTec.WinForms.Tests
 			Assert.Equal(1, chart.Data.Series);
 
 			// A field hidden or given another use after the first read is no longer a series, as it would not be in the
-			// first, and is one again when shown (here by undo); the X use gives the X values; a series that the host binds
+			// first, and is one again at its place when shown (here by undo too); the X use gives the X values; a series that the host binds
 			// itself keeps its field, hidden or not.
 			DataTable days = table.Copy();
 			days.Columns.Add("Day", typeof(double), "Sales / 10").SetOrdinal(1);
 			Chart daily = LicensedChart.Create();
 			daily.DataSource = days;
 			Assert.Equal(3, daily.Data.Series);
+			daily.Series[2].Color = Color.Red;
+			daily.DataSourceSettings.DataFields["Sales"].Visible = false;
+			daily.DataSourceSettings.ReadData();
+			daily.DataSourceSettings.DataFields["Sales"].Visible = true;
+			daily.DataSourceSettings.ReadData();
+			Assert.Equal(Color.Red.ToArgb(), daily.Series[2].Color.ToArgb());
 			daily.UndoRedo.BeginOperation();
 			daily.DataSourceSettings.DataFields["Costs"].Visible = false;
 			daily.DataSourceSettings.ReadData();
