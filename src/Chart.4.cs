@@ -167,6 +167,8 @@ namespace DravoTec.WinForms
 
 		internal void ProcessCommand(ICommand command)
 		{
+			if (command != null && command.ID == (int)CommandId.Axis)
+				this.RequestRepaint(RepaintFlags.CommandsAxis);
 			if (!this.DataSourceSettings.HasDataAnalysisTransformer || command == null)
 				return;
 

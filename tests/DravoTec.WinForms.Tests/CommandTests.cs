@@ -182,6 +182,11 @@ namespace DravoTec.WinForms.Tests
 			Assert.True(chart.AxisX.Grids.Interlaced && chart.AxisX.LabelAngle == 90 && chart.AxisX.Staggered);
 			chart.Commands.FireCommand((int)CommandId.AxisXVertical, 0, null);
 			Assert.Equal(0, chart.AxisX.LabelAngle);
+			// the Y Axis drop-down shows the Y axis' marks, not those of the axis whose menu opened last
+			CommandUI.ShowContextMenu(chart, chart.Commands, chart.AxisX, new Point(10, 10)).Close();
+			menu = CommandUI.CreateMenu(chart, chart.Commands, chart.Commands[(int)CommandId.Axis], null, CommandMenuFlags.ForceContent, null, null, null);
+			Assert.True(menu.GetItem((int)CommandId.AxisVertical).Checked);
+			menu.Dispose();
 			menu = RightClick(chart, new Point(chart.Width / 2, 8));
 			Assert.Equal(29476, menu.Command.ID);
 			menu.GetItem((int)CommandId.AddTitle).OnClick(new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0));
