@@ -494,7 +494,7 @@ namespace DravoTec.WinForms
 				isRead = false;
 				if (propertyManager.ShouldSerialize(reader, 38))
 				{
-					DockableToolBar toolBar = (DockableToolBar)reader.ReadObject("ToolBar", primaryToolBar, typeof(DockableToolBar), out isRead);
+					DockableToolBar toolBar = (DockableToolBar)reader.ReadObject("ToolBar", primaryToolBar ?? new DockableToolBar(this), typeof(DockableToolBar), out isRead);
 					if (isRead)
 						primaryToolBar = propertyManager.Set<DockableToolBar>(toolBar, 38);
 				}
@@ -504,7 +504,7 @@ namespace DravoTec.WinForms
 				isRead = false;
 				if (propertyManager.ShouldSerialize(reader, 39))
 				{
-					DockableToolBar menuBar = (DockableToolBar)reader.ReadObject("MenuBar", bottomToolBar, typeof(DockableToolBar), out isRead);
+					DockableToolBar menuBar = (DockableToolBar)reader.ReadObject("MenuBar", bottomToolBar ?? new DockableToolBar(this), typeof(DockableToolBar), out isRead);
 					if (isRead)
 						bottomToolBar = propertyManager.Set<DockableToolBar>(menuBar, 39);
 				}

@@ -7,9 +7,11 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Text;
+using System.Windows.Forms;
 using DravoTec.WinForms.Internal;
 using SysaVo.WinForms.Internal;
 using Xunit;
+using ContextMenu = SysaVo.WinForms.Internal.ContextMenu;
 
 namespace DravoTec.WinForms.Tests
 {
@@ -69,6 +71,7 @@ namespace DravoTec.WinForms.Tests
 			chart.Series[1].AxisY = chart.AxisY2;
 			chart.Titles.Add(new TitleDockable("Quarterly sales"));
 			chart.Palette = "Schemes.Pastel";
+			chart.ToolBar.Visible = true;
 			foreach (FileFormat format in new[] { FileFormat.Binary, FileFormat.Xml })
 			{
 				MemoryStream stream = new MemoryStream();
@@ -85,6 +88,13 @@ namespace DravoTec.WinForms.Tests
 					copy.DrawToBitmap(bitmap, new Rectangle(Point.Empty, copy.Size));
 					Assert.True(CountRed(bitmap) > 1000);
 				}
+				// the toolbar read from the file opens the palette picker on the chart, and a scheme picked applies
+				ContextMenuHostToolbar bar = (ContextMenuHostToolbar)copy.ToolBar.InnerToolBar;
+				bar.Execute(bar.Items.Find(item => item.CommandId == 29542));
+				ContextMenu menu = (ContextMenu)Application.OpenForms[Application.OpenForms.Count - 1];
+				menu.GetItem(29542).OnClick(new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0));
+				((GalleryImageList)menu.OwnedForms[0].Controls.Find("m_paletteList", true)[0]).SelectedIndex = 0;
+				Assert.Equal(((IContainerX)copy).PaletteNames[0], copy.Palette);
 			}
 
 			// a template applied before the data keeps its series colours for the data that comes
