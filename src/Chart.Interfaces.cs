@@ -192,6 +192,9 @@ namespace DravoTec.WinForms
 
 		void IFrameClient.LayoutClient(BarLayoutEventArgs e, LayoutClientState state)
 		{
+			// the frame's margins changed (its first layout, a bar shown or hidden): the plot's margins are measured again with them
+			if (state == LayoutClientState.PreLayout)
+				this.chartScale.m_pendingUpdates |= RepaintFlags.Margins;
 			if (state != LayoutClientState.PostLayout && state != LayoutClientState.LayoutPaint)
 				return;
 			Rectangle r = e.m_rect;

@@ -167,6 +167,15 @@ namespace DravoTec.WinForms.Tests
 			painted();
 			chart.AxisX.GetScrollView(out min, out max);
 			Assert.Equal(new[] { 0.5, 1.5 }, new[] { (double)min, (double)max });
+			// and so does one of a zoom set before the chart's first paint
+			chart = ChartWithData(1, 20);
+			chart.AxisX.Zoom(3, 8);
+			plot = painted();
+			chart.ExportImageSize = new Size(960, 640);
+			chart.Export(FileFormat.Bitmap, new MemoryStream());
+			Assert.Equal(plot, painted());
+			chart.AxisX.GetScrollView(out min, out max);
+			Assert.Equal(new[] { 3.0, 8.0 }, new[] { (double)min, (double)max });
 		}
 
 		[Fact]
