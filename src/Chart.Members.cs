@@ -411,10 +411,10 @@ namespace DravoTec.WinForms
 			this.chartScale.m_pendingUpdates &= ~RepaintFlags.RecalcLayout;
 		}
 
-		// the chart's rectangle inside the border and the bars as the frame laid it out, while the control has that size
+		// the chart's rectangle inside the border and the bars as the frame laid it out, grown or shrunk as the control since
 		private Rectangle d()
 		{
-			return this.ClientSize == this.frameSize ? this.frameInside : this.ClientRectangle;
+			return this.frameSize.IsEmpty || this.ClientSize.IsEmpty ? this.ClientRectangle : new Rectangle(this.frameInside.Location, this.frameInside.Size + this.ClientSize - this.frameSize);
 		}
 
 		private void a(Color color)

@@ -158,6 +158,19 @@ namespace DravoTec.WinForms.Tests
 				Assert.InRange(View(chart.AxisX)[1], 20.45, 20.55);
 				Assert.InRange(View(chart.AxisY)[0], 59.9, 60.1);
 				Assert.InRange(View(chart.AxisY)[1], 99.9, 100.1);
+
+				// the zoom at the axes' ends stays at them when the chart grows, also with a paint at another size before the chart paints its new size
+				foreach (Size other in new[] { Size.Empty, new Size(960, 640) })
+				{
+					chart.Size = new Size(chart.Width + 40, chart.Height + 40);
+					if (!other.IsEmpty)
+						using (Bitmap bitmap = new Bitmap(other.Width, other.Height))
+						using (Graphics g = Graphics.FromImage(bitmap))
+							chart.Paint(g, new Rectangle(Point.Empty, other), PaintStyles.None);
+					PaintedPlotArea(chart);
+					Assert.InRange(View(chart.AxisX)[1], 20.45, 20.55);
+					Assert.InRange(View(chart.AxisY)[1], 99.9, 100.1);
+				}
 			}
 		}
 
