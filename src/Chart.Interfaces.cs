@@ -206,7 +206,16 @@ namespace DravoTec.WinForms
 
 		void IFrameClient.PaintClient(PaintBar paintBar, IGraphicsEx g, ref Rectangle r)
 		{
-			// what changed since the last layout (the printer scrolls to its next page) is laid out within r first
+			// what changed since the last layout (the printer scrolls to its next page) is laid out within r first,
+			// and so is a zoom that layout laid out from its values: laid out again from its pixels, it is pulled back inside the axis' ends
+			foreach (Axis axis in this.c(true))
+			{
+				if (axis != null && axis.FreezeCurrentView)
+				{
+					axis.FreezeCurrentView = false;
+					this.chartScale.m_pendingUpdates |= RepaintFlags.SizeChanged;
+				}
+			}
 			Rectangle bounds = r;
 			this.MeasureLayout(g, false, ref bounds);
 			this.PaintBarSurface(paintBar, g, r);

@@ -235,6 +235,8 @@ namespace DravoTec.WinForms.Tests
 				chart.Data[0, p] = 10 + p;
 			chart.AxisX.Zoom(0.5, 3.0);
 			Func<Bitmap, int, int, bool> isRed = (b, x, y) => b.GetPixel(x, y).R > 200 && b.GetPixel(x, y).G < 60;
+			DataUnit low, high;
+			List<double> lows = new List<double>();
 			Func<List<int>> print = () =>
 			{
 				List<int> bars = new List<int>();
@@ -249,6 +251,8 @@ namespace DravoTec.WinForms.Tests
 							raise("OnPrintPage", args);
 						}
 						red.Add(CountRed(page));
+						chart.AxisY.GetScrollView(out low, out high);
+						lows.Add((double)low);
 						int bottom = ((IAmbient)chart).ScaleInfo.m_plotAreaBounds.Bottom - 2;
 						for (int x = 1; x < page.Width - 10; x++)
 						{
@@ -307,6 +311,15 @@ namespace DravoTec.WinForms.Tests
 				chart.DrawToBitmap(bitmap, new Rectangle(Point.Empty, chart.Size));
 			chart.AxisY.GetScrollView(out min, out max);
 			Assert.Equal(viewY, new[] { (double)min, (double)max });
+
+			// zoomed past the ends of X and Y and printed before a paint, the first page shows the Y view of the others
+			chart.AxisX.Zoom(5, 12);
+			chart.AxisY.Zoom(15, 30);
+			document.PrinterSettings.FromPage = 1;
+			document.PrinterSettings.ToPage = 0;
+			lows.Clear();
+			print();
+			Assert.Single(lows.Distinct());
 		}
 
 		[Fact]

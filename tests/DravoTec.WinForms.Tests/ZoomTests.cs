@@ -153,7 +153,12 @@ namespace DravoTec.WinForms.Tests
 				chart.Size = new Size(360, 280);
 				chart.AxisX.Zoom(18, 30);
 				chart.AxisY.Zoom(90, 130);
+				// the first paint, an image here, already shows the zoom pulled back, as the paints after it do
+				System.IO.MemoryStream first = new System.IO.MemoryStream(), later = new System.IO.MemoryStream();
+				chart.Export(SysaVo.WinForms.Internal.FileFormat.Bitmap, first);
 				Application.DoEvents();
+				chart.Export(SysaVo.WinForms.Internal.FileFormat.Bitmap, later);
+				Assert.Equal(first.ToArray(), later.ToArray());
 				Assert.InRange(View(chart.AxisX)[0], 8.45, 8.55);
 				Assert.InRange(View(chart.AxisX)[1], 20.45, 20.55);
 				Assert.InRange(View(chart.AxisY)[0], 59.9, 60.1);
