@@ -217,7 +217,7 @@ namespace DravoTec.WinForms
 				double start = ValueToOffset (scaleInfo, MinimumValue);
 				double end = ValueToOffset (scaleInfo, MaximumValue);
 				double range = Math.Abs (end - start);
-				if (range > 0) {
+				if (range > 0 && availablePixels > 0) {
 					// the layout asks for no other paint: a chart that paints no axes lays the zoom out again on every paint
 					totalPixels = propertyManager.Set<int> ((int)Math.Round (size*availablePixels/range), 23);
 					labelPadding = propertyManager.Set<int> (Math.Max (0, (int)Math.Round (start*totalPixels/size)), 21);

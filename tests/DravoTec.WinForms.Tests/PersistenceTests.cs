@@ -167,6 +167,17 @@ namespace DravoTec.WinForms.Tests
 			painted();
 			chart.AxisX.GetScrollView(out min, out max);
 			Assert.Equal(new[] { 0.5, 1.5 }, new[] { (double)min, (double)max });
+			// so does a thumbnail too small for a plot, made before a zoom is painted
+			chart.AxisY.Zoom(20, 60);
+			painted();
+			chart.AxisY.GetScrollView(out min, out max);
+			view = new[] { (double)min, (double)max };
+			chart.AxisY.Zoom(20, 60);
+			chart.ExportImageSize = new Size(100, 60);
+			chart.Export(FileFormat.Bitmap, new MemoryStream());
+			painted();
+			chart.AxisY.GetScrollView(out min, out max);
+			Assert.Equal(view, new[] { (double)min, (double)max });
 		}
 
 		[Fact]
