@@ -221,6 +221,8 @@ namespace DravoTec.WinForms
 					// the layout asks for no other paint: a chart that paints no axes lays the zoom out again on every paint
 					totalPixels = propertyManager.Set<int> ((int)Math.Round (size*availablePixels/range), 23);
 					labelPadding = propertyManager.Set<int> (Math.Max (0, (int)Math.Round (start*totalPixels/size)), 21);
+					// the scroll position kept from before an earlier pull-back belongs to the old pixel total
+					drawOrder = -1;
 					size = totalPixels;
 				}
 			}

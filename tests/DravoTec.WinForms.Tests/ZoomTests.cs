@@ -176,6 +176,12 @@ namespace DravoTec.WinForms.Tests
 					Assert.InRange(View(chart.AxisX)[1], 20.45, 20.55);
 					Assert.InRange(View(chart.AxisY)[1], 99.9, 100.1);
 				}
+				// a new zoom after them shows its own range, not the scroll position kept from before the pull-backs
+				chart.AxisX.Zoom(5, 9);
+				chart.AxisY.Zoom(90, 130);
+				PaintedPlotArea(chart);
+				Assert.InRange(View(chart.AxisX)[0], 4.95, 5.05);
+				Assert.InRange(View(chart.AxisY)[0], 59.9, 60.1);
 			}
 		}
 
