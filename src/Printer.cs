@@ -443,6 +443,13 @@ namespace DravoTec.WinForms
 					iPages = 1;
 			}
 			iCurrentChartStyle = iChart.ExtraStyle;
+			// a zoom the chart has painted is printed as one not painted yet: the pages lay it out from its view (the one at the control's size), not from the screen's pixel total
+			iChart.RecalculateBounds();
+			foreach (Axis axis in iChart.c(true))
+			{
+				if (axis != null && axis.Zoomed)
+					axis.FreezeCurrentView = true;
+			}
 			iChart.SaveViews(out iCurrentScrollPositions, out iCurrentViews);
 			if (iCompress)
 				iChart.ExtraStyle &= ~ChartStyles.Monochrome;
@@ -470,6 +477,8 @@ namespace DravoTec.WinForms
 			iChart.Frame.EndPaint(null, iLayoutFlag);
 			++iChart.Frame.IgnoreLayout;
 			iChart.CancelUpdate();
+			// the views set again while the update held the paint are painted now
+			iChart.a(RepaintFlags.Invalidate);
 		}
 
 		private void iOnPrintDocumentPrintPage(object sender, PrintPageEventArgs e)

@@ -350,6 +350,13 @@ namespace DravoTec.WinForms.Tests
 			lows.Clear();
 			print();
 			Assert.Single(lows.Distinct());
+			// and printed again after the chart painted the zoom, the pages show the same Y view and as many points
+			List<double> printed = lows.ToList();
+			using (Bitmap bitmap = new Bitmap(chart.Width, chart.Height))
+				chart.DrawToBitmap(bitmap, new Rectangle(Point.Empty, chart.Size));
+			lows.Clear();
+			print();
+			Assert.Equal(printed, lows);
 		}
 
 		[Fact]
