@@ -93,6 +93,8 @@ namespace DravoTec.WinForms
 			public IHitTestElement HitTest(Point point)
 			{
 				HitType hit;
+				// what changed since the last paint (a read that dropped the X values) is laid out first, as the paint lays it out
+				this.chart.RecalculateBounds();
 				return new ChartPainter(this.chart, true).HitTest(point.X, point.Y, out hit);
 			}
 

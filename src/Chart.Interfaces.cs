@@ -27,6 +27,8 @@ namespace DravoTec.WinForms
 			containers.Add(this.AxisXCollection, 28);
 			containers.Add(this.globalAttributes, 30);
 			containers.Add(new PropertyManager.CollectionContainer<SeriesAttributes>(this.SeriesAttributes), 31);
+			containers.Add(this.ConditionalAttributesCollection, 32);
+			containers.Add(new PropertyManager.CollectionContainer<PointAttributes>(this.PointAttributes), 33);
 			containers.Add(this.TitleCollection, 34);
 			containers.Add(this.printer, 36);
 			containers.Add(this.primaryToolBar, 38);

@@ -96,6 +96,7 @@ namespace DravoTec.WinForms
                 if (this.ConditionalAttributesCollection == null)
                 {
                     this.ConditionalAttributesCollection = new ConditionalAttributesCollection(this, this.Points);
+                    ((IAmbient)this).ReloadLegendBox();
                 }
 
                 return this.ConditionalAttributesCollection;

@@ -2,6 +2,7 @@ using System;
 using System.ComponentModel;
 using DravoTec.WinForms.Internal;
 using SysaVo.WinForms.Data;
+using SysaVo.WinForms.Data.Internal;
 using SysaVo.WinForms.Internal;
 
 namespace DravoTec.WinForms
@@ -13,7 +14,7 @@ namespace DravoTec.WinForms
 	{
 		// The data fields a series is bound to.
 		[TypeConverter(typeof(ExpandableObjectConverter))]
-		public sealed class SeriesBindings
+		public sealed class SeriesBindings : IPersistable
 		{
 			private readonly SeriesAttributes owner;
 			private DataField x;
@@ -69,6 +70,30 @@ namespace DravoTec.WinForms
 			public override string ToString()
 			{
 				return "Bindings";
+			}
+
+			// A chart file, and so an undo or redo, gives each series back its own fields (the chart's fields when it has them).
+			void IPersistable.Save(IPersistWriter writer)
+			{
+				writer.WriteObject("X", this.x, null);
+				writer.WriteObject("Y", this.y, null);
+				writer.WriteObject("YFrom", this.yFrom, null);
+				writer.Write("Kept", this.kept);
+			}
+
+			void IPersistable.Load(IPersistReader reader)
+			{
+				IDataFieldContainer container = this.owner.Ambient as IDataFieldContainer;
+				DataFieldCollection fields = container == null ? null : container.DataFields;
+				bool found;
+				this.x = (DataField)reader.ReadObject("X", null, null, out found);
+				this.y = (DataField)reader.ReadObject("Y", null, null, out found);
+				this.yFrom = (DataField)reader.ReadObject("YFrom", null, null, out found);
+				DataField.ResolveReference(ref this.x, fields);
+				DataField.ResolveReference(ref this.y, fields);
+				DataField.ResolveReference(ref this.yFrom, fields);
+				this.kept = false;
+				reader.Read("Kept", ref this.kept);
 			}
 		}
 
@@ -398,6 +423,8 @@ namespace DravoTec.WinForms
 			base.Save(writer);
 			if (this.IsCalculated)
 				writer.WriteObject("Study", this.study, typeof(SeriesStudy));
+			if (this.HasBindings && ((FileContents)writer.FileContents & FileContents.DataBind) != 0)
+				writer.WriteObject("Bindings", this.bindings, typeof(SeriesBindings));
 		}
 
 		[CLSCompliant(false)]
@@ -412,6 +439,11 @@ namespace DravoTec.WinForms
 				read.OwnerSeries = this;
 				this.study = read;
 			}
+			if (((FileContents)reader.FileContents & FileContents.DataBind) == 0)
+				return;
+			reader.ReadObject("Bindings", this.Bindings, typeof(SeriesBindings), out found);
+			if (!found)
+				this.bindings = null;
 		}
 
 		#endregion

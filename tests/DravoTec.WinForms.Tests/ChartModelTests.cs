@@ -37,6 +37,19 @@ namespace DravoTec.WinForms.Tests
 			Assert.Equal(Color.Green, chart.Points[1, 2].Color);
 			Assert.Equal(Color.Blue, chart.Points[1, 3].Color);
 
+			// an undo and both chart files keep what a point sets
+			chart.Commands.FireCommand((int)CommandId.DataGrid, 0, null);
+			chart.UndoRedo.Undo();
+			Assert.Equal(Color.Green.ToArgb(), chart.Points[1, 2].Color.ToArgb());
+			foreach (FileFormat format in new[] { FileFormat.Binary, FileFormat.Xml })
+			{
+				MemoryStream stream = new MemoryStream();
+				chart.Export(format, stream);
+				Chart copy = LicensedChart.Create();
+				copy.Import(format, new MemoryStream(stream.ToArray()));
+				Assert.Equal(Color.Green.ToArgb(), copy.Points[1, 2].Color.ToArgb());
+			}
+
 			chart.Series[1].ResetColor();
 			Assert.Equal(Color.Red, chart.Series[1].Color);
 		}
@@ -53,6 +66,36 @@ namespace DravoTec.WinForms.Tests
 			chart.Series[0].SendToBack();
 			chart.DrawToBitmap(new Bitmap(400, 300), new Rectangle(0, 0, 400, 300));
 			Assert.Equal(new[] { 10.0, 20.0, 30.0 }, new[] { chart.Data[0, 0], chart.Data[1, 0], chart.Data[2, 0] });
+
+			// on a bound chart each field keeps its series, colour and place through a read, an undo and a redo
+			DataTable table = new DataTable();
+			table.Columns.Add("Month", typeof(string));
+			table.Columns.Add("Sales", typeof(double));
+			table.Columns.Add("Cost", typeof(double));
+			table.Rows.Add("Jan", 10.0, 4.0);
+			Chart bound = LicensedChart.Create();
+			bound.DataSource = table;
+			bound.Series[0].Color = Color.Red;
+			bound.DrawToBitmap(new Bitmap(400, 300), new Rectangle(0, 0, 400, 300));
+			bound.UndoRedo.BeginOperation();
+			bound.Series[1].BringToFront();
+			bound.UndoRedo.EndOperation("Bring to Front");
+			bound.DrawToBitmap(new Bitmap(400, 300), new Rectangle(0, 0, 400, 300));
+			for (int step = 0; step < 3; step++)
+			{
+				if (step == 0)
+					bound.DataSourceSettings.ReadData();
+				else if (step == 1)
+					bound.UndoRedo.Undo();
+				else
+					bound.UndoRedo.Redo();
+				bound.DrawToBitmap(new Bitmap(400, 300), new Rectangle(0, 0, 400, 300));
+				int sales = step == 1 ? 0 : 1;
+				Assert.Equal("Sales", bound.Series[sales].Text);
+				Assert.Equal(10.0, bound.Data[sales, 0]);
+				Assert.Equal(Color.Red.ToArgb(), bound.Series[sales].Color.ToArgb());
+				Assert.Equal(4.0, bound.Data[1 - sales, 0]);
+			}
 		}
 
 		[Theory]
@@ -185,6 +228,12 @@ namespace DravoTec.WinForms.Tests
 			daily.DataSourceSettings.DataFields["Day"].GetChartExtendedSettings().Usage = DataFieldUsage.XValue;
 			daily.DataSourceSettings.ReadData();
 			Assert.Equal(3.0, (double)daily.Data.X[0, 2]);
+			// a read that drops the X values again, then the pointer on a point before the next paint
+			daily.DrawToBitmap(new Bitmap(400, 300), new Rectangle(0, 0, 400, 300));
+			Point marker = daily.MarkerToPixel(0, 1);
+			daily.DataSourceSettings.DataFields["Day"].GetChartExtendedSettings().Usage = DataFieldUsage.Label;
+			daily.DataSourceSettings.ReadData();
+			Assert.Equal(HitType.Point, daily.HitTest(marker.X, marker.Y).HitType);
 			daily.Series[0].Bindings.Y = daily.DataSourceSettings.DataFields["Costs"];
 			daily.DataSourceSettings.ReadData();
 			Assert.Equal(9.0, daily.Data[0, 2]);

@@ -1,6 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
+using System.IO;
+using DravoTec.WinForms.Internal;
+using SysaVo.WinForms.Internal;
 using Xunit;
 
 namespace DravoTec.WinForms.Tests
@@ -97,19 +100,50 @@ namespace DravoTec.WinForms.Tests
 			Assert.Equal(3.0, chart.Data[1, 3], 9);
 		}
 
-		[Fact]
-		public void ConditionColoursThePointsItMatches()
+		private static void AssertSecondAndFourthBarsRed(Chart chart)
 		{
-			Chart chart = ChartWithValues(1, 10, 25, 12, 28);
-			chart.Gallery = Gallery.Bar;
-			chart.ConditionalAttributes.Add(new ConditionalAttributes(20, 30, Color.Red));
-
 			List<Color> bars = RunsAlongRow(Paint(chart), 260);
 			Assert.Equal(4, bars.Count);
 			Assert.NotEqual(Color.Red.ToArgb(), bars[0].ToArgb());
 			Assert.Equal(Color.Red.ToArgb(), bars[1].ToArgb());
 			Assert.NotEqual(Color.Red.ToArgb(), bars[2].ToArgb());
 			Assert.Equal(Color.Red.ToArgb(), bars[3].ToArgb());
+		}
+
+		[Fact]
+		public void ConditionColoursThePointsItMatches()
+		{
+			Chart chart = ChartWithValues(1, 10, 25, 12, 28);
+			chart.Gallery = Gallery.Bar;
+			Paint(chart);
+			ConditionalAttributes condition = new ConditionalAttributes(20, 30, Color.Red);
+			condition.Text = "Target met";
+			chart.ConditionalAttributes.Add(condition);
+
+			AssertSecondAndFourthBarsRed(chart);
+			// added after the first paint, the condition has its key in the legend
+			Bitmap bitmap = Paint(chart);
+			Rectangle legend = ((IDockableBar)chart.LegendBox).ClientRectangle;
+			int red = 0;
+			for (int x = legend.Left; x < legend.Right; x++)
+			{
+				for (int y = legend.Top; y < legend.Bottom; y++)
+					red += bitmap.GetPixel(x, y).ToArgb() == Color.Red.ToArgb() ? 1 : 0;
+			}
+			Assert.NotEqual(0, red);
+
+			// an undo and both chart files keep it
+			chart.Commands.FireCommand((int)CommandId.DataGrid, 0, null);
+			chart.UndoRedo.Undo();
+			AssertSecondAndFourthBarsRed(chart);
+			foreach (FileFormat format in new[] { FileFormat.Binary, FileFormat.Xml })
+			{
+				MemoryStream stream = new MemoryStream();
+				chart.Export(format, stream);
+				Chart copy = LicensedChart.Create();
+				copy.Import(format, new MemoryStream(stream.ToArray()));
+				AssertSecondAndFourthBarsRed(copy);
+			}
 		}
 
 		[Fact]
