@@ -278,7 +278,7 @@ namespace DravoTec.WinForms
 		public Gallery Gallery
 		{
 			get {return globalAttributes.Gallery;}
-			set {globalAttributes.Gallery = value;}
+			set {globalAttributes.Gallery = value; RequestRepaint(RepaintFlags.CommandsAll);}
 		}
 		/// <summary>
 		/// Sets or gets chart's gallery. This is usually used as a container for setting gallery atributes through code. Read

@@ -349,6 +349,7 @@ namespace DravoTec.WinForms
 			{
 				RestoreViews(scrollPositions, views);
 				Repaint(RepaintFlags.Margins);
+				RecalculateBounds();
 			}
 
 			mainScale.m_logicalUnitsX = mainScale.m_logicalUnitsY = 0;

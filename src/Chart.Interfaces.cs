@@ -207,20 +207,34 @@ namespace DravoTec.WinForms
 				return;
 			this.frameSize = this.ClientSize;
 			this.frameInside = e.m_rect;
+			// a paint on screen pulls a zoom laid out from its values back before the bars (the docked grid scrolls with it) are painted
+			if ((e.m_flags & LayoutFlag.ClientImage) != 0 && this.ReleasePendingZooms())
+			{
+				r = e.m_rect;
+				this.MeasureLayout(e.m_gx, false, ref r);
+			}
 		}
 
-		void IFrameClient.PaintClient(PaintBar paintBar, IGraphicsEx g, ref Rectangle r)
+		// A zoom that a layout laid out from its values is laid out again from its pixels: it is pulled back inside the axis' ends.
+		private bool ReleasePendingZooms()
 		{
-			// what changed since the last layout (the printer scrolls to its next page) is laid out within r first,
-			// and so is a zoom that layout laid out from its values: laid out again from its pixels, it is pulled back inside the axis' ends
+			bool released = false;
 			foreach (Axis axis in this.c(true))
 			{
 				if (axis != null && axis.FreezeCurrentView)
 				{
 					axis.FreezeCurrentView = false;
 					this.chartScale.m_pendingUpdates |= RepaintFlags.SizeChanged;
+					released = true;
 				}
 			}
+			return released;
+		}
+
+		void IFrameClient.PaintClient(PaintBar paintBar, IGraphicsEx g, ref Rectangle r)
+		{
+			// what changed since the last layout (the printer scrolls to its next page) is laid out within r first, and so is a pending zoom
+			this.ReleasePendingZooms();
 			Rectangle bounds = r;
 			this.MeasureLayout(g, false, ref bounds);
 			this.PaintBarSurface(paintBar, g, r);

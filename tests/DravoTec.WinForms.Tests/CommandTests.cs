@@ -124,6 +124,14 @@ namespace DravoTec.WinForms.Tests
 			Assert.False(labels.Command.Checked);
 			Assert.True(bar.Items.Find(item => item.CommandId == (int)CommandId.Gallery).Command.Enabled);
 
+			// the axis and zoom buttons follow a gallery set in code back from a pie
+			chart.Gallery = Gallery.Pie;
+			bar.Execute(legend);
+			bar.Execute(legend);
+			chart.Gallery = Gallery.Lines;
+			foreach (CommandId id in new[] { CommandId.Axis, CommandId.AxisX, CommandId.Zoom })
+				Assert.True(chart.Commands[(int)id].Enabled, id.ToString());
+
 			// Reset brings the legend back, its command checked, on a chart that still paints
 			chart.Reset();
 			Assert.True(chart.Commands[(int)CommandId.LegendBox].Checked);

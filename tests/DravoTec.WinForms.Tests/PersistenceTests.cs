@@ -168,6 +168,9 @@ namespace DravoTec.WinForms.Tests
 			using (Bitmap bitmap = new Bitmap(960, 640))
 			using (Graphics g = Graphics.FromImage(bitmap))
 				chart.Paint(g, new Rectangle(0, 0, 960, 640), PaintStyles.None);
+			// read at once, and after the next paint
+			chart.AxisY.GetScrollView(out min, out max);
+			Assert.Equal(view, new[] { (double)min, (double)max });
 			painted();
 			chart.AxisY.GetScrollView(out min, out max);
 			Assert.Equal(view, new[] { (double)min, (double)max });
@@ -357,6 +360,14 @@ namespace DravoTec.WinForms.Tests
 			lows.Clear();
 			print();
 			Assert.Equal(printed, lows);
+
+			// zoomed a hair short of 3 points (a drag over 3 bars), the pages hold 3 points: each bar is printed once
+			chart.Data.Points = 9;
+			chart.AxisY.ZoomOff();
+			chart.AxisX.Zoom(2, 4.99);
+			heights = print();
+			Assert.Equal(9, heights.Count);
+			Assert.Equal(9, heights.Distinct().Count());
 		}
 
 		[Fact]

@@ -182,6 +182,18 @@ namespace DravoTec.WinForms.Tests
 				PaintedPlotArea(chart);
 				Assert.InRange(View(chart.AxisX)[0], 4.95, 5.05);
 				Assert.InRange(View(chart.AxisY)[0], 59.9, 60.1);
+
+				// a docked data grid too shows the pulled-back zoom's columns from the first paint
+				Chart gridded = ChartWithData();
+				for (int p = 0; p < 20; p++)
+					gridded.Data[0, p] = 10000.5 * p;
+				gridded.DataGrid.Visible = true;
+				gridded.AxisX.Zoom(18, 30);
+				first = new System.IO.MemoryStream();
+				later = new System.IO.MemoryStream();
+				gridded.Export(SysaVo.WinForms.Internal.FileFormat.Bitmap, first);
+				gridded.Export(SysaVo.WinForms.Internal.FileFormat.Bitmap, later);
+				Assert.Equal(first.ToArray(), later.ToArray());
 			}
 		}
 
