@@ -466,19 +466,18 @@ namespace DravoTec.WinForms
 				// the fields of a new table are not yet bound and come in its order
 				((ChartScale)((IAmbient)this.chart).ScaleInfo).ReorderSeriesData();
 				List<int> slots = new List<int>();
-				List<DataFieldMapping> bound = new List<DataFieldMapping>();
+				SortedList<int, DataFieldMapping> bound = new SortedList<int, DataFieldMapping>();
 				for (int i = 0; i < mappings.Count; i++)
 				{
 					SeriesAttributes owner = mappings[i].Usage == DataFieldUsage.YValue ? this.chart.FindSeriesByBinding(mappings[i].DataField.ID) : null;
 					if (owner != null && owner.Bindings.Y == mappings[i].DataField)
 					{
 						slots.Add(i);
-						bound.Add(mappings[i]);
+						bound.Add(series.IndexOf(owner), mappings[i]);
 					}
 				}
-				bound.Sort(delegate(DataFieldMapping a, DataFieldMapping b) { return series.IndexOf(this.chart.FindSeriesByBinding(a.DataField.ID)).CompareTo(series.IndexOf(this.chart.FindSeriesByBinding(b.DataField.ID))); });
 				for (int i = 0; i < slots.Count; i++)
-					mappings[slots[i]] = bound[i];
+					mappings[slots[i]] = bound.Values[i];
 				mappings.Renumber();
 				// a field read again gets a series of its own at its place; the others keep theirs
 				int position = 0;
