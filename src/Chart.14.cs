@@ -49,13 +49,14 @@ namespace DravoTec.WinForms
             }
             g.ReleaseHdc(graphicsHandle);
 
-            // as Paint does, the chart on screen gets its views back and measures its margins again
+            // as Paint does, the chart on screen gets its views back, measures its margins again and is laid out again at its own size
             int[] scrollPositions;
             double[][] views;
             SaveViews(out scrollPositions, out views);
             frame.PaintToMetafile(metafile, size);
             RestoreViews(scrollPositions, views);
             Repaint(RepaintFlags.Margins);
+            RecalculateBounds();
 
             if (stream != null)
             {

@@ -429,7 +429,7 @@ namespace DravoTec.WinForms
 				isRead = false;
 				if ((propertyManager.ShouldSerialize(reader, 33) && ConditionalAttributesCollection == null) || (ConditionalAttributesCollection != null && ConditionalAttributesCollection.Count == 0))
 				{
-					PointAttributesCollection points = (PointAttributesCollection)reader.ReadCollection("Points", PointAttributes, typeof(PointAttributesCollection), typeof(PointAttributes), out isRead);
+					PointAttributesCollection points = (PointAttributesCollection)reader.ReadCollection("Points", new PointAttributesCollection(this), typeof(PointAttributesCollection), typeof(PointAttributes), out isRead);
 					if (isRead)
 						PointAttributes = propertyManager.Set<PointAttributesCollection>(points, 33);
 				}

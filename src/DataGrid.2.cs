@@ -263,7 +263,7 @@ namespace DravoTec.WinForms {
 
 			more = false;
 			if (propertyManager.ShouldSerialize(reader, 18)) { // Cells
-				cells = (CellAttributesCollection) reader.ReadCollection("Cells", cellAttributes, typeof(CellAttributesCollection), typeof(CellAttributes), out more);
+				cells = (CellAttributesCollection) reader.ReadCollection("Cells", new CellAttributesCollection(ambient), typeof(CellAttributesCollection), typeof(CellAttributes), out more);
 				if (more) {
 					cellAttributes = propertyManager.Set<CellAttributesCollection>(cells, 18);
 				}

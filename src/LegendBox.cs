@@ -250,7 +250,7 @@ namespace DravoTec.WinForms
 			found = false;
 			if (pmLegend.ShouldSerialize( reader, LegendIndexConstants.HitTestResult ))
 			{
-				LegendItemAttributesCollection readAttributes = (LegendItemAttributesCollection)reader.ReadCollection( "ItemAttributes", this.itemAttributes, typeof(LegendItemAttributesCollection), null, out found );
+				LegendItemAttributesCollection readAttributes = (LegendItemAttributesCollection)reader.ReadCollection( "ItemAttributes", new LegendItemAttributesCollection(ambient), typeof(LegendItemAttributesCollection), null, out found );
 				if (found)
 					this.itemAttributes = readAttributes;
 			}

@@ -208,7 +208,6 @@ namespace DravoTec.WinForms
 			}
 			entry.Attributes = (LegendItemAttributes)item;
 			AmbientUtils.SetAmbient(entry.Attributes, this.ambient);
-			this.Resolve(entry);
 		}
 
 		#endregion

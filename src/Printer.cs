@@ -516,9 +516,9 @@ namespace DravoTec.WinForms
 				int			pointsPerPage = scaleInfo.m_pointsPerPage;
 				double		min, max;
 				iChart.AxisX.GetScaleRange(out min, out max);
-				// a scrolled page holds the points it shows whole (a view laid out from pixels may miss one by a hair); the next page starts at the point after them
+				// a scrolled page holds the points it shows whole (a view laid out from pixels, or a drag ending a pixel or two short, may miss one by a hair); the next page starts at the point after them
 				if (pointsPerPage < scaleInfo.m_pointCount)
-					pointsPerPage = Math.Max((int)(max - min + 0.01), 1);
+					pointsPerPage = Math.Max((int)(max - min + 0.1), 1);
 				iPageScroll = pointsPerPage * iChart.AxisX.ScrollPageSize / (max - min);
 				if (pointsPerPage != 0)
 					pageCount = (scaleInfo.m_pointCount + pointsPerPage - 1) / pointsPerPage;

@@ -41,6 +41,12 @@ namespace DravoTec.WinForms.Tests
 			chart.Commands.FireCommand((int)CommandId.DataGrid, 0, null);
 			chart.UndoRedo.Undo();
 			Assert.Equal(Color.Green.ToArgb(), chart.Points[1, 2].Color.ToArgb());
+			// and drops what a point set after it: the host's own undo step
+			chart.UndoRedo.BeginOperation();
+			chart.Points[1, 3].Color = Color.Yellow;
+			chart.UndoRedo.EndOperation("Colour");
+			chart.UndoRedo.Undo();
+			Assert.Equal(Color.Blue.ToArgb(), chart.Points[1, 3].Color.ToArgb());
 			foreach (FileFormat format in new[] { FileFormat.Binary, FileFormat.Xml })
 			{
 				MemoryStream stream = new MemoryStream();
@@ -106,10 +112,15 @@ namespace DravoTec.WinForms.Tests
 			Chart chart = ChartWithData(2, 3);
 			chart.Gallery = Gallery.Lines;
 			chart.PageColor = Color.Bisque;
+			chart.Points[0, 2].Color = Color.Green;
+			chart.DataGrid.Cells[1, 2].BackColor = Color.Red;
 			MemoryStream stream = new MemoryStream();
 			chart.Export(format, stream);
 
+			// the copy's own point and grid cell attributes give way to the file's
 			Chart copy = LicensedChart.Create();
+			copy.Points[0, 1].Color = Color.Yellow;
+			copy.DataGrid.Cells[0, 1].BackColor = Color.Blue;
 			stream.Position = 0;
 			copy.Import(format, stream);
 
@@ -118,6 +129,10 @@ namespace DravoTec.WinForms.Tests
 			Assert.Equal(2, copy.Data.Series);
 			Assert.Equal(3, copy.Data.Points);
 			Assert.Equal(22.0, copy.Data[1, 2]);
+			Assert.Equal(Color.Green.ToArgb(), copy.Points[0, 2].Color.ToArgb());
+			Assert.Equal(copy.Series[0].Color.ToArgb(), copy.Points[0, 1].Color.ToArgb());
+			Assert.Equal(Color.Red.ToArgb(), copy.DataGrid.Cells[1, 2].BackColor.ToArgb());
+			Assert.NotEqual(Color.Blue.ToArgb(), copy.DataGrid.Cells[0, 1].BackColor.ToArgb());
 		}
 
 		[Fact]

@@ -1,7 +1,9 @@
 using System;
 using System.Drawing;
+using System.IO;
 using System.Windows.Forms;
 using DravoTec.WinForms.Internal;
+using SysaVo.WinForms.Internal;
 using Xunit;
 
 namespace DravoTec.WinForms.Tests
@@ -203,6 +205,34 @@ namespace DravoTec.WinForms.Tests
 				}
 			}
 			Assert.NotEqual(0, fuchsia);
+
+			// a chart file puts back the item attributes it holds and drops the chart's own, also a file that sets no gallery
+			Chart saved = LicensedChart.Create(400, 300);
+			saved.Data.Series = 2;
+			saved.Data.Points = 3;
+			saved.Series[0].Text = "Sales";
+			saved.Series[1].Text = "Costs";
+			saved.LegendBox.ItemAttributes[(ILegendBoxItemCollection)saved.Series, 0].Visible = false;
+			MemoryStream file = new MemoryStream();
+			saved.Export(FileFormat.Binary, file);
+			Chart copy = BarChart();
+			copy.LegendBox.ItemAttributes[(ILegendBoxItemCollection)copy.Series].TextColor = Color.Fuchsia;
+			copy.Import(FileFormat.Binary, new MemoryStream(file.ToArray()));
+			bitmap = Paint(copy);
+			legend = ((IDockableBar)copy.LegendBox).ClientRectangle;
+			fuchsia = 0;
+			for (int y = legend.Top; y < legend.Bottom; y++)
+			{
+				HitTestEventArgs hit = copy.HitTest(legend.Left + legend.Width / 2, y);
+				if (hit.HitType == HitType.LegendBox)
+					Assert.Equal(1, hit.Series);
+				for (int x = legend.Left; x < legend.Right; x++)
+				{
+					Color colour = bitmap.GetPixel(x, y);
+					fuchsia += colour.R > 160 && colour.G < 100 && colour.B > 160 ? 1 : 0;
+				}
+			}
+			Assert.Equal(0, fuchsia);
 		}
 
 		[Fact]

@@ -200,6 +200,14 @@ namespace DravoTec.WinForms.Tests
 			Assert.Equal(plot, painted());
 			chart.AxisX.GetScrollView(out min, out max);
 			Assert.Equal(new[] { 3.0, 8.0 }, new[] { (double)min, (double)max });
+			// a zoom pulled back inside the axis' end reads the screen's view at once after a metafile of another size
+			chart.AxisX.Zoom(18, 30);
+			painted();
+			chart.AxisX.GetScrollView(out min, out max);
+			view = new[] { (double)min, (double)max };
+			chart.Export(FileFormat.Metafile, new MemoryStream());
+			chart.AxisX.GetScrollView(out min, out max);
+			Assert.Equal(view, new[] { (double)min, (double)max });
 		}
 
 		[Fact]
@@ -361,10 +369,10 @@ namespace DravoTec.WinForms.Tests
 			print();
 			Assert.Equal(printed, lows);
 
-			// zoomed a hair short of 3 points (a drag over 3 bars), the pages hold 3 points: each bar is printed once
+			// zoomed a pixel or two short of 3 points (a drag over 3 bars), the pages hold 3 points: each bar is printed once
 			chart.Data.Points = 9;
 			chart.AxisY.ZoomOff();
-			chart.AxisX.Zoom(2, 4.99);
+			chart.AxisX.Zoom(1.995, 4.963);
 			heights = print();
 			Assert.Equal(9, heights.Count);
 			Assert.Equal(9, heights.Distinct().Count());
