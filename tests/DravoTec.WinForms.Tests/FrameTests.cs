@@ -171,40 +171,33 @@ namespace DravoTec.WinForms.Tests
 			}
 			Assert.NotEqual(0, hits);
 
+			// the pixels of the painted legend that match, where the legend's hit test finds only the given series (-1: any)
+			Func<Chart, int, Func<Color, bool>, int> inLegend = (painted, series, match) =>
+			{
+				Bitmap bitmap = Paint(painted);
+				Rectangle box = ((IDockableBar)painted.LegendBox).ClientRectangle;
+				int count = 0;
+				for (int y = box.Top; y < box.Bottom; y++)
+				{
+					HitTestEventArgs hit = painted.HitTest(box.Left + box.Width / 2, y);
+					if (series >= 0 && hit.HitType == HitType.LegendBox)
+						Assert.Equal(series, hit.Series);
+					for (int x = box.Left; x < box.Right; x++)
+						count += match(bitmap.GetPixel(x, y)) ? 1 : 0;
+				}
+				return count;
+			};
+			Func<Color, bool> lime = colour => colour.G > 160 && colour.R < 100 && colour.B < 100;
+			Func<Color, bool> fuchsia = colour => colour.R > 160 && colour.G < 100 && colour.B > 160;
 			chart.Series[0].Text = "Sales";
 			chart.LegendBox.ItemAttributes[(ILegendBoxItemCollection)chart.Series, 1].Visible = false;
 			chart.LegendBox.ItemAttributes[(ILegendBoxItemCollection)chart.Series, 0].TextColor = Color.Lime;
-			Bitmap bitmap = Paint(chart);
-			legend = ((IDockableBar)chart.LegendBox).ClientRectangle;
-			int lime = 0;
-			for (int y = legend.Top; y < legend.Bottom; y++)
-			{
-				HitTestEventArgs hit = chart.HitTest(legend.Left + legend.Width / 2, y);
-				if (hit.HitType == HitType.LegendBox)
-					Assert.Equal(0, hit.Series);
-				for (int x = legend.Left; x < legend.Right; x++)
-				{
-					Color colour = bitmap.GetPixel(x, y);
-					lime += colour.G > 160 && colour.R < 100 && colour.B < 100 ? 1 : 0;
-				}
-			}
-			Assert.NotEqual(0, lime);
+			Assert.NotEqual(0, inLegend(chart, 0, lime));
 
 			// attributes set on the whole collection reach its items
 			chart.LegendBox.ItemAttributes[(ILegendBoxItemCollection)chart.Series, 1].Visible = true;
 			chart.LegendBox.ItemAttributes[(ILegendBoxItemCollection)chart.Series].TextColor = Color.Fuchsia;
-			bitmap = Paint(chart);
-			legend = ((IDockableBar)chart.LegendBox).ClientRectangle;
-			int fuchsia = 0;
-			for (int y = legend.Top; y < legend.Bottom; y++)
-			{
-				for (int x = legend.Left; x < legend.Right; x++)
-				{
-					Color colour = bitmap.GetPixel(x, y);
-					fuchsia += colour.R > 160 && colour.G < 100 && colour.B > 160 ? 1 : 0;
-				}
-			}
-			Assert.NotEqual(0, fuchsia);
+			Assert.NotEqual(0, inLegend(chart, -1, fuchsia));
 
 			// a chart file puts back the item attributes it holds and drops the chart's own, also a file that sets no gallery
 			Chart saved = LicensedChart.Create(400, 300);
@@ -218,21 +211,7 @@ namespace DravoTec.WinForms.Tests
 			Chart copy = BarChart();
 			copy.LegendBox.ItemAttributes[(ILegendBoxItemCollection)copy.Series].TextColor = Color.Fuchsia;
 			copy.Import(FileFormat.Binary, new MemoryStream(file.ToArray()));
-			bitmap = Paint(copy);
-			legend = ((IDockableBar)copy.LegendBox).ClientRectangle;
-			fuchsia = 0;
-			for (int y = legend.Top; y < legend.Bottom; y++)
-			{
-				HitTestEventArgs hit = copy.HitTest(legend.Left + legend.Width / 2, y);
-				if (hit.HitType == HitType.LegendBox)
-					Assert.Equal(1, hit.Series);
-				for (int x = legend.Left; x < legend.Right; x++)
-				{
-					Color colour = bitmap.GetPixel(x, y);
-					fuchsia += colour.R > 160 && colour.G < 100 && colour.B > 160 ? 1 : 0;
-				}
-			}
-			Assert.Equal(0, fuchsia);
+			Assert.Equal(0, inLegend(copy, 1, fuchsia));
 		}
 
 		[Fact]
