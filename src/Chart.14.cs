@@ -49,14 +49,12 @@ namespace DravoTec.WinForms
             }
             g.ReleaseHdc(graphicsHandle);
 
-            // as Paint does, the chart on screen gets its views back, measures its margins again and is laid out again at its own size
+            // as Paint does, the chart on screen gets its views and its layout back
             int[] scrollPositions;
             double[][] views;
             SaveViews(out scrollPositions, out views);
             frame.PaintToMetafile(metafile, size);
-            RestoreViews(scrollPositions, views);
-            Repaint(RepaintFlags.Margins);
-            RecalculateBounds();
+            RestoreScreenLayout(scrollPositions, views);
 
             if (stream != null)
             {
@@ -302,11 +300,19 @@ namespace DravoTec.WinForms
 			}
 		}
 
+		// after an image of another size, the chart on screen gets its views back, measures its margins again and is laid out again at its own size
+		private void RestoreScreenLayout(int[] scrollPositions, double[][] views)
+		{
+			RestoreViews(scrollPositions, views);
+			Repaint(RepaintFlags.Margins);
+			RecalculateBounds();
+		}
+
 		public void Paint(Graphics g, Rectangle r, PaintStyles paintFlags)
 		{
 			RefreshLayout(false, false, true);
 
-			// painted in another size than the control's, the chart on screen gets its views back and measures its margins again
+			// painted in another size than the control's, the chart on screen gets its views and its layout back
 			int[] scrollPositions = null;
 			double[][] views = null;
 			bool otherSize = r.Size != ClientSize;
@@ -347,11 +353,7 @@ namespace DravoTec.WinForms
 
             frame.PaintToGraphics(igraphicsEx, ref r, paintBarStyles);
 			if (otherSize)
-			{
-				RestoreViews(scrollPositions, views);
-				Repaint(RepaintFlags.Margins);
-				RecalculateBounds();
-			}
+				RestoreScreenLayout(scrollPositions, views);
 
 			mainScale.m_logicalUnitsX = mainScale.m_logicalUnitsY = 0;
 			igraphicsEx.Dispose();
