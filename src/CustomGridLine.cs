@@ -7,7 +7,7 @@ using SysaVo.WinForms.Internal;
 namespace DravoTec.WinForms
 {
 	// A line across the plot area at a value of an axis, with an optional title; drawn with its Grids.Major line.
-	public class CustomGridLine : AxisSectionBase, IHitTestElement
+	public class CustomGridLine : AxisSectionBase, IHitTestElement, IRequiresIndex, ILegendItem
 	{
 		private static readonly string[] propertyNames = new string[] { "Value", "Adjustable", "Title", "Series", "Highlight" };
 
@@ -27,6 +27,7 @@ namespace DravoTec.WinForms
 		private SeriesReference series;
 		private ConditionalHighlightAttributes highlight;
 		private Axis axis;
+		private int index;
 
 		public CustomGridLine()
 			: base((IAmbient)null)
@@ -119,6 +120,59 @@ namespace DravoTec.WinForms
 			AmbientUtils.SetAmbient(series, ambient);
 			AmbientUtils.SetAmbient(title, ambient);
 		}
+
+		void IRequiresIndex.SetIndex(int index)
+		{
+			this.index = index;
+		}
+
+		#region ILegendItem
+
+		int ILegendItem.Index
+		{
+			get { return index; }
+		}
+
+		ILegendItemCollection ILegendItem.Collection
+		{
+			get { return axis == null ? null : (ILegendItemCollection)axis.CustomGridLines; }
+		}
+
+		LegendItemReference ILegendItem.Parent
+		{
+			get { return null; }
+		}
+
+		string ILegendItem.LegendText
+		{
+			get { return HasTitle ? title.Text : null; }
+		}
+
+		string ILegendItem.KeyText
+		{
+			get { return null; }
+		}
+
+		bool ILegendItem.ContinousMarker
+		{
+			get { return false; }
+		}
+
+		// the key of a line is a line of its colour
+		AttributesBase ILegendItem.GetAttributes(PaintMarkBase paintMark)
+		{
+			AttributesBase attr = paintMark.m_attributesGlobal.Clone();
+			attr.markerShape = MarkerShape.None;
+			attr.color = Grids.Major.Color;
+			return attr;
+		}
+
+		bool ILegendItem.ShouldDrawLine(AttributesBase attributes)
+		{
+			return true;
+		}
+
+		#endregion
 
 		HitType IHitTestElement.HitType
 		{

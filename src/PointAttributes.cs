@@ -675,6 +675,8 @@ namespace DravoTec.WinForms
 				}
 				case AttributeCode.Picture:
 					return reader.ReadObject(name, null, typeof(Image), out found);
+				case AttributeCode.Link:
+					return reader.ReadObject(name, null, typeof(SysaVo.WinForms.Link), out found);
 				case AttributeCode.AxisX:
 				case AttributeCode.AxisY:
 				{

@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Globalization;
+using System.IO;
+using SysaVo.WinForms.Internal;
 using Xunit;
 
 namespace DravoTec.WinForms.Tests
@@ -121,6 +123,20 @@ namespace DravoTec.WinForms.Tests
 			Assert.Equal(35 - spread, all.FromNumeric, 9);
 			Assert.Equal(35 + spread, all.ToNumeric, 9);
 			Assert.Equal(new[] { 20.0, 50.0 }, new[] { series.FromNumeric, series.ToNumeric });
+
+			// a custom grid line comes back from an undo step and from a chart file, and the chart paints with it
+			chart.UndoRedo.BeginOperation();
+			chart.AxisY.CustomGridLines.Add(new CustomGridLine(30));
+			chart.UndoRedo.EndOperation("Gridline");
+			chart.UndoRedo.Undo();
+			chart.UndoRedo.Redo();
+			PaintedLabels(chart, chart.AxisY);
+			MemoryStream file = new MemoryStream();
+			chart.Export(FileFormat.Binary, file);
+			Chart copy = ChartWithValues(1, 2);
+			copy.Import(FileFormat.Binary, new MemoryStream(file.ToArray()));
+			PaintedLabels(copy, copy.AxisY);
+			Assert.Equal(30.0, Assert.Single(copy.AxisY.CustomGridLines).NumericValue);
 		}
 
 		[Fact]

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Drawing;
+using System.IO;
 using System.Windows.Forms;
 using DravoTec.WinForms.Internal;
 using SysaVo.WinForms;
@@ -133,6 +134,27 @@ namespace DravoTec.WinForms.Tests
 			Mouse(chart, DockableBarMouseMessage.MouseDown, marker);
 			Mouse(chart, DockableBarMouseMessage.MouseClick, marker);
 			Assert.Equal("http://example.org/one", urls[1].Url);
+
+			// an undo step and a chart file keep the links
+			chart.UndoRedo.BeginOperation();
+			chart.Points[0, 1].Link.Url = null;
+			chart.UndoRedo.EndOperation("Link");
+			chart.UndoRedo.Undo();
+			MemoryStream stream = new MemoryStream();
+			chart.Export(FileFormat.Xml, stream);
+			Chart copy = LineChart();
+			copy.ProcessUrl += (sender, e) => urls.Add(e);
+			copy.Import(FileFormat.Xml, new MemoryStream(stream.ToArray()));
+			foreach (Chart read in new[] { chart, copy })
+			{
+				foreach (Point at in new[] { marker, Marker(read, 2, 30) })
+				{
+					Mouse(read, DockableBarMouseMessage.MouseDown, at);
+					Mouse(read, DockableBarMouseMessage.MouseClick, at);
+				}
+			}
+			Assert.Equal(new[] { "http://example.org/one", "http://example.org/?s=Sales&v=30" }, new[] { urls[2].Url, urls[3].Url });
+			Assert.Equal(new[] { "http://example.org/one", "http://example.org/?s=Sales&v=30" }, new[] { urls[4].Url, urls[5].Url });
 		}
 
 		// a bar chart on a shown form (the cell editor needs the focus) whose data grid shows under the plot

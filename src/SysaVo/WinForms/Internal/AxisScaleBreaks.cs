@@ -1,12 +1,15 @@
 using System;
+using System.Collections.Generic;
 using System.Drawing;
 using DravoTec.WinForms;
 using DravoTec.WinForms.Internal;
+using DravoTec.WinForms.Internal.Highlight;
 
 namespace SysaVo.WinForms.Internal
 {
-	// The custom grid lines of an axis: painted across the plot area, hit-tested, and given room for their titles.
-	internal sealed class AxisScaleBreaks : RequiresAmbientCollection<CustomGridLine>
+	// The custom grid lines of an axis: painted across the plot area, hit-tested, given room for their titles,
+	// and listed in the legend by their titles.
+	internal sealed class AxisScaleBreaks : LabelAwareCollection<CustomGridLine>, ILegendItemCollection, ILegendBoxItemCollection
 	{
 		private const int HitWidth = 5;
 		private const int TitleGap = 2;
@@ -29,6 +32,39 @@ namespace SysaVo.WinForms.Internal
 			if (item != null)
 				item.Axis = axis;
 			base.PrepareItemBeforeAdding(item, index);
+		}
+
+		protected override void InsertItem(int index, CustomGridLine item)
+		{
+			if (Count == 0 && Ambient != null)
+				Ambient.ReloadLegendBox();
+			base.InsertItem(index, item);
+		}
+
+		bool ILegendItemCollection.ShowInLegend
+		{
+			get { return Count != 0; }
+		}
+
+		bool ILegendItemCollection.HasKeyLegends
+		{
+			get { return false; }
+		}
+
+		Size ILegendItemCollection.GetTextExtent(IGraphicsEx gx, Font font, out bool fixedWidth, out Size keySize)
+		{
+			keySize = Size.Empty;
+			return GetTextExtent(gx, font, false, out fixedWidth);
+		}
+
+		bool ILegendItemCollection.GetHighlightArgs(Chart chart, int index, HighlightEventArgs args)
+		{
+			return false;
+		}
+
+		IEnumerable<ILegendItem> ILegendItemCollection.GetItems(bool reverse, bool textOnly, bool includeHidden)
+		{
+			return AlphaColors.a<ILegendItem, CustomGridLine>(Items, reverse, line => !textOnly || line.HasTitle);
 		}
 
 		// The axis the lines belong to (after loading).
