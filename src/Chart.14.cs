@@ -53,8 +53,9 @@ namespace DravoTec.WinForms
             int[] scrollPositions;
             double[][] views;
             SaveViews(out scrollPositions, out views);
+            AreaMargins? margins = ScreenMargins;
             frame.PaintToMetafile(metafile, size);
-            RestoreScreenLayout(scrollPositions, views);
+            RestoreScreenLayout(scrollPositions, views, margins);
 
             if (stream != null)
             {
@@ -300,11 +301,20 @@ namespace DravoTec.WinForms
 			}
 		}
 
-		// after an image of another size, the chart on screen gets its views back, measures its margins again and is laid out again at its own size
-		private void RestoreScreenLayout(int[] scrollPositions, double[][] views)
+		// the margins the chart on screen is laid out with, or null while they are to be measured again
+		private AreaMargins? ScreenMargins
+		{
+			get { return (mainScale.m_pendingUpdates & RepaintFlags.Margins) != 0 ? (AreaMargins?)null : mainScale.LayoutMargins; }
+		}
+
+		// after an image of another size, the chart on screen gets its views and its margins back and is laid out again at its own size
+		private void RestoreScreenLayout(int[] scrollPositions, double[][] views, AreaMargins? margins)
 		{
 			RestoreViews(scrollPositions, views);
-			Repaint(RepaintFlags.Margins);
+			if (margins.HasValue)
+				mainScale.LayoutMargins = margins.Value;
+			else
+				Repaint(RepaintFlags.Margins);
 			RecalculateBounds();
 		}
 
@@ -315,6 +325,7 @@ namespace DravoTec.WinForms
 			// painted in another size than the control's, the chart on screen gets its views and its layout back
 			int[] scrollPositions = null;
 			double[][] views = null;
+			AreaMargins? margins = ScreenMargins;
 			bool otherSize = r.Size != ClientSize;
 			if (otherSize)
 				SaveViews(out scrollPositions, out views);
@@ -353,7 +364,7 @@ namespace DravoTec.WinForms
 
             frame.PaintToGraphics(igraphicsEx, ref r, paintBarStyles);
 			if (otherSize)
-				RestoreScreenLayout(scrollPositions, views);
+				RestoreScreenLayout(scrollPositions, views, margins);
 
 			mainScale.m_logicalUnitsX = mainScale.m_logicalUnitsY = 0;
 			igraphicsEx.Dispose();

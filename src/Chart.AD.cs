@@ -27,9 +27,9 @@ namespace DravoTec.WinForms
 			Process.Start(strURL);
 		}
 
-		private void Chart_MouseDown(object sender, MouseEventArgs e)
+		private static void Chart_MouseDown(object sender, MouseEventArgs e)
 		{
-			LaunchDevStudio(this.chart);
+			LaunchDevStudio((Chart) sender);
 		}
 
 		internal static void LaunchDevStudio(Chart chart)
@@ -62,13 +62,15 @@ namespace DravoTec.WinForms
 
 		protected override void OnAttached(DockableFrame dockableFrame) 
 		{
-			((Control) this.chart).MouseDown += new MouseEventHandler(this.Chart_MouseDown);
+			// a logo dropped with the chart's background (a chart file read) was not detached: the chart keeps one hook
+			((Control) this.chart).MouseDown -= new MouseEventHandler(Chart_MouseDown);
+			((Control) this.chart).MouseDown += new MouseEventHandler(Chart_MouseDown);
 			base.OnAttached(dockableFrame);
 		}
 
 		protected override void OnDetaching()
 		{
-			((Control) this.chart).MouseDown -= new MouseEventHandler(this.Chart_MouseDown);
+			((Control) this.chart).MouseDown -= new MouseEventHandler(Chart_MouseDown);
 			base.OnDetaching();
 		}
 

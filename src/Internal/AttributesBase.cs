@@ -552,7 +552,7 @@ namespace DravoTec.WinForms.Internal{
                         break;
 
                 case AttributeCode.Text:
-                    this.text = String.Empty;
+                    this.text = null;
                         break;
 
                 case AttributeCode.Gallery:

@@ -1,5 +1,6 @@
 using System;
 using System.ComponentModel;
+using System.Reflection;
 using System.Text;
 using System.Drawing;
 using SysaVo.WinForms.Internal;
@@ -177,6 +178,35 @@ namespace DravoTec.WinForms.Tests
 				Paint(chart).Dispose();
 				Assert.Equal(0, asked);
 				System.Windows.Forms.Application.DoEvents();
+
+				// after an undo and a redo, a click on the chart opens the licence's option dialog once
+				chart.UndoRedo.BeginOperation();
+				chart.Gallery = Gallery.Lines;
+				chart.UndoRedo.EndOperation("Gallery");
+				chart.UndoRedo.Undo();
+				Paint(chart).Dispose();
+				chart.UndoRedo.Redo();
+				Paint(chart).Dispose();
+				int dialogs = 0;
+				using (System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 50 })
+				{
+					timer.Tick += (sender, e) =>
+					{
+						foreach (System.Windows.Forms.Form open in System.Windows.Forms.Application.OpenForms)
+						{
+							if (open.Modal)
+							{
+								dialogs++;
+								open.Close();
+								break;
+							}
+						}
+					};
+					timer.Start();
+					typeof(System.Windows.Forms.Control).GetMethod("OnMouseDown", BindingFlags.NonPublic | BindingFlags.Instance)
+						.Invoke(chart, new object[] { new System.Windows.Forms.MouseEventArgs(System.Windows.Forms.MouseButtons.Left, 1, 10, 10, 0) });
+				}
+				Assert.Equal(1, dialogs);
 			}
 		}
 

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
@@ -263,6 +264,24 @@ namespace DravoTec.WinForms.Tests
 				Assert.Equal(HitType.DataGrid, hit.HitType);
 				Assert.Equal(0, hit.Series);
 				Assert.Equal(2, hit.Point);
+
+				// an export and a cancelled undo step leave the grid of untitled series as it was
+				Func<Bitmap> paint = () =>
+				{
+					Bitmap bitmap = new Bitmap(400, 300);
+					chart.DrawToBitmap(bitmap, new Rectangle(0, 0, 400, 300));
+					return bitmap.Clone(grid, bitmap.PixelFormat);
+				};
+				Bitmap before = paint();
+				chart.Export(FileFormat.Binary, new MemoryStream());
+				chart.UndoRedo.BeginOperation();
+				chart.UndoRedo.CancelOperation();
+				Bitmap after = paint();
+				for (int x = 0; x < grid.Width; x++)
+				{
+					for (int y = 0; y < grid.Height; y++)
+						Assert.Equal(before.GetPixel(x, y), after.GetPixel(x, y));
+				}
 			}
 		}
 	}

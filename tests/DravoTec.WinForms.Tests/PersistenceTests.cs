@@ -208,6 +208,19 @@ namespace DravoTec.WinForms.Tests
 			chart.Export(FileFormat.Metafile, new MemoryStream());
 			chart.AxisX.GetScrollView(out min, out max);
 			Assert.Equal(view, new[] { (double)min, (double)max });
+			// with the toolbar, a legend on the left and the data grid, a zoom on both axes stays where the screen has it
+			chart = ChartWithData(1, 20);
+			chart.ToolBar.Visible = true;
+			chart.LegendBox.Dock = DockArea.Left;
+			chart.DataGrid.Visible = true;
+			painted();
+			chart.AxisX.Zoom(18, 30);
+			chart.AxisY.Zoom(12, 20);
+			plot = painted();
+			int pixel = chart.AxisX.ValueToPixel(19);
+			chart.Export(FileFormat.Metafile, new MemoryStream());
+			Assert.Equal(pixel, chart.AxisX.ValueToPixel(19));
+			Assert.Equal(plot, painted());
 		}
 
 		[Fact]
