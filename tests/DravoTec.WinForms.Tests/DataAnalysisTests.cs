@@ -1,6 +1,7 @@
 using System;
 using System.Data;
 using System.Drawing;
+using System.IO;
 using System.Threading.Tasks;
 using System.Windows.Forms;
 using DravoTec.WinForms.Internal;
@@ -133,6 +134,22 @@ namespace DravoTec.WinForms.Tests
 			chart.DataSourceSettings.ReadData();
 			AssertValues(chart, 10, 150, 250);
 			Assert.Equal("P150", chart.AxisX.Labels[1]);
+
+			// an undo step's undo and redo, and a chart file, keep the drilled view's rows
+			chart.Commands.FireCommand((int)CommandId.Show3D, 0, null);
+			chart.UndoRedo.Undo();
+			Paint(chart);
+			AssertValues(chart, 10, 150, 250);
+			chart.UndoRedo.Redo();
+			MemoryStream file = new MemoryStream();
+			chart.Export(FileFormat.Xml, file);
+			Chart copy = BoundToSales();
+			copy.Import(FileFormat.Xml, new MemoryStream(file.ToArray()));
+			foreach (Chart read in new[] { chart, copy })
+			{
+				Paint(read);
+				AssertValues(read, 10, 150, 250);
+			}
 
 			chart.PerformDrillUp();
 			chart.DataSourceSettings.ReadData();

@@ -135,6 +135,11 @@ namespace SysaVo.WinForms.Data
 			writer.Write("Grouping", JoinIds(this.grouping));
 			writer.Write("Pivoting", JoinIds(this.pivoting));
 			writer.Write("Sorting", JoinIds(this.sorting));
+			// a filter the file can hold (a drill-down's, a condition tree); one it cannot stays with the transformer
+			if (this.itemsFilter is IPersistable)
+				writer.WriteObject("ItemsFilter", this.itemsFilter, null);
+			if (this.groupsFilter is IPersistable)
+				writer.WriteObject("GroupsFilter", this.groupsFilter, null);
 		}
 
 		void IPersistable.Load(IPersistReader reader)
@@ -149,6 +154,18 @@ namespace SysaVo.WinForms.Data
 			text = null;
 			if (reader.Read("Sorting", ref text))
 				ReadIds(this.sorting, text);
+			this.itemsFilter = ReadFilter(reader, "ItemsFilter", this.itemsFilter);
+			this.groupsFilter = ReadFilter(reader, "GroupsFilter", this.groupsFilter);
+		}
+
+		// the filter the file holds, else none; a filter a file cannot hold is kept
+		private static IFilteringCondition ReadFilter(IPersistReader reader, string name, IFilteringCondition filter)
+		{
+			bool found;
+			IFilteringCondition read = (IFilteringCondition)reader.ReadObject(name, null, null, out found);
+			if (found)
+				return read;
+			return filter is IPersistable ? null : filter;
 		}
 	}
 }

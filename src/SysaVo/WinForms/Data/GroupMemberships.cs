@@ -9,7 +9,7 @@ namespace SysaVo.WinForms.Data
 	// The ways a field's values can be put into groups.
 	public static class GroupMemberships
 	{
-		public abstract class Base : DataField.IGroupMembership, IGroupMembershipEx
+		public abstract class Base : DataField.IGroupMembership, IGroupMembershipEx, IPersistable
 		{
 			private string format;
 
@@ -64,20 +64,60 @@ namespace SysaVo.WinForms.Data
 			{
 				return this.Name;
 			}
+
+			void IPersistable.Save(IPersistWriter writer)
+			{
+				writer.Write("Format", this.format);
+				this.Save(writer);
+			}
+
+			void IPersistable.Load(IPersistReader reader)
+			{
+				reader.Read("Format", ref this.format);
+				this.Load(reader);
+			}
+
+			// the settings of a kind of group beside its format
+			protected virtual void Save(IPersistWriter writer)
+			{
+			}
+
+			protected virtual void Load(IPersistReader reader)
+			{
+			}
 		}
 
 		// True when the item's value falls in the same group as the reference value.
-		private sealed class SameGroup : IOperand<bool>
+		private sealed class SameGroup : IOperand<bool>, IPersistable
 		{
-			private readonly IGroupMembershipEx membership;
-			private readonly IOperand<object> field;
-			private readonly IOperand<object> value;
+			private IGroupMembershipEx membership;
+			private IOperand<object> field;
+			private IOperand<object> value;
+
+			private SameGroup()
+			{
+			}
 
 			internal SameGroup(IGroupMembershipEx membership, IOperand<object> field, IOperand<object> value)
 			{
 				this.membership = membership;
 				this.field = field;
 				this.value = value;
+			}
+
+			void IPersistable.Save(IPersistWriter writer)
+			{
+				writer.WriteObject("Membership", this.membership, null);
+				writer.WriteObject("Field", this.field, null);
+				writer.WriteObject("Value", this.value, null);
+			}
+
+			void IPersistable.Load(IPersistReader reader)
+			{
+				bool found;
+				this.membership = (IGroupMembershipEx)reader.ReadObject("Membership", null, null, out found);
+				this.field = (IOperand<object>)reader.ReadObject("Field", null, null, out found);
+				this.value = (IOperand<object>)reader.ReadObject("Value", null, null, out found);
 			}
 
 			public bool Evaluate(object item)
@@ -114,11 +154,26 @@ namespace SysaVo.WinForms.Data
 
 		public sealed class ByDate : Base
 		{
-			private readonly DatePart part;
+			private DatePart part;
+
+			private ByDate() : base(null)
+			{
+			}
 
 			public ByDate(DatePart part) : base(DefaultFormat(part))
 			{
 				this.part = part;
+			}
+
+			protected override void Save(IPersistWriter writer)
+			{
+				writer.WriteEnum("Part", (ulong)this.part, typeof(DatePart));
+			}
+
+			protected override void Load(IPersistReader reader)
+			{
+				bool found;
+				this.part = (DatePart)reader.ReadEnum("Part", typeof(DatePart), out found);
 			}
 
 			public DatePart Part
@@ -179,9 +234,23 @@ namespace SysaVo.WinForms.Data
 		{
 			private double step;
 
+			private ByRange() : base(null)
+			{
+			}
+
 			public ByRange(double step) : base(null)
 			{
 				this.step = step;
+			}
+
+			protected override void Save(IPersistWriter writer)
+			{
+				writer.Write("Step", this.step);
+			}
+
+			protected override void Load(IPersistReader reader)
+			{
+				reader.Read("Step", ref this.step);
 			}
 
 			public double Step

@@ -1,11 +1,16 @@
 using DravoTec.WinForms.Internal;
+using SysaVo.WinForms.Internal;
 
 namespace SysaVo.WinForms.Data.Expressions
 {
-	public class And : IOperand<bool>
+	public class And : IOperand<bool>, IPersistable
 	{
-		private readonly IOperand<bool> left;
-		private readonly IOperand<bool> right;
+		private IOperand<bool> left;
+		private IOperand<bool> right;
+
+		private And()
+		{
+		}
 
 		public And(IOperand<bool> left, IOperand<bool> right)
 		{
@@ -26,6 +31,19 @@ namespace SysaVo.WinForms.Data.Expressions
 		public bool Evaluate(object item)
 		{
 			return this.left.Evaluate(item) && this.right.Evaluate(item);
+		}
+
+		void IPersistable.Save(IPersistWriter writer)
+		{
+			writer.WriteObject("Left", this.left, null);
+			writer.WriteObject("Right", this.right, null);
+		}
+
+		void IPersistable.Load(IPersistReader reader)
+		{
+			bool found;
+			this.left = (IOperand<bool>)reader.ReadObject("Left", null, null, out found);
+			this.right = (IOperand<bool>)reader.ReadObject("Right", null, null, out found);
 		}
 	}
 }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using DravoTec.WinForms.Internal;
+using SysaVo.WinForms.Internal;
 
 namespace SysaVo.WinForms.Data.Expressions
 {
@@ -16,11 +17,15 @@ namespace SysaVo.WinForms.Data.Expressions
 	}
 
 	// Compares two values: numbers and dates by value, anything else by its text.
-	public class Compare : IOperand<bool>
+	public class Compare : IOperand<bool>, IPersistable
 	{
-		private readonly IOperand<object> left;
-		private readonly IOperand<object> right;
-		private readonly ComparisonOperator op;
+		private IOperand<object> left;
+		private IOperand<object> right;
+		private ComparisonOperator op;
+
+		private Compare()
+		{
+		}
 
 		public Compare(IOperand<object> left, ComparisonOperator op, IOperand<object> right)
 		{
@@ -54,6 +59,21 @@ namespace SysaVo.WinForms.Data.Expressions
 				default:
 					return c >= 0;
 			}
+		}
+
+		void IPersistable.Save(IPersistWriter writer)
+		{
+			writer.WriteObject("Left", this.left, null);
+			writer.WriteEnum("Operator", (ulong)this.op, typeof(ComparisonOperator));
+			writer.WriteObject("Right", this.right, null);
+		}
+
+		void IPersistable.Load(IPersistReader reader)
+		{
+			bool found;
+			this.left = (IOperand<object>)reader.ReadObject("Left", null, null, out found);
+			this.op = (ComparisonOperator)reader.ReadEnum("Operator", typeof(ComparisonOperator), out found);
+			this.right = (IOperand<object>)reader.ReadObject("Right", null, null, out found);
 		}
 
 		public static int CompareValues(object a, object b)

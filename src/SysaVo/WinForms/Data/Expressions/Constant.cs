@@ -1,11 +1,16 @@
 using DravoTec.WinForms.Internal;
+using SysaVo.WinForms.Internal;
 
 namespace SysaVo.WinForms.Data.Expressions
 {
 	// A fixed value.
-	public class Constant : IOperand<object>
+	public class Constant : IOperand<object>, IPersistable
 	{
-		private readonly object value;
+		private object value;
+
+		private Constant()
+		{
+		}
 
 		public Constant(object value)
 		{
@@ -20,6 +25,17 @@ namespace SysaVo.WinForms.Data.Expressions
 		public object Evaluate(object item)
 		{
 			return this.value;
+		}
+
+		void IPersistable.Save(IPersistWriter writer)
+		{
+			writer.WriteObject("Value", this.value, null);
+		}
+
+		void IPersistable.Load(IPersistReader reader)
+		{
+			bool found;
+			this.value = reader.ReadObject("Value", null, null, out found);
 		}
 	}
 }

@@ -1,11 +1,16 @@
 using DravoTec.WinForms.Internal;
+using SysaVo.WinForms.Internal;
 
 namespace SysaVo.WinForms.Data.Expressions
 {
-	// The value of a data field in the evaluated item.
-	public class FieldValue : IOperand<object>
+	// The value of a data field in the evaluated item; read from a file, the field is read by its path.
+	public class FieldValue : IOperand<object>, IPersistable
 	{
-		private readonly DataField field;
+		private DataField field;
+
+		private FieldValue()
+		{
+		}
 
 		public FieldValue(DataField field)
 		{
@@ -20,6 +25,17 @@ namespace SysaVo.WinForms.Data.Expressions
 		public object Evaluate(object item)
 		{
 			return this.field.GetValue(item);
+		}
+
+		void IPersistable.Save(IPersistWriter writer)
+		{
+			writer.WriteObject("Field", this.field, null);
+		}
+
+		void IPersistable.Load(IPersistReader reader)
+		{
+			bool found;
+			this.field = (DataField)reader.ReadObject("Field", null, null, out found);
 		}
 	}
 }
