@@ -325,7 +325,6 @@ namespace DravoTec.WinForms
 			// painted in another size than the control's, the chart on screen gets its views and its layout back
 			int[] scrollPositions = null;
 			double[][] views = null;
-			AreaMargins? margins = ScreenMargins;
 			bool otherSize = r.Size != ClientSize;
 			if (otherSize)
 				SaveViews(out scrollPositions, out views);
@@ -362,6 +361,7 @@ namespace DravoTec.WinForms
 				mainScale.m_pendingUpdates &= ~RepaintFlags.RecalcLayout;
 			}
 
+			AreaMargins? margins = otherSize ? ScreenMargins : null;
             frame.PaintToGraphics(igraphicsEx, ref r, paintBarStyles);
 			if (otherSize)
 				RestoreScreenLayout(scrollPositions, views, margins);
