@@ -53,9 +53,8 @@ namespace DravoTec.WinForms
             int[] scrollPositions;
             double[][] views;
             SaveViews(out scrollPositions, out views);
-            AreaMargins? margins = ScreenMargins;
             frame.PaintToMetafile(metafile, size);
-            RestoreScreenLayout(scrollPositions, views, margins);
+            RestoreScreenLayout(scrollPositions, views);
 
             if (stream != null)
             {
@@ -301,20 +300,11 @@ namespace DravoTec.WinForms
 			}
 		}
 
-		// the margins the chart on screen is laid out with, or null while they are to be measured again
-		private AreaMargins? ScreenMargins
-		{
-			get { return (mainScale.m_pendingUpdates & RepaintFlags.Margins) != 0 ? (AreaMargins?)null : mainScale.LayoutMargins; }
-		}
-
-		// after an image of another size, the chart on screen gets its views and its margins back and is laid out again at its own size
-		private void RestoreScreenLayout(int[] scrollPositions, double[][] views, AreaMargins? margins)
+		// after an image of another size, the chart on screen gets its views back, measures its margins again and is laid out again at its own size
+		private void RestoreScreenLayout(int[] scrollPositions, double[][] views)
 		{
 			RestoreViews(scrollPositions, views);
-			if (margins.HasValue)
-				mainScale.LayoutMargins = margins.Value;
-			else
-				Repaint(RepaintFlags.Margins);
+			Repaint(RepaintFlags.Margins);
 			RecalculateBounds();
 		}
 
@@ -361,10 +351,9 @@ namespace DravoTec.WinForms
 				mainScale.m_pendingUpdates &= ~RepaintFlags.RecalcLayout;
 			}
 
-			AreaMargins? margins = otherSize ? ScreenMargins : null;
             frame.PaintToGraphics(igraphicsEx, ref r, paintBarStyles);
 			if (otherSize)
-				RestoreScreenLayout(scrollPositions, views, margins);
+				RestoreScreenLayout(scrollPositions, views);
 
 			mainScale.m_logicalUnitsX = mainScale.m_logicalUnitsY = 0;
 			igraphicsEx.Dispose();

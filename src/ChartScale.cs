@@ -811,7 +811,7 @@ namespace DravoTec.WinForms
 					else
 						percentX = defaultMargins.Left;
 				}
-				LayoutMargins.Left = Math.Max(percentX, plotAreaMargin.X);
+				LayoutMargins.Left = Math.Max(percentX, plotAreaMargin.X + frameMargins.Left);
 			}
 			#endregion
 			#region Top
@@ -826,7 +826,7 @@ namespace DravoTec.WinForms
 					else
 						percentY = defaultMargins.Top;
 				}
-				LayoutMargins.Top = Math.Max(percentY, plotAreaMargin.Y);
+				LayoutMargins.Top = Math.Max(percentY, plotAreaMargin.Y + frameMargins.Top);
 			}
 			#endregion
 			#region Right
@@ -841,7 +841,7 @@ namespace DravoTec.WinForms
 					else
 						percentX = defaultMargins.Right;
 				}
-				LayoutMargins.Right = Math.Max(percentX, plotAreaMargin.Width);
+				LayoutMargins.Right = Math.Max(percentX, plotAreaMargin.Width + frameMargins.Right);
 			}
 			#endregion
 			#region Bottom
@@ -857,7 +857,7 @@ namespace DravoTec.WinForms
 					else
 						percentY = defaultMargins.Bottom;
 				}
-				LayoutMargins.Bottom = Math.Max(percentY, plotAreaMargin.Height);				
+				LayoutMargins.Bottom = Math.Max(percentY, plotAreaMargin.Height + frameMargins.Bottom);				
 			}
 			#endregion
 			#endregion //we determine Left, Right, Top, Bottom here

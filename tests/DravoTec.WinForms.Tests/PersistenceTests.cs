@@ -194,7 +194,7 @@ namespace DravoTec.WinForms.Tests
 			// and so does one of a zoom set before the chart's first paint
 			chart = ChartWithData(1, 20);
 			chart.AxisX.Zoom(3, 8);
-			plot = painted();
+			Rectangle zoomed = plot = painted();
 			chart.ExportImageSize = new Size(960, 640);
 			chart.Export(FileFormat.Bitmap, new MemoryStream());
 			Assert.Equal(plot, painted());
@@ -221,6 +221,33 @@ namespace DravoTec.WinForms.Tests
 			chart.Export(FileFormat.Metafile, new MemoryStream());
 			Assert.Equal(pixel, chart.AxisX.ValueToPixel(19));
 			Assert.Equal(plot, painted());
+			// and so do a thumbnail, at once, and an image made before the chart's first paint
+			chart.AxisY.ZoomOff();
+			chart.Data[0, 0] = 95;
+			painted();
+			pixel = chart.AxisY.ValueToPixel(15);
+			chart.ExportImageSize = new Size(100, 60);
+			chart.Export(FileFormat.Bitmap, new MemoryStream());
+			Assert.Equal(pixel, chart.AxisY.ValueToPixel(15));
+			chart = ChartWithData(1, 20);
+			chart.AxisX.Zoom(3, 8);
+			chart.ExportImageSize = new Size(960, 640);
+			chart.Export(FileFormat.Bitmap, new MemoryStream());
+			Assert.Equal(zoomed, painted());
+			// a legend docked on another side, with the axis and a zoom scroll bar on that side
+			foreach (DockArea dock in new[] { DockArea.Right, DockArea.Top, DockArea.Bottom })
+			{
+				chart = ChartWithData(1, 20);
+				chart.LegendBox.Dock = dock;
+				chart.AxisY.Position = AxisPosition.Far;
+				chart.AxisX.Position = dock == DockArea.Top ? AxisPosition.Far : AxisPosition.Near;
+				painted();
+				chart.AxisX.Zoom(3, 8);
+				chart.AxisY.Zoom(12, 20);
+				plot = painted();
+				chart.Export(FileFormat.Metafile, new MemoryStream());
+				Assert.Equal(plot, painted());
+			}
 		}
 
 		[Fact]
