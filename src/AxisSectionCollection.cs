@@ -203,6 +203,7 @@ namespace DravoTec.WinForms
         Size ILegendItemCollection.GetTextExtent(IGraphicsEx A_0, Font A_1, out bool A_2, out Size A_3)
         {
             A_3 = Size.Empty;
+            ClearCount();
             return ((ILabelCollection)this).GetTextExtent(A_0, A_1, false, out A_2);
         }
         bool ILegendItemCollection.GetHighlightArgs(Chart A_0, int A_1, HighlightEventArgs A_2)

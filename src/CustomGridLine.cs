@@ -71,7 +71,10 @@ namespace DravoTec.WinForms
 			get
 			{
 				if (title == null)
+				{
 					title = propertyManager.Set(new Title(), PropertyIndex.Title);
+					AmbientUtils.SetAmbient(title, Ambient);
+				}
 				return title;
 			}
 		}
@@ -259,12 +262,15 @@ namespace DravoTec.WinForms
 				if (reader.Read("Adjustable", ref flag))
 					adjustable = propertyManager.Set(flag, PropertyIndex.Adjustable);
 			}
+			found = false;
 			if (propertyManager.ShouldSerialize(reader, PropertyIndex.Title))
 			{
 				Title read = (Title)reader.ReadObject("Title", Title, typeof(Title), out found);
 				if (found && read != null)
 					title = propertyManager.Set(read, PropertyIndex.Title);
 			}
+			if (((int)reader.Style & 1) == 0 && !found)
+				title = propertyManager.Reset<Title>(PropertyIndex.Title, null);
 			if (propertyManager.ShouldSerialize(reader, PropertyIndex.Series))
 			{
 				SeriesReference read = (SeriesReference)reader.ReadObject("Series", Series, typeof(SeriesReference), out found);

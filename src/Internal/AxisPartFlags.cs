@@ -2,16 +2,18 @@ using System;
 
 namespace DravoTec.WinForms.Internal
 {
+	// The values the first commit's literals read: a pane's Y axes are painted with 2079 (b|c|d|e|f|i, the X axes' parts)
+	// or 2048 (i), and a title hit clears 0x2000 (a).
 	[Flags]
 	internal enum AxisPartFlags
 	{
 		None = 0,
-		a = 0x1,
+		a = 0x2000,
 		b = 0x2,
 		c = 0x4,
 		d = 0x8,
 		e = 0x10,
-		f = 0x20,
+		f = 0x1,
 		g = 0x40,
 		h = 0x80,
 		j = 0x100,

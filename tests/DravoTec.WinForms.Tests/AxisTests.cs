@@ -3,8 +3,11 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Globalization;
 using System.IO;
+using System.Windows.Forms;
+using DravoTec.WinForms.Internal;
 using SysaVo.WinForms.Internal;
 using Xunit;
+using ContextMenu = SysaVo.WinForms.Internal.ContextMenu;
 
 namespace DravoTec.WinForms.Tests
 {
@@ -124,9 +127,11 @@ namespace DravoTec.WinForms.Tests
 			Assert.Equal(35 + spread, all.ToNumeric, 9);
 			Assert.Equal(new[] { 20.0, 50.0 }, new[] { series.FromNumeric, series.ToNumeric });
 
-			// a custom grid line comes back from an undo step and from a chart file, and the chart paints with it
+			// a custom grid line comes back from an undo step and from a chart file, and the chart paints it;
+			// the file's untitled line drops the title of the line it is read into
 			chart.UndoRedo.BeginOperation();
 			chart.AxisY.CustomGridLines.Add(new CustomGridLine(30));
+			chart.AxisY.CustomGridLines[0].Grids.Major.Color = Color.Red;
 			chart.UndoRedo.EndOperation("Gridline");
 			chart.UndoRedo.Undo();
 			chart.UndoRedo.Redo();
@@ -134,9 +139,28 @@ namespace DravoTec.WinForms.Tests
 			MemoryStream file = new MemoryStream();
 			chart.Export(FileFormat.Binary, file);
 			Chart copy = ChartWithValues(1, 2);
+			copy.AxisY.CustomGridLines.Add(new CustomGridLine(70));
+			copy.AxisY.CustomGridLines[0].Title.Text = "Ceiling";
 			copy.Import(FileFormat.Binary, new MemoryStream(file.ToArray()));
-			PaintedLabels(copy, copy.AxisY);
 			Assert.Equal(30.0, Assert.Single(copy.AxisY.CustomGridLines).NumericValue);
+			Assert.Equal("", copy.AxisY.CustomGridLines[0].Title.Text);
+			using (Bitmap bitmap = new Bitmap(copy.Width, copy.Height))
+			{
+				copy.DrawToBitmap(bitmap, new Rectangle(Point.Empty, copy.Size));
+				int red = 0;
+				for (int x = 0; x < bitmap.Width; x++)
+					red += bitmap.GetPixel(x, copy.AxisY.ValueToPixel(30)).ToArgb() == Color.Red.ToArgb() ? 1 : 0;
+				Assert.True(red > bitmap.Width / 2, red + " px");
+			}
+
+			// the Y axis menu's Add Gridline puts the line where the axis was right-clicked
+			Point at = new Point(((IAmbient)copy).ScaleInfo.m_plotAreaBounds.Left - 10, copy.AxisY.ValueToPixel(10));
+			((IDisplayAmbient)copy).DispatchMouseMessage(DockableBarMouseMessage.MouseDown, new MouseEventArgs(MouseButtons.Right, 1, at.X, at.Y, 0));
+			((IDisplayAmbient)copy).DispatchMouseMessage(DockableBarMouseMessage.MouseUp, new MouseEventArgs(MouseButtons.Right, 1, at.X, at.Y, 0));
+			ContextMenu menu = (ContextMenu)Application.OpenForms[Application.OpenForms.Count - 1];
+			menu.GetItem((int)CommandId.AddGridLine).OnClick(new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0));
+			menu.Close();
+			Assert.InRange(copy.AxisY.CustomGridLines[1].NumericValue, 9.0, 11.0);
 		}
 
 		[Fact]

@@ -212,6 +212,27 @@ namespace DravoTec.WinForms.Tests
 			copy.LegendBox.ItemAttributes[(ILegendBoxItemCollection)copy.Series].TextColor = Color.Fuchsia;
 			copy.Import(FileFormat.Binary, new MemoryStream(file.ToArray()));
 			Assert.Equal(0, inLegend(copy, 1, fuchsia));
+
+			// a title set on a shown chart, longer to a section or new to a grid line, widens the legend
+			using (Form form = new Form())
+			{
+				Chart shown = BarChart();
+				AxisSection section = new AxisSection(12, 14, Color.Yellow);
+				section.Title.Text = "Band";
+				shown.AxisY.Sections.Add(section);
+				shown.AxisY.CustomGridLines.Add(new CustomGridLine(20));
+				form.ClientSize = shown.Size;
+				form.Controls.Add(shown);
+				form.Show();
+				foreach (Title title in new[] { section.Title, shown.AxisY.CustomGridLines[0].Title })
+				{
+					Application.DoEvents();
+					int width = ((IDockableBar)shown.LegendBox).ClientRectangle.Width;
+					title.Text = title == section.Title ? "Target for Q4" : "Target for Q4 and Q1";
+					Application.DoEvents();
+					Assert.True(((IDockableBar)shown.LegendBox).ClientRectangle.Width > width, title.Text);
+				}
+			}
 		}
 
 		[Fact]

@@ -182,8 +182,8 @@ namespace SysaVo.WinForms
 				this.dirty = true;
 		}
 
-		// Runs a command: a member of a radio group reports the group's first id and its offset.
-		public bool FireCommand(int id, int subId, ICommandContext context)
+		// Runs a command, sent by the menu that ran it if any: a member of a radio group reports the group's first id and its offset.
+		public bool FireCommand(int id, int subId, ICommandContext context, object sender = null)
 		{
 			Command command = this[id];
 			if (command != null && !command.Enabled)
@@ -194,7 +194,8 @@ namespace SysaVo.WinForms
 				id = command.Group;
 			}
 			CommandsEventArgs e = new CommandsEventArgs(id, subId, context, CommandEventNotify.Execute);
-			OnCommandEvent(e);
+			if (this.commandEvent != null)
+				this.commandEvent(sender ?? this, e);
 			return true;
 		}
 

@@ -51,9 +51,11 @@ namespace SysaVo.WinForms.Internal
 			get { return false; }
 		}
 
+		// measured anew each time: a line's title changes without the collection knowing
 		Size ILegendItemCollection.GetTextExtent(IGraphicsEx gx, Font font, out bool fixedWidth, out Size keySize)
 		{
 			keySize = Size.Empty;
+			ClearCount();
 			return GetTextExtent(gx, font, false, out fixedWidth);
 		}
 

@@ -231,7 +231,7 @@ namespace SysaVo.WinForms.Internal
 			}
 			else if (this.commands is CommandCollection)
 			{
-				((CommandCollection)this.commands).FireCommand(this.command.ID, Math.Max(this.subId, 0), this.context);
+				((CommandCollection)this.commands).FireCommand(this.command.ID, Math.Max(this.subId, 0), this.context, this.menu);
 			}
 		}
 

@@ -6,7 +6,7 @@ using System.Windows.Forms;
 namespace SysaVo.WinForms.Internal
 {
 	// A pop-up menu: a borderless window that stacks its items and lets each item paint and handle its clicks.
-	public class ContextMenu : Form
+	public class ContextMenu : DropDownForm
 	{
 		private readonly List<IContextMenuItem> menuItems = new List<IContextMenuItem>();
 		private ICommand command;
@@ -214,6 +214,9 @@ namespace SysaVo.WinForms.Internal
 			else if (!this.IsDisposed)
 				Invalidate();
 		}
+
+		// the menu closes itself below, once no sub-menu or form of its own is open
+		protected override bool CanCloseOnDeactivate() { return false; }
 
 		protected override void OnDeactivate(EventArgs e)
 		{
