@@ -564,6 +564,15 @@ namespace DravoTec.WinForms
 					DataAnalysisView defaultView = isRead && views != null ? views["Default View"] : null;
 					if (defaultView != null && dataSourceOptions != null && dataSourceOptions.Transformers.Count > 0)
 						defaultView.Transformer = dataSourceOptions.Transformers[0];
+					// a view drilled into is listed and held by the view it drills down from: both take the listed one, which has its parent
+					if (isRead && views != null)
+					{
+						foreach (DataAnalysisView view in views)
+						{
+							if (view.DrillDownView != null && views.Contains(view.DrillDownView.ID))
+								view.DrillDownView = views[view.DrillDownView.ID];
+						}
+					}
 				}
 				if (resetMissing && !isRead)
 					dataAnalysisViewList = propertyManager.Reset<DataAnalysisViewCollection>(44, null);

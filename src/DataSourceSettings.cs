@@ -239,7 +239,7 @@ namespace DravoTec.WinForms
 		{
 			for (DataAnalysisView view = this.CurrentView; view != null && view.FromGroup && view.Parent != null; view = view.Parent)
 			{
-				if (view.Parent.Transformer.Grouping.Contains(field))
+				if (view.Parent.Transformer.Grouping.Find(field.ID) != null)
 					return true;
 			}
 			return false;

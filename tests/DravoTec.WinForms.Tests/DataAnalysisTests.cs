@@ -110,6 +110,24 @@ namespace DravoTec.WinForms.Tests
 			((DataTable)chart.DataSource).Rows.Clear();
 			chart.DataSourceSettings.ReadData();
 			Assert.True(ClickRemoveIcon(chart));
+
+			// a date field grouped by month, as the Grouping menu sets it, is grouped so after an undo
+			DataTable sales = new DataTable();
+			sales.Columns.Add("Date", typeof(DateTime));
+			sales.Columns.Add("Amount", typeof(double));
+			sales.Rows.Add(new DateTime(2024, 1, 5), 3.0);
+			sales.Rows.Add(new DateTime(2024, 1, 20), 4.0);
+			sales.Rows.Add(new DateTime(2024, 2, 5), 6.0);
+			chart = LicensedChart.Create();
+			chart.DataSourceSettings.DataAnalysisTransformer = new DataAnalysisTransformer();
+			chart.DataSource = sales;
+			DataField date = chart.DataSourceSettings.DataFields["Date"];
+			chart.DataSourceSettings.DataAnalysisTransformer.Grouping.Add(date);
+			date.GroupMembership = new GroupMemberships.ByDate(GroupMemberships.DatePart.Month);
+			chart.Commands.FireCommand((int)CommandId.Show3D, 0, null);
+			chart.UndoRedo.Undo();
+			Paint(chart);
+			AssertValues(chart, 7, 6);
 		}
 
 		private static bool ClickRemoveIcon(Chart chart)
@@ -149,11 +167,26 @@ namespace DravoTec.WinForms.Tests
 			{
 				Paint(read);
 				AssertValues(read, 10, 150, 250);
+				Assert.Equal("P150", read.AxisX.Labels[1]);
 			}
 
-			chart.PerformDrillUp();
+			// two levels down, an undo takes no labels from either level's group field
+			chart.DataSourceSettings.DataAnalysisTransformer.Grouping.Add(chart.DataSourceSettings.DataFields["Product"]);
 			chart.DataSourceSettings.ReadData();
-			AssertValues(chart, 300, 410, 205);
+			chart.PerformDrillDown(0, 1);
+			chart.Commands.FireCommand((int)CommandId.Show3D, 0, null);
+			chart.UndoRedo.Undo();
+			Paint(chart);
+			AssertValues(chart, 150);
+			Assert.Null(chart.AxisX.Labels[0]);
+			chart.PerformDrillUp();
+
+			foreach (Chart read in new[] { chart, copy })
+			{
+				read.PerformDrillUp();
+				read.DataSourceSettings.ReadData();
+				AssertValues(read, 300, 410, 205);
+			}
 		}
 
 		[Fact]

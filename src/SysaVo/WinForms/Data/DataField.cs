@@ -468,6 +468,9 @@ namespace SysaVo.WinForms.Data
 				writer.Write("Format", this.format);
 			if (this.propertyManager.ShouldSerialize(writer, 4))
 				writer.Write("Visible", this.visible);
+			// a group membership the file can hold (the ones of the Grouping menu); one it cannot stays with the field
+			if (this.groupMembership is IPersistable)
+				writer.WriteObject("GroupMembership", this.groupMembership, null);
 			// The chart settings (the field's use in the chart) write their field in turn: they are written once.
 			if (!this.savingChartSettings)
 			{
@@ -495,6 +498,7 @@ namespace SysaVo.WinForms.Data
 				this.format = this.propertyManager.Set(text, 3);
 			if (this.propertyManager.ShouldSerialize(reader, 4) && reader.Read("Visible", ref flag))
 				this.visible = this.propertyManager.Set(flag, 4);
+			this.groupMembership = (IGroupMembership)reader.ReadObject("GroupMembership", this.groupMembership, null, out flag);
 			reader.ReadObject("ChartExtendedSettings", this.GetChartExtendedSettings(), null, out flag);
 		}
 
