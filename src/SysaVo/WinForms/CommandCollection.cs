@@ -194,15 +194,14 @@ namespace SysaVo.WinForms
 				id = command.Group;
 			}
 			CommandsEventArgs e = new CommandsEventArgs(id, subId, context, CommandEventNotify.Execute);
-			if (this.commandEvent != null)
-				this.commandEvent(sender ?? this, e);
+			OnCommandEvent(sender ?? this, e);
 			return true;
 		}
 
-		public void OnCommandEvent(CommandsEventArgs e)
+		public void OnCommandEvent(object sender, CommandsEventArgs e)
 		{
 			if (this.commandEvent != null)
-				this.commandEvent(this, e);
+				this.commandEvent(sender, e);
 		}
 
 		private bool IsBuiltIn(int id)
