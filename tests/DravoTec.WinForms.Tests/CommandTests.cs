@@ -3,6 +3,7 @@ using System.Data;
 using System.Drawing;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Resources;
 using System.Text;
 using System.Windows.Forms;
@@ -56,6 +57,12 @@ namespace DravoTec.WinForms.Tests
 		{
 			menu.GetItem(id).OnClick(new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0));
 			return Find<T>(menu.OwnedForms[menu.OwnedForms.Length - 1]);
+		}
+
+		// raises an event of a shown menu or form through the window's own handler
+		private static void Raise(Form window, string handler, EventArgs e)
+		{
+			typeof(Form).GetMethod(handler, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(window, new object[] { e });
 		}
 
 		// right-clicks the chart through its mouse handlers and returns the menu that opened
@@ -200,9 +207,18 @@ namespace DravoTec.WinForms.Tests
 			menu.GetItem((int)CommandId.AddTitle).OnClick(new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0));
 			Assert.Equal(2, chart.Titles.Count);
 			menu.GetItem((int)CommandId.TextColor).OnClick(new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0));
-			((ContextMenu)menu.OwnedForms[0]).MenuItems[3].OnClick(new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0));
+			// a colour clicked in the Text Color sub-menu closes the title's menu with it
+			ContextMenu colors = (ContextMenu)menu.OwnedForms[0];
+			Point third = colors.MenuItems[3].Location;
+			Raise(colors, "OnMouseUp", new MouseEventArgs(MouseButtons.Left, 1, third.X + 5, third.Y + 5, 0));
 			Assert.Equal(((IAmbient)chart).GetPaletteColor(3), chart.Titles[0].TextColor);
-			menu.Close();
+			Assert.True(menu.IsDisposed);
+			// and the sub-menu left for another window closes it too
+			menu = RightClick(chart, new Point(chart.Width / 2, 8));
+			menu.GetItem((int)CommandId.TextColor).OnClick(new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0));
+			Raise((ContextMenu)menu.OwnedForms[0], "OnDeactivate", EventArgs.Empty);
+			Application.DoEvents();
+			Assert.True(menu.IsDisposed);
 
 			// with data fields to group by, the X axis' menu (not the Y axis') opens its grouping form
 			DataTable table = new DataTable();
@@ -283,8 +299,12 @@ namespace DravoTec.WinForms.Tests
 				north.Y++;
 			menu = RightClick(chart, north);
 			menu.GetItem(29600).OnClick(new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0));
-			Assert.Same(chart, OpenForm<LegendBoxForm>((ContextMenu)menu.OwnedForms[0], (int)CommandId.LegendBoxEdit).Chart);
-			menu.Close();
+			ContextMenu legendBox = (ContextMenu)menu.OwnedForms[0];
+			Assert.Same(chart, OpenForm<LegendBoxForm>(legendBox, (int)CommandId.LegendBoxEdit).Chart);
+			// the form left for another window closes the sub-menu and the item's menu
+			Raise(legendBox.OwnedForms[0], "OnDeactivate", EventArgs.Empty);
+			Application.DoEvents();
+			Assert.True(menu.IsDisposed);
 			menu = CommandUI.ShowContextMenu(chart, chart.Commands, (ICommandContext)chart.Panes[0], new Point(10, 10));
 			Assert.Equal("Background...", menu.GetItem(29530).Text);
 			((RadioButton)OpenForm<BackgroundColorForm>(menu, 29530).Controls["m_radioGradient"]).Checked = true;

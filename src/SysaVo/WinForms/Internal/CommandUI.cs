@@ -88,7 +88,7 @@ namespace SysaVo.WinForms.Internal
 				{
 					popup.Close();
 					if (!menu.IsDisposed)
-						menu.Close();
+						menu.CloseWithOwners();
 				}));
 			};
 			popup.Show(menu);

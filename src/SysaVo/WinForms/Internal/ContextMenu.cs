@@ -210,9 +210,18 @@ namespace SysaVo.WinForms.Internal
 			if (!(item is CommandMenuItem) && !string.IsNullOrEmpty(item.ControlTypeName) && !this.IsDisposed)
 				CommandUI.ShowContainer(this, item, this.parentControl);
 			else if (item.CloseOnClick && !this.IsDisposed)
-				Close();
+				CloseWithOwners();
 			else if (!this.IsDisposed)
 				Invalidate();
+		}
+
+		// Closes the menu and each menu that led to it, as a command picked in a sub-menu ends them all.
+		public void CloseWithOwners()
+		{
+			ContextMenu owner = this.Owner as ContextMenu;
+			Close();
+			if (owner != null && !owner.IsDisposed)
+				owner.CloseWithOwners();
 		}
 
 		// the menu closes itself below, once no sub-menu or form of its own is open
@@ -221,8 +230,17 @@ namespace SysaVo.WinForms.Internal
 		protected override void OnDeactivate(EventArgs e)
 		{
 			base.OnDeactivate(e);
-			if (!this.IsDisposed && this.OwnedForms.Length == 0)
-				Close();
+			if (this.IsDisposed || this.OwnedForms.Length > 0)
+				return;
+			ContextMenu owner = this.Owner as ContextMenu;
+			Close();
+			// the menu that opened this one put off its own deactivation; it stays only if it is the window activated now
+			if (owner != null && !owner.IsDisposed)
+				owner.BeginInvoke(new MethodInvoker(delegate
+				{
+					if (!owner.IsDisposed && Form.ActiveForm != owner)
+						owner.OnDeactivate(e);
+				}));
 		}
 
 		protected override void OnKeyDown(KeyEventArgs e)
