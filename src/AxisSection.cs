@@ -915,6 +915,7 @@ namespace DravoTec.WinForms
 				}
 
 				this.Axis.Sections.Remove(this);
+				e.bContinue = false;
 			}
 
 			if (e.bContinue && axis != null)

@@ -265,6 +265,18 @@ namespace DravoTec.WinForms.Tests
 			chart.UndoRedo.EndOperation(null);
 			chart.UndoRedo.Undo();
 			Assert.Same(chart.AxisY, chart.Series[0].AxisY);
+
+			// a section removed from its own menu is one step: an undo brings it back and keeps the step before it
+			AxisSection section = new AxisSection(12, 18, Color.Yellow);
+			chart.AxisY.Sections.Add(section);
+			chart.Commands.FireCommand((int)CommandId.Show3D, 0, null);
+			chart.Commands.FireCommand((int)CommandId.Remove, 0, section);
+			Assert.Empty(chart.AxisY.Sections);
+			chart.Commands.FireCommand((int)CommandId.Undo, 0, null);
+			Assert.Single(chart.AxisY.Sections);
+			Assert.False(chart.View3D.Enabled);
+			chart.Commands.FireCommand((int)CommandId.Redo, 0, null);
+			Assert.Empty(chart.AxisY.Sections);
 		}
 
 		[Fact]
