@@ -395,6 +395,7 @@ namespace DravoTec.WinForms
 		public void ResetAngleX()
 		{
 			angleX = manager.Reset(PropertyIndices.AngleX, DefaultAngle / AngleScaleRelation);
+			countAngleAdjustByAngleY();
 		}
 
 		private bool ShouldSerializeAngleX()
@@ -409,6 +410,7 @@ namespace DravoTec.WinForms
 		public void ResetAngleY()
 		{
 			angleY = manager.Reset(PropertyIndices.AngleY, DefaultAngle / AngleScaleRelation);
+			countAngleAdjustByAngleY();
 		}
 
 		private bool ShouldSerializeAngleY()
