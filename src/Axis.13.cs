@@ -99,9 +99,9 @@ namespace DravoTec.WinForms
 			get
 			{
 				if (HasFixedMin)
-					return true;
+					return false;
 				
-				return HasFixedMax;
+				return !HasFixedMax;
 			}
 			set
 			{  
