@@ -304,7 +304,7 @@ namespace DravoTec.WinForms
 							labelVisible = false;
 						}
 					}
-					if (showText && labelVisible && (parameters.highValue == 0.0 || position + parameters.highValue <= max || position + parameters.highValue >= min))
+					if (showText && labelVisible && (parameters.highValue == 0.0 || (position + parameters.highValue <= max && position + parameters.highValue >= min)))
 					{
 						Rectangle labelRect;
 						Point labelPoint;
