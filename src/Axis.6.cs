@@ -170,7 +170,7 @@ namespace DravoTec.WinForms
 
                     foreach (AxisScale axisScale in scales)
                     {
-                        if (((double)axisScale.To >= MinimumValue) || ((double)axisScale.From <= MaximumValue))
+                        if (((double)axisScale.To >= MinimumValue) && ((double)axisScale.From <= MaximumValue))
                         {
                             this.PaintTicks(painter, state, axisScale, bounds, flags, parts, paintState);
                             if (painter.m_hitTesting && (state.parentSection != 0))
