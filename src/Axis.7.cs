@@ -101,7 +101,7 @@ namespace DravoTec.WinForms
       else
       {
         axisBounds.X += tickOffset + 1;
-        if ((pane.Axes.Count > 1 && hasFarAxis) ||
+        if ((hasFarAxis && pane.Axes.Count > 1) ||
             (axesStyle != AxesStyle.Math && axesStyle != AxesStyle.YAxisOnly))
           plotBounds.Width -= lineOffset;
       }
