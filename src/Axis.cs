@@ -196,17 +196,19 @@ namespace DravoTec.WinForms
             if (hasLabels && this.scales.Count == 1 && this.FirstScale.CurrentStep > 1.0 && this.IsScrollableFor(scaleInfo) && (originalStyle & AxisStyles.AutoLabelLayout) != 0)
             {
                 Axis.SetLabelLayoutDelegate bestLayout = layouts[0];
+                double bestStep = this.FirstScale.CurrentStep;
                 for (int i = 1; i < layouts.Length && this.FirstScale.CurrentStep > 1.0; i++)
                 {
-                    double previousStep = this.FirstScale.CurrentStep;
                     layouts[i]();
                     this.CalculateScales(scaleInfo, length, labelSize, hasLabels);
-                    if (this.FirstScale.CurrentStep < previousStep)
+                    if (this.FirstScale.CurrentStep < bestStep)
                     {
                         bestLayout = layouts[i];
+                        bestStep = this.FirstScale.CurrentStep;
                     }
                 }
                 bestLayout();
+                this.CalculateScales(scaleInfo, length, labelSize, hasLabels);
             }
             if (Style != originalStyle || originalAngle != this.labelAngle)
             {
