@@ -220,6 +220,8 @@ namespace DravoTec.WinForms
             if (rev)
                 AlphaColors.Swap (ref min, ref max);
             GetOrCreateScale (Ambient.ScaleInfo).AdjustRange (ref min, ref max);
+            if (rev)
+                AlphaColors.Swap (ref min, ref max);
             FirstScale.MinValue = min;
             LastScale.MaxValue = max;
             Repaint (AffectedMargins | RepaintFlags.Invalidate);
