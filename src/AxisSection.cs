@@ -248,7 +248,7 @@ namespace DravoTec.WinForms
 					from = propMgr.Set<AxisSectionValue>(value, 1);
 			}
 			if (resetMissing && !found)
-				from = propMgr.Reset<AxisSectionValue>(1, null);
+				from = propMgr.Reset<AxisSectionValue>(1, (AxisSectionValue)double.NegativeInfinity);
 
 			found = false;
 			if (propMgr.ShouldSerialize(reader, 2))
@@ -258,7 +258,7 @@ namespace DravoTec.WinForms
 					to = propMgr.Set<AxisSectionValue>(value, 2);
 			}
 			if (resetMissing && !found)
-				to = propMgr.Reset<AxisSectionValue>(2, null);
+				to = propMgr.Reset<AxisSectionValue>(2, (AxisSectionValue)double.PositiveInfinity);
 
 			if ((contents & FileContents.Fonts) != 0)
 			{
@@ -295,7 +295,7 @@ namespace DravoTec.WinForms
 					highlightAttributes = value;
 			}
 			if (resetMissing && !found)
-				highlightAttributes = null;
+				highlightAttributes = new AxisSectionHighlightAttributes();
 
 			found = false;
 			if (propMgr.ShouldSerialize(reader, 6))
@@ -1098,7 +1098,7 @@ namespace DravoTec.WinForms
 				}
 				else if (!wasCalculated)
 					SubscribeConditionalAttributesEvents(true);
-				else
+				else if (Ambient != null && Ambient.Calculators.GetCalculator(Series) != null)
 					sCalc_ConditionalAttributesComplete(Ambient.Calculators.GetCalculator(Series), EventArgs.Empty);
 
 				if (Ambient != null && ((Chart)Ambient).ConditionalAttributesCollection != null)
@@ -1127,7 +1127,7 @@ namespace DravoTec.WinForms
 				}
 				else if (!wasCalculated)
 					SubscribeConditionalAttributesEvents(true);
-				else
+				else if (Ambient != null && Ambient.Calculators.GetCalculator(Series) != null)
 					sCalc_ConditionalAttributesComplete(Ambient.Calculators.GetCalculator(Series), EventArgs.Empty);
 
 				if (Ambient != null && ((Chart)Ambient).ConditionalAttributesCollection != null)
