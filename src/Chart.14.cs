@@ -372,7 +372,7 @@ namespace DravoTec.WinForms
             RecalculateBounds();
 
 			Rectangle bounds = mainScale.m_plotAreaBounds;
-            double mul = (100d / percentage - 1d) / 2d;
+            double mul = (percentage / 100d - 1d) / 2d;
             bounds.Inflate((int) (bounds.Width*mul),(int) (bounds.Height*mul));
 
 			Zoom = true;
