@@ -230,6 +230,11 @@ namespace DravoTec.WinForms
                     }
                 }
 
+                if (item == null)
+                {
+                    item = new TextItem();
+                }
+
                 item.Value = value;
                 return item;
             }
