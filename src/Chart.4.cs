@@ -139,8 +139,9 @@ namespace DravoTec.WinForms
 				this.DataAnalysisViews.Current.DrillDownView = child;
 			}
 
-			if (this.DataAnalysisViews.Current.DrillDownView.FromGroup ||
-				!this.DataAnalysisViews.Current.DrillDownView.HasOwnDataSource)
+			if (this.DataAnalysisViews.Current.DrillDownView != null &&
+				(this.DataAnalysisViews.Current.DrillDownView.FromGroup ||
+				!this.DataAnalysisViews.Current.DrillDownView.HasOwnDataSource))
 			{
 				this.DataAnalysisViews.Current.DrillDownView.BindDataFields(this.DataSourceSettings.DataFields);
 
