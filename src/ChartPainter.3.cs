@@ -243,14 +243,14 @@ namespace DravoTec.WinForms
 		public static List<Point> BuildStepPoints(LogicalItem[] items, int firstIndex, int lastIndex, GetYPixelDelegate getYDelegate)
 		{
 			int count = 1;
-			int yValue2, yValue1 = yValue2 = getYDelegate(ref items[0]);
+			int yValue2, yValue1 = yValue2 = getYDelegate(ref items[firstIndex]);
 			List<Point> points = new List<Point>((lastIndex - firstIndex + 1) * 4);
 			int i = firstIndex + 1;
 			for (; i <= lastIndex; i++)
 			{
 				if (items[i].xValuePixel == items[i - 1].xValuePixel)
 				{
-					int yValue = getYDelegate(ref items[i - 1]);
+					int yValue = getYDelegate(ref items[i]);
 					count++;
 					if (yValue < yValue1)
 						yValue1 = yValue;
