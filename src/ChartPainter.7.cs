@@ -39,7 +39,7 @@ namespace DravoTec.WinForms
 				int series = 0;
 				if (!IsMulti(MultiFlag.Gallery) && this.m_scaleInfo.m_visibleSeriesCount == seriesCount)
 				{
-					series = cellIndex / this.m_attributesGlobal.GetReqSeries();
+					series = cellIndex * this.m_attributesGlobal.GetReqSeries();
 				}
 				else
 				{
