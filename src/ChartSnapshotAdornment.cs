@@ -45,7 +45,7 @@ namespace DravoTec.WinForms
 				gfx.CurrentObject = null;
 				gfx.ReleaseObject();
 			}
-			gfx.DrawImage(this.snapshot, new RectangleF(0f, 0f, 120f, 80f));
+			gfx.DrawImage(this.snapshot, new RectangleF(bounds.X, bounds.Y, bounds.Width, bounds.Height));
 			return AdornmentFlags.Handled;
 		}
 
