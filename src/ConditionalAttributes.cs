@@ -146,6 +146,7 @@ namespace DravoTec.WinForms
 		public ConditionalAttributes(double from, double to, Color color) : this()
 		{
 			this.condition = new RangeCondition(from, to);
+			this.AttachCondition(null);
 			Color = color;
 		}
 
@@ -356,6 +357,7 @@ namespace DravoTec.WinForms
 			set
 			{
 				this.condition = this.propertyManager.Set<Condition>(value, 1);
+				this.AttachCondition(null);
 				DravoTec.WinForms.Internal.AmbientUtils.SetAmbient(this.condition, Ambient);
 			}
 		}
