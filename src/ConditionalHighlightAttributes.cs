@@ -145,6 +145,7 @@ namespace DravoTec.WinForms {
         /// <summary>Constructor for COnditionalHighlightAttributes
         /// </summary>
         public ConditionalHighlightAttributes(){
+            this.point = -3;
             this.condition = HighlightCondition.GreaterThan;
                 }
             }
