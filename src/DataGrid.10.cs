@@ -88,6 +88,7 @@ namespace DravoTec.WinForms
 					else if (hightlightState == HighlightState.Dimmed && this.hlightManager.DimEnabled)
 					{
 						dimmed = true;
+						restoreFont = true;
 					}
 				}
 
