@@ -843,6 +843,9 @@ namespace DravoTec.WinForms
 			if (provider != null)
 				return provider;
 			IListSource listSource = source as IListSource;
+			DataSet dataSet = source as DataSet;
+			if (dataSet != null && dataSet.Tables.Count > 0)
+				listSource = dataSet.Tables[0];
 			if (listSource != null)
 				return new ListDataProvider(listSource.GetList());
 			IList list = source as IList;
