@@ -32,11 +32,13 @@ namespace DravoTec.WinForms
 				return new DataUnit();
 			culture = culture ?? CultureInfo.CurrentCulture;
 			double number;
-			if (double.TryParse(text, NumberStyles.Float | NumberStyles.AllowThousands, culture, out number))
+			if (double.TryParse(text, NumberStyles.Float, culture, out number))
 				return new DataUnit(number);
 			DateTime date;
 			if (DateTime.TryParse(text, culture, DateTimeStyles.None, out date))
 				return new DataUnit(date);
+			if (double.TryParse(text, NumberStyles.Float | NumberStyles.AllowThousands, culture, out number))
+				return new DataUnit(number);
 			throw new FormatException("'" + text + "' is not a valid value.");
 		}
 
