@@ -261,7 +261,7 @@ namespace DravoTec.WinForms
 				{
 					if ((barFlags & BarFlags.InternalLine) != 0)
 					{
-						if (dockArea == DockArea.Left)
+						if (dockArea != DockArea.Bottom)
 							args.m_rectBack.Height = edge - args.m_rectBack.Y;
 						else
 							args.m_rectBack.Height = args.m_rect.Height + edge;
