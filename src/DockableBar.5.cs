@@ -100,8 +100,11 @@ namespace DravoTec.WinForms {
                     Rectangle shadowRect = paintInfo.r;
                     this.PaintAdornment(paintBar, AdornmentItem.Shadow, ref shadowRect, ref paintInfo, paintBorder);
                 }
-                if ((paintBar & PaintBar.Client) == 0)
+                if ((paintBar & PaintBar.Client) == 0) {
+                    if ((paintBar & PaintBar.Docked) != 0)
+                        paintInfo.r = savedRect;
                     return true;
+                }
             } else if (paintHostBackground) {
                 paintInfo.adornmentInfo.host.PaintBackground(ref paintInfo, ref paintInfo.r, this.dockBorder);
             }
