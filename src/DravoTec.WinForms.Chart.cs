@@ -119,7 +119,7 @@ namespace DravoTec.WinForms
 				}
 
 				bool found;
-				contents = (FileContents) (int) reader.ReadEnum(null, typeof(FileContents), out found);
+				contents = (FileContents) (int) reader.ReadEnum("FileContents", typeof(FileContents), out found);
 
 				if (found)
 				{
