@@ -131,7 +131,7 @@ namespace DravoTec.WinForms
 
                 case "v":
                 case "Y":
-                    value = data.Y[seriesIndex, pointIndex];
+                    value = data.Y[seriesIndex, pointIndex % pointCount];
                     value = value / axisY.FindScaleByValue(value).ScaleUnit;
                     break;
 
@@ -149,24 +149,24 @@ namespace DravoTec.WinForms
                     if (seriesTotal == 0)
                         percentage = 0;
                     else
-                        percentage = data.Y[seriesIndex, pointIndex] / seriesTotal * 100;
+                        percentage = data.Y[seriesIndex, pointIndex % pointCount] / seriesTotal * 100;
                     return percentage.ToString(percentFormat, culture);
 
                 case "T":
                 case "PointTotal":
                     if (DataUnit.IsValueHidden(pointTotal))
-                        pointTotal = data.GetPointTotal(pointIndex, out pointExtra1, out pointExtra2);
+                        pointTotal = data.GetPointTotal(pointIndex % pointCount, out pointExtra1, out pointExtra2);
                     value = pointTotal;
                     break;
 
                 case "P":
                 case "PointPercentage":
                     if (DataUnit.IsValueHidden(pointTotal))
-                        pointTotal = data.GetPointTotal(pointIndex, out pointExtra1, out pointExtra2);
+                        pointTotal = data.GetPointTotal(pointIndex % pointCount, out pointExtra1, out pointExtra2);
                     if (pointTotal == 0)
                         percentage = 0;
                     else
-                        percentage = data.Y[seriesIndex, pointIndex] / pointTotal * 100;
+                        percentage = data.Y[seriesIndex, pointIndex % pointCount] / pointTotal * 100;
                     return percentage.ToString(percentFormat, culture);
 
                 case "S":
