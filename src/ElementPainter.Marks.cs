@@ -113,10 +113,6 @@ namespace DravoTec.WinForms
 
             for (int i = 0; i < items.Length; i++)
             {
-                if (((firstSeries + i) % step) != 0)
-                {
-                    continue;
-                }
                 LogicalItem[] seriesItems = items[i];
                 if (seriesItems == null)
                 {
@@ -146,7 +142,8 @@ namespace DravoTec.WinForms
                     {
                         showMarker = ((pointAttributes.typeProp & GalleryProp.Marker) != 0)
                             && (pointAttributes.markerShape != MarkerShape.None)
-                            && ((pointAttributes.typeProp & GalleryProp.HideMarkersOnChart) == 0);
+                            && ((pointAttributes.typeProp & GalleryProp.HideMarkersOnChart) == 0)
+                            && ((pointIndex % step) == 0);
                     }
 
                     if (showMarker)
