@@ -166,6 +166,7 @@ namespace DravoTec.WinForms.Galleries
             {
                 this.template = this.propertyManager.Reset<VectorBarValue>(3, (VectorBarValue)VectorBarTemplate.BarDefault);
             }
+            this.dataTemplate = null;
         }
 
         private bool ShouldSerializeOverlap()

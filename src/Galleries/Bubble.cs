@@ -139,6 +139,7 @@ namespace DravoTec.WinForms.Galleries
 			{
 				this._template = _PM.Reset<VectorBubbleValue>((int)StateCodes.Active, (VectorBubbleValue)VectorBubbleTemplate.Default);
 			}
+			this._dataTemplateCache = null;
 
 			if (((IPersistBase)reader).FileVersion < 27)
 			{

@@ -173,6 +173,7 @@ namespace DravoTec.WinForms.Galleries
 
 			if (!styleIsResLoad && !found)
 				ResetTemplate();
+			dataTemplate = null;
 		}
 
 		#endregion
@@ -211,6 +212,7 @@ namespace DravoTec.WinForms.Galleries
 		public void ResetTemplate()
 		{
 			template = myPropMan.Reset(ToggleStates.Enabled, (VectorCurveValue)VectorCurveTemplate.CurveDefault);
+			dataTemplate = null;
 			RequestRepaint();
 		}
 
