@@ -199,7 +199,8 @@ namespace DravoTec.WinForms.Galleries
 			{
 				template = myPropMan.Set(value, ToggleStates.Enabled);
 				dataTemplate = null;
-				ambient.Repaint(RepaintFlags.SizeChanged | RepaintFlags.Invalidate | RepaintFlags.RefreshSpecialObjects);
+				if (ambient != null)
+					ambient.Repaint(RepaintFlags.SizeChanged | RepaintFlags.Invalidate | RepaintFlags.RefreshSpecialObjects);
 			}
 		}
 
