@@ -15,7 +15,7 @@ namespace DravoTec.WinForms.Galleries {
 
 		void IGalleryDesign.GetRandomData(double[] data, Random rnd, int numPoints, int series, int numSeries) {
 			for (int i = 0; i < numPoints; i++) {
-				data[i] = m_min + (1 + Math.Sin(i*2*Math.PI/(numPoints - 1))*Math.Cos((series+5)*2*Math.PI/(numPoints - 1)))*(m_max - m_min) / 2/(numPoints - i);
+				data[i] = m_min + (1 + Math.Sin(i*2*Math.PI/(numPoints - 1))*Math.Cos((series+5)*2*Math.PI/(numPoints - 1)))*(m_max - m_min) / 2;
 			}
 		}
 	    void IGalleryDesign.SetRange(double min, double max)	{
