@@ -142,10 +142,12 @@ namespace DravoTec.WinForms.Galleries {
         var value = (VectorLineValue)reader.ReadObject("Template", template, typeof(VectorLineValue), out found);
         if(found) {
           template = propertyManager.Set(value, 0);
+          dataTemplate = null;
         }
       }
       if(resetMissing && !found) {
         template = propertyManager.Reset(0, (VectorLineValue)VectorLineTemplate.Default);
+        dataTemplate = null;
       }
     }
     #endregion
@@ -300,7 +302,15 @@ namespace DravoTec.WinForms.Galleries {
 
     static void PaintCompressedLine(PaintMarkBase paintmarkBase, AttributesBase attr, LogicalItem[] logicalItems, int start, int end) {
       var points = ChartPainter.BuildStepPoints(logicalItems, start, end, LogicalItem.GetYValuePixelDelegate);
-      SegmentLine2Paint(paintmarkBase, logicalItems, points.ToArray(), attr);
+      var outline = points.ToArray();
+      if(paintmarkBase.m_scaleInfo.m_horizontalChart) {
+        int j = 0;
+        while(j<outline.Length) {
+          outline[j]=new Point(outline[j].Y,outline[j].X);
+          j++;
+        }
+      }
+      SegmentLine2Paint(paintmarkBase, logicalItems, outline, attr);
     }
 
     static void PaintStepLine(PaintMarkBase paintmarkBase, AttributesBase attr, LogicalItem[] logicalItems, int start, int end) {
