@@ -214,6 +214,7 @@ namespace DravoTec.WinForms.Galleries {
             }
             if (styled && !read)
                 this.m_template1 = ppty.Reset<VectorPyramidValue>(PropertyIds.TemplateId, (VectorPyramidValue)VectorPyramidTemplate.Default);
+            m_tmptemeplate = null;
         }
 
         bool ShouldSerializeFaces()
