@@ -197,8 +197,8 @@ namespace DravoTec.WinForms.Galleries
                 outline = sf.GetBorderPen (seriesAttr[0]);
             }
 
-            SetColorBlender (seriesAttr [seriesAttr.Length - 1].color,
-                             seriesAttr [seriesAttr.Length - 1].alternateColor,
+            SetColorBlender (seriesAttr [sf.m_seriesSign < 0 ? seriesAttr.Length - 1 : 0].color,
+                             seriesAttr [sf.m_seriesSign < 0 ? seriesAttr.Length - 1 : 0].alternateColor,
                              contourCount);
 
             axisY = seriesAttr[0].axisY;
