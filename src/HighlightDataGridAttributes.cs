@@ -437,7 +437,7 @@ namespace DravoTec.WinForms
 		public void ResetImmediate()
 		{
 			GridFlags = propertyManager.Reset(PropertyIndex.ImmediateIndex, 
-				GridFlags & ~HighlightFlags.Immediate2);
+				GridFlags | HighlightFlags.Immediate2);
 		}
 		///////////////////////////////////////////////////////////////////
 
