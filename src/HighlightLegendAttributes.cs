@@ -167,7 +167,8 @@ namespace DravoTec.WinForms
 		[EditorBrowsable(EditorBrowsableState.Never)]
 		public void ResetEnabled()
 		{
-			Flags = properties.Reset<LegendOptions>(PropertyIndex.EnabledIndex, Flags & ~LegendOptions.Enabled2);
+			Flags = properties.Reset<LegendOptions>(PropertyIndex.EnabledIndex, Flags | LegendOptions.Enabled2 | LegendOptions.Active);
+			SubscribeHighlightManager();
 		}
 
 
