@@ -226,7 +226,7 @@ namespace DravoTec.WinForms.Internal{
                     this.image = (Image)thisValue;
                     break;
                 case AttributeCode.Pattern:
-                    this.pattern = (HatchStyle)(short)thisValue;
+                    this.pattern = (HatchStyle)Convert.ToInt32(thisValue);
                         break;
                 case AttributeCode.Visible:
                     this.SetFlag(AttributesFlags.HideSeries, !(bool)thisValue);
