@@ -107,6 +107,7 @@ namespace DravoTec.WinForms.Internal
                 for (i = 0; i < temp.Length; i++)
                 {
                     temp[i].ReadState(reader);
+                    temp[i].AddChangedHandler(new EventHandler(this.OnSeriesChanged));
                 }
                 seriesArray = temp;
                 allocatedSeries = seriesArray.Length;
@@ -461,7 +462,7 @@ namespace DravoTec.WinForms.Internal
             set
             {
                 this.shared = value;
-                if (seriesArray != null)
+                if (value && seriesArray != null)
                 {
                     SetSize(1, allocatedPoints, true);
                 }
@@ -679,13 +680,13 @@ namespace DravoTec.WinForms.Internal
 
             internal void ShiftValues(System.Int32 offset, System.Int32 count)
             {
-                if (minIndex >= offset)
-                    minIndex -= offset;
+                if (minIndex >= 0 && minIndex + offset < count)
+                    minIndex += offset;
                 else
                     minIndex = -1;
 
-                if (maxIndex >= offset)
-                    maxIndex -= offset;
+                if (maxIndex >= 0 && maxIndex + offset < count)
+                    maxIndex += offset;
                 else
                     maxIndex = -1;
 
