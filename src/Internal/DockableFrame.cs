@@ -564,7 +564,7 @@ namespace DravoTec.WinForms.Internal
 
             da = bar.Dock;
 
-            if((da & (DockArea.Top | DockArea.Right)) != 0)
+            if(AdornmentUtils.IsHorizontal(da))
             {
                 iThickness = bar.Height;
                 if(da == DockArea.Top)
@@ -573,7 +573,7 @@ namespace DravoTec.WinForms.Internal
                 }
                 rAdjust.Height -= iThickness;
             }
-            else if((da & DockArea.Right) != 0)
+            else if(AdornmentUtils.IsVertical(da))
             {
                 iThickness = bar.Width;
                 if(da == DockArea.Left)
