@@ -20,6 +20,8 @@ namespace DravoTec.WinForms.Internal
 		private bool			m_fRotateCenter;
 		private bool			m_fRich;
 		private FragmentLayout	m_frag;
+		private Font			m_fragFont;
+		private Brush			m_fragBrush;
 
 	
 		public DrawText(DrawText reference, Color clr)
@@ -146,6 +148,7 @@ namespace DravoTec.WinForms.Internal
 				CalcFragments(text, font, gx);
 				SysaVo.WinForms.Internal.MeasureBoundsGraphics.GetTextBoundingRectangle(pt, m_frag.GetSize(), m_sf.Alignment, m_sf.LineAlignment, out r);
 
+				StringAlignment	oldLineAlignment = m_sf.LineAlignment;
 				m_sf.LineAlignment = StringAlignment.Near;
 				
 				int left = r.X;
@@ -168,6 +171,7 @@ namespace DravoTec.WinForms.Internal
 					}
 				}
 
+				m_sf.LineAlignment = oldLineAlignment;
 				m_frag.ReleaseFragments();
 				m_frag = null;
 			}
@@ -216,6 +220,7 @@ namespace DravoTec.WinForms.Internal
 						break;
 				}
 
+				StringAlignment	oldAlignment = m_sf.Alignment;
 				m_sf.Alignment = StringAlignment.Near;
 				pt = Point.Empty;
 
@@ -252,6 +257,7 @@ namespace DravoTec.WinForms.Internal
 					}
 				}
 
+				m_sf.Alignment = oldAlignment;
 				m_frag.ReleaseFragments();
 				m_frag = null;
 			}
@@ -290,7 +296,7 @@ namespace DravoTec.WinForms.Internal
 			#region check wether we have to reinit or simply destroy
 			if (m_frag != null)
 			{
-				if (m_frag.GetText() == text)
+				if (m_frag.GetText() == text && m_fragFont == font && m_fragBrush == m_sb)
 				{
 					return;
 				}
@@ -302,6 +308,8 @@ namespace DravoTec.WinForms.Internal
 			#endregion
 
 			m_frag = new FragmentLayout(text, m_sb, font, gx);
+			m_fragFont	= font;
+			m_fragBrush	= m_sb;
 		}
 
 		public Point[] GetTextBounds(IGraphicsEx gx, Font font, string text, Point pt, out Rectangle boundingRectangle)
