@@ -277,7 +277,7 @@ namespace DravoTec.WinForms.Internal
 				if ((ScrollFlags & Flags.Inverted) != 0)
 					nDelta = -nDelta;
 
-				nPages = m_rBox.Height - 3 - m_nThumbSize;
+				nPages = m_rBox.Height - ScrollPart.ArrowSize*2 - 2 - m_nThumbSize;
 				dPos = m_nTrackPos + nDelta / (double)nPages;
 			}
 			else
@@ -287,7 +287,7 @@ namespace DravoTec.WinForms.Internal
 				if ((ScrollFlags & Flags.Inverted) != 0)
 					nDelta = -nDelta;
 
-				nPages = m_rBox.Width - 3 - m_nThumbSize;
+				nPages = m_rBox.Width - ScrollPart.ArrowSize*2 - 2 - m_nThumbSize;
 				dPos = m_nTrackPos + nDelta / (double)nPages;
 			}
 
