@@ -14,12 +14,16 @@ namespace DravoTec.WinForms.Internal.Galleries
 			hasXValues = ((chart.RandomData.Style & RandomDataStyles.XValues) != 0);
 			bool result = true;
 			IGalleryType galleryType = null;
+			Gallery gallery;
+			IGalleryType targetType = GalleryHelper.GetGalleryInfo(item, chart, out fromValues, out xValues, out gallery);
 			if (item.ValidationDelegate != null)
 			{
 				galleryType = item.ValidationDelegate(chart);
 			}
-			fromValues = ((chart.RandomData.Style & RandomDataStyles.FromValues) != 0);
-			xValues = ((chart.RandomData.Style & RandomDataStyles.XValues) != 0);
+			else
+			{
+				galleryType = targetType;
+			}
 			bool pivoting = transformer != null && transformer.Pivoting.Count > 0;
 			result = GalleryHelper.IsPivotingCompatible(xValues, pivoting);
 			if (result)
