@@ -167,6 +167,8 @@ namespace DravoTec.WinForms.Internal
 				pMoveSeriesToNewAxisCommand.Visible = pSeriesAttributes.CanMoveToNewAxis;
 				pMoveSeriesToNewPaneCommand.Visible = pSeriesAttributes.CanMoveToNewPane;
 				pAddLinearRegressionCommand.Visible = pSeriesAttributes.CanAddLinearRegression;
+				pBringSeriesToFrontCommand.Visible = true;
+				pSendSeriesToBackCommand.Visible = true;
 			}
 			else
 			{
