@@ -469,7 +469,7 @@ namespace DravoTec.WinForms.Internal.UI
       }
 
       if (formatValue == "DateValueFormat")
-        return (GetDateIntervals().IndexOf(optionValue) != 0) ? AxisFormat.Date : AxisFormat.LongDate;
+        return (GetDateIntervals().IndexOf(optionValue) == 0) ? AxisFormat.Date : AxisFormat.LongDate;
       if (formatValue == "Time")
         return AxisFormat.Time;
       return (AxisFormat)Enum.Parse(typeof(AxisFormat), formatValue, true);
