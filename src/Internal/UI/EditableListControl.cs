@@ -607,6 +607,8 @@ namespace DravoTec.WinForms.Internal.UI
 			{
 				Control control = ScrollDownImage;
 				ScrollUpImage.Visible = control.Visible = false;
+				m_scrollPositionIndex = 0;
+				m_content.Location = new Point(0, 0);
 			}
 			ScrollDownImage.Location = new Point(1, m_content_border.Location.Y + m_content_border.Height + 1);
 			Point scrollDownImageLocation = ScrollDownImage.Location;
