@@ -242,9 +242,11 @@ namespace DravoTec.WinForms.Internal.UI
         {
             if (s_cacheInvalid == null)
             {
-                // Waits until the background loader has released the lock.
+                // Waits until the background loader has finished filling the cache.
                 lock (s_lockObject)
                 {
+                    while (s_cacheInvalid == null)
+                        Monitor.Wait(s_lockObject);
                 }
             }
 
@@ -285,6 +287,7 @@ namespace DravoTec.WinForms.Internal.UI
                 }
 
                 s_cacheInvalid = new object();
+                Monitor.PulseAll(s_lockObject);
             }
         }
 
