@@ -14,6 +14,7 @@ namespace DravoTec.WinForms.Internal.UI
 		public GalleryPopupForm(string category)
 		{
 			_galleryCategory = category;
+			s_instanceCount++;
 		}
 
 		public override Size DefaultSize
@@ -44,7 +45,12 @@ namespace DravoTec.WinForms.Internal.UI
 				{
 					m_components.Dispose();
 				}
-				if (s_galleryStrip != null)
+				if (!m_instanceReleased)
+				{
+					m_instanceReleased = true;
+					s_instanceCount--;
+				}
+				if (s_galleryStrip != null && s_instanceCount == 0)
 				{
 					s_galleryStrip.Dispose();
 					s_galleryStrip = null;
@@ -315,6 +321,10 @@ namespace DravoTec.WinForms.Internal.UI
 		private bool m_hasAlreadyUpdatedLists;
 
 		private static Image s_galleryStrip;
+
+		private static int s_instanceCount;
+
+		private bool m_instanceReleased;
 
 		private bool m_loading;
 
