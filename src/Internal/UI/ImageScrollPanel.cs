@@ -107,8 +107,12 @@ namespace DravoTec.WinForms.Internal.UI {
 			int buttonTotal = Math.Min( buttonCount, ( pictureCount - firstVisible ) );
 			int displayedCount = 0;
 
-			if ( buttons == null )
+			if ( buttons == null || buttons.Length != pictureCount ) {
+				bool hadSelection = ( selectedButton != null );
 				buttons = CreateButtonArray( pictureCount );
+				if ( hadSelection && selectedIndex < buttons.Length )
+					selectedButton = buttons[ selectedIndex ];
+			}
 
 			foreach ( PictureBox pb in buttons ) {
 				if ( pictureindex >= firstVisible && displayedCount < buttonTotal ) {
@@ -152,7 +156,7 @@ namespace DravoTec.WinForms.Internal.UI {
 						button.BackColor = Color.Empty;
 				};
 
-				Image I = images.Images[ firstVisible + buttonindex ];
+				Image I = images.Images[ buttonindex ];
 				button.Image = I;
 				button.Size = I.Size;
 				button.Width += 8;
