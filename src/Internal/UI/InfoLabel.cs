@@ -56,7 +56,7 @@ namespace DravoTec.WinForms.Internal.UI{
 					case EditState.Idle:
 						m_pictureBox.Image = IconStrip.GetIcon1();
 						Color background = AlphaColors.WithAlpha(SystemColors.ControlDark, 96);
-						this.BackColor = Color.FromArgb(SystemColors.ControlLight.R, background.G, background.B);
+						this.BackColor = background;
 						break;
 					case EditState.Committed:
 						m_pictureBox.Image = IconStrip.GetIcon3();
