@@ -69,7 +69,7 @@ namespace DravoTec.WinForms.Internal.UI
 			l_new.DataFields = A_0.DataSourceSettings.DataFields;
 			l_new.HasOwnDataSource  = A_1.HasOwnDataSource;
 			l_new.FromGroup = A_1.FromGroup;
-            l_new.Transformer = A_0.DataSourceSettings.DataAnalysisTransformer;
+            l_new.Transformer = A_1 == A_0.DataAnalysisViews.Current ? A_0.DataSourceSettings.DataAnalysisTransformer : l_new.CloneTransformer(A_0.DataSourceSettings.DataAnalysisTransformer);
 			if(A_1.Parent !=null)
 			{
 				A_1.Parent.DrillDownView = l_new;
