@@ -70,7 +70,8 @@ namespace DravoTec.WinForms.Internal.UI
 				m_useValueRadio.Checked = !useSeriesLink;
 				m_fromIntervalCalculationDropdown.SelectedIndex = 0;
 				m_toIntervalCalculationDropdown.SelectedIndex = 0;
-				m_seriesDropdown.SelectedIndex = 0;
+				if (m_seriesDropdown.Items.Count > 0)
+					m_seriesDropdown.SelectedIndex = 0;
 
 				// Set the control values.
 				if (useSeriesLink)
@@ -90,7 +91,8 @@ namespace DravoTec.WinForms.Internal.UI
 				this.SetCalculationList(typeof(CustomGridLineCalculation));
 				this.SetSeriesComboBox(this.Chart);
 				m_fromIntervalCalculationDropdown.SelectedIndex = 0;
-				m_seriesDropdown.SelectedIndex = 0;
+				if (m_seriesDropdown.Items.Count > 0)
+					m_seriesDropdown.SelectedIndex = 0;
 				// Set the control values.
 				CustomGridLine gridLn = AdornmentValue as CustomGridLine;
 				useSeriesLink = gridLn.Value.Calculation != CustomGridLineCalculation.None;
@@ -139,7 +141,8 @@ namespace DravoTec.WinForms.Internal.UI
 			}
 
 			// Set to default value.
-			m_seriesDropdown.SelectedIndex = 0;
+			if (m_seriesDropdown.Items.Count > 0)
+				m_seriesDropdown.SelectedIndex = 0;
 		}
 
 		void SetCalculationList(Type enumType)
