@@ -183,7 +183,7 @@ namespace DravoTec.WinForms.Internal.Vector
 					this.fontName = value;
 					return(true);
 				case "FontSize":
-					this.fontSize = float.Parse(value);
+					this.fontSize = float.Parse(value, System.Globalization.CultureInfo.InvariantCulture);
 					return(true);
 				default:
 					return(base.ParseValue(name, value));
