@@ -182,7 +182,7 @@ namespace DravoTec.WinForms
         [EditorBrowsable (EditorBrowsableState.Never)]
         public void ResetVisible()
       {
-         visible = properties.Reset (PropertySlots.VisibleSlot, false);
+         visible = properties.Reset (PropertySlots.VisibleSlot, true);
          RepaintVisibility();
       }
 
@@ -206,7 +206,7 @@ namespace DravoTec.WinForms
         [EditorBrowsable (EditorBrowsableState.Never)]
         public void ResetOrderIndex()
       {
-         orderIndex = properties.Reset (PropertySlots.OrderIndexSlot, 0);
+         orderIndex = properties.Reset (PropertySlots.OrderIndexSlot, -1);
          RepaintVisibility();
       }
 
