@@ -60,7 +60,7 @@ namespace DravoTec.WinForms
 			get { return this.IntermediateLabelsFlag; }
 			set
 			{
-				this.IntermediateLabelsFlag = value;
+				this.IntermediateLabelsFlag = this.PropertyManager.Set(value, LogarithmicAxisScale.PropertyIndex.ShowIntermediateLabels);
 				this.Repaint(DravoTec.WinForms.Internal.RepaintFlags.Invalidate);
 			}
 		}
