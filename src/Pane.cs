@@ -247,7 +247,7 @@ namespace DravoTec.WinForms
           AxisCollection = m_propertyManager.Set(axes, PropertyIds.Axes2);
       }
       if (!fullAttributes && !readOk)
-        AxisCollection = m_propertyManager.Reset<AxisYCollection>(PropertyIds.Axes2, null);
+        AxisCollection = m_propertyManager.Reset<AxisYCollection>(PropertyIds.Axes2, new AxisYCollection (m_ambient, this));
 
       if ((fileContents & FileContents.Titles) != 0)
       {
