@@ -96,6 +96,11 @@ namespace DravoTec.WinForms
 		{
 			MeasureLabels(wnd.m_gx);
 
+			if (m_cached != null && m_cached.Count != m_count)
+			{
+				ClearArrangedLabels();
+			}
+
 			if (m_cached == null && this.autoArrange)
 			{
 				ArrangeLabels(firstTime, false, false);
