@@ -64,8 +64,8 @@ namespace DravoTec.WinForms
 		{
 			for (int iCounter = 0; iCounter < 6; iCounter++)
 			{
-				if (array1[iCounter].Width >= array2[iCounter].Width
-					&& array1[iCounter].Height >= array2[iCounter].Height)
+				if (array1[iCounter].Width <= array2[iCounter].Width
+					&& array1[iCounter].Height <= array2[iCounter].Height)
 				{
 					continue;
 				}
