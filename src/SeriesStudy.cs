@@ -213,7 +213,7 @@ namespace DravoTec.WinForms
 		void OwnerSeriesReset(Object sender, System.EventArgs args)
 		{
 			if ( CustomStudy != null && SeriesStudyType == SeriesStudyType.Custom) CustomStudy((DataValues)Calculator.Data());
-			else if (SeriesStudyType != SeriesStudyType.None && _calculator != null && _calculator.Data() != null) this.Processor.CalculateData( this );
+			else if (SeriesStudyType != SeriesStudyType.None && _calculator != null && _calculator.Data() != null && this.Processor != null) this.Processor.CalculateData( this );
 		}
 
 		/// <summary>
