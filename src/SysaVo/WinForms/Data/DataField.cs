@@ -492,7 +492,7 @@ namespace SysaVo.WinForms.Data
 				this.displayName = this.propertyManager.Set(text, 1);
 			text = null;
 			if (this.propertyManager.ShouldSerialize(reader, 2) && reader.Read("DataPath", ref text))
-				this.dataPath = this.propertyManager.Set(text, 2);
+				this.DataPath = text;
 			text = null;
 			if (this.propertyManager.ShouldSerialize(reader, 3) && reader.Read("Format", ref text))
 				this.format = this.propertyManager.Set(text, 3);
