@@ -277,6 +277,10 @@ namespace SysaVo.WinForms.Data
 				{
 					return value;
 				}
+				catch (FormatException)
+				{
+					return value;
+				}
 				return Math.Floor(d / this.step) * this.step;
 			}
 
