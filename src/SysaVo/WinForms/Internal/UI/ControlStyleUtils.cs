@@ -70,7 +70,7 @@ namespace SysaVo.WinForms.Internal.UI
 		public static Brush CreateBackgroundBrush(Rectangle area, bool gradient)
 		{
 			if (!gradient || area.Width <= 0 || area.Height <= 0)
-				return SystemBrushes.Window;
+				return gradient ? new SolidBrush(SystemColors.Window) : SystemBrushes.Window;
 			return new LinearGradientBrush(area, MenuColors.MenuBackHighlighted, MenuColors.MenuBackNotSelected, LinearGradientMode.Vertical);
 		}
 	}
