@@ -73,12 +73,12 @@ namespace SysaVo.WinForms.Internal.UI
 
 		public DropDownButtonOption SelectedItem
 		{
-			get { return (this.selectedIndex >= 0) ? this.items[this.selectedIndex] : null; }
+			get { return (this.selectedIndex >= 0 && this.selectedIndex < this.items.Count) ? this.items[this.selectedIndex] : null; }
 		}
 
 		public object SelectedValue
 		{
-			get { return (this.selectedIndex >= 0) ? this.items[this.selectedIndex].Value : null; }
+			get { return (this.selectedIndex >= 0 && this.selectedIndex < this.items.Count) ? this.items[this.selectedIndex].Value : null; }
 			set
 			{
 				int index = -1;
