@@ -222,6 +222,7 @@ namespace SysaVo.WinForms.Internal.Vector
 					case 'Z':
 						path.CloseFigure();
 						current = start;
+						command = relative ? 'l' : 'L';
 						break;
 					default:
 						throw new FormatException("Unknown path command '" + command + "'.");
