@@ -89,6 +89,14 @@ namespace SysaVo.WinForms
 		{
 			Link link = (Link)MemberwiseClone();
 			link.propertyManager = new PropertyManager(propertyNames, new int[0]);
+			using (MemoryStream stream = new MemoryStream())
+			{
+				BinaryWriter writer = new BinaryWriter(stream);
+				this.propertyManager.SaveState(writer, 0, 0);
+				writer.Flush();
+				stream.Position = 0;
+				link.propertyManager.RestoreFromState(new BinaryReader(stream), 0, 0);
+			}
 			return link;
 		}
 
