@@ -48,6 +48,12 @@ namespace DravoTec.WinForms.Tests
 			typeof(DataAnalysisSaveCurrentForm).GetMethod("AddView", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new object[] { chart, name });
 		}
 
+		// What the save form's button does with "replace existing view".
+		private static void ReplaceView(Chart chart, string name)
+		{
+			typeof(DataAnalysisSaveCurrentForm).GetMethod("ChangeView", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new object[] { chart, chart.DataAnalysisViews[name] });
+		}
+
 		private static List<string> Labels(Chart chart)
 		{
 			List<string> labels = new List<string>();
@@ -103,6 +109,12 @@ namespace DravoTec.WinForms.Tests
 			Assert.Equal("By product", chart.DataAnalysisViews.Current.Name);
 			Assert.Equal(new[] { "Bolts=350", "Nuts=315" }, Labels(chart));
 
+			chart.DataAnalysisViews.Current = chart.DataAnalysisViews["By region"];
+			chart.DataSourceSettings.ReadData();
+			Assert.Equal(new[] { "East=300", "North=160", "South=205" }, Labels(chart));
+			// a view replaced by the current analysis and then regrouped leaves the view it was taken from as it was
+			ReplaceView(chart, "By product");
+			GroupBy(chart, "Product");
 			chart.DataAnalysisViews.Current = chart.DataAnalysisViews["By region"];
 			chart.DataSourceSettings.ReadData();
 			Assert.Equal(new[] { "East=300", "North=160", "South=205" }, Labels(chart));
