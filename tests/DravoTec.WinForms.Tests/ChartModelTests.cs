@@ -192,6 +192,13 @@ namespace DravoTec.WinForms.Tests
 			Assert.Equal(9.0, chart.Data[1, 2]);
 			Assert.Equal("Sales", chart.Series[0].Text);
 			Assert.Equal("Feb", chart.AxisX.Labels[1]);
+			// a DataSet shows its first table
+			DataSet set = new DataSet();
+			set.Tables.Add(table.Copy());
+			Chart fromSet = LicensedChart.Create();
+			fromSet.DataSource = set;
+			Assert.Equal(2, fromSet.Data.Series);
+			Assert.Equal(20.0, fromSet.Data[0, 1]);
 
 			// The series keep their fields through an undo, and their colours through a read of no rows.
 			chart.Series[1].Color = Color.Red;
