@@ -85,6 +85,10 @@ namespace DravoTec.WinForms.Tests
 			Assert.Equal("Amount", chart.Series[0].Text);
 			Assert.Equal("North", chart.AxisX.Labels[1]);
 			AssertValues(chart, 300, 400, 200);
+			// a text field grouped by range keeps its values as groups
+			chart.DataSourceSettings.DataFields["Region"].GroupMembership = new GroupMemberships.ByRange(10);
+			chart.DataSourceSettings.ReadData();
+			AssertValues(chart, 300, 400, 200);
 
 			// A field chosen in the Sorting menu takes effect on the next paint.
 			Paint(chart);
