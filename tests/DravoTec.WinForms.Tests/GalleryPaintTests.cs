@@ -1,4 +1,5 @@
 using System.Drawing;
+using DravoTec.WinForms.Galleries;
 using Xunit;
 
 namespace DravoTec.WinForms.Tests
@@ -118,6 +119,70 @@ namespace DravoTec.WinForms.Tests
 			chart.AllSeries.PointLabelOrganizer.Enabled = true;
 			using (Bitmap bitmap = Paint(chart))
 				Assert.True(Count(bitmap, Second, 0, bitmap.Width) > 20, "the organizer paints the labels");
+		}
+
+		[Fact]
+		public void AHorizontalLineWithMorePointsThanPixelsRunsAlongItsValue()
+		{
+			Chart chart = ChartOf(Gallery.Gantt, new double[600]);
+			for (int p = 0; p < 600; p++)
+				chart.Data[0, p] = 10;
+			chart.AxisY.Min = 0;
+			chart.AxisY.Max = 40;
+			chart.Series[0].Gallery = Gallery.Lines;
+			chart.Series[0].Color = First;
+			chart.ExtraStyle |= ChartStyles.CompressEqualX;
+			using (Bitmap bitmap = Paint(chart))
+			{
+				int x = chart.AxisY.ValueToPixel(10);
+				Assert.True(Count(bitmap, First, x, x + 1) > 100, "the line stands at its value across the plot");
+			}
+		}
+
+		[Fact]
+		public void ASurfaceTakesTheFirstSeriesColourFromEveryAngle()
+		{
+			Chart chart = ChartOf(Gallery.Surface, 10, 13, 16, 19, 22);
+			chart.Data.Series = 3;
+			for (int p = 0; p < 5; p++)
+			{
+				chart.Data[1, p] = 15 + 3 * p;
+				chart.Data[2, p] = 20 + 3 * p;
+			}
+			chart.Series[0].Color = First;
+			chart.Series[2].Color = Second;
+			foreach (int angle in new[] { 0, 225 })
+			{
+				chart.View3D.AngleY = angle;
+				int red = 0, blue = 0;
+				using (Bitmap bitmap = Paint(chart))
+				{
+					for (int x = 0; x < bitmap.Width; x++)
+					{
+						for (int y = 0; y < bitmap.Height; y++)
+						{
+							Color color = bitmap.GetPixel(x, y);
+							if (color.R > color.B + 60)
+								red++;
+							else if (color.B > color.R + 60)
+								blue++;
+						}
+					}
+				}
+				Assert.True(red > 500 && blue == 0, angle + ": " + red + " red, " + blue + " blue");
+			}
+		}
+
+		[Fact]
+		public void ACurveGivenItsTemplateBeforeTheChartPaintsWithIt()
+		{
+			Curve curve = new Curve();
+			curve.Template = VectorCurveTemplate.CurveArea;
+			Chart chart = ChartOf(Gallery.Curve, 10, 30, 10);
+			chart.GalleryAttributes = curve;
+			chart.Series[0].Color = First;
+			using (Bitmap bitmap = Paint(chart))
+				Assert.True(Count(bitmap, First, 0, bitmap.Width) > 1000, "the curve area is filled");
 		}
 	}
 }
