@@ -1,4 +1,6 @@
 using System.Drawing;
+using System.Globalization;
+using System.Threading;
 using DravoTec.WinForms.Galleries;
 using Xunit;
 
@@ -183,6 +185,29 @@ namespace DravoTec.WinForms.Tests
 			chart.Series[0].Color = First;
 			using (Bitmap bitmap = Paint(chart))
 				Assert.True(Count(bitmap, First, 0, bitmap.Width) > 1000, "the curve area is filled");
+		}
+
+		[Fact]
+		public void BubbleTemplateTextIsPaintedWhereTheDecimalSeparatorIsAComma()
+		{
+			CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+			Thread.CurrentThread.CurrentCulture = new CultureInfo("fr-FR");
+			try
+			{
+				Chart bubble = ChartOf(Gallery.Bubble, 10, 20);
+				bubble.Data.Series = 2;
+				bubble.Data[1, 0] = bubble.Data[1, 1] = 1;
+				((Bubble)bubble.GalleryAttributes).Template = new VectorBubbleValue("<DataTemplate><TextBlock Text=\"W\" FontSize=\"10.5\" Foreground=\"#1E3CC8\" /></DataTemplate>");
+				using (Bitmap bitmap = Paint(bubble))
+				{
+					Point center = bubble.MarkerToPixel(0, 1);
+					Assert.True(Count(bitmap, Second, center.X - 20, center.X + 20) > 0, "the template's text is painted on the bubble");
+				}
+			}
+			finally
+			{
+				Thread.CurrentThread.CurrentCulture = culture;
+			}
 		}
 	}
 }
