@@ -161,6 +161,13 @@ namespace DravoTec.WinForms.Tests
 			menu.GetItem((int)CommandId.AddGridLine).OnClick(new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0));
 			menu.Close();
 			Assert.InRange(copy.AxisY.CustomGridLines[1].NumericValue, 9.0, 11.0);
+
+			// a section given another calculation before it is on an axis spans it once it is there
+			AxisSection later = new AxisSection(quartile, quartile, Color.Blue);
+			later.From = later.To = deviation;
+			chart.AxisY.Sections.Add(later);
+			PaintedLabels(chart, chart.AxisY);
+			Assert.Equal(new[] { all.FromNumeric, all.ToNumeric }, new[] { later.FromNumeric, later.ToNumeric });
 		}
 
 		[Fact]
