@@ -98,6 +98,12 @@ namespace DravoTec.WinForms.Tests
 			Paint(chart);
 			Assert.Equal(12.0, chart.Data[1, 0], 9);
 			Assert.Equal(3.0, chart.Data[1, 3], 9);
+
+			// a custom study whose delegate is not given yet leaves the series as it is
+			chart.Series[1].Study.SeriesStudyType = SeriesStudyType.Custom;
+			chart.Data[0, 0] = 20;
+			Paint(chart);
+			Assert.Equal(12.0, chart.Data[1, 0], 9);
 		}
 
 		private static void AssertSecondAndFourthBarsRed(Chart chart)
