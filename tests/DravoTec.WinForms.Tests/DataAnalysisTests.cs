@@ -217,6 +217,14 @@ namespace DravoTec.WinForms.Tests
 		{
 			AssertValues(RealTimeChart(RealTimeMode.Scroll, RealTimeAction.Append, 3), 2, 1, 0);
 			AssertValues(RealTimeChart(RealTimeMode.Scroll, RealTimeAction.Append, 8), 7, 6, 5, 4, 3);
+
+			// the lowest value is found where the values moved to
+			Chart chart = RealTimeChart(RealTimeMode.Scroll, RealTimeAction.Append, 3);
+			Assert.Equal(0.0, (double)chart.Data.Y[0, chart.Data.Y.GetMinIndex(0)]);
+			chart.RealTime.BeginAddData(1, RealTimeAction.Append);
+			chart.Data[0, 0] = 3;
+			chart.RealTime.EndAddData(false, false);
+			Assert.Equal(0.0, (double)chart.Data.Y[0, chart.Data.Y.GetMinIndex(0)]);
 		}
 
 		[Fact]
