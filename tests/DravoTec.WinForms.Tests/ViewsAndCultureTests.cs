@@ -223,6 +223,8 @@ namespace DravoTec.WinForms.Tests
 			Assert.NotEmpty(texts);
 			Assert.All(texts, t => Assert.EndsWith(",0", t));
 			Assert.Equal("2.500,25", chart.ExpandMacros("%v", HitType.Point, 0, 1, ExpandMacroStyles.None));
+			// a date typed in that culture for a value reads as the date
+			Assert.Equal(new DateTime(2024, 12, 31), (DateTime)(DataUnit)System.ComponentModel.TypeDescriptor.GetConverter(typeof(DataUnit)).ConvertFrom(null, chart.Culture, "31.12.2024"));
 		}
 
 		[Fact]
