@@ -12,6 +12,7 @@ using DravoTec.WinForms.Internal.UI;
 using SysaVo.WinForms;
 using SysaVo.WinForms.Data;
 using SysaVo.WinForms.Internal;
+using SysaVo.WinForms.Internal.UI;
 using Xunit;
 using ContextMenu = SysaVo.WinForms.Internal.ContextMenu;
 using FillMode = DravoTec.WinForms.Internal.FillMode;
@@ -219,6 +220,16 @@ namespace DravoTec.WinForms.Tests
 			Raise((ContextMenu)menu.OwnedForms[0], "OnDeactivate", EventArgs.Empty);
 			Application.DoEvents();
 			Assert.True(menu.IsDisposed);
+
+			// in the X axis' Format form the first date option is the short date, the next the long date
+			Rectangle area = PaintedPlotArea(chart);
+			menu = RightClick(chart, new Point(area.Left + area.Width / 2, area.Bottom + 8));
+			DropDownImageButton dates = (DropDownImageButton)OpenForm<AxisFormatForm>(menu, 29613).Controls.Find("m_optionsComboBox", true)[0];
+			dates.SelectedIndex = 1;
+			Assert.Equal(AxisFormat.LongDate, chart.AxisX.LabelsFormat.Format);
+			dates.SelectedIndex = 0;
+			Assert.Equal(AxisFormat.Date, chart.AxisX.LabelsFormat.Format);
+			menu.Close();
 
 			// with data fields to group by, the X axis' menu (not the Y axis') opens its grouping form
 			DataTable table = new DataTable();
