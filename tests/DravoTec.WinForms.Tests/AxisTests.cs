@@ -180,6 +180,14 @@ namespace DravoTec.WinForms.Tests
 			Assert.Equal(10000.0, (double)chart.AxisY.Max);
 			int middle = (chart.AxisY.ValueToPixel(1.0) + chart.AxisY.ValueToPixel(10000.0)) / 2;
 			Assert.InRange(chart.AxisY.ValueToPixel(100.0), middle - 1, middle + 1);
+
+			// the intermediate labels asked for come back from a chart file
+			((LogarithmicAxisScale)chart.AxisY.Scales[0]).ShowIntermediateLabels = true;
+			MemoryStream file = new MemoryStream();
+			chart.Export(FileFormat.Binary, file);
+			Chart copy = ChartWithValues(3, 450, 7000);
+			copy.Import(FileFormat.Binary, new MemoryStream(file.ToArray()));
+			Assert.True(((LogarithmicAxisScale)copy.AxisY.Scales[0]).ShowIntermediateLabels);
 		}
 
 		[Fact]
