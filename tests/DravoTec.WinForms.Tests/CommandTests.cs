@@ -373,6 +373,13 @@ namespace DravoTec.WinForms.Tests
 			menu.Show();
 			Assert.NotNull(OpenForm<DataAnalysisLoadViewForm>(menu, 29568));
 			menu.Close();
+			// a chart without series opens a section's range form, with no series to pick
+			Chart empty = LicensedChart.Create();
+			empty.Data.Series = 0;
+			empty.AxisY.Sections.Add(new AxisSection(12, 18, Color.Yellow));
+			menu = CommandUI.ShowContextMenu(empty, empty.Commands, empty.AxisY.Sections[0], new Point(10, 10));
+			Assert.Empty(((ComboBox)OpenForm<SectionGridLineDataOptionForm>(menu, 29565).Controls["m_seriesDropdown"]).Items);
+			menu.Close();
 			chart.Dispose();
 		}
 
