@@ -198,6 +198,21 @@ namespace DravoTec.WinForms.Tests
 		}
 
 		[Fact]
+		public void ZoomToPercentageShowsThatShareOfTheValuesAroundTheMiddle()
+		{
+			Chart chart = ChartWithData();
+			PaintedPlotArea(chart);
+			double[] all = View(chart.AxisX);
+
+			chart.ZoomToPercentage(25);
+
+			PaintedPlotArea(chart);
+			double[] x = View(chart.AxisX);
+			Assert.InRange(x[1] - x[0], 0.2 * (all[1] - all[0]), 0.3 * (all[1] - all[0]));
+			Assert.InRange(x[0] + x[1], all[0] + all[1] - 1, all[0] + all[1] + 1);
+		}
+
+		[Fact]
 		public void CancelledUserZoomingKeepsTheView()
 		{
 			Chart chart = ChartWithData();
