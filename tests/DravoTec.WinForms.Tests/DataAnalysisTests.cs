@@ -191,6 +191,15 @@ namespace DravoTec.WinForms.Tests
 				read.DataSourceSettings.ReadData();
 				AssertValues(read, 300, 410, 205);
 			}
+
+			// with no group and no drill-down view, a point drilled into leaves the rows as they are
+			Chart rows = BoundToSales();
+			rows.DataSourceSettings.DataAnalysisTransformer.Grouping.Clear();
+			rows.DataSourceSettings.ReadData();
+			rows.DrillDownType = DrillDownType.InPlace;
+			rows.PerformDrillDown(0, 1);
+			rows.DataSourceSettings.ReadData();
+			AssertValues(rows, 10, 200, 150, 5, 300, 250);
 		}
 
 		[Fact]
