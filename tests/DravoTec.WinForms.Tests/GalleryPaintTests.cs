@@ -121,6 +121,52 @@ namespace DravoTec.WinForms.Tests
 			chart.AllSeries.PointLabelOrganizer.Enabled = true;
 			using (Bitmap bitmap = Paint(chart))
 				Assert.True(Count(bitmap, Second, 0, bitmap.Width) > 20, "the organizer paints the labels");
+
+			// a series that shows a marker every second point keeps its labels, and so does a format naming a field the data lacks
+			chart.Series[1].MarkerStep = 2;
+			chart.AllSeries.PointLabels.Format = "%v units sold in %[Region]";
+			using (Bitmap bitmap = Paint(chart))
+				Assert.True(Count(bitmap, Second, 0, bitmap.Width) > 20, "the labels of the second series are painted");
+
+			// the arranged label of a point hidden since is not painted again
+			Chart arranged = ChartOf(Gallery.Bar, 10, 20, 30, 40);
+			arranged.AxisY.Max = 50;
+			arranged.AllSeries.PointLabels.Visible = true;
+			arranged.AllSeries.PointLabels.Font = new Font(FontFamily.GenericSansSerif, 16, FontStyle.Bold);
+			arranged.Series[0].PointLabels.TextColor = Second;
+			arranged.AllSeries.PointLabelOrganizer.Enabled = true;
+			arranged.AllSeries.PointLabelOrganizer.AutoArrange = true;
+			Point last;
+			using (Bitmap bitmap = Paint(arranged))
+			{
+				last = arranged.MarkerToPixel(0, 3);
+				Assert.True(Count(bitmap, Second, last.X - 20, last.X + 20) > 20, "the last label is painted");
+			}
+			arranged.Data[0, 3] = DataUnit.Hidden;
+			using (Bitmap bitmap = Paint(arranged))
+				Assert.Equal(0, Count(bitmap, Second, last.X - 20, last.X + 20));
+		}
+
+		[Fact]
+		public void CompressedLineKeepsEachSegmentToItsOwnValues()
+		{
+			Chart chart = ChartOf(Gallery.Lines);
+			chart.ExtraStyle |= ChartStyles.CompressEqualX;
+			chart.Data.Points = 2000;
+			for (int p = 0; p < 2000; p++)
+				chart.Data[0, p] = 10;
+			chart.Data[0, 0] = 90;
+			chart.Data[0, 1000] = DataUnit.Hidden;
+			chart.AxisY.Min = 0;
+			chart.AxisY.Max = 100;
+			chart.Series[0].Color = First;
+			using (Bitmap bitmap = Paint(chart))
+			{
+				// no stroke up to the first point's value where the second segment starts
+				int y = chart.AxisY.ValueToPixel(70);
+				for (int x = bitmap.Width / 4; x < bitmap.Width; x++)
+					Assert.NotEqual(First.ToArgb(), bitmap.GetPixel(x, y).ToArgb());
+			}
 		}
 
 		[Fact]
