@@ -129,6 +129,33 @@ namespace DravoTec.WinForms.Tests
 		}
 
 		[Fact]
+		public void MouseOverALegendItemLeavesTheGridHeaderUndimmed()
+		{
+			Chart chart = BarChart();
+			chart.ToolTips = false;
+			chart.Series[0].Text = "Sales";
+			chart.Series[1].Text = "Costs";
+			chart.DataGrid.Visible = true;
+			chart.DataGrid.Highlight.DimText = true;
+			Bitmap before = Paint(chart);
+			Rectangle legend = ((IDockableBar)chart.LegendBox).ClientRectangle;
+			Point key = new Point(legend.Left + legend.Width / 2, legend.Top);
+			while (chart.HitTest(key.X, key.Y).HitType != HitType.LegendBox)
+				key.Y++;
+			((IDisplayAmbient)chart).DispatchMouseMessage(DockableBarMouseMessage.MouseMove, new MouseEventArgs(MouseButtons.None, 0, key.X, key.Y, 0));
+			Assert.True(chart.Highlight.IsHighlighting);
+			Bitmap after = Paint(chart);
+
+			// the header row, painted after the dimmed name of the last series, keeps its colours
+			Rectangle grid = ((IDockableBar)chart.DataGrid).ClientRectangle;
+			for (int y = grid.Top; y < grid.Top + grid.Height / 3 - 2; y++)
+			{
+				for (int x = grid.Left; x < grid.Right; x++)
+					Assert.Equal(before.GetPixel(x, y), after.GetPixel(x, y));
+			}
+		}
+
+		[Fact]
 		public void LegendBoxPaintsTheKeysInTheSeriesColours()
 		{
 			Chart chart = BarChart();
