@@ -384,6 +384,27 @@ namespace DravoTec.WinForms.Tests
 		}
 
 		[Fact]
+		public void SeriesMenuAfterAPointsLegendMenuStillOffersBringToFrontAndSendToBack()
+		{
+			Chart chart = ChartWithData();
+			chart.ToolTips = false;
+			chart.Gallery = Gallery.Pie;
+			PaintedPlotArea(chart);
+			Rectangle legend = ((IDockableBar)chart.LegendBox).ClientRectangle;
+			Point item = new Point(legend.Left + legend.Width / 2, legend.Top);
+			while (chart.HitTest(item.X, item.Y).HitType != HitType.LegendBox)
+				item.Y++;
+			RightClick(chart, item).Close();
+
+			chart.Gallery = Gallery.Bar;
+			Rectangle plot = PaintedPlotArea(chart);
+			ContextMenu menu = RightClick(chart, new Point(plot.X + plot.Width / 8, plot.Bottom - 5));
+			Assert.NotNull(menu.GetItem((int)CommandId.BringSeriesToFront));
+			Assert.NotNull(menu.GetItem((int)CommandId.SendSeriesToBack));
+			menu.Close();
+		}
+
+		[Fact]
 		public void StringTableAnswersAndTheChartsOwnTableOverridesIt()
 		{
 			IStringAmbient strings = LicensedChart.Create();
