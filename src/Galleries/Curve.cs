@@ -173,6 +173,7 @@ namespace DravoTec.WinForms.Galleries
 
 			if (!styleIsResLoad && !found)
 				ResetTemplate();
+			dataTemplate = null;
 		}
 
 		#endregion
@@ -198,7 +199,8 @@ namespace DravoTec.WinForms.Galleries
 			{
 				template = myPropMan.Set(value, ToggleStates.Enabled);
 				dataTemplate = null;
-				ambient.Repaint(RepaintFlags.SizeChanged | RepaintFlags.Invalidate | RepaintFlags.RefreshSpecialObjects);
+				if (ambient != null)
+					ambient.Repaint(RepaintFlags.SizeChanged | RepaintFlags.Invalidate | RepaintFlags.RefreshSpecialObjects);
 			}
 		}
 
@@ -211,6 +213,7 @@ namespace DravoTec.WinForms.Galleries
 		public void ResetTemplate()
 		{
 			template = myPropMan.Reset(ToggleStates.Enabled, (VectorCurveValue)VectorCurveTemplate.CurveDefault);
+			dataTemplate = null;
 			RequestRepaint();
 		}
 

@@ -161,6 +161,13 @@ namespace DravoTec.WinForms.Tests
 			menu.GetItem((int)CommandId.AddGridLine).OnClick(new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0));
 			menu.Close();
 			Assert.InRange(copy.AxisY.CustomGridLines[1].NumericValue, 9.0, 11.0);
+
+			// a section given another calculation before it is on an axis spans it once it is there
+			AxisSection later = new AxisSection(quartile, quartile, Color.Blue);
+			later.From = later.To = deviation;
+			chart.AxisY.Sections.Add(later);
+			PaintedLabels(chart, chart.AxisY);
+			Assert.Equal(new[] { all.FromNumeric, all.ToNumeric }, new[] { later.FromNumeric, later.ToNumeric });
 		}
 
 		[Fact]
@@ -173,6 +180,14 @@ namespace DravoTec.WinForms.Tests
 			Assert.Equal(10000.0, (double)chart.AxisY.Max);
 			int middle = (chart.AxisY.ValueToPixel(1.0) + chart.AxisY.ValueToPixel(10000.0)) / 2;
 			Assert.InRange(chart.AxisY.ValueToPixel(100.0), middle - 1, middle + 1);
+
+			// the intermediate labels asked for come back from a chart file
+			((LogarithmicAxisScale)chart.AxisY.Scales[0]).ShowIntermediateLabels = true;
+			MemoryStream file = new MemoryStream();
+			chart.Export(FileFormat.Binary, file);
+			Chart copy = ChartWithValues(3, 450, 7000);
+			copy.Import(FileFormat.Binary, new MemoryStream(file.ToArray()));
+			Assert.True(((LogarithmicAxisScale)copy.AxisY.Scales[0]).ShowIntermediateLabels);
 		}
 
 		[Fact]

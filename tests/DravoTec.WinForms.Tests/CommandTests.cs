@@ -12,6 +12,7 @@ using DravoTec.WinForms.Internal.UI;
 using SysaVo.WinForms;
 using SysaVo.WinForms.Data;
 using SysaVo.WinForms.Internal;
+using SysaVo.WinForms.Internal.UI;
 using Xunit;
 using ContextMenu = SysaVo.WinForms.Internal.ContextMenu;
 using FillMode = DravoTec.WinForms.Internal.FillMode;
@@ -220,6 +221,16 @@ namespace DravoTec.WinForms.Tests
 			Application.DoEvents();
 			Assert.True(menu.IsDisposed);
 
+			// in the X axis' Format form the first date option is the short date, the next the long date
+			Rectangle area = PaintedPlotArea(chart);
+			menu = RightClick(chart, new Point(area.Left + area.Width / 2, area.Bottom + 8));
+			DropDownImageButton dates = (DropDownImageButton)OpenForm<AxisFormatForm>(menu, 29613).Controls.Find("m_optionsComboBox", true)[0];
+			dates.SelectedIndex = 1;
+			Assert.Equal(AxisFormat.LongDate, chart.AxisX.LabelsFormat.Format);
+			dates.SelectedIndex = 0;
+			Assert.Equal(AxisFormat.Date, chart.AxisX.LabelsFormat.Format);
+			menu.Close();
+
 			// with data fields to group by, the X axis' menu (not the Y axis') opens its grouping form
 			DataTable table = new DataTable();
 			table.Columns.Add("Region", typeof(string));
@@ -362,7 +373,35 @@ namespace DravoTec.WinForms.Tests
 			menu.Show();
 			Assert.NotNull(OpenForm<DataAnalysisLoadViewForm>(menu, 29568));
 			menu.Close();
+			// a chart without series opens a section's range form, with no series to pick
+			Chart empty = LicensedChart.Create();
+			empty.Data.Series = 0;
+			empty.AxisY.Sections.Add(new AxisSection(12, 18, Color.Yellow));
+			menu = CommandUI.ShowContextMenu(empty, empty.Commands, empty.AxisY.Sections[0], new Point(10, 10));
+			Assert.Empty(((ComboBox)OpenForm<SectionGridLineDataOptionForm>(menu, 29565).Controls["m_seriesDropdown"]).Items);
+			menu.Close();
 			chart.Dispose();
+		}
+
+		[Fact]
+		public void SeriesMenuAfterAPointsLegendMenuStillOffersBringToFrontAndSendToBack()
+		{
+			Chart chart = ChartWithData();
+			chart.ToolTips = false;
+			chart.Gallery = Gallery.Pie;
+			PaintedPlotArea(chart);
+			Rectangle legend = ((IDockableBar)chart.LegendBox).ClientRectangle;
+			Point item = new Point(legend.Left + legend.Width / 2, legend.Top);
+			while (chart.HitTest(item.X, item.Y).HitType != HitType.LegendBox)
+				item.Y++;
+			RightClick(chart, item).Close();
+
+			chart.Gallery = Gallery.Bar;
+			Rectangle plot = PaintedPlotArea(chart);
+			ContextMenu menu = RightClick(chart, new Point(plot.X + plot.Width / 8, plot.Bottom - 5));
+			Assert.NotNull(menu.GetItem((int)CommandId.BringSeriesToFront));
+			Assert.NotNull(menu.GetItem((int)CommandId.SendSeriesToBack));
+			menu.Close();
 		}
 
 		[Fact]

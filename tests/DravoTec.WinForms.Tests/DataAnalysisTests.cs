@@ -85,6 +85,10 @@ namespace DravoTec.WinForms.Tests
 			Assert.Equal("Amount", chart.Series[0].Text);
 			Assert.Equal("North", chart.AxisX.Labels[1]);
 			AssertValues(chart, 300, 400, 200);
+			// a text field grouped by range keeps its values as groups
+			chart.DataSourceSettings.DataFields["Region"].GroupMembership = new GroupMemberships.ByRange(10);
+			chart.DataSourceSettings.ReadData();
+			AssertValues(chart, 300, 400, 200);
 
 			// A field chosen in the Sorting menu takes effect on the next paint.
 			Paint(chart);
@@ -187,6 +191,15 @@ namespace DravoTec.WinForms.Tests
 				read.DataSourceSettings.ReadData();
 				AssertValues(read, 300, 410, 205);
 			}
+
+			// with no group and no drill-down view, a point drilled into leaves the rows as they are
+			Chart rows = BoundToSales();
+			rows.DataSourceSettings.DataAnalysisTransformer.Grouping.Clear();
+			rows.DataSourceSettings.ReadData();
+			rows.DrillDownType = DrillDownType.InPlace;
+			rows.PerformDrillDown(0, 1);
+			rows.DataSourceSettings.ReadData();
+			AssertValues(rows, 10, 200, 150, 5, 300, 250);
 		}
 
 		[Fact]
@@ -213,6 +226,14 @@ namespace DravoTec.WinForms.Tests
 		{
 			AssertValues(RealTimeChart(RealTimeMode.Scroll, RealTimeAction.Append, 3), 2, 1, 0);
 			AssertValues(RealTimeChart(RealTimeMode.Scroll, RealTimeAction.Append, 8), 7, 6, 5, 4, 3);
+
+			// the lowest value is found where the values moved to
+			Chart chart = RealTimeChart(RealTimeMode.Scroll, RealTimeAction.Append, 3);
+			Assert.Equal(0.0, (double)chart.Data.Y[0, chart.Data.Y.GetMinIndex(0)]);
+			chart.RealTime.BeginAddData(1, RealTimeAction.Append);
+			chart.Data[0, 0] = 3;
+			chart.RealTime.EndAddData(false, false);
+			Assert.Equal(0.0, (double)chart.Data.Y[0, chart.Data.Y.GetMinIndex(0)]);
 		}
 
 		[Fact]

@@ -1,4 +1,7 @@
 using System.Drawing;
+using System.Globalization;
+using System.Threading;
+using DravoTec.WinForms.Galleries;
 using Xunit;
 
 namespace DravoTec.WinForms.Tests
@@ -118,6 +121,139 @@ namespace DravoTec.WinForms.Tests
 			chart.AllSeries.PointLabelOrganizer.Enabled = true;
 			using (Bitmap bitmap = Paint(chart))
 				Assert.True(Count(bitmap, Second, 0, bitmap.Width) > 20, "the organizer paints the labels");
+
+			// a series that shows a marker every second point keeps its labels, and so does a format naming a field the data lacks
+			chart.Series[1].MarkerStep = 2;
+			chart.AllSeries.PointLabels.Format = "%v units sold in %[Region]";
+			using (Bitmap bitmap = Paint(chart))
+				Assert.True(Count(bitmap, Second, 0, bitmap.Width) > 20, "the labels of the second series are painted");
+
+			// the arranged label of a point hidden since is not painted again
+			Chart arranged = ChartOf(Gallery.Bar, 10, 20, 30, 40);
+			arranged.AxisY.Max = 50;
+			arranged.AllSeries.PointLabels.Visible = true;
+			arranged.AllSeries.PointLabels.Font = new Font(FontFamily.GenericSansSerif, 16, FontStyle.Bold);
+			arranged.Series[0].PointLabels.TextColor = Second;
+			arranged.AllSeries.PointLabelOrganizer.Enabled = true;
+			arranged.AllSeries.PointLabelOrganizer.AutoArrange = true;
+			Point last;
+			using (Bitmap bitmap = Paint(arranged))
+			{
+				last = arranged.MarkerToPixel(0, 3);
+				Assert.True(Count(bitmap, Second, last.X - 20, last.X + 20) > 20, "the last label is painted");
+			}
+			arranged.Data[0, 3] = DataUnit.Hidden;
+			using (Bitmap bitmap = Paint(arranged))
+				Assert.Equal(0, Count(bitmap, Second, last.X - 20, last.X + 20));
+		}
+
+		[Fact]
+		public void CompressedLineKeepsEachSegmentToItsOwnValues()
+		{
+			Chart chart = ChartOf(Gallery.Lines);
+			chart.ExtraStyle |= ChartStyles.CompressEqualX;
+			chart.Data.Points = 2000;
+			for (int p = 0; p < 2000; p++)
+				chart.Data[0, p] = 10;
+			chart.Data[0, 0] = 90;
+			chart.Data[0, 1000] = DataUnit.Hidden;
+			chart.AxisY.Min = 0;
+			chart.AxisY.Max = 100;
+			chart.Series[0].Color = First;
+			using (Bitmap bitmap = Paint(chart))
+			{
+				// no stroke up to the first point's value where the second segment starts
+				int y = chart.AxisY.ValueToPixel(70);
+				for (int x = bitmap.Width / 4; x < bitmap.Width; x++)
+					Assert.NotEqual(First.ToArgb(), bitmap.GetPixel(x, y).ToArgb());
+			}
+		}
+
+		[Fact]
+		public void AHorizontalLineWithMorePointsThanPixelsRunsAlongItsValue()
+		{
+			Chart chart = ChartOf(Gallery.Gantt, new double[600]);
+			for (int p = 0; p < 600; p++)
+				chart.Data[0, p] = 10;
+			chart.AxisY.Min = 0;
+			chart.AxisY.Max = 40;
+			chart.Series[0].Gallery = Gallery.Lines;
+			chart.Series[0].Color = First;
+			chart.ExtraStyle |= ChartStyles.CompressEqualX;
+			using (Bitmap bitmap = Paint(chart))
+			{
+				int x = chart.AxisY.ValueToPixel(10);
+				Assert.True(Count(bitmap, First, x, x + 1) > 100, "the line stands at its value across the plot");
+			}
+		}
+
+		[Fact]
+		public void ASurfaceTakesTheFirstSeriesColourFromEveryAngle()
+		{
+			Chart chart = ChartOf(Gallery.Surface, 10, 13, 16, 19, 22);
+			chart.Data.Series = 3;
+			for (int p = 0; p < 5; p++)
+			{
+				chart.Data[1, p] = 15 + 3 * p;
+				chart.Data[2, p] = 20 + 3 * p;
+			}
+			chart.Series[0].Color = First;
+			chart.Series[2].Color = Second;
+			foreach (int angle in new[] { 0, 225 })
+			{
+				chart.View3D.AngleY = angle;
+				int red = 0, blue = 0;
+				using (Bitmap bitmap = Paint(chart))
+				{
+					for (int x = 0; x < bitmap.Width; x++)
+					{
+						for (int y = 0; y < bitmap.Height; y++)
+						{
+							Color color = bitmap.GetPixel(x, y);
+							if (color.R > color.B + 60)
+								red++;
+							else if (color.B > color.R + 60)
+								blue++;
+						}
+					}
+				}
+				Assert.True(red > 500 && blue == 0, angle + ": " + red + " red, " + blue + " blue");
+			}
+		}
+
+		[Fact]
+		public void ACurveGivenItsTemplateBeforeTheChartPaintsWithIt()
+		{
+			Curve curve = new Curve();
+			curve.Template = VectorCurveTemplate.CurveArea;
+			Chart chart = ChartOf(Gallery.Curve, 10, 30, 10);
+			chart.GalleryAttributes = curve;
+			chart.Series[0].Color = First;
+			using (Bitmap bitmap = Paint(chart))
+				Assert.True(Count(bitmap, First, 0, bitmap.Width) > 1000, "the curve area is filled");
+		}
+
+		[Fact]
+		public void BubbleTemplateTextIsPaintedWhereTheDecimalSeparatorIsAComma()
+		{
+			CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+			Thread.CurrentThread.CurrentCulture = new CultureInfo("fr-FR");
+			try
+			{
+				Chart bubble = ChartOf(Gallery.Bubble, 10, 20);
+				bubble.Data.Series = 2;
+				bubble.Data[1, 0] = bubble.Data[1, 1] = 1;
+				((Bubble)bubble.GalleryAttributes).Template = new VectorBubbleValue("<DataTemplate><TextBlock Text=\"W\" FontSize=\"10.5\" Foreground=\"#1E3CC8\" /></DataTemplate>");
+				using (Bitmap bitmap = Paint(bubble))
+				{
+					Point center = bubble.MarkerToPixel(0, 1);
+					Assert.True(Count(bitmap, Second, center.X - 20, center.X + 20) > 0, "the template's text is painted on the bubble");
+				}
+			}
+			finally
+			{
+				Thread.CurrentThread.CurrentCulture = culture;
+			}
 		}
 	}
 }
