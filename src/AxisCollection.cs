@@ -6,7 +6,7 @@ using SysaVo.WinForms.Internal;
 namespace DravoTec.WinForms
 {
 	// The axes of one direction (the X axes of the chart, or the Y axes of a pane): laid out, painted and hit-tested together.
-	internal abstract class AxisCollection<T> : RequiresAmbientCollection<T>, b where T : Axis
+	internal abstract class AxisCollection<T> : RequiresAmbientCollection<T>, IScrollableAxes where T : Axis
 	{
 		// Starts with the main axis; the chart is told about it only once it is in, so no repaint is asked for while the chart is built.
 		protected AxisCollection(IAmbient ambient)
@@ -74,7 +74,7 @@ namespace DravoTec.WinForms
 		}
 
 		// Scrolls all the axes to a position between 0 (start) and 1 (end).
-		void b.a(double position)
+		void IScrollableAxes.ScrollTo(double position)
 		{
 			a(position);
 		}

@@ -83,8 +83,8 @@ namespace DravoTec.WinForms {
 				return;
 			}
 
-			b horizontalAxes;
-			b verticalAxes;
+			IScrollableAxes horizontalAxes;
+			IScrollableAxes verticalAxes;
 
 			if ( aem.m_horizontalChart )
 			{
@@ -101,49 +101,49 @@ namespace DravoTec.WinForms {
 			{
 				#region Page_Up
 				case System.Windows.Forms.Keys.Prior:
-					verticalAxes.a( AxisY.ScrollPositionPercentage + AxisY.ScrollPageSize );
+					verticalAxes.ScrollTo( AxisY.ScrollPositionPercentage + AxisY.ScrollPageSize );
 					break;
 				#endregion
 
 				#region Page_Down
 				case System.Windows.Forms.Keys.Next:
-					verticalAxes.a( AxisY.ScrollPositionPercentage - AxisY.ScrollPageSize );
+					verticalAxes.ScrollTo( AxisY.ScrollPositionPercentage - AxisY.ScrollPageSize );
 					break;
 				#endregion
 
 				#region Home
 				case System.Windows.Forms.Keys.Home:
-					horizontalAxes.a( 0 );
+					horizontalAxes.ScrollTo( 0 );
 					break;
 				#endregion
 
 				#region End
 				case System.Windows.Forms.Keys.End:
-					horizontalAxes.a( 1 );
+					horizontalAxes.ScrollTo( 1 );
 					break;
 				#endregion
 
 				#region Left
 				case System.Windows.Forms.Keys.Left:
-					horizontalAxes.a( AxisX.ScrollPositionPercentage - AxisX.ScrollStep );
+					horizontalAxes.ScrollTo( AxisX.ScrollPositionPercentage - AxisX.ScrollStep );
 					break;
 				#endregion
 
 				#region Up
 				case System.Windows.Forms.Keys.Up:
-					verticalAxes.a( AxisY.ScrollPositionPercentage + AxisY.ScrollStep );
+					verticalAxes.ScrollTo( AxisY.ScrollPositionPercentage + AxisY.ScrollStep );
 					break;
 				#endregion
 
 				#region Right
 				case System.Windows.Forms.Keys.Right:
-					horizontalAxes.a( AxisX.ScrollPositionPercentage + AxisX.ScrollStep );
+					horizontalAxes.ScrollTo( AxisX.ScrollPositionPercentage + AxisX.ScrollStep );
 					break;
 				#endregion
 
 				#region Down
 				case System.Windows.Forms.Keys.Down:
-					verticalAxes.a( AxisY.ScrollPositionPercentage - AxisY.ScrollStep );
+					verticalAxes.ScrollTo( AxisY.ScrollPositionPercentage - AxisY.ScrollStep );
 					break;
 				#endregion
 

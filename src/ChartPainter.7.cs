@@ -312,7 +312,7 @@ namespace DravoTec.WinForms
 		{
 			public MarkerResources()
 			{
-				this.entries = new ja[2];
+				this.entries = new MarkerResourceEntry[2];
 			}
 		}
 	}

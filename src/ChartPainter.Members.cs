@@ -58,7 +58,7 @@ namespace DravoTec.WinForms
 
 		private sealed partial class MarkerResources
 		{
-			private ja[] entries;
+			private MarkerResourceEntry[] entries;
 		}
 
 		private sealed partial class PaneRectangleSequence

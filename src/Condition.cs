@@ -38,7 +38,7 @@ namespace DravoTec.WinForms
 
         private SysaVo.WinForms.Data.DataField _dataField;
 
-		internal p host;
+		internal ConditionHost host;
 
 		#endregion Private Members
 		#region Protected Members
@@ -222,7 +222,7 @@ namespace DravoTec.WinForms
 		protected void PaintInternal()
 		{
 			if ( host != null )
-				host.a();
+				host.OnConditionChanged();
 		}
 
 		#endregion Protected Members
@@ -230,7 +230,7 @@ namespace DravoTec.WinForms
         #region Constructors & Destructors
 
         /// <exclude/>
-        internal Condition( p owner )
+        internal Condition( ConditionHost owner )
         {
             host = owner;
         }

@@ -14,7 +14,7 @@ namespace DravoTec.WinForms
 	/// Represents visual attributes of a chart element that has to be painted with previously specified values when a certain condition holds.
 	/// </summary>
 	[TypeConverter(typeof(SysaVo.WinForms.Internal.InstanceDescriptorConverter))]
-	public partial class ConditionalAttributes : PointAttributes, IPropertyManagerContainer, IPersistable, p, ILegendItemWithAttributes, ILegendItem, IRequiresIndex, ILegendCollectionOwner, IRequiresAmbient
+	public partial class ConditionalAttributes : PointAttributes, IPropertyManagerContainer, IPersistable, ConditionHost, ILegendItemWithAttributes, ILegendItem, IRequiresIndex, ILegendCollectionOwner, IRequiresAmbient
 	{
 		private static class PropertyIndex
 		{
@@ -192,7 +192,7 @@ namespace DravoTec.WinForms
 			this.legendStore = store;
 		}
 
-		void p.a()
+		void ConditionHost.OnConditionChanged()
 		{
 			if (Ambient != null && Ambient.DesignMode)
 			{
@@ -349,7 +349,7 @@ namespace DravoTec.WinForms
 			{
 				if (this.condition == null)
 				{
-					this.condition = new RangeCondition((p) this);
+					this.condition = new RangeCondition((ConditionHost) this);
 				}
 				return this.condition;
 			}

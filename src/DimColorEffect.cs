@@ -144,9 +144,9 @@ namespace DravoTec.WinForms {
 			pm.Save(writer);
 
 			// Order of serialization must not change.
-			if (pm.ShouldSerialize(writer, hv.AlphaIndex))
+			if (pm.ShouldSerialize(writer, PropertyIndices.AlphaIndex))
 				writer.Write("Alpha", this.alpha);
-			if (pm.ShouldSerialize(writer, hv.UseTranslucencyIndex))
+			if (pm.ShouldSerialize(writer, PropertyIndices.UseTranslucencyIndex))
 				writer.Write("UseTranslucency", this.isTranslucency);
 		}
 
@@ -163,39 +163,39 @@ namespace DravoTec.WinForms {
 			pm.Load(reader);
 
 			// Order of serialization must not change.
-			if (pm.ShouldSerialize(reader, hv.AlphaIndex)) {
+			if (pm.ShouldSerialize(reader, PropertyIndices.AlphaIndex)) {
 				int alphaValue = 0;
 				auto = reader.Read("Alpha", ref alphaValue);
 				if (auto)
-					this.alpha = pm.Set<int>(alphaValue, hv.AlphaIndex);
+					this.alpha = pm.Set<int>(alphaValue, PropertyIndices.AlphaIndex);
 			}
 			if (anySet && !auto)
 				this.ResetAlpha();
 
 			auto = false;
-			if (pm.ShouldSerialize(reader, hv.UseTranslucencyIndex)) {
+			if (pm.ShouldSerialize(reader, PropertyIndices.UseTranslucencyIndex)) {
 				bool translucencyValue = false;
 				auto = reader.Read("UseTranslucency", ref translucencyValue);
 				if (auto)
-					this.isTranslucency = pm.Set<bool>(translucencyValue, hv.UseTranslucencyIndex);
+					this.isTranslucency = pm.Set<bool>(translucencyValue, PropertyIndices.UseTranslucencyIndex);
 			}
 			if (anySet && !auto)
 				this.ResetUseTranslucency();
 		}
 
 		// Property handlers.
-		bool ShouldSerializeAlpha() { return this.pm.IsSet(hv.AlphaIndex); }
+		bool ShouldSerializeAlpha() { return this.pm.IsSet(PropertyIndices.AlphaIndex); }
 		/// <summary>
 		/// Reset Alpha to its default value (32).
 		/// </summary>/// <remarks>Value is the default.</remarks>
 		[EditorBrowsable(EditorBrowsableState.Never)]
-		public void ResetAlpha() { this.alpha = this.pm.Reset<int>(hv.AlphaIndex, kDefaultAlpha); }
-		bool ShouldSerializeUseTranslucency() { return this.pm.IsSet(hv.UseTranslucencyIndex); }
+		public void ResetAlpha() { this.alpha = this.pm.Reset<int>(PropertyIndices.AlphaIndex, kDefaultAlpha); }
+		bool ShouldSerializeUseTranslucency() { return this.pm.IsSet(PropertyIndices.UseTranslucencyIndex); }
 		/// <summary>
 		/// Reset UseTranslucency to its default value (`true`).
 		/// </summary>/// <remarks>Value is the default.</remarks>
 		[EditorBrowsable(EditorBrowsableState.Never)]
-		public void ResetUseTranslucency() { this.isTranslucency = this.pm.Reset<bool>(hv.UseTranslucencyIndex, true); }
+		public void ResetUseTranslucency() { this.isTranslucency = this.pm.Reset<bool>(PropertyIndices.UseTranslucencyIndex, true); }
 		#endregion
 		#endregion
 
@@ -207,7 +207,7 @@ namespace DravoTec.WinForms {
 		[DefaultValue(kDefaultAlpha)]
 		public int Alpha {
 			get { return this.alpha; }
-			set { this.alpha = pm.Set<int>(value, hv.AlphaIndex); }
+			set { this.alpha = pm.Set<int>(value, PropertyIndices.AlphaIndex); }
 		}
 
 		/// <summary>
@@ -216,12 +216,12 @@ namespace DravoTec.WinForms {
 		[DefaultValue(true)]
 		public bool UseTranslucency {
 			get { return this.isTranslucency; }
-			set { this.isTranslucency = pm.Set<bool>(value, hv.UseTranslucencyIndex); }
+			set { this.isTranslucency = pm.Set<bool>(value, PropertyIndices.UseTranslucencyIndex); }
 		}
 		#endregion
 		
 		#region Nested Types (1)
-		static class hv {
+		static class PropertyIndices {
 			public const int AlphaIndex = 0;
 			public const int UseTranslucencyIndex = 1;
 		}

@@ -93,7 +93,7 @@ namespace DravoTec.WinForms
 
 		protected override void OnMouseLeave()
 		{
-			((i)this.toolBar).b();
+			((IHighlightProvider)this.toolBar).ClearHighlight();
 		}
 
 		protected override DockBorder DefaultDockBorder

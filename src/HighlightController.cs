@@ -13,14 +13,14 @@ namespace DravoTec.WinForms
 		private PopupOwner popup;
 		private Control control;
 		private string currentText;
-		private i provider;
+		private IHighlightProvider provider;
 		private object currentTarget;
 		private Timer timer;
 		private Point lastPoint;
 		private HighlightSpeed highlightSpeed;
 
 		// Methods
-		public HighlightController(Control control, i provider)
+		public HighlightController(Control control, IHighlightProvider provider)
 		{
 			this.control = control;
 			this.provider = provider;
@@ -77,8 +77,8 @@ namespace DravoTec.WinForms
 			Point point = this.control.PointToClient(Control.MousePosition);
 			FormatStringExpander.MacroExpanderDelegate resolver = null;
 			object target = null;
-			string infoText = this.provider.a(point, out resolver, out target);
-			this.provider.b();
+			string infoText = this.provider.GetToolTipText(point, out resolver, out target);
+			this.provider.ClearHighlight();
 			if (string.IsNullOrEmpty(infoText))
 			{
 				this.Reset();
@@ -90,7 +90,7 @@ namespace DravoTec.WinForms
 			}
 			this.currentTarget = target;
 			this.currentText = infoText;
-			this.popup.a(this.control, infoText, resolver, this.provider.a(target));
+			this.popup.a(this.control, infoText, resolver, this.provider.GetItemBounds(target));
 		}
 
 		// Properties
@@ -114,7 +114,7 @@ namespace DravoTec.WinForms
 			}
 			this.lastPoint = point;
 			this.timer.Stop();
-			if (!this.provider.a())
+			if (!this.provider.IsHighlightEnabled())
 			{
 				this.popup.c();
 				return;
@@ -138,7 +138,7 @@ namespace DravoTec.WinForms
 		public void Attach(Control control, object provider)
 		{
 			this.control = control;
-			this.provider = provider as i;
+			this.provider = provider as IHighlightProvider;
 		}
 
 		public void Detach()

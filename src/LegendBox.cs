@@ -16,7 +16,7 @@ namespace DravoTec.WinForms
 {
 	[ToolboxItem(false)]
 	[TypeConverter(typeof(ExpandableObjectConverter))]
-	public sealed partial class LegendBox : DockableBar, IPropertyManagerContainer, IRequiresAmbient, IDisposable, IVisualHitTestElement, IHitTestElement, IHotSpot, IAxisDataContext, ICommandContext, IHighlightSource, t, IHitTest, IUIObjPaint
+	public sealed partial class LegendBox : DockableBar, IPropertyManagerContainer, IRequiresAmbient, IDisposable, IVisualHitTestElement, IHitTestElement, IHotSpot, IAxisDataContext, ICommandContext, IHighlightSource, IHighlightListener, IHitTest, IUIObjPaint
 	{
 		const int margin = 7;
 		const int boxmargin = 5;
@@ -666,7 +666,7 @@ namespace DravoTec.WinForms
 			}
 		}
 
-		void t.a( object sender, HighlightEventArgs e )
+		void IHighlightListener.OnHighlighted( object sender, HighlightEventArgs e )
 		{
 			HighlightModes mode = e.Mode;
 

@@ -73,7 +73,7 @@ namespace DravoTec.WinForms
         /// Internal constructor.
         /// </summary>
         /// <param name="link">the host to be linked to the condition.</param>
-        internal PercentageRangeCondition(p link)
+        internal PercentageRangeCondition(ConditionHost link)
             : this()
         {
             base.host = link;

@@ -6,7 +6,7 @@ namespace DravoTec.WinForms
 	
 	public sealed class ToolBarItem : IPersistable, IPropertyManagerContainer
 	{
-		private DravoTec.WinForms.j _toolBar;
+		private DravoTec.WinForms.IToolBarItemHost _toolBar;
 		private SysaVo.WinForms.Internal.ICommand _command;
 		private int _commandIndex;
 		internal Rectangle bounds;
@@ -31,12 +31,12 @@ namespace DravoTec.WinForms
 		{
 		}
 
-		internal ToolBarItem(DravoTec.WinForms.j parent)
+		internal ToolBarItem(DravoTec.WinForms.IToolBarItemHost parent)
 		{
 			_toolBar = parent;
 		}
 
-		internal ToolBarItem(DravoTec.WinForms.j parent, int commandId)
+		internal ToolBarItem(DravoTec.WinForms.IToolBarItemHost parent, int commandId)
 			: this(parent)
 		{
 			CommandId = commandId;
@@ -112,7 +112,7 @@ namespace DravoTec.WinForms
                 {
                     _commandIndex = commandIndex;
                     _command = commands.GetCommandFromIndex(_commandIndex);
-                    _toolBar.e().c();
+                    _toolBar.GetLayoutToolBar().UpdateItemLayout();
                 }
                 else
                 {
@@ -130,7 +130,7 @@ namespace DravoTec.WinForms
 			}
 		}
 
-		internal DravoTec.WinForms.j ToolBar
+		internal DravoTec.WinForms.IToolBarItemHost ToolBar
 		{
 			get
 			{

@@ -652,8 +652,8 @@ namespace DravoTec.WinForms.Galleries
             DataTemplate template = attributes.m_template;
             if (attributes.stacked != Stacked.No)
             {
-                a stackTemplate = new a(template);
-                template = stackTemplate.cbq(faces);
+                StackedTemplateSelector stackTemplate = new StackedTemplateSelector(template);
+                template = stackTemplate.SelectTemplate(faces);
             }
             Pen pen = paint.GetBorderPen(attributes);
             if ((rect.Width < 1 || rect.Height < 1) && item.yValue != 0d && pen != null && pen.Color.A != 0)

@@ -24,10 +24,10 @@ namespace DravoTec.WinForms.Internal
 
 		public void Highlighted(object sender, HighlightEventArgs e)
 		{
-			t listener = bar as t;
+			IHighlightListener listener = bar as IHighlightListener;
 			if (listener != null)
 			{
-				listener.a(sender, e);
+				listener.OnHighlighted(sender, e);
 				return;
 			}
 			DataGrid.IDataBinder binder = bar as DataGrid.IDataBinder;

@@ -3,7 +3,7 @@ using DravoTec.WinForms.Internal;
 namespace SysaVo.WinForms.Internal
 {
 	// Hosts the conditions that the chart itself owns: a changed condition repaints the chart.
-	internal class ChartLogic : p
+	internal class ChartLogic : ConditionHost
 	{
 		private readonly IAmbient ambient;
 
@@ -12,7 +12,7 @@ namespace SysaVo.WinForms.Internal
 			this.ambient = ambient;
 		}
 
-		void p.a()
+		void ConditionHost.OnConditionChanged()
 		{
 			if (this.ambient != null)
 				this.ambient.Repaint(RepaintFlags.Invalidate);

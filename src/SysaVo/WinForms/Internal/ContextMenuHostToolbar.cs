@@ -8,7 +8,7 @@ namespace SysaVo.WinForms.Internal
 {
 	// A row of command buttons. It lays the buttons out, paints them, tracks the mouse and
 	// runs the command of the button clicked (or opens its drop-down).
-	internal class ContextMenuHostToolbar : IToolBar, j, i
+	internal class ContextMenuHostToolbar : IToolBar, IToolBarItemHost, IHighlightProvider
 	{
 		private const int SeparatorWidth = 7;
 		private const int MinButtonWidth = 23;
@@ -281,23 +281,23 @@ namespace SysaVo.WinForms.Internal
 			Invalidate();
 		}
 
-		j j.e()
+		IToolBarItemHost IToolBarItemHost.GetLayoutToolBar()
 		{
 			return this;
 		}
 
-		void j.c()
+		void IToolBarItemHost.UpdateItemLayout()
 		{
 			UpdateLayout();
 			Invalidate();
 		}
 
-		bool i.a()
+		bool IHighlightProvider.IsHighlightEnabled()
 		{
 			return this.items.Count > 0 && !this.dropDownOpen;
 		}
 
-		string i.a(Point point, out FormatStringExpander.MacroExpanderDelegate resolver, out object target)
+		string IHighlightProvider.GetToolTipText(Point point, out FormatStringExpander.MacroExpanderDelegate resolver, out object target)
 		{
 			resolver = null;
 			int index = HitTest(point);
@@ -314,13 +314,13 @@ namespace SysaVo.WinForms.Internal
 			return item.Command.Text;
 		}
 
-		Rectangle i.a(object target)
+		Rectangle IHighlightProvider.GetItemBounds(object target)
 		{
 			ToolBarItem item = target as ToolBarItem;
 			return (item != null) ? item.bounds : Rectangle.Empty;
 		}
 
-		void i.b()
+		void IHighlightProvider.ClearHighlight()
 		{
 			if (this.hot < 0)
 				return;

@@ -3,9 +3,9 @@ using System.Drawing.Drawing2D;
 
 namespace DravoTec.WinForms.Internal
 {
-	// One cached entry of ChartPainter.MarkerResources (obfuscated name): the brushes, pens and font made for
+	// One cached entry of ChartPainter.MarkerResources: the brushes, pens and font made for
 	// a set of attributes, with the attribute values they were made from, to tell when they must be made again.
-	internal struct ja
+	internal struct MarkerResourceEntry
 	{
 		public Brush fillBrush;
 		public FillMode fillMode;

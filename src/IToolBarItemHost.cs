@@ -1,12 +1,12 @@
 namespace DravoTec.WinForms
 {
-	// The toolbar that holds ToolBarItems (obfuscated name).
-	internal interface j
+	// The toolbar that holds ToolBarItems.
+	internal interface IToolBarItemHost
 	{
 		// The toolbar that lays out the items (the toolbar itself, or the one it is docked into).
-		j e();
+		IToolBarItemHost GetLayoutToolBar();
 
 		// Lays the items out again after their commands changed.
-		void c();
+		void UpdateItemLayout();
 	}
 }
