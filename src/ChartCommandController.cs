@@ -236,7 +236,7 @@ namespace DravoTec.WinForms {
 					if (!field.Visible || field is ImageDataField || chart.FindAxisByLabel(field.ID) != axis)
 						continue;
 
-					args.MenuItems.Add(new Internal.UI.h(field, fieldIndex, holder));
+					args.MenuItems.Add(new Internal.UI.XAxisField(field, fieldIndex, holder));
 				}
 
 				for (int fieldIndex = 0; fieldIndex < fields.Count; fieldIndex++) {
@@ -250,7 +250,7 @@ namespace DravoTec.WinForms {
 						continue;
 
 					if (usage == DataFieldUsage.Label || usage == DataFieldUsage.KeyLabel)
-						args.MenuItems.Add(new Internal.UI.h(field, fieldIndex, holder));
+						args.MenuItems.Add(new Internal.UI.XAxisField(field, fieldIndex, holder));
 				}
 
 				if (command.SelectedItemIndex > fields.Count - 1)

@@ -49,12 +49,4 @@ namespace DravoTec.WinForms.Internal.UI
 			RefreshMenuItems();
 		}
 	}
-
-	// The name the command controller gives the X axis field item.
-	internal sealed class h : XAxisField
-	{
-		public h(DataField field, int index, ContextMenuItemBase.ChartPaintHolder holder) : base(field, index, holder)
-		{
-		}
-	}
 }
