@@ -98,7 +98,7 @@ namespace DravoTec.WinForms {
 				textColorData = Color.Empty;
 				more = reader.Read("TextColorData", ref textColorData);
 				if (more) {
-					this.lineColor = propertyManager.Set<Color>(textColorData, 4);
+					this.textColorData = propertyManager.Set<Color>(textColorData, 4);
 				}
 			}
 			if (@default && !more) {

@@ -51,8 +51,8 @@ namespace DravoTec.WinForms
 
 		public Color TextColorData
 		{
-			get { return AmbientUtils.GetColor(this.propertyManager, this.ambient, this.lineColor, 4, ElementColor.LegendText); }
-			set { this.lineColor = this.propertyManager.Set<Color>(value, 4); this.RequestRepaint(); }
+			get { return AmbientUtils.GetColor(this.propertyManager, this.ambient, this.textColorData, 4, ElementColor.LegendText); }
+			set { this.textColorData = this.propertyManager.Set<Color>(value, 4); this.RequestRepaint(); }
 		}
 
 		public Color BackColorDataAlternate

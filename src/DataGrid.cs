@@ -41,7 +41,7 @@ namespace DravoTec.WinForms
         private Rectangle dataBounds;
         private Font font;
         private Color backColorData;
-        private Color lineColor;
+        private Color textColorData;
         private Color backColorDataAlternate;
         private Color textColorDataAlternate;
         private Color backColorHeader;
@@ -130,7 +130,7 @@ namespace DravoTec.WinForms
             if (propertyManager.ShouldSerialize(writer, 3))
                 writer.Write("BackColorData", backColorData);
             if (propertyManager.ShouldSerialize(writer, 4))
-                writer.Write("TextColorData", lineColor);
+                writer.Write("TextColorData", textColorData);
             if (propertyManager.ShouldSerialize(writer, 5))
                 writer.Write("BackColorDataAlternate", backColorDataAlternate);
             if (propertyManager.ShouldSerialize(writer, 6))

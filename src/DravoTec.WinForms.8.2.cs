@@ -49,7 +49,7 @@ namespace DravoTec.WinForms
         [System.ComponentModel.EditorBrowsable(System.ComponentModel.EditorBrowsableState.Never)]
         public void ResetTextColorData()
         {
-            this.lineColor = propertyManager.Reset<System.Drawing.Color>(4, System.Drawing.Color.Empty);
+            this.textColorData = propertyManager.Reset<System.Drawing.Color>(4, System.Drawing.Color.Empty);
             this.RequestRepaint();
         }
         private bool ShouldSerializeBackColorDataAlternate()
