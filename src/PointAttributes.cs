@@ -183,7 +183,7 @@ namespace DravoTec.WinForms
 				AttributeCode code = (AttributeCode)i;
 				if (code == AttributeCode.Tag || code == AttributeCode.Effects)
 					continue;
-				attributes.SetAttribute(code, ToStoreValue(code, this.values[i]));
+				attributes.SetAttribute(code, this.values[i]);
 				applied = true;
 			}
 			if (this.effects != null)
@@ -203,14 +203,6 @@ namespace DravoTec.WinForms
 			AttributesBase attributes = paintMark.m_attributesGlobal.Clone();
 			this.Apply(attributes);
 			return attributes;
-		}
-
-		// AttributesBase.SetAttribute unboxes the pattern as a short.
-		private static object ToStoreValue(AttributeCode code, object value)
-		{
-			if (code == AttributeCode.Pattern && value is HatchStyle)
-				return (short)(HatchStyle)value;
-			return value;
 		}
 
 		#endregion

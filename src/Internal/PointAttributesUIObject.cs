@@ -175,7 +175,6 @@ namespace DravoTec.WinForms.Internal
 				pAddLinearRegressionCommand.Visible = false;
 				pMoveSeriesToNewAxisCommand.Visible = false;
 				pMoveSeriesToNewPaneCommand.Visible = false;
-				pMoveSeriesToNewPaneCommand.Visible = false;
 				pStackSeriesCommand.Visible = false;
 				pBringSeriesToFrontCommand.Visible = false;
 				pSendSeriesToBackCommand.Visible = false;
