@@ -21,11 +21,6 @@ namespace DravoTec.WinForms
 			return (int)Math.Round((long)number * numerator / (double)denominator, MidpointRounding.AwayFromZero);
 		}
 
-		internal static int a(int number, int numerator, int denominator)
-		{
-			return MulDiv(number, numerator, denominator);
-		}
-
 		internal static double Clamp(double value, double min, double max)
 		{
 			if (value < min)
@@ -33,11 +28,6 @@ namespace DravoTec.WinForms
 			if (value > max)
 				return max;
 			return value;
-		}
-
-		internal static double a(double value, double min, double max)
-		{
-			return Clamp(value, min, max);
 		}
 
 		internal static int GetDepth(int index, int zMax, int depthCount)
@@ -52,12 +42,7 @@ namespace DravoTec.WinForms
 			y = t;
 		}
 
-		internal static void a(ref int x, ref int y)
-		{
-			Swap(ref x, ref y);
-		}
-
-		internal static void a(Size size, ref Size maxSize)
+		internal static void GrowToFit(Size size, ref Size maxSize)
 		{
 			if (size.Width > maxSize.Width)
 				maxSize.Width = size.Width;
@@ -69,7 +54,7 @@ namespace DravoTec.WinForms
 
 		#region Rectangles
 
-		internal static void a(out Rectangle target, ref Rectangle source)
+		internal static void CopyRectangle(out Rectangle target, ref Rectangle source)
 		{
 			target = source;
 		}
@@ -119,11 +104,6 @@ namespace DravoTec.WinForms
 			return Color.FromArgb(alpha, color.R, color.G, color.B);
 		}
 
-		internal static Color a(Color color, int alpha)
-		{
-			return WithAlpha(color, alpha);
-		}
-
 		internal static Color SetAlpha(Color color, float factor)
 		{
 			return Color.FromArgb((int)Math.Round(color.A * factor), color.R, color.G, color.B);
@@ -136,7 +116,7 @@ namespace DravoTec.WinForms
 			return Color.FromArgb(color.A, (int)(color.R * factor), (int)(color.G * factor), (int)(color.B * factor));
 		}
 
-		internal static void a(Color color, out Color normal, out Color dark, out Color bright, out Color opposite)
+		internal static void GetShades(Color color, out Color normal, out Color dark, out Color bright, out Color opposite)
 		{
 			normal = color;
 			dark = Color.FromArgb(color.A, color.R / 2, color.G / 2, color.B / 2);
@@ -177,11 +157,6 @@ namespace DravoTec.WinForms
 			return MulDiv(value, s_dpi, 96);
 		}
 
-		internal static int a(int value)
-		{
-			return Scale(value);
-		}
-
 		#endregion
 
 		#region Objects
@@ -193,11 +168,6 @@ namespace DravoTec.WinForms
 				disposable.Dispose();
 		}
 
-		internal static void a(object obj)
-		{
-			DisposeObject(obj);
-		}
-
 		internal static void DisposeObject<T>(ref T obj, bool dispose) where T : class
 		{
 			if (dispose)
@@ -206,11 +176,6 @@ namespace DravoTec.WinForms
 		}
 
 		internal static void ReleaseObject<T>(ref T obj, bool dispose) where T : class
-		{
-			DisposeObject(ref obj, dispose);
-		}
-
-		internal static void a<T>(ref T obj, bool dispose) where T : class
 		{
 			DisposeObject(ref obj, dispose);
 		}
@@ -254,7 +219,7 @@ namespace DravoTec.WinForms
 			return resources.GetObject(name, ignoreCase);
 		}
 
-		internal static IEnumerable<TItem> a<TItem, T>(IEnumerable<T> items, bool reverse, Predicate<T> match)
+		internal static IEnumerable<TItem> FilterItems<TItem, T>(IEnumerable<T> items, bool reverse, Predicate<T> match)
 		{
 			List<TItem> list = new List<TItem>();
 			foreach (T item in items)
@@ -271,7 +236,7 @@ namespace DravoTec.WinForms
 
 		#region Drawing
 
-		internal static void a(Graphics g, Image image, Rectangle bounds)
+		internal static void DrawImageDisabled(Graphics g, Image image, Rectangle bounds)
 		{
 			using (Bitmap scaled = new Bitmap(image, bounds.Size))
 				ControlPaint.DrawImageDisabled(g, scaled, bounds.X, bounds.Y, Color.Empty);
@@ -289,7 +254,7 @@ namespace DravoTec.WinForms
 		[DllImport("user32.dll")]
 		private static extern bool CloseClipboard();
 
-		internal static bool a(Control owner, int format, IntPtr handle)
+		internal static bool CopyToClipboard(Control owner, int format, IntPtr handle)
 		{
 			if (!OpenClipboard(owner.Handle))
 				return false;

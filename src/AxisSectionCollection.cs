@@ -213,7 +213,7 @@ namespace DravoTec.WinForms
         }
         IEnumerable<ILegendItem> ILegendItemCollection.GetItems(bool A_0, bool A_1, bool A_2)
         {
-            return AlphaColors.a<ILegendItem, AxisSection>(base.Items, A_0, (delegate(AxisSection section)
+            return AlphaColors.FilterItems<ILegendItem, AxisSection>(base.Items, A_0, (delegate(AxisSection section)
             {
                 if (!(A_1))
                     return true;

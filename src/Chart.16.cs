@@ -295,7 +295,7 @@ namespace DravoTec.WinForms {
 
 				case FileFormat.Metafile:
 					Metafile metaFile = CreateMetafile( (System.IO.Stream) null );
-					AlphaColors.a( this, 14, metaFile.GetHenhmetafile() );
+					AlphaColors.CopyToClipboard( this, 14, metaFile.GetHenhmetafile() );
 					return;
 
 				case FileFormat.Text:

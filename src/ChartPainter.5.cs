@@ -98,8 +98,8 @@ namespace DravoTec.WinForms
 		{
 			axis.GetScaleRange(out double min, out double max);
 
-			from = AlphaColors.a(from, min, max);
-			to = AlphaColors.a(to, min, max);
+			from = AlphaColors.Clamp(from, min, max);
+			to = AlphaColors.Clamp(to, min, max);
 
 			if (from == to) return;
 

@@ -75,7 +75,7 @@ namespace DravoTec.WinForms
 
                 text = zAxisLabels[i];
                 if (connectedZAxis)
-                    drawPos.z = clusterDepth * i + AlphaColors.a(clusterDepth, i, count);
+                    drawPos.z = clusterDepth * i + AlphaColors.MulDiv(clusterDepth, i, count);
                 else
                     drawPos.z = clusterDepth * i + clusterDepth / 2;
 
@@ -155,7 +155,7 @@ namespace DravoTec.WinForms
         {
             Color normal, dark, bright, opposite;
 
-            AlphaColors.a(c, out normal, out dark, out bright, out opposite);
+            AlphaColors.GetShades(c, out normal, out dark, out bright, out opposite);
 
             switch (be)
             {

@@ -124,7 +124,7 @@ namespace DravoTec.WinForms
 					m_chart.AxisX.ComputeScrollLayout (this, 0, 0);
 					m_chart.AxisY.j (this);
 					m_chart.AxisY.ComputeScrollLayout (this, 0, 0);
-					m_engine3D.Resize (ref m_chartAreaBounds, 0, AlphaColors.a (m_plotAreaBounds.Width, m_depth3D, 100), m_clusterCount);
+					m_engine3D.Resize (ref m_chartAreaBounds, 0, AlphaColors.MulDiv (m_plotAreaBounds.Width, m_depth3D, 100), m_clusterCount);
 					return false;
 				}
 
@@ -137,7 +137,7 @@ namespace DravoTec.WinForms
 				int width = m_plotAreaBounds.Width;
 				int height = m_plotAreaBounds.Height;
 				if (m_horizontalChart)
-					AlphaColors.a (ref width, ref height);
+					AlphaColors.Swap (ref width, ref height);
 
 				CalculateChartArea ((int) allSeries.Attributes.volume, ref width, ref height);
 				m_chart.AxisXCollection.Resize (this, measureGraphics, width, height - 1, 0, 0, !ambientDone);
@@ -646,7 +646,7 @@ namespace DravoTec.WinForms
 				if (m_chart.Extensions.a (ExtensionEvents.Paint, IPaintXMethod.PaintRecalc, args))
 				{
 					Rectangle inside = m_chart.Frame.InsideRectangle;
-					AlphaColors.a (out bounds, ref inside);
+					AlphaColors.CopyRectangle (out bounds, ref inside);
 				}
 				m_flags &= ~ScaleFlags.IgnoreInvalDraw;
 			}
@@ -908,7 +908,7 @@ namespace DravoTec.WinForms
 
 			if ((m_firstSeries < m_lastSeries) != (m_seriesSign > 0))
 			{
-				AlphaColors.a (ref m_firstSeries, ref m_lastSeries);
+				AlphaColors.Swap (ref m_firstSeries, ref m_lastSeries);
 			}
 
 			if (m_chart.AxisX.Inverted)

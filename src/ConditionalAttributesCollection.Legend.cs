@@ -34,7 +34,7 @@ namespace DravoTec.WinForms
 
 		IEnumerable<ILegendItem> ILegendItemCollection.GetItems(bool reverse, bool textOnly, bool includeHidden)
 		{
-			return AlphaColors.a<ILegendItem, ConditionalAttributes>(Items, reverse, item => !textOnly || !string.IsNullOrEmpty(((ILegendItem)item).LegendText));
+			return AlphaColors.FilterItems<ILegendItem, ConditionalAttributes>(Items, reverse, item => !textOnly || !string.IsNullOrEmpty(((ILegendItem)item).LegendText));
 		}
 
 		Size ILegendItemCollection.GetTextExtent(IGraphicsEx gx, Font font, out bool fixedWidth, out Size keySize)

@@ -39,7 +39,7 @@ namespace DravoTec.WinForms
 			series = seriesCell;
 			point = pointCell;
 			if (isHighlighted)
-				AlphaColors.a(ref series, ref point);
+				AlphaColors.Swap(ref series, ref point);
 
 			bool isXValue = false;
 			if (hasLegend)
@@ -132,11 +132,11 @@ namespace DravoTec.WinForms
 				AxisY axisY;
 				ambient.GetSeriesAxes(index, out axisX, out axisY);
 				System.Drawing.Size labelSize = axisY.a(gx, font, true);
-				AlphaColors.a(labelSize, ref maxSize);
+				AlphaColors.GrowToFit(labelSize, ref maxSize);
 				if (hasLegend)
 				{
 					labelSize = axisX.a(gx, font, true);
-					AlphaColors.a(labelSize, ref maxSize);
+					AlphaColors.GrowToFit(labelSize, ref maxSize);
 				}
 				index++;
 				count++;

@@ -444,8 +444,8 @@ namespace DravoTec.WinForms
 		protected override void Dispose(bool disposing)
 		{
 			base.Dispose(disposing);
-			AlphaColors.a(ref font, true);
-			AlphaColors.a((object)customItems);
+			AlphaColors.DisposeObject(ref font, true);
+			AlphaColors.DisposeObject(customItems);
 		}
 
 		private void Repaint( Internal.RepaintFlags flags )

@@ -39,7 +39,7 @@ namespace DravoTec.WinForms
 		}
 		IEnumerable<Internal.ILegendItem> Internal.ILegendItemCollection.GetItems(bool option, bool requireLegendText, bool extended)
 		{
-			return AlphaColors.a<Internal.ILegendItem, T>(base.Items, option, (item) => !requireLegendText || !string.IsNullOrEmpty(item.LegendText));
+			return AlphaColors.FilterItems<Internal.ILegendItem, T>(base.Items, option, (item) => !requireLegendText || !string.IsNullOrEmpty(item.LegendText));
 		}
 	}
 }

@@ -491,10 +491,10 @@ namespace DravoTec.WinForms
 			if (iUsePrinterResolution)
 			{
 				e.Graphics.PageUnit = GraphicsUnit.Pixel;
-				margins.X = AlphaColors.a(margins.X, scaleInfo.m_logicalUnitsX, 100);
-				margins.Width = AlphaColors.a(margins.Width, scaleInfo.m_logicalUnitsX, 100);
-				margins.Y = AlphaColors.a(margins.Y, scaleInfo.m_logicalUnitsY, 100);
-				margins.Height = AlphaColors.a(margins.Height, scaleInfo.m_logicalUnitsY, 100);
+				margins.X = AlphaColors.MulDiv(margins.X, scaleInfo.m_logicalUnitsX, 100);
+				margins.Width = AlphaColors.MulDiv(margins.Width, scaleInfo.m_logicalUnitsX, 100);
+				margins.Y = AlphaColors.MulDiv(margins.Y, scaleInfo.m_logicalUnitsY, 100);
+				margins.Height = AlphaColors.MulDiv(margins.Height, scaleInfo.m_logicalUnitsY, 100);
 			}
 
 			graphics = new GraphicsEx(e.Graphics);

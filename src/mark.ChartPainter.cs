@@ -273,17 +273,17 @@ namespace DravoTec.WinForms
 				m_lastPoint++;
 
 			if(m_pointSign < 0)
-				AlphaColors.a(ref m_firstPoint, ref m_lastPoint);
+				AlphaColors.Swap(ref m_firstPoint, ref m_lastPoint);
 
 			if(m_hitTesting)
 			{
-				AlphaColors.a(ref m_firstPoint, ref m_lastPoint);
+				AlphaColors.Swap(ref m_firstPoint, ref m_lastPoint);
 				m_pointSign = -m_pointSign;
 
 				if(m_attributesGlobal.stacked == 0 && !m_scaleInfo.m_multiStacked)
 				{
 					m_seriesSign = -m_seriesSign;
-					AlphaColors.a(ref m_firstSeries, ref m_lastSeries);
+					AlphaColors.Swap(ref m_firstSeries, ref m_lastSeries);
 				}
 
 				m_brushClipped = auq;

@@ -140,7 +140,7 @@ namespace DravoTec.WinForms.Internal.UI
 				}
 				else
 				{
-					AlphaColors.a(g, bitmap, rc);
+					AlphaColors.DrawImageDisabled(g, bitmap, rc);
 				}
 				bitmap.Dispose();
 			}
@@ -247,7 +247,7 @@ namespace DravoTec.WinForms.Internal.UI
 					this.m_listGradients.Items.Add(value);
 				}
 				this.m_listGradients.ColumnWidth = (this.m_listGradients.Width - 1) / 2;
-				this.m_listGradients.ItemHeight = AlphaColors.a(23);
+				this.m_listGradients.ItemHeight = AlphaColors.Scale(23);
 			}
 		}
 		private void SetColor(Color col)

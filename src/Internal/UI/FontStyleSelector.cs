@@ -122,7 +122,7 @@ namespace DravoTec.WinForms.Internal.UI
             Color color = enabled ? ControlStyleUtils.HighlightColor : SystemColors.ControlDark;
             if (box.Checked || hover)
             {
-                Brush brush = new SolidBrush(AlphaColors.a(color, hover ? 64 : 32));
+                Brush brush = new SolidBrush(AlphaColors.WithAlpha(color, hover ? 64 : 32));
                 try
                 {
                     e.Graphics.FillRectangle(brush, clientRectangle);

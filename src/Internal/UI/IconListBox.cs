@@ -95,7 +95,7 @@ namespace DravoTec.WinForms.Internal.UI
 			Size imageSize = this.imageList.ImageSize;
 			if ((e.State & DrawItemState.Disabled) != DrawItemState.None)
 			{
-				AlphaColors.a(graphics, this.imageList.Images[num], new Rectangle(bounds.X + 1, (bounds.Y + bounds.Bottom - imageSize.Height + 1) / 2, imageSize.Width, imageSize.Height));
+				AlphaColors.DrawImageDisabled(graphics, this.imageList.Images[num], new Rectangle(bounds.X + 1, (bounds.Y + bounds.Bottom - imageSize.Height + 1) / 2, imageSize.Width, imageSize.Height));
 				color = SystemColors.GrayText;
 			}
 			else

@@ -66,7 +66,7 @@ namespace SysaVo.WinForms.Internal
 
 		IEnumerable<ILegendItem> ILegendItemCollection.GetItems(bool reverse, bool textOnly, bool includeHidden)
 		{
-			return AlphaColors.a<ILegendItem, CustomGridLine>(Items, reverse, line => !textOnly || line.HasTitle);
+			return AlphaColors.FilterItems<ILegendItem, CustomGridLine>(Items, reverse, line => !textOnly || line.HasTitle);
 		}
 
 		// The axis the lines belong to (after loading).
