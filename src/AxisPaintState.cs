@@ -6,7 +6,7 @@ using DravoTec.WinForms.Internal;
 namespace DravoTec.WinForms
 {
 	// The pens, text and fill an axis paints its ticks, grid lines, labels and interlaced bands with.
-	// (Axis.AxisPaintState, nested in Axis.17.cs, is the layout of the axis; this one is its style.)
+	// (Axis.AxisPaintState, nested in Axis.NestedTypes.cs, is the layout of the axis; this one is its style.)
 	internal sealed class AxisPaintState : IDisposable
 	{
 		public Pen e;
