@@ -24,7 +24,7 @@ namespace DravoTec.WinForms.Internal
 		Disposed = Standard | AxisHitTesters,
 	}
 
-	// 0xE0 holds the persisted reader style and 0x8000 the pending-read flag (DravoTec.WinForms.Chart.cs).
+	// 0xE0 holds the persisted reader style and 0x8000 the pending-read flag (Chart.Persistence.cs).
 	[Flags]
 	public enum ChartFlags
 	{
