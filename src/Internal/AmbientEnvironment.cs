@@ -1,3 +1,3 @@
 // The highlight target that a data grid hands to its HighlightDataGridAttributes: the same object as the
-// HighlightLegendAttributes.Target it sets later (DravoTec.WinForms.8.2.cs), so the same type.
+// HighlightLegendAttributes.Target it sets later (DataGrid.DesignerSerialization.cs), so the same type.
 global using AmbientEnvironment = DravoTec.WinForms.Internal.Target;
