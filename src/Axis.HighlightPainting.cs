@@ -214,7 +214,7 @@ namespace DravoTec.WinForms
         {
             if (!A_0.m_hitTesting && this.customGridLines != null && (A_1 & AxisPartFlags.f) != 0)
             {
-                this.customGridLines.b(A_0, this, (A_1 & AxisPartFlags.i) != 0);
+                this.customGridLines.Paint(A_0, this, (A_1 & AxisPartFlags.i) != 0);
                 A_2.parentSection |= AxisPartFlags.f | AxisPartFlags.j;
             }
         }

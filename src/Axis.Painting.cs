@@ -51,7 +51,7 @@ namespace DravoTec.WinForms
             for (int i = sections.Count - 1; i >= 0; i--)
             {
                 AxisSection section = sections[i];
-                painter.FillBand(painter.auq, painter.m_attributesGlobal.color, section.FromNumeric - section.DragMarkerValue, section.ToNumeric + section.DragMarkerValue, this);
+                painter.FillBand(painter.BlackBrush, painter.m_attributesGlobal.color, section.FromNumeric - section.DragMarkerValue, section.ToNumeric + section.DragMarkerValue, this);
                 section.PaintAdjuster(painter, true);
                 if (painter.HitTestCheck())
                 {

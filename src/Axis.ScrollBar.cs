@@ -46,7 +46,7 @@ namespace DravoTec.WinForms {
 				if (customGridLines == null) {
 					return null;
 				}
-				return customGridLines.a(painter, this, false);
+				return customGridLines.HitTest(painter, this, false);
 			}
 
 			AxisSection axisSection;

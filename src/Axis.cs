@@ -119,7 +119,7 @@ namespace DravoTec.WinForms
             }
             if (customGridLines != null)
             {
-                customGridLines.a(this);
+                customGridLines.SetAxis(this);
             }
             if (labels != null)
             {

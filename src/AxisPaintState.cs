@@ -29,7 +29,7 @@ namespace DravoTec.WinForms
 		{
 			Color color = grid.Color;
 			if (painter != null && !color.IsEmpty)
-				color = painter.a(color, state);
+				color = painter.GetHighlightColor(color, state);
 			this.e = grid.CreatePen(color);
 			this.f = tickMark;
 			this.wh = visible && grid.Visible;

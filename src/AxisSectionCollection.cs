@@ -116,7 +116,7 @@ namespace DravoTec.WinForms
                 Color color = currentSection.TextColor;
                 if (!color.IsEmpty)
                 {
-                    color = painter.a(color, textState);
+                    color = painter.GetHighlightColor(color, textState);
                     sectionState.wg = state.wg = new DrawText(state.wg, color);
                 }
             }
@@ -136,7 +136,7 @@ namespace DravoTec.WinForms
 
             if (currentSection.Grids.ShouldSerializeInterlacedColor())
             {
-                state.c = painter.a(currentSection.Grids.InterlacedColor, fillState);
+                state.c = painter.GetHighlightColor(currentSection.Grids.InterlacedColor, fillState);
                 state.h = currentSection.Grids.Interlaced;
             }
             return null;

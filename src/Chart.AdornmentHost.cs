@@ -112,14 +112,14 @@ namespace DravoTec.WinForms
                 ((IDataEx)this.dataValues).RandomIfNeeded(false);
             }
 
-            this.SeriesAttributes.a(this.chartData);
+            this.SeriesAttributes.AddMissingSeries(this.chartData);
         }
 
 		private bool HasClickEvent
 		{
 			get
 			{
-                return !((this.internalFlags & ChartFlags.g) == 0);
+                return !((this.internalFlags & ChartFlags.HasClickEvent) == 0);
 			}
 		}
 
@@ -135,7 +135,7 @@ namespace DravoTec.WinForms
                         this.DataSourceSettings.ReadData();
                     }
 
-                    this.SeriesAttributes.a(this.chartData);
+                    this.SeriesAttributes.AddMissingSeries(this.chartData);
                 }
             }
 
@@ -187,7 +187,7 @@ namespace DravoTec.WinForms
 
         void DravoTec.WinForms.Adornments.Internal.IAdornmentHost.SetBackColor(Color color)
         {
-            this.a(color);
+            this.ResetBackColorElementIfEmpty(color);
             this.backColor = this.propertyManager.Set<Color>(color, 18);
             base.BackColor = this.backColor;
         }

@@ -190,7 +190,7 @@ namespace DravoTec.WinForms
         {
             if (SeriesAttributes != null)
             {
-                SeriesAttributes removed = SeriesAttributes.a(series);
+                SeriesAttributes removed = SeriesAttributes.FindSeries(series);
                 if (removed != null && removed.Bindings.Y != null)
                     DataSourceSettings.removedFields.Add(removed.Bindings.Y.ID);
                 SeriesAttributes.RemoveSeries(series);

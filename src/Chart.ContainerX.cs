@@ -45,7 +45,7 @@ namespace DravoTec.WinForms
 		bool IContainerX.SolveAttach(AttachOperation A_0, ref int A_1, ref int A_2, ref double A_3, ref double A_4, AxisX A_5, AxisY A_6)
 		{
 			// helper method for attach/detach to/from axes
-			if ((aem.m_dwTypeProp & GalleryProp.Axis) == 0)
+			if ((ChartScale.m_dwTypeProp & GalleryProp.Axis) == 0)
 				return false;
 
 			switch (A_0)
@@ -55,7 +55,7 @@ namespace DravoTec.WinForms
 						A_5 = AxisX;
 					if (A_6 == null)
 						A_6 = AxisY;
-					if (aem.m_horizontalChart)
+					if (ChartScale.m_horizontalChart)
 					{
 						A_3 = A_5.PixelToValue(A_2);
 						A_4 = A_6.PixelToValue(A_1);
@@ -72,7 +72,7 @@ namespace DravoTec.WinForms
 						A_5 = AxisX;
 					if (A_6 == null)
 						A_6 = AxisY;
-					if (aem.m_horizontalChart)
+					if (ChartScale.m_horizontalChart)
 					{
 						A_2 = A_5.ValueToPixel(A_3);
 						A_1 = A_6.ValueToPixel(A_4);
@@ -148,10 +148,10 @@ namespace DravoTec.WinForms
 			{
 				// Fetches true drawing area
 
-				Rectangle l_0 = aem.m_plotAreaBounds;
-				l_0.Width  += aem.m_3DProyectionWaste;
-				l_0.Height += aem.m_3DProyectionWaste;
-				l_0.Y -= aem.m_3DProyectionWaste;
+				Rectangle l_0 = ChartScale.m_plotAreaBounds;
+				l_0.Width  += ChartScale.m_3DProyectionWaste;
+				l_0.Height += ChartScale.m_3DProyectionWaste;
+				l_0.Y -= ChartScale.m_3DProyectionWaste;
 				return l_0;
 			}
 		}
@@ -192,15 +192,15 @@ namespace DravoTec.WinForms
 			get
 			{
 				// Gets whether new series of type gallery should be added
-				return (internalFlags & ChartFlags.v) == 0;
+				return (internalFlags & ChartFlags.SkipSeriesGalleryValidation) == 0;
 			}
 			set
 			{
 				// Sets whether new series of type gallery should be added
 				if (value)
-					internalFlags &= ~ChartFlags.v;
+					internalFlags &= ~ChartFlags.SkipSeriesGalleryValidation;
 				else
-					internalFlags |= ChartFlags.v;
+					internalFlags |= ChartFlags.SkipSeriesGalleryValidation;
 			}
 		}
 		#endregion
@@ -266,7 +266,7 @@ namespace DravoTec.WinForms
 			{
 				propertyManager.Set(value, 0);
 				smoothFlags = value ? SmoothFlags.Text | SmoothFlags.Graphics : !HasStyle(ChartStyles.NoTextSmoothing) ? SmoothFlags.Text : SmoothFlags.None;
-				a(RepaintFlags.Invalidate|RepaintFlags.CommandsOther|RepaintFlags.ApplyToAll);
+				Repaint(RepaintFlags.Invalidate|RepaintFlags.CommandsOther|RepaintFlags.ApplyToAll);
 			}
 		}
 
@@ -306,7 +306,7 @@ namespace DravoTec.WinForms
 						l_3 = extensions.b(l_0);
 					globalAttributes.a((Gallery)l_3, l_0, value as IGalleryTypeEx, false);
 					RequestRepaint(RepaintFlags.CommandsAll);
-					a(RepaintFlags.LeftMargin|RepaintFlags.TopMargin|RepaintFlags.RightMargin|RepaintFlags.BottomMargin|RepaintFlags.SizeChanged|RepaintFlags.Invalidate|RepaintFlags.CommandsOther|RepaintFlags.CommandsGallery|RepaintFlags.Commands3D|RepaintFlags.CommandsAxis|RepaintFlags.ApplyToAll);
+					Repaint(RepaintFlags.LeftMargin|RepaintFlags.TopMargin|RepaintFlags.RightMargin|RepaintFlags.BottomMargin|RepaintFlags.SizeChanged|RepaintFlags.Invalidate|RepaintFlags.CommandsOther|RepaintFlags.CommandsGallery|RepaintFlags.Commands3D|RepaintFlags.CommandsAxis|RepaintFlags.ApplyToAll);
 					if (IsDesignMode)
 					{
 						RandomData.Update();
@@ -334,10 +334,10 @@ namespace DravoTec.WinForms
 				ApplyStyles(value);
 
 				if ((chartStyles & ChartStyles.PointIndicators) != (l_0 & ChartStyles.PointIndicators))
-					f();
+					RequestUpdate3D();
 				else if ((chartStyles & ChartStyles.View3D) != (l_0 & ChartStyles.View3D))
-					f();
-				a(l_1);
+					RequestUpdate3D();
+				Repaint(l_1);
 			}
 		}
 		#endregion

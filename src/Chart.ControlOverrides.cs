@@ -54,7 +54,7 @@ namespace DravoTec.WinForms {
 			if ( AxisX.Inverted )
 				numberOfScrollSteps *= -1.0;
 
-			if ( aem.m_horizontalChart )
+			if ( ChartScale.m_horizontalChart )
 				AxisXCollection.a( (double)AxisX.ScrollPositionPercentage + numberOfScrollSteps );
 			else
 				AxisXCollection.a( (double)AxisX.ScrollPositionPercentage - numberOfScrollSteps );
@@ -86,7 +86,7 @@ namespace DravoTec.WinForms {
 			IScrollableAxes horizontalAxes;
 			IScrollableAxes verticalAxes;
 
-			if ( aem.m_horizontalChart )
+			if ( ChartScale.m_horizontalChart )
 			{
 				horizontalAxes = MainPane.AxisCollection;
 				verticalAxes = AxisXCollection;
@@ -164,7 +164,7 @@ namespace DravoTec.WinForms {
 				default:
 					break;
 			}
-			if ( e.KeyCode >= System.Windows.Forms.Keys.Prior && e.KeyCode <= System.Windows.Forms.Keys.Down ) OnUserScroll( new AxisEventArgs( ( e.KeyCode == System.Windows.Forms.Keys.Prior || e.KeyCode == System.Windows.Forms.Keys.Next || e.KeyCode == System.Windows.Forms.Keys.Up || e.KeyCode == System.Windows.Forms.Keys.Down ) == aem.m_horizontalChart ? (Axis) AxisX : AxisY ) );
+			if ( e.KeyCode >= System.Windows.Forms.Keys.Prior && e.KeyCode <= System.Windows.Forms.Keys.Down ) OnUserScroll( new AxisEventArgs( ( e.KeyCode == System.Windows.Forms.Keys.Prior || e.KeyCode == System.Windows.Forms.Keys.Next || e.KeyCode == System.Windows.Forms.Keys.Up || e.KeyCode == System.Windows.Forms.Keys.Down ) == ChartScale.m_horizontalChart ? (Axis) AxisX : AxisY ) );
 		}
 
 		/// <summary>
@@ -206,7 +206,7 @@ namespace DravoTec.WinForms {
 			frame.OutsideRectangle = ClientRectangle;
 
 			base.OnResize( e );
-			this.a( RepaintFlags.RecalcLayout );
+			this.Repaint( RepaintFlags.RecalcLayout );
 		}
 
 		private void OnParentBackColorChanged( object A_0, System.EventArgs A_1 )
@@ -287,7 +287,7 @@ namespace DravoTec.WinForms {
 			switch ( format )
 			{
 				case FileFormat.Bitmap:
-					using ( Bitmap bitmap = this.a( (System.IO.Stream) null ) )
+					using ( Bitmap bitmap = this.CreateBitmap( (System.IO.Stream) null ) )
 					{
 						Clipboard.SetDataObject( new DataObject( DataFormats.Bitmap, bitmap ), true );
 					}
@@ -395,7 +395,7 @@ namespace DravoTec.WinForms {
 		/// <param name="e">An <see cref="T:System.EventArgs"></see> that contains the event data.</param>
         protected override void OnFontChanged( EventArgs e )
         {
-            this.a( RepaintFlags.RecalcLayout );
+            this.Repaint( RepaintFlags.RecalcLayout );
         }
 
 		/// <summary>
@@ -421,7 +421,7 @@ namespace DravoTec.WinForms {
 		/// </summary>
         public override void Refresh()
         {
-            this.a( RepaintFlags.Invalidate | RepaintFlags.InvalidateFrame | RepaintFlags.ApplyToAll );
+            this.Repaint( RepaintFlags.Invalidate | RepaintFlags.InvalidateFrame | RepaintFlags.ApplyToAll );
             base.Refresh();
         }
 

@@ -262,7 +262,7 @@ namespace DravoTec.WinForms
 		// the scroll positions of the axes and the zooms the chart has not laid out yet, set again after a page or an image of another size
 		internal void SaveViews(out int[] scrollPositions, out double[][] views)
 		{
-			Axis[]		axis = c(true);
+			Axis[]		axis = GetAllAxes(true);
 			scrollPositions = new int[axis.Length];
 			views = new double[axis.Length][];
 			Axis		currentAxis;
@@ -287,7 +287,7 @@ namespace DravoTec.WinForms
 		{
 			Axis		currentAxis;
 			int			ix = 0;
-			Axis[]		axis = c(true);
+			Axis[]		axis = GetAllAxes(true);
 			viewsSaved = false;
 			foreach (Axis a in axis)
 			{

@@ -219,7 +219,7 @@ namespace DravoTec.WinForms
 		private bool ReleasePendingZooms()
 		{
 			bool released = false;
-			foreach (Axis axis in this.c(true))
+			foreach (Axis axis in this.GetAllAxes(true))
 			{
 				if (axis != null && axis.FreezeCurrentView)
 				{

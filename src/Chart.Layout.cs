@@ -11,7 +11,7 @@ namespace DravoTec.WinForms
 {
 	public partial class Chart
 	{
-		internal bool IsSerializing => (internalFlags & ChartFlags.q) != 0;
+		internal bool IsSerializing => (internalFlags & ChartFlags.Serializing) != 0;
 
 		#region overrides
 
@@ -42,8 +42,8 @@ namespace DravoTec.WinForms
 			{
 				if (null != this.extensions)
 				{
-					this.extensions.a (ExtensionEvents.Chart, IPaintXMethod.PaintBackground, new object[] { gfx, this.aem.m_chartAreaBounds,
-						this.aem.IsPrinting, this.aem.m_logicalUnitsX, this.aem.m_logicalUnitsY });
+					this.extensions.a (ExtensionEvents.Chart, IPaintXMethod.PaintBackground, new object[] { gfx, this.ChartScale.m_chartAreaBounds,
+						this.ChartScale.IsPrinting, this.ChartScale.m_logicalUnitsX, this.ChartScale.m_logicalUnitsY });
 				}
 			}
 
@@ -69,21 +69,21 @@ namespace DravoTec.WinForms
 				fMeasuringGfx = true;
 			}
 
-			if (0 != (this.aem.m_pendingUpdates & RepaintFlags.RecalcLayout))
+			if (0 != (this.ChartScale.m_pendingUpdates & RepaintFlags.RecalcLayout))
 			{
-				this.a (gfx, false);
+				this.InitializeScale (gfx, false);
 			}
 
-			if (0 != (this.aem.m_pendingUpdates & RepaintFlags.SizeChanged))
+			if (0 != (this.ChartScale.m_pendingUpdates & RepaintFlags.SizeChanged))
 			{
 				if (rcOutline.IsEmpty)
 				{
-					rcOutline = this.d();
+					rcOutline = this.GetFrameInsideRectangle();
 				}
 
 				if (!rcOutline.IsEmpty)
 				{
-					this.aem.a (gfx, fDrawAll, ref rcOutline);
+					this.ChartScale.a (gfx, fDrawAll, ref rcOutline);
 				}
 			}
 
@@ -97,7 +97,7 @@ namespace DravoTec.WinForms
 		{
 			Rectangle rcOutline = Rectangle.Empty;
 
-			this.MeasureLayout (null, aem.IsPrinting, ref rcOutline);
+			this.MeasureLayout (null, ChartScale.IsPrinting, ref rcOutline);
 		}
 
 		private void RecalculateLayout (IGraphicsEx gfx, bool fDrawAll)
@@ -115,7 +115,7 @@ namespace DravoTec.WinForms
 		private void ApplyStyles (ChartStyles cs)
 		{
 			chartStyles = this.propertyManager.Set(cs, 6);
-			this.aem.m_chartStyleMask = chartStyles;
+			this.ChartScale.m_chartStyleMask = chartStyles;
 		}
 
 		private void SetStyle(ChartStyles cs, bool fEnable)
@@ -166,7 +166,7 @@ namespace DravoTec.WinForms
 			SeriesAttributes series = null;
 			if (null != this.SeriesAttributes)
 			{
-				series = this.SeriesAttributes.a(iIndex);
+				series = this.SeriesAttributes.FindSeries(iIndex);
 			}
 			if (null == series)
 			{
@@ -192,7 +192,7 @@ namespace DravoTec.WinForms
 				series = globalAttributes;
 				if (null != this.SeriesAttributes)
 				{
-					series = this.SeriesAttributes.a(iSeriesIndex);
+					series = this.SeriesAttributes.FindSeries(iSeriesIndex);
 				}
 
 				iEnd = series.ad();
@@ -211,7 +211,7 @@ namespace DravoTec.WinForms
 			iEnd = 1;
 			iStart = -1;
 
-			while (iIndex < this.aem.m_seriesCount)
+			while (iIndex < this.ChartScale.m_seriesCount)
 			{
 				series = Series[iIndex];
 				iGroup = series.ad();
@@ -277,11 +277,11 @@ namespace DravoTec.WinForms
 		{
 			if (null != this.SeriesAttributes)
 			{
-				this.SeriesAttributes.a(ac);
+				this.SeriesAttributes.RemoveAttribute(ac);
 			}
 			if (null != this.PointAttributes)
 			{
-				this.PointAttributes.a(ac);
+				this.PointAttributes.RemoveAttribute(ac);
 			}
 
 			this.globalAttributes.MultiMask &= (~(MultiFlag)(AttributesBase.AttributeCodeToMultiFlag (ac)));

@@ -181,13 +181,13 @@ namespace DravoTec.WinForms
                 case "PointText":
                     if (this.PointAttributes == null)
                         return string.Empty;
-                    pointAttributes = this.PointAttributes.a(seriesIndex, pointIndex);
+                    pointAttributes = this.PointAttributes.FindPointAttributes(seriesIndex, pointIndex);
                     text = null;
                     if (pointAttributes != null)
                         text = pointAttributes.Text;
                     if (text != null)
                         return text;
-                    pointAttributes = this.PointAttributes.a(-1, pointIndex);
+                    pointAttributes = this.PointAttributes.FindPointAttributes(-1, pointIndex);
                     if (pointAttributes != null)
                         text = pointAttributes.Text;
                     return text;
@@ -211,7 +211,7 @@ namespace DravoTec.WinForms
             object fieldValue;
             string result;
 
-            dataItem = a(index);
+            dataItem = GetDataItem(index);
             if (dataItem == null)
                 return string.Empty;
             field = DataSourceSettings.DataFields.Find(fieldName);

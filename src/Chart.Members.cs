@@ -150,7 +150,7 @@ namespace DravoTec.WinForms
 
 		#region The chart scale under the names the parts use
 
-		private ChartScale aem => this.chartScale;
+		private ChartScale ChartScale => this.chartScale;
 		private ChartScale mainScale => this.chartScale;
 		private ChartScale internalChart => this.chartScale;
 		private ChartScale renderState => this.chartScale;
@@ -338,11 +338,6 @@ namespace DravoTec.WinForms
 				this.Invalidate();
 		}
 
-		internal void a(RepaintFlags flags)
-		{
-			this.Repaint(flags);
-		}
-
 		internal void MyInvalidate(RepaintFlags flags)
 		{
 			this.Repaint(flags);
@@ -400,24 +395,24 @@ namespace DravoTec.WinForms
 			this.Repaint(RepaintFlags.RecalcLayout);
 		}
 
-		private void f()
+		private void RequestUpdate3D()
 		{
 			this.Repaint(RepaintFlags.Update3D | RepaintFlags.CommandsOther);
 		}
 
-		private void a(IGraphicsEx gfx, bool fDrawAll)
+		private void InitializeScale(IGraphicsEx gfx, bool fDrawAll)
 		{
 			this.chartScale.Initialize();
 			this.chartScale.m_pendingUpdates &= ~RepaintFlags.RecalcLayout;
 		}
 
 		// the chart's rectangle inside the border and the bars as the frame laid it out, grown or shrunk as the control since
-		private Rectangle d()
+		private Rectangle GetFrameInsideRectangle()
 		{
 			return this.frameSize.IsEmpty || this.ClientSize.IsEmpty ? this.ClientRectangle : new Rectangle(this.frameInside.Location, this.frameInside.Size + this.ClientSize - this.frameSize);
 		}
 
-		private void a(Color color)
+		private void ResetBackColorElementIfEmpty(Color color)
 		{
 			this.backColorElement = color.IsEmpty ? ElementColor.Background : this.backColorElement;
 		}
@@ -473,11 +468,6 @@ namespace DravoTec.WinForms
 			return bitmap;
 		}
 
-		internal Bitmap a(Stream stream)
-		{
-			return this.CreateBitmap(stream);
-		}
-
 		private void Export_GetBitmap(Stream stream)
 		{
 			this.CreateBitmap(stream).Dispose();
@@ -492,12 +482,7 @@ namespace DravoTec.WinForms
 			return this.GetAllAxes(includeAxisX);
 		}
 
-		internal Axis[] c(bool includeAxisX)
-		{
-			return this.GetAllAxes(includeAxisX);
-		}
-
-		internal SeriesAttributes h(string fieldId)
+		internal SeriesAttributes FindSeriesByYFieldId(string fieldId)
 		{
 			foreach (SeriesAttributes series in this.Series)
 			{
@@ -507,12 +492,7 @@ namespace DravoTec.WinForms
 			return null;
 		}
 
-		internal SeriesAttributes c(int series)
-		{
-			return this.GetSeries(series);
-		}
-
-		internal void h(bool update)
+		internal void EndUpdate(bool update)
 		{
 			this.EndUpdate(update ? RepaintFlags.DataBind : RepaintFlags.None);
 		}
@@ -522,7 +502,7 @@ namespace DravoTec.WinForms
 			return this.GetDataObject(series, point);
 		}
 
-		private object a(int index)
+		private object GetDataItem(int index)
 		{
 			return this.DataSourceSettings.GetDataItem(index);
 		}
@@ -538,12 +518,12 @@ namespace DravoTec.WinForms
 		}
 
 		// Status messages (no data, licence) are shown on screen, not in printed or exported pictures.
-		internal bool b(IGraphicsEx g)
+		internal bool CanShowStatusText(IGraphicsEx g)
 		{
 			return !this.chartScale.IsPrinting;
 		}
 
-		internal string b(SeriesAttributes series, HitType hitType)
+		internal string GetHotSpotTitle(SeriesAttributes series, HitType hitType)
 		{
 			return series == null ? null : series.Text;
 		}
@@ -553,7 +533,7 @@ namespace DravoTec.WinForms
 		private void SynchronizeSeries()
 		{
 			if (this.SeriesAttributes != null)
-				this.SeriesAttributes.a(this.chartData);
+				this.SeriesAttributes.AddMissingSeries(this.chartData);
 		}
 
 		private void SynchronizePoints()
@@ -659,11 +639,6 @@ namespace DravoTec.WinForms
 		internal void ShowMessage(string text, string detail)
 		{
 			MessageBox.Show(this, detail == null ? text : text + "\n" + detail, this.Name);
-		}
-
-		internal void a(string text, string detail)
-		{
-			this.ShowMessage(text, detail);
 		}
 
 		#endregion

@@ -245,7 +245,7 @@ namespace DravoTec.WinForms
 		/// <param name="args">Event arguments</param>
 		protected internal virtual void OnMouseClick(HitTestEventArgs args)
 		{
-            Selection.a(args);
+            Selection.HandleClick(args);
             if (mouseClickHandler != null)
             {
                 if (!AllowEvents) return;

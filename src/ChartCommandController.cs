@@ -96,7 +96,7 @@ namespace DravoTec.WinForms {
 							transformer.ItemsFilter = (IFilteringCondition)filtering;
 						}
 
-						chart.a(RepaintFlags.Invalidate | RepaintFlags.DataBind | RepaintFlags.ApplyToAll);
+						chart.Repaint(RepaintFlags.Invalidate | RepaintFlags.DataBind | RepaintFlags.ApplyToAll);
 					};
 					filtering.ConditionsChanged += onConditionsChanged;
 				}
@@ -712,7 +712,7 @@ namespace DravoTec.WinForms {
 
 			if (this.DeferredUpdate)
 			{
-				this.chart.h(false);
+				this.chart.EndUpdate(false);
 				this.DeferredUpdate = false;
 			}
 
@@ -1013,7 +1013,7 @@ namespace DravoTec.WinForms {
 					} catch (SecurityException ex) {
 						this.ShowNoPermission(ex);
 					} catch (InvalidPrinterException ex) {
-						this.chart.a(ex.Message, null);
+						this.chart.ShowMessage(ex.Message, null);
 					}
 					break;
 				}
@@ -1034,7 +1034,7 @@ namespace DravoTec.WinForms {
 					{
 						this.chart.Printer.PageSetup();
 					} catch (InvalidPrinterException ex) {
-						this.chart.a(ex.Message, null);
+						this.chart.ShowMessage(ex.Message, null);
 					}
 					break;
 				}
@@ -1093,7 +1093,7 @@ namespace DravoTec.WinForms {
 					{
 						this.chart.Printer.PrintPreview();
 					} catch (InvalidPrinterException ex) {
-						this.chart.a(ex.Message, null);
+						this.chart.ShowMessage(ex.Message, null);
 					}
 					break;
 				}
@@ -1102,7 +1102,7 @@ namespace DravoTec.WinForms {
 
 		internal void ShowNoPermission(Exception exception)
 		{
-			this.chart.a(((IStringAmbient) this.ambient).GetStringFromTable("NoPermission"), null);
+			this.chart.ShowMessage(((IStringAmbient) this.ambient).GetStringFromTable("NoPermission"), null);
 		}
 
 		internal void ImportFile()
@@ -1118,7 +1118,7 @@ namespace DravoTec.WinForms {
 			{
 				this.chart.Import(formats[dialog.FilterIndex - 1], stream);
 			} catch (Exception ex) {
-				this.chart.a(((IStringAmbient) this.ambient).GetStringFromTable("ErrRead"), ex.Message);
+				this.chart.ShowMessage(((IStringAmbient) this.ambient).GetStringFromTable("ErrRead"), ex.Message);
 			}
 			stream.Close();
 		}
@@ -1136,7 +1136,7 @@ namespace DravoTec.WinForms {
 			{
 				this.chart.Export(formats[dialog.FilterIndex - 1], stream);
 			} catch (Exception ex) {
-				this.chart.a(((IStringAmbient) this.ambient).GetStringFromTable("ErrWrite"), ex.Message);
+				this.chart.ShowMessage(((IStringAmbient) this.ambient).GetStringFromTable("ErrWrite"), ex.Message);
 			}
 			stream.Close();
 		}

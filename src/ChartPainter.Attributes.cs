@@ -64,7 +64,7 @@ namespace DravoTec.WinForms
 		// Galleries of one series (pie, pyramid) and "each bar" charts color every point with its own palette color.
 		private void ApplyEachBarColor(AttributesBase attributes, int point)
 		{
-			attributes.color = this.aum.GetDefaultSeriesColor(point);
+			attributes.color = this.Ambient.GetDefaultSeriesColor(point);
 		}
 
 		// What is still unset takes the chart's defaults: the series color of the palette, the point labels' color and
@@ -72,13 +72,13 @@ namespace DravoTec.WinForms
 		private void CompleteAttributes(AttributesBase attributes)
 		{
 			if (attributes.color.IsEmpty)
-				attributes.color = this.AdjustColor(this.aum.GetDefaultSeriesColor(Math.Max(attributes.seriesIndex, 0)));
+				attributes.color = this.AdjustColor(this.Ambient.GetDefaultSeriesColor(Math.Max(attributes.seriesIndex, 0)));
 			if (attributes.pointLabels.textColor.IsEmpty)
 				attributes.pointLabels.textColor = this.ResolveElementColor(ElementColor.PointLabels, Color.Empty);
 			if (attributes.pointLabels.font == null)
-				attributes.pointLabels.font = ((IDisplayAmbient)this.aum).AmbientFont;
+				attributes.pointLabels.font = ((IDisplayAmbient)this.Ambient).AmbientFont;
 			if (attributes.markerFont == null)
-				attributes.markerFont = ((IDisplayAmbient)this.aum).AmbientFont;
+				attributes.markerFont = ((IDisplayAmbient)this.Ambient).AmbientFont;
 		}
 
 		private bool IsStackedSeries(AttributesBase attributes)
@@ -161,11 +161,6 @@ namespace DravoTec.WinForms
 			return color;
 		}
 
-		internal Color a(Color color, HighlightState state)
-		{
-			return this.GetHighlightColor(color, state);
-		}
-
 		public override Pen CreatePenWithDimming(Line line, HighlightState highlightState)
 		{
 			return line.CreatePen(this.GetHighlightColor(line.Color, highlightState));
@@ -239,7 +234,7 @@ namespace DravoTec.WinForms
 		// Lines: a new segment where the pen changes or where the line crosses an edge of the plot.
 		public static bool IsClippedBreak(PaintMarkBase paint, AttributesBase previous, AttributesBase current, LogicalItem[] items, int previousIndex, int currentIndex)
 		{
-			if (ChartPainter.c(paint, previous, current, items, previousIndex, currentIndex))
+			if (ChartPainter.IsCurveBreak(paint, previous, current, items, previousIndex, currentIndex))
 				return true;
 			if (currentIndex <= 0)
 				return false;
@@ -247,7 +242,7 @@ namespace DravoTec.WinForms
 		}
 
 		// Curves: a new segment only where the pen changes (the spline runs through clipped points).
-		public static bool c(PaintMarkBase paint, AttributesBase previous, AttributesBase current, LogicalItem[] items, int previousIndex, int currentIndex)
+		public static bool IsCurveBreak(PaintMarkBase paint, AttributesBase previous, AttributesBase current, LogicalItem[] items, int previousIndex, int currentIndex)
 		{
 			if (ReferenceEquals(previous, current))
 				return false;

@@ -15,33 +15,33 @@ namespace DravoTec.WinForms
 
 			message = null;
 
-			if(!aun.IsValidLicense)
+			if(!Chart.IsValidLicense)
 			{
 				if(fUI)
 				{
-					string key = aun.GetRenderingErrorMessage(out argument);
+					string key = Chart.GetRenderingErrorMessage(out argument);
 
-					message = ((IStringAmbient)aum).GetStringFromTable(key);
+					message = ((IStringAmbient)Ambient).GetStringFromTable(key);
 
 					if(message != null)
-						message = String.Format(((IStringAmbient)aum).Culture, message, argument);
+						message = String.Format(((IStringAmbient)Ambient).Culture, message, argument);
 				}
 
 				return false;
 			}
 
-			bool points = aun.SeriesAttributes == null;
+			bool points = Chart.SeriesAttributes == null;
 
 			if(!points)
 			{
-				foreach(SeriesAttributes a in aun.SeriesAttributes)
+				foreach(SeriesAttributes a in Chart.SeriesAttributes)
 					points |= a.Visible;
 			}
 
-			if(aun.IsSerializing || m_scaleInfo.m_seriesCount == 0 || !points || m_scaleInfo.m_pointCount == 0)
+			if(Chart.IsSerializing || m_scaleInfo.m_seriesCount == 0 || !points || m_scaleInfo.m_pointCount == 0)
 			{
 				if(fUI)
-					message = ((IStringAmbient)aum).GetStringFromTable("NoData");
+					message = ((IStringAmbient)Ambient).GetStringFromTable("NoData");
 
 				return false;
 			}
@@ -49,15 +49,15 @@ namespace DravoTec.WinForms
 			if((m_scaleInfo.m_flags & ScaleFlags.InvalidGallery) != 0)
 			{
 				if(fUI)
-					message = ((IStringAmbient)aum).GetStringFromTable("GalleryInconsistency");
+					message = ((IStringAmbient)Ambient).GetStringFromTable("GalleryInconsistency");
 
 				return false;
 			}
 
-			if(aun.DataSourceSettings.ReadError)
+			if(Chart.DataSourceSettings.ReadError)
 			{
 				if(fUI)
-					message = ((IStringAmbient)aum).GetStringFromTable("ReadError");
+					message = ((IStringAmbient)Ambient).GetStringFromTable("ReadError");
 
 				return false;
 			}
@@ -83,10 +83,10 @@ namespace DravoTec.WinForms
 			if(m_scaleInfo.m_plotAreaBounds.Width <= 0 || m_scaleInfo.m_plotAreaBounds.Height <= 0)
 				return;
 
-			aum.PrepareGraphics(m_gx);
+			Ambient.PrepareGraphics(m_gx);
 
 			foreach(KeyValuePair<string, IGraphicsEx> p in m_graphicStore)
-				aum.PrepareGraphics(p.Value);
+				Ambient.PrepareGraphics(p.Value);
 
 			//-- inner properties:
 			AxisPartFlags nMask = AxisPartFlags.a;
@@ -95,10 +95,10 @@ namespace DravoTec.WinForms
 			bool bPaintAxes = false;
 			bool fRangePrepared = hasData && PrepareDataRange(fRetainScaleValues);
 
-			string licenseText = aun.License.p();
+			string licenseText = Chart.License.p();
 			CustomPaintEventArgs e = new CustomPaintEventArgs(m_gx.Graphics, m_scaleInfo.m_chartAreaBounds.Width, m_scaleInfo.m_chartAreaBounds.Height);
 
-			aun.OnPrePaint(e);
+			Chart.OnPrePaint(e);
 
 			if(!e.Handled)
 			{
@@ -110,11 +110,11 @@ namespace DravoTec.WinForms
 					if(fRetainScaleValues)
 						ApplyLayoutChanges();
 					else
-						p();
+						PaintWithoutAxes();
 				}
-				else if(aun.b(m_gx) && !aun.License.t())
+				else if(Chart.CanShowStatusText(m_gx) && !Chart.License.t())
 				{
-					DrawChartAreaText(aun.Font, mess);
+					DrawChartAreaText(Chart.Font, mess);
 					licenseText = null;
 				}
 			}
@@ -126,12 +126,12 @@ namespace DravoTec.WinForms
 			if(fRangePrepared)
 				FinishPaint();
 
-			aun.OnPostPaint(e);
+			Chart.OnPostPaint(e);
 
-			if(licenseText != null && !aun.License.d(true))
+			if(licenseText != null && !Chart.License.d(true))
 			{
-				Font font = ((IDisplayAmbient)aum).AmbientFont;
-				Brush brush = new SolidBrush(((IDisplayAmbient)aum).GetElementColor(ElementColor.TitlesFore));
+				Font font = ((IDisplayAmbient)Ambient).AmbientFont;
+				Brush brush = new SolidBrush(((IDisplayAmbient)Ambient).GetElementColor(ElementColor.TitlesFore));
 				Rectangle rc = m_scaleInfo.m_chartAreaBounds;
 				int height = font.Height;
 
@@ -149,8 +149,8 @@ namespace DravoTec.WinForms
 				brush.Dispose();
 			}
 
-			if((aun.License.o() & RenderFlags.Flag25) != 0)
-				WatermarkPainter.DrawWatermark(m_gx, aun, 0f);
+			if((Chart.License.o() & RenderFlags.Flag25) != 0)
+				WatermarkPainter.DrawWatermark(m_gx, Chart, 0f);
 		}
 
 		AxisPartFlags PaintBackgroundLayers(bool fShow3D, bool fHasAxes)
@@ -161,11 +161,11 @@ namespace DravoTec.WinForms
 			if(fHasAxes && !IsStyle(ChartStyles.OnlyChart))
 			{
 				// inner background
-				aun.PaneCollection.PaintBackground(this, aun.PlotAreaBackground as IAdornment, !m_scaleInfo.m_hideYAxes);
-				aun.AxisXCollection.PaintBackground(this);
+				Chart.PaneCollection.PaintBackground(this, Chart.PlotAreaBackground as IAdornment, !m_scaleInfo.m_hideYAxes);
+				Chart.AxisXCollection.PaintBackground(this);
 
-				retVal = aun.PaneCollection.Paint(this, markers, (AxisPartFlags)(m_scaleInfo.m_hideYAxes ? 2048 : 2079));
-				retVal |= aun.AxisXCollection.Paint(this, markers, AxisPartFlags.b | AxisPartFlags.c | AxisPartFlags.d | AxisPartFlags.e | AxisPartFlags.f | AxisPartFlags.i);
+				retVal = Chart.PaneCollection.Paint(this, markers, (AxisPartFlags)(m_scaleInfo.m_hideYAxes ? 2048 : 2079));
+				retVal |= Chart.AxisXCollection.Paint(this, markers, AxisPartFlags.b | AxisPartFlags.c | AxisPartFlags.d | AxisPartFlags.e | AxisPartFlags.f | AxisPartFlags.i);
 
 				if(fShow3D && IsFlag(AttributesFlags.Cluster))
 					DrawZAxisLabels();
@@ -176,13 +176,13 @@ namespace DravoTec.WinForms
 				retVal = AxisPartFlags.a;
 
 			//-- draw the titles:
-			if(aun.TitleCollection != null)
-				aun.TitleCollection.b(this, markers);
+			if(Chart.TitleCollection != null)
+				Chart.TitleCollection.b(this, markers);
 
 			//-- call extension-point:
-			if(aun.ShouldSerializeExtensions())
+			if(Chart.ShouldSerializeExtensions())
 			{
-				aun.Extensions.a(ExtensionEvents.Paint, IPaintXMethod.PaintBefore,
+				Chart.Extensions.a(ExtensionEvents.Paint, IPaintXMethod.PaintBefore,
 										new object[] {
 													 m_gx,
 													 m_scaleInfo.m_chartAreaBounds,
@@ -204,17 +204,17 @@ namespace DravoTec.WinForms
 				{
 					Rectangle[] markers = m_scaleInfo.GetMarginsArray();
 
-					aun.AxisXCollection.Paint(this, markers, mask);
-					aun.PaneCollection.Paint(this, markers, m_scaleInfo.m_hideYAxes ? 0 : mask);
+					Chart.AxisXCollection.Paint(this, markers, mask);
+					Chart.PaneCollection.Paint(this, markers, m_scaleInfo.m_hideYAxes ? 0 : mask);
 				}
 
 				DrawDataLines();
 			}
 
 			//-- call extension-point:
-			if(aun.ShouldSerializeExtensions())
+			if(Chart.ShouldSerializeExtensions())
 			{
-				aun.Extensions.a(ExtensionEvents.Paint, IPaintXMethod.PaintAfter,
+				Chart.Extensions.a(ExtensionEvents.Paint, IPaintXMethod.PaintAfter,
 										new object[] {
 													 m_gx,
 													 m_scaleInfo.m_chartAreaBounds,
@@ -227,7 +227,7 @@ namespace DravoTec.WinForms
 		internal Color ResolveElementColor(ElementColor element, Color color)
 		{
 			if(color.IsEmpty)
-				return ((IDisplayAmbient)aum).GetElementColor(element);
+				return ((IDisplayAmbient)Ambient).GetElementColor(element);
 
 			return color;
 		}
@@ -286,12 +286,12 @@ namespace DravoTec.WinForms
 					AlphaColors.Swap(ref m_firstSeries, ref m_lastSeries);
 				}
 
-				m_brushClipped = auq;
+				m_brushClipped = BlackBrush;
 			}
 			else
 				m_brushClipped = Brushes.Gray;
 
-			aup = aun.AllSeries.PointLabelOrganizer;
+			aup = Chart.AllSeries.PointLabelOrganizer;
 
 			if(aup.Enabled)
 				aup.i();

@@ -19,7 +19,7 @@ namespace DravoTec.WinForms
         {
             get
             {
-                Color tmpColor = IsStyle(ChartStyles.Monochrome) ? Color.White : ((IDisplayAmbient)aum).GetElementColor(ElementColor.Background);
+                Color tmpColor = IsStyle(ChartStyles.Monochrome) ? Color.White : ((IDisplayAmbient)Ambient).GetElementColor(ElementColor.Background);
                 return tmpColor;
             }
         }
@@ -31,7 +31,7 @@ namespace DravoTec.WinForms
                 if (IsStyle(ChartStyles.Monochrome))
                     return Color.White;
                 else
-                    return ((IDisplayAmbient)aum).GetElementColor((aum.GlobalAttributes.IsFlag(AttributesFlags.Show3D)) ? ElementColor.AxisShady : ElementColor.Axis);
+                    return ((IDisplayAmbient)Ambient).GetElementColor((Ambient.GlobalAttributes.IsFlag(AttributesFlags.Show3D)) ? ElementColor.AxisShady : ElementColor.Axis);
             }
         }
 
@@ -70,7 +70,7 @@ namespace DravoTec.WinForms
 
             for (int i = 0; i < count; i++)
             {
-                if (!aun.GetSeries(i).Visible)
+                if (!Chart.GetSeries(i).Visible)
                     continue;
 
                 text = zAxisLabels[i];
@@ -94,7 +94,7 @@ namespace DravoTec.WinForms
             int position;
             Pen pen;
 
-            if (m_scaleInfo.IsPrinting || aun.RealTime.Mode != RealTimeMode.Loop)
+            if (m_scaleInfo.IsPrinting || Chart.RealTime.Mode != RealTimeMode.Loop)
                 return;
 
             rtPosition = (m_scaleInfo.m_data.RealTimeHeadPosition != 0) ? m_scaleInfo.m_data.RealTimeHeadPosition - 1 : m_scaleInfo.m_pointCount - 1;
@@ -106,7 +106,7 @@ namespace DravoTec.WinForms
                 x += 0.5;
 
             position = m_attributesGlobal.axisX.ToAbsolutePosition(m_scaleInfo, m_attributesGlobal.axisX.Scale, x);
-            pen = aun.RealTime.LoopMarker.CreatePen(aun.RealTime.LoopMarker.Color);
+            pen = Chart.RealTime.LoopMarker.CreatePen(Chart.RealTime.LoopMarker.Color);
             if (m_scaleInfo.m_horizontalChart)
                 DrawGridLines(pen, position, false);
             else 

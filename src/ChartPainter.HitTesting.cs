@@ -29,7 +29,7 @@ namespace DravoTec.WinForms
 			if (this.m_scaleInfo.m_visibleSeriesCount > 1 && ((this.m_scaleInfo.m_dwTypeProp & GalleryProp.OneSeries) != 0 || IsMulti(MultiFlag.Gallery)))
 			{
 				int cellCount = this.m_scaleInfo.m_visibleSeriesCount - this.m_scaleInfo.m_clusterCount + 1;
-				columns = this.f();
+				columns = this.GetCellColumnCount();
 				int rows = (cellCount + columns - 1) / columns;
 				int cellWidth = this.m_scaleInfo.m_plotAreaBounds.Width / columns;
 				int cellHeight = this.m_scaleInfo.m_plotAreaBounds.Height / rows;
@@ -46,7 +46,7 @@ namespace DravoTec.WinForms
 					int visibleIndex = 0;
 					while (series < seriesCount)
 					{
-						SeriesAttributes seriesAttributes = this.aun.c(series);
+						SeriesAttributes seriesAttributes = this.Chart.GetSeries(series);
 						if (seriesAttributes.Visible)
 						{
 							if (visibleIndex >= cellIndex)
@@ -91,19 +91,19 @@ namespace DravoTec.WinForms
 			if (galleryTypeHitTest == null)
 			{
 				this.m_hasAxes = false;
-				this.h();
+				this.SavePlotAreaBounds();
 				if (galleryType != null && (array[0].typeProp & GalleryProp.Axis) == 0)
 				{
 					galleryType.Paint(this, array, null);
 				}
-				this.g();
+				this.RestorePlotAreaBounds();
 			}
 			else
 			{
 				for (int i = 0; i < array.Length; i++)
 				{
 					AttributesBase attributesBase = array[i];
-					this.a(columns, cellIndex, (int)attributesBase.volume);
+					this.SetCellBounds(columns, cellIndex, (int)attributesBase.volume);
 					IHitTestElement result = galleryTypeHitTest.HitTest(this, new AttributesBase[]
 					{
 						attributesBase
@@ -122,22 +122,22 @@ namespace DravoTec.WinForms
 			Rectangle[] marginsArray = this.m_scaleInfo.GetMarginsArray();
 			if (includeAxes && !IsStyle(ChartStyles.OnlyChart))
 			{
-				IHitTestElement iHitTestElement = this.aun.AxisXCollection.HitTest(this, marginsArray, x, y, false);
+				IHitTestElement iHitTestElement = this.Chart.AxisXCollection.HitTest(this, marginsArray, x, y, false);
 				if (iHitTestElement != null)
 				{
 					return iHitTestElement;
 				}
-				iHitTestElement = this.aun.PaneCollection.HitTest(this, marginsArray, x, y, false);
+				iHitTestElement = this.Chart.PaneCollection.HitTest(this, marginsArray, x, y, false);
 				if (iHitTestElement != null)
 				{
 					return iHitTestElement;
 				}
 			}
-			if (seriesOnly || this.aun.TitleCollection == null)
+			if (seriesOnly || this.Chart.TitleCollection == null)
 			{
 				return null;
 			}
-			return this.aun.TitleCollection.a(this, marginsArray);
+			return this.Chart.TitleCollection.a(this, marginsArray);
 		}
 
 		private IHitTestElement HitTestAxisAndPane(int x, int y, bool enabled)
@@ -147,10 +147,10 @@ namespace DravoTec.WinForms
 			{
 				return null;
 			}
-			IHitTestElement iHitTestElement = this.aun.AxisXCollection.HitTest(this, marginsArray, x, y, true);
+			IHitTestElement iHitTestElement = this.Chart.AxisXCollection.HitTest(this, marginsArray, x, y, true);
 			if (iHitTestElement == null)
 			{
-				iHitTestElement = this.aun.PaneCollection.HitTest(this, marginsArray, x, y, true);
+				iHitTestElement = this.Chart.PaneCollection.HitTest(this, marginsArray, x, y, true);
 			}
 			return iHitTestElement;
 		}
@@ -163,7 +163,7 @@ namespace DravoTec.WinForms
 				return iHitTestElement;
 			}
 			this.aus = this.m_attributesGlobal.stacked != 0 || this.m_scaleInfo.m_multiStacked;
-			GlobalAttributes allSeries = this.aun.AllSeries;
+			GlobalAttributes allSeries = this.Chart.AllSeries;
 			IGalleryTypeHitTest galleryTypeHitTest = allSeries.GalleryType as IGalleryTypeHitTest;
 			if (galleryTypeHitTest != null)
 			{
@@ -211,7 +211,7 @@ namespace DravoTec.WinForms
 			{
 				if (this.HitTestCheck())
 				{
-					this.auu = new PointAttributesUIObject(this.aun, series, point, true, false);
+					this.auu = new PointAttributesUIObject(this.Chart, series, point, true, false);
 					return true;
 				}
 			}
@@ -228,7 +228,7 @@ namespace DravoTec.WinForms
 					{
 						point--;
 					}
-					this.auu = new PointAttributesUIObject(this.aun, series, point, false, connected);
+					this.auu = new PointAttributesUIObject(this.Chart, series, point, false, connected);
 					return true;
 				}
 			}
@@ -237,7 +237,7 @@ namespace DravoTec.WinForms
 
 		public override IHitTestElement SetHitPoint(int series, int point, bool marker, GalleryProp galleryProp)
 		{
-			this.auu = new PointAttributesUIObject(this.aun, series, point, marker, (galleryProp & (GalleryProp.Connected | GalleryProp.Marker)) == (GalleryProp.Connected | GalleryProp.Marker));
+			this.auu = new PointAttributesUIObject(this.Chart, series, point, marker, (galleryProp & (GalleryProp.Connected | GalleryProp.Marker)) == (GalleryProp.Connected | GalleryProp.Marker));
 			return this.auu;
 		}
 
@@ -249,7 +249,7 @@ namespace DravoTec.WinForms
 				{
 					return false;
 				}
-				this.auu = new PointAttributesUIObject(this.aun, attributes.seriesIndex, point, true, (attributes.typeProp & (GalleryProp.Connected | GalleryProp.Marker)) != (GalleryProp.Connected | GalleryProp.Marker));
+				this.auu = new PointAttributesUIObject(this.Chart, attributes.seriesIndex, point, true, (attributes.typeProp & (GalleryProp.Connected | GalleryProp.Marker)) != (GalleryProp.Connected | GalleryProp.Marker));
 				short markerSize = attributes.markerSize;
 				int height = (int)markerSize;
 				int num = (int)markerSize;

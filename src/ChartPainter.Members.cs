@@ -19,12 +19,12 @@ namespace DravoTec.WinForms
 		private Brush m_blackBrush;
 		private Pen m_blackPen;
 
-		private Chart aun => this.m_chart;
-		private IAmbient aum => this.m_chartOwner;
+		private Chart Chart => this.m_chart;
+		private IAmbient Ambient => this.m_chartOwner;
 		private Chart PointLabelHost => this.m_chart;
 		private MarkerResources m_markerResources => this.aul;
 		private PointLabelOrganizer m_labelArranger => this.aup;
-		internal Brush auq => Brushes.Black;
+		internal Brush BlackBrush => Brushes.Black;
 
 		private Color AdjustColor(Color color)
 		{

@@ -10,7 +10,7 @@ namespace DravoTec.WinForms
 	// The painting of the series: the galleries with axes (PaintBars) and the galleries laid out in cells (p).
 	internal sealed partial class ChartPainter
 	{
-		// the plot bounds saved by h() while the cells are painted
+		// the plot bounds saved by SavePlotAreaBounds() while the cells are painted
 		private Rectangle m_savedPlotAreaBounds;
 
 		#region Galleries with axes
@@ -361,7 +361,7 @@ namespace DravoTec.WinForms
 			while (this.IsStackedOnPrevious(other) && other > 0)
 			{
 				other--;
-				if (!this.aum.IsSeriesVisible(other))
+				if (!this.Ambient.IsSeriesVisible(other))
 					continue;
 				double value = DataUnit.ReplaceHiddenWithZero(this.m_scaleInfo.m_data.Y[other, point]);
 				if ((value >= 0.0) == positive)
@@ -376,14 +376,14 @@ namespace DravoTec.WinForms
 
 		// Galleries without axes (pie, pyramid...): with several visible series of a one series gallery (or
 		// several galleries), each series paints in its own cell of the plot area; otherwise the series paint together.
-		private void p()
+		private void PaintWithoutAxes()
 		{
 			int seriesCount = this.m_scaleInfo.m_seriesCount;
-			this.h();
+			this.SavePlotAreaBounds();
 			if (this.m_scaleInfo.m_visibleSeriesCount > 1 && ((this.m_scaleInfo.m_dwTypeProp & GalleryProp.OneSeries) != 0 || this.IsMulti(MultiFlag.Gallery)))
 			{
 				int cellCount = this.m_scaleInfo.m_visibleSeriesCount - this.m_scaleInfo.m_clusterCount + 1;
-				int columns = this.f();
+				int columns = this.GetCellColumnCount();
 				int cellIndex = 0;
 				int required;
 				for (int series = 0; series < seriesCount && cellIndex < cellCount; series += required)
@@ -403,7 +403,7 @@ namespace DravoTec.WinForms
 			{
 				this.PaintCell(this.m_scaleInfo.m_firstSeries, this.m_scaleInfo.m_lastSeries, 1, -1);
 			}
-			this.g();
+			this.RestorePlotAreaBounds();
 		}
 
 		private void PaintCell(int firstSeries, int lastSeries, int columns, int cellIndex)
@@ -414,7 +414,7 @@ namespace DravoTec.WinForms
 			AttributesBase[] attributes = new AttributesBase[Math.Abs(lastSeries - firstSeries) + 1];
 			for (int i = 0; i < attributes.Length; i++)
 				attributes[i] = this.GetSeriesAttributes(first + i);
-			this.a(columns, cellIndex, (int)attributes[0].volume);
+			this.SetCellBounds(columns, cellIndex, (int)attributes[0].volume);
 			for (int i = 0; i < attributes.Length; i++)
 				attributes[i].bounds = this.m_plotAreaBounds;
 			object previousObject = this.m_gx.CurrentObject;
@@ -427,7 +427,7 @@ namespace DravoTec.WinForms
 		}
 
 		// The number of columns of cells: near square cells for the shape of the plot area.
-		private int f()
+		private int GetCellColumnCount()
 		{
 			int cellCount = Math.Max(this.m_scaleInfo.m_visibleSeriesCount - this.m_scaleInfo.m_clusterCount + 1, 1);
 			Rectangle bounds = this.m_scaleInfo.m_plotAreaBounds;
@@ -438,7 +438,7 @@ namespace DravoTec.WinForms
 
 		// Sets the plot bounds to a cell of the plot area (columns per row, row by row); cellIndex < 0: the whole
 		// area. The galleries painted in cells size themselves inside it (volume is not a layout measure here).
-		private void a(int columns, int cellIndex, int volume)
+		private void SetCellBounds(int columns, int cellIndex, int volume)
 		{
 			Rectangle bounds = this.m_scaleInfo.m_plotAreaBounds;
 			if (cellIndex >= 0 && columns > 0)
@@ -453,13 +453,13 @@ namespace DravoTec.WinForms
 		}
 
 		// Saves the plot bounds before the cells change them.
-		private void h()
+		private void SavePlotAreaBounds()
 		{
 			this.m_savedPlotAreaBounds = this.m_plotAreaBounds;
 		}
 
-		// Restores the plot bounds saved by h().
-		private void g()
+		// Restores the plot bounds saved by SavePlotAreaBounds().
+		private void RestorePlotAreaBounds()
 		{
 			this.m_plotAreaBounds = this.m_savedPlotAreaBounds;
 		}

@@ -99,7 +99,7 @@ namespace DravoTec.WinForms
 			m_visibleSeriesCount = m_seriesCount;
 
 			if (m_chart.SeriesAttributes != null)
-				m_pivotGroupCount = m_chart.SeriesAttributes.i ();
+				m_pivotGroupCount = m_chart.SeriesAttributes.GetPivotGroupCount ();
 			else
 				m_pivotGroupCount = 0;
 
@@ -607,7 +607,7 @@ namespace DravoTec.WinForms
 				changed = raw_data.CommitChanges ();
 
 			if (m_chart.SeriesAttributes != null)
-				m_chart.SeriesAttributes.a (m_data);
+				m_chart.SeriesAttributes.AddMissingSeries (m_data);
 
 			m_seriesCount = m_data.Series;
 			m_pointCount = m_data.Points;
@@ -932,7 +932,7 @@ namespace DravoTec.WinForms
 
 			if (simpleLabels)
 			{
-				Axis[] axes = m_chart.c (false);
+				Axis[] axes = m_chart.GetAllAxes (false);
 				for (int i = 0; i < axes.Length; i++)
 				{
 					AxisY axisY = (AxisY) axes[i];
@@ -1008,7 +1008,7 @@ namespace DravoTec.WinForms
 				painter.FinishPaint ();
 			}
 
-			foreach (AxisY axisY in m_chart.c (false))
+			foreach (AxisY axisY in m_chart.GetAllAxes (false))
 			{
 				if (axisY.HasScroll || !axisY.HasData || axisY.HasFixedMin || axisY.HasFixedMax)
 					continue;
@@ -1075,7 +1075,7 @@ namespace DravoTec.WinForms
 				m_chart.DataGrid.ScrollPosition = position;
 
 			if (m_chart.ShouldSerializeLegendBox () && ((ILegendItemCollection) m_chart.AxisX).ShowInLegend)
-				m_chart.a (RepaintFlags.LegendBox);
+				m_chart.Repaint (RepaintFlags.LegendBox);
 		}
 	}
 }

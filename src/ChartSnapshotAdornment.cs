@@ -30,7 +30,7 @@ namespace DravoTec.WinForms
 			bool visible = this.chart.DataGrid.Visible;
 			this.chart.LegendBox.Visible = false;
 			this.chart.DataGrid.Visible = false;
-			this.snapshot = this.chart.a((Stream)null);
+			this.snapshot = this.chart.CreateBitmap((Stream)null);
 			this.chart.LegendBox.Visible = display;
 			this.chart.DataGrid.Visible = visible;
 		}

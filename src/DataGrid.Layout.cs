@@ -105,7 +105,7 @@ namespace DravoTec.WinForms
 			horizontalScroll.LegendItems = GetLegendItems(false);
 			horizontalScroll.LegendItemSequence = horizontalScroll.LegendItems.GetItems(false, false, showHiddenSeries || !isHighlighted);
 			if (isHighlighted)
-				d();
+				SwapScrollStates();
 
 			MeasureLabelExtents(gx, scaleInfo, font);
 			UpdateLayoutState(scaleInfo);

@@ -115,7 +115,7 @@ namespace DravoTec.WinForms
 		}
 
 		// The grid shows series as columns: exchange what the rows and the columns scroll through.
-		private void d()
+		private void SwapScrollStates()
 		{
 			ScrollState rows = this.verticalScroll;
 			this.verticalScroll = this.horizontalScroll;

@@ -74,7 +74,7 @@ namespace DravoTec.WinForms
 		}
 
 		// The stored attributes of a point, or null.
-		internal PointAttributes a(int series, int point)
+		internal PointAttributes FindPointAttributes(int series, int point)
 		{
 			PointAttributes attributes;
 			this.points.TryGetValue(Key(series, point), out attributes);
@@ -83,7 +83,7 @@ namespace DravoTec.WinForms
 
 		public PointAttributes GetPointAttributes(int series, int point)
 		{
-			return this.a(series, point);
+			return this.FindPointAttributes(series, point);
 		}
 
 		internal bool HasPointAttributes(int series, int point)
@@ -94,19 +94,19 @@ namespace DravoTec.WinForms
 		// Applies what the point sets for all series, then what it sets for this series.
 		internal void ApplyPointAttributes(int series, int point, AttributesBase attributes)
 		{
-			PointAttributes all = this.a(-1, point);
+			PointAttributes all = this.FindPointAttributes(-1, point);
 			if (all != null)
 				all.Apply(attributes);
 			if (series >= 0)
 			{
-				PointAttributes one = this.a(series, point);
+				PointAttributes one = this.FindPointAttributes(series, point);
 				if (one != null)
 					one.Apply(attributes);
 			}
 		}
 
 		// An attribute was set on all series: no point keeps its own value.
-		internal void a(AttributeCode attributeCode)
+		internal void RemoveAttribute(AttributeCode attributeCode)
 		{
 			foreach (PointAttributes attributes in this.points.Values)
 				attributes.RemoveAttribute(attributeCode);

@@ -445,7 +445,7 @@ namespace DravoTec.WinForms
 			iCurrentChartStyle = iChart.ExtraStyle;
 			// a zoom the chart has painted is printed as one not painted yet: the pages lay it out from its view (the one at the control's size), not from the screen's pixel total
 			iChart.RecalculateBounds();
-			foreach (Axis axis in iChart.c(true))
+			foreach (Axis axis in iChart.GetAllAxes(true))
 			{
 				if (axis != null && axis.Zoomed)
 					axis.FreezeCurrentView = true;
@@ -478,7 +478,7 @@ namespace DravoTec.WinForms
 			++iChart.Frame.IgnoreLayout;
 			iChart.CancelUpdate();
 			// the views set again while the update held the paint are painted now
-			iChart.a(RepaintFlags.Invalidate);
+			iChart.Repaint(RepaintFlags.Invalidate);
 		}
 
 		private void iOnPrintDocumentPrintPage(object sender, PrintPageEventArgs e)
@@ -507,7 +507,7 @@ namespace DravoTec.WinForms
 			if (iSerializePrintChart)
 			{
 				iSerializePrintChart = false;
-				iChart.a(RepaintFlags.SizeChanged | RepaintFlags.CommandsOther | RepaintFlags.CommandsGallery | 
+				iChart.Repaint(RepaintFlags.SizeChanged | RepaintFlags.CommandsOther | RepaintFlags.CommandsGallery | 
 					RepaintFlags.Commands3D | RepaintFlags.CommandsAxis);
 				iChart.Frame.BeginPaint(graphics, ref margins, paintBar, out iPaintFlag, out iLayoutFlag);
 				// the pages scroll from the view laid out for them, also before the first page is painted

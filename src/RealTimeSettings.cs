@@ -168,7 +168,7 @@ public class RealTimeSettings:
       am _flags = (am)reader.ReadEnum( "Flags", typeof( am ), out readSuccess );
       if( readSuccess ) Flags = _flags;
     }
-    if( useOldMethod && !readSuccess ) Flags = am.a;
+    if( useOldMethod && !readSuccess ) Flags = am.None;
 
     readSuccess = false;
     if( propertyManager.ShouldSerialize( reader, PropertyIndex.LoopMarkerIndex ) ){
@@ -290,10 +290,10 @@ public class RealTimeSettings:
   internal void ResetBufferState(){
     BufferHead = 0;
     LabelOffset = DataOffset = 0;
-    if( ( Flags & am.c ) != 0 && ( Flags & am.d ) == 0 ){
+    if( ( Flags & am.AddingLatestPoints ) != 0 && ( Flags & am.BufferWrapped ) == 0 ){
       data.ShiftData( AddedPoints );
     }
-    Flags &= ~am.d;
+    Flags &= ~am.BufferWrapped;
   } 
 
   /// <exclude/>
@@ -320,17 +320,17 @@ public class RealTimeSettings:
     if( bufferSize == 0 ){
       return normalIndex + basePoints;
     }
-    wrapped = ( Flags & am.d ) != 0;
+    wrapped = ( Flags & am.BufferWrapped ) != 0;
     dataIndex = 0;
     normalIndex %= bufferSize;
 
-    if( ( Flags & am.b ) != 0 ){
+    if( ( Flags & am.AddingAllPoints ) != 0 ){
       if( wrapped ){
         dataIndex = normalIndex;
       } else {
         dataIndex = data.Points - normalIndex - 1;
       }
-    } else if( ( Flags & am.c ) != 0 ){
+    } else if( ( Flags & am.AddingLatestPoints ) != 0 ){
       if( wrapped ){
         dataIndex = bufferSize - normalIndex - 1;
         if( dataIndex < 0 ){
@@ -348,7 +348,7 @@ public class RealTimeSettings:
   /// <exclude/>
   internal bool AddingValues{
     get{
-      return ( Flags & ( am.b | am.c ) ) != 0;  
+      return ( Flags & ( am.AddingAllPoints | am.AddingLatestPoints ) ) != 0;  
     }
   }
   void Repaint( RepaintFlags flags ){
@@ -422,7 +422,7 @@ public class RealTimeSettings:
   /// </summary>
   public bool IsBufferFull{
     get{
-      return ( Flags & am.d ) != 0;
+      return ( Flags & am.BufferWrapped ) != 0;
     }
   }
   /// <summary>
@@ -431,22 +431,22 @@ public class RealTimeSettings:
   /// <param name="points">The number of the latest data points to repaint when AddData or EndAddData are called.</param>
   /// <param name="action">Determines what to repaint when AddData or EndAddData are called.</param>
   public void BeginAddData( int points, RealTimeAction action ){
-    if( (Flags & (am.b | am.c)) != 0){
+    if( (Flags & (am.AddingAllPoints | am.AddingLatestPoints)) != 0){
       throw new InvalidOperationException("BeginAddData and EndAddData must be called in pairs");
     }
     switch( action ){
       case RealTimeAction.AllPoints:
-        Flags = ( Flags | am.b );
+        Flags = ( Flags | am.AddingAllPoints );
         break;
       default:
-        Flags = ( Flags | am.c );
+        Flags = ( Flags | am.AddingLatestPoints );
         break;
     }
     basePoints = data.Points;
     AddedPoints = points;
     points += basePoints;
     if((bufferSize != 0) && (points > bufferSize)){
-      this.Flags |= am.d;
+      this.Flags |= am.BufferWrapped;
       points = BufferSize;
     }
     data.Points = points;
@@ -480,11 +480,11 @@ public class RealTimeSettings:
     bool scale;
     Axis axis;
 
-    if( ( Flags & ( am.b | am.c ) ) == 0){
+    if( ( Flags & ( am.AddingAllPoints | am.AddingLatestPoints ) ) == 0){
       throw new InvalidOperationException("BeginAddData and EndAddData must be called in pairs");
     }
-    loop = ( Flags & am.d ) != 0;
-    scroll = ( Flags & am.b ) != 0;
+    loop = ( Flags & am.BufferWrapped ) != 0;
+    scroll = ( Flags & am.AddingAllPoints ) != 0;
     baseHead = BufferHead;
     if(loop && scroll){
       BufferHead = ( baseHead + AddedPoints ) % bufferSize;
@@ -527,7 +527,7 @@ public class RealTimeSettings:
       }
     }
 
-    Flags &= ~( am.b | am.c );
+    Flags &= ~( am.AddingAllPoints | am.AddingLatestPoints );
     AddedPoints=0;
     data.ResumeUpdate();
 

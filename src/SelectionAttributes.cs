@@ -83,7 +83,7 @@ namespace DravoTec.WinForms
 		}
 
 		// A click: selects the clicked point, or clears the selection when no point was clicked.
-		internal void a(HitTestEventArgs args)
+		internal void HandleClick(HitTestEventArgs args)
 		{
 			if (!this.enabled)
 				return;

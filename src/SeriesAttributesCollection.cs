@@ -154,7 +154,7 @@ namespace DravoTec.WinForms
 		}
 
 		// The series at the index, or null when there is none.
-		internal SeriesAttributes a(int index)
+		internal SeriesAttributes FindSeries(int index)
 		{
 			if (index < 0 || index >= this.Count)
 				return null;
@@ -162,7 +162,7 @@ namespace DravoTec.WinForms
 		}
 
 		// Makes sure there is a series for each data series.
-		internal void a(IData data)
+		internal void AddMissingSeries(IData data)
 		{
 			if (data == null)
 				return;
@@ -171,7 +171,7 @@ namespace DravoTec.WinForms
 		}
 
 		// An attribute was set on all series: no series keeps its own value.
-		internal void a(AttributeCode attributeCode)
+		internal void RemoveAttribute(AttributeCode attributeCode)
 		{
 			foreach (SeriesAttributes series in this)
 				series.RemoveAttribute(attributeCode);
@@ -183,7 +183,7 @@ namespace DravoTec.WinForms
 		{
 			if (data == null)
 				return;
-			this.a(data);
+			this.AddMissingSeries(data);
 			while (this.Count > data.Series && data.Series > 0)
 				this.Items.RemoveAt(this.Count - 1);
 		}
@@ -244,7 +244,7 @@ namespace DravoTec.WinForms
 		}
 
 		// The number of pivot groups.
-		internal int i()
+		internal int GetPivotGroupCount()
 		{
 			int topLevel = this.GetTopLevelCount();
 			return topLevel == 0 ? 0 : this.Count / topLevel;

@@ -439,7 +439,7 @@ namespace DravoTec.WinForms.Galleries
 			else if (attrs[0].gallery == Gallery.Curve)
 			{
 				painter = new SegmentPainterDelegate(PaintCurve);
-				matcher = new SegmentBreakTestDelegate(ChartPainter.c);
+				matcher = new SegmentBreakTestDelegate(ChartPainter.IsCurveBreak);
 			}
 			else
 			{

@@ -35,11 +35,11 @@ namespace DravoTec.WinForms.Internal
 				if (pointAtts != null && nPoint >= 0)
 				{
 					if (nSeries >= 0)
-						m_attributes[i++] = (PointAttributes)pointAtts.a(nSeries, nPoint);
-					m_attributes[i++] = (PointAttributes)pointAtts.a(-1, nPoint);
+						m_attributes[i++] = (PointAttributes)pointAtts.FindPointAttributes(nSeries, nPoint);
+					m_attributes[i++] = (PointAttributes)pointAtts.FindPointAttributes(-1, nPoint);
 				}
 				if (seriesAtts != null && nSeries >= 0)
-					m_attributes[i++] = (PointAttributes)seriesAtts.a(nSeries);
+					m_attributes[i++] = (PointAttributes)seriesAtts.FindSeries(nSeries);
 			}
 		}
  		   
@@ -47,7 +47,7 @@ namespace DravoTec.WinForms.Internal
 		{
 			Chart	pChart = (Chart)m_pChart;
 			if(pChart != null)
-				pChart.a(flags);
+				pChart.Repaint(flags);
 		}
 
 		#region IHighlightObject Members
@@ -301,7 +301,7 @@ namespace DravoTec.WinForms.Internal
                 if (m_nSeries < 0) return null;
                 if (m_nPoint < 0) return null;
                 SeriesAttributes s = m_pChart.GetSeries(m_nSeries);
-                return m_pChart.b(s, m_hittype);
+                return m_pChart.GetHotSpotTitle(s, m_hittype);
             }
         }
 
@@ -382,7 +382,7 @@ namespace DravoTec.WinForms.Internal
             ScaleInfoBase si = m_pAmbient.ScaleInfo;
             if (si.m_horizontalChart)
             {
-                RangeAdjuster.a(ref x, ref y);
+                RangeAdjuster.Swap(ref x, ref y);
             }
 
             AxisX axisX;
@@ -419,7 +419,7 @@ namespace DravoTec.WinForms.Internal
 
             if (si.m_horizontalChart)
             {
-                RangeAdjuster.a(ref x, ref y);
+                RangeAdjuster.Swap(ref x, ref y);
             }
 
             m_pAmbient.GetSeriesAxes(m_nSeries, out axisX, out axisY);
@@ -505,7 +505,7 @@ namespace DravoTec.WinForms.Internal
 
             if (m_pChart.ShouldSerializePoint() && !m_pChart.Highlight.IgnorePointAttributes)
             {
-                PointAttributes pointAttributes = m_pChart.Points.a(series, point);
+                PointAttributes pointAttributes = m_pChart.Points.FindPointAttributes(series, point);
                 if (pointAttributes != null)
                     args.Resolver = new PointAttributesResolver(m_pChart, pointAttributes);
             }

@@ -8,11 +8,5 @@ namespace DravoTec.WinForms.Internal
 			first = second;
 			second = temp;
 		}
-
-		// Exchanges the coordinates of a point, for horizontal charts.
-		public static void a(ref int x, ref int y)
-		{
-			Swap(ref x, ref y);
-		}
 	}
 }

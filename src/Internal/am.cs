@@ -7,12 +7,12 @@ namespace DravoTec.WinForms.Internal
 	internal enum am
 	{
 		// nothing pending
-		a = 0,
+		None = 0,
 		// adding data, repaint all points
-		b = 0x1,
+		AddingAllPoints = 0x1,
 		// adding data, repaint the latest points
-		c = 0x2,
+		AddingLatestPoints = 0x2,
 		// the loop buffer wrapped around
-		d = 0x4
+		BufferWrapped = 0x4
 	}
 }

@@ -152,7 +152,7 @@ namespace DravoTec.WinForms.Internal.UI
 			{
 				chart.ResetBackground();
 				chart.ResetBackColor();
-				chart.a(RepaintFlags.Invalidate | RepaintFlags.InvalidateFrame | RepaintFlags.ApplyToAll);
+				chart.Repaint(RepaintFlags.Invalidate | RepaintFlags.InvalidateFrame | RepaintFlags.ApplyToAll);
 				return;
 			}
 			if (solidColor)

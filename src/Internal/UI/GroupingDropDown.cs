@@ -383,7 +383,7 @@ namespace DravoTec.WinForms.Internal.UI
 			
 			//Apply styles after modifying the drop down options.
 			ControlStyleUtils.ApplyStandardControlStyles(this, true);
-			Chart.a (RepaintFlags.Invalidate|RepaintFlags.DataBind);
+			Chart.Repaint (RepaintFlags.Invalidate|RepaintFlags.DataBind);
 		}
 
 		private void Grouping_CheckboxOnCheckedChanged (object sender, EventArgs e)

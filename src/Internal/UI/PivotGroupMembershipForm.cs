@@ -185,7 +185,7 @@ namespace DravoTec.WinForms.Internal.UI {
 		this.panelGroupMembership.Controls.Clear();
 		this.panelGroupMembership.Controls.Add(((IGroupMembershipEx)selectedField.GroupMembership).GetInputControls());
 		ControlStyleUtils.ApplyStandardControlStyles(this,true);
-		this.Chart.a(RepaintFlags.Invalidate|RepaintFlags.DataBind);
+		this.Chart.Repaint(RepaintFlags.Invalidate|RepaintFlags.DataBind);
 		}
 	}
 

@@ -120,9 +120,9 @@ namespace DravoTec.WinForms.Internal.UI
             this.m_pointLabelBorderColorpicker.SelectedColor = this.GetPointLabels().BorderColor;
             this.m_fontPicker.SelectedFont = (Font)this.GetPointLabels().Font.Clone();
             this.m_fontPicker.SelectedColor = this.GetPointLabels().TextColor;
-            this.m_alignmentControl.a(this.GetPointLabels().Alignment);
-            this.m_alignmentControl.b(this.GetPointLabels().LineAlignment);
-            m_alignmentText.Text = this.m_alignmentControl.a();
+            this.m_alignmentControl.SetHorizontalAlignment(this.GetPointLabels().Alignment);
+            this.m_alignmentControl.SetVerticalAlignment(this.GetPointLabels().LineAlignment);
+            m_alignmentText.Text = this.m_alignmentControl.GetAlignmentText();
         }
          
         protected override void LoadStrings(DravoTec.WinForms.Internal.IAmbient context)
@@ -134,7 +134,7 @@ namespace DravoTec.WinForms.Internal.UI
             this.m_showBorder.Text = ((SysaVo.WinForms.Internal.IStringAmbient)context).GetStringFromTable("PointLabelBorder");
             this.m_showPointLabels.Text = ((SysaVo.WinForms.Internal.IStringAmbient)context).GetStringFromTable("ShowPointLabels");
             this.m_showBackground.Text = ((SysaVo.WinForms.Internal.IStringAmbient)context).GetStringFromTable("PointLabelBackground");
-            this.m_alignmentControl.a(context);
+            this.m_alignmentControl.LoadAlignmentNames(context);
         }
          
         public PointLabelsForm()
@@ -158,7 +158,7 @@ namespace DravoTec.WinForms.Internal.UI
             this.m_pointLabelBackgroundColorpicker.SelectedColorChanged += new System.EventHandler(this.OnSettingChanged);
             this.m_pointLabelBorderColorpicker.SelectedColorChanged += new System.EventHandler(this.OnSettingChanged);
             m_preventCollisions.CheckedChanged += new System.EventHandler(this.OnSettingChanged);
-            this.m_alignmentControl.a(new System.EventHandler(this.OnSettingChanged));
+            this.m_alignmentControl.AddChangedHandler(new System.EventHandler(this.OnSettingChanged));
             this.m_fontPicker.SelectedColorChanged += new System.EventHandler(this.OnSettingChanged);
             this.m_fontPicker.SelectedFontChanged += new System.EventHandler(this.OnSettingChanged);
         }
@@ -171,7 +171,7 @@ namespace DravoTec.WinForms.Internal.UI
             this.m_pointLabelBackgroundColorpicker.SelectedColorChanged -= new System.EventHandler(this.OnSettingChanged);
             this.m_pointLabelBorderColorpicker.SelectedColorChanged -= new System.EventHandler(this.OnSettingChanged);
             m_preventCollisions.CheckedChanged -= new System.EventHandler(this.OnSettingChanged);
-            this.m_alignmentControl.b(new System.EventHandler(this.OnSettingChanged));
+            this.m_alignmentControl.RemoveChangedHandler(new System.EventHandler(this.OnSettingChanged));
             this.m_fontPicker.SelectedColorChanged -= new System.EventHandler(this.OnSettingChanged);
             this.m_fontPicker.SelectedFontChanged -= new System.EventHandler(this.OnSettingChanged);
         }
@@ -191,7 +191,7 @@ namespace DravoTec.WinForms.Internal.UI
             }
             ((System.Windows.Forms.Control)this.m_pointLabelBackgroundColorpicker).Enabled = this.m_showBackground.Checked;
             ((System.Windows.Forms.Control)this.m_pointLabelBorderColorpicker).Enabled = this.m_showBorder.Checked;
-            DravoTec.WinForms.Internal.UI.PointLabelsForm.ApplyAttributes(this.Chart, this.GetPointLabels(), this.m_showPointLabels.Checked, this.m_fontPicker.SelectedFont, this.m_fontPicker.SelectedColor, _color, _color2, this.m_alignmentControl.c(), this.m_alignmentControl.b(), m_preventCollisions.Checked);
+            DravoTec.WinForms.Internal.UI.PointLabelsForm.ApplyAttributes(this.Chart, this.GetPointLabels(), this.m_showPointLabels.Checked, this.m_fontPicker.SelectedFont, this.m_fontPicker.SelectedColor, _color, _color2, this.m_alignmentControl.GetHorizontalAlignment(), this.m_alignmentControl.GetVerticalAlignment(), m_preventCollisions.Checked);
             this.UpdateControls();
             this.AttachHandlers();
         }

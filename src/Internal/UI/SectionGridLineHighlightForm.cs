@@ -216,7 +216,7 @@ namespace DravoTec.WinForms.Internal.UI
 				{
 					(origin as CustomGridLine).Highlight.Condition = HighlightCondition.None;
 				}
-				chart.a( RepaintFlags.AttributesChanged );
+				chart.Repaint( RepaintFlags.AttributesChanged );
 				return;
 			}
 
@@ -258,7 +258,7 @@ namespace DravoTec.WinForms.Internal.UI
 			{
 				AddConditionalAttributes( origin, chart, !outside, true );
 			}
-			chart.a( RepaintFlags.AttributesChanged );
+			chart.Repaint( RepaintFlags.AttributesChanged );
 		}
 
 		public SectionGridLineHighlightForm()

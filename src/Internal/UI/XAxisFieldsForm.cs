@@ -187,7 +187,7 @@ namespace DravoTec.WinForms.Internal.UI
             }
             catch (Exception x)
             {
-                m_itemContainer.GetChart().a(((IStringAmbient)m_itemContainer.GetChart()).GetStringFromTable("ErrRead"), x.Message);
+                m_itemContainer.GetChart().ShowMessage(((IStringAmbient)m_itemContainer.GetChart()).GetStringFromTable("ErrRead"), x.Message);
             }
         }
 

@@ -210,7 +210,7 @@ namespace DravoTec.WinForms.Internal.UI
 			IDataFieldContainer container;
 			SysaVo.WinForms.Data.DataField relatedField;
 
-			series = Chart.h(settings.RelatedFieldId);
+			series = Chart.FindSeriesByYFieldId(settings.RelatedFieldId);
 
 			if (series != null)
 			{
@@ -222,7 +222,7 @@ namespace DravoTec.WinForms.Internal.UI
 				DataFieldChartExtensions.BindDataFieldToChart(relatedField, Chart);
 			}
 
-			series = Chart.h(m_dataField.ID);
+			series = Chart.FindSeriesByYFieldId(m_dataField.ID);
 
 			if (series != null)
 			{
@@ -249,7 +249,7 @@ namespace DravoTec.WinForms.Internal.UI
 			}
 			catch (Exception ex)
 			{
-				p.GetChart().a(((IStringAmbient) p.GetChart()).GetStringFromTable("ErrRead"), ex.Message);
+				p.GetChart().ShowMessage(((IStringAmbient) p.GetChart()).GetStringFromTable("ErrRead"), ex.Message);
 			}
 		}
 

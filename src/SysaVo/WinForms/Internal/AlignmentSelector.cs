@@ -20,39 +20,39 @@ namespace SysaVo.WinForms.Internal
 		}
 
 		// Sets the horizontal alignment.
-		public void a(StringAlignment value)
+		public void SetHorizontalAlignment(StringAlignment value)
 		{
 			this.horizontal = value;
 			Invalidate();
 		}
 
 		// Sets the vertical alignment.
-		public void b(StringAlignment value)
+		public void SetVerticalAlignment(StringAlignment value)
 		{
 			this.vertical = value;
 			Invalidate();
 		}
 
 		// The horizontal alignment.
-		public StringAlignment c()
+		public StringAlignment GetHorizontalAlignment()
 		{
 			return this.horizontal;
 		}
 
 		// The vertical alignment.
-		public StringAlignment b()
+		public StringAlignment GetVerticalAlignment()
 		{
 			return this.vertical;
 		}
 
 		// The alignment as text ("Near, Center").
-		public string a()
+		public string GetAlignmentText()
 		{
 			return this.names[(int)this.vertical] + ", " + this.names[(int)this.horizontal];
 		}
 
 		// Loads the names of the alignments.
-		public void a(IAmbient ambient)
+		public void LoadAlignmentNames(IAmbient ambient)
 		{
 			IStringAmbient strings = ambient as IStringAmbient;
 			if (strings == null)
@@ -60,12 +60,12 @@ namespace SysaVo.WinForms.Internal
 			this.names = new string[] { strings.GetStringFromTable("Near"), strings.GetStringFromTable("Center"), strings.GetStringFromTable("Far") };
 		}
 
-		public void a(EventHandler handler)
+		public void AddChangedHandler(EventHandler handler)
 		{
 			this.changed += handler;
 		}
 
-		public void b(EventHandler handler)
+		public void RemoveChangedHandler(EventHandler handler)
 		{
 			this.changed -= handler;
 		}

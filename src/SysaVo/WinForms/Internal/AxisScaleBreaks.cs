@@ -70,7 +70,7 @@ namespace SysaVo.WinForms.Internal
 		}
 
 		// The axis the lines belong to (after loading).
-		internal void a(Axis owner)
+		internal void SetAxis(Axis owner)
 		{
 			axis = owner;
 			foreach (CustomGridLine line in this)
@@ -78,7 +78,7 @@ namespace SysaVo.WinForms.Internal
 		}
 
 		// Paints the lines, and their titles at the end of the plot area.
-		internal void b(ChartPainter painter, Axis owner, bool front)
+		internal void Paint(ChartPainter painter, Axis owner, bool front)
 		{
 			ScaleInfoBase scaleInfo = painter.m_scaleInfo;
 			bool vertical = owner.IsScrollableFor(scaleInfo);
@@ -108,7 +108,7 @@ namespace SysaVo.WinForms.Internal
 		}
 
 		// The line under the hit-test point, if any.
-		internal IHitTestElement a(ChartPainter painter, Axis owner, bool front)
+		internal IHitTestElement HitTest(ChartPainter painter, Axis owner, bool front)
 		{
 			ScaleInfoBase scaleInfo = painter.m_scaleInfo;
 			bool vertical = owner.IsScrollableFor(scaleInfo);
