@@ -58,7 +58,7 @@ namespace DravoTec.WinForms
 
             if (A_1.isHovered)
             {
-                A_1.parentSection |= AxisPartFlags.c | AxisPartFlags.j;
+                A_1.parentSection |= AxisPartFlags.c | AxisPartFlags.SecondPass;
                 return;
             }
 
@@ -212,10 +212,10 @@ namespace DravoTec.WinForms
 
         private void UpdateHitTest(ChartPainter A_0, AxisPartFlags A_1, AxisPaintState A_2)
         {
-            if (!A_0.m_hitTesting && this.customGridLines != null && (A_1 & AxisPartFlags.f) != 0)
+            if (!A_0.m_hitTesting && this.customGridLines != null && (A_1 & AxisPartFlags.CustomGridLines) != 0)
             {
-                this.customGridLines.Paint(A_0, this, (A_1 & AxisPartFlags.i) != 0);
-                A_2.parentSection |= AxisPartFlags.f | AxisPartFlags.j;
+                this.customGridLines.Paint(A_0, this, (A_1 & AxisPartFlags.FirstPass) != 0);
+                A_2.parentSection |= AxisPartFlags.CustomGridLines | AxisPartFlags.SecondPass;
             }
         }
 
@@ -229,7 +229,7 @@ namespace DravoTec.WinForms
             Rectangle rectangle = ComputeBounds(A_0, A_1, A_2);
             if (!A_0.m_hitTesting)
             {
-                this.title.a(A_0, null, ref rectangle, false, A_3);
+                this.title.Paint(A_0, null, ref rectangle, false, A_3);
                 return;
             }
 
@@ -239,7 +239,7 @@ namespace DravoTec.WinForms
                 return;
             }
 
-            A_2.parentSection |= AxisPartFlags.l;
+            A_2.parentSection |= AxisPartFlags.TitleHit;
             if ((this.styles & AxisStyles.DetectArea) != 0)
             {
                 A_2.parentSection &= ~(AxisPartFlags)0x2000;

@@ -36,10 +36,10 @@ namespace DravoTec.WinForms
                 Rectangle titleBounds = ComputeBounds(painter, PaintBounds, state);
                 if (titleBounds.Contains(painter.m_hitTestPoint))
                 {
-                    return AxisPartFlags.l;
+                    return AxisPartFlags.TitleHit;
                 }
             }
-            return AxisPartFlags.k;
+            return AxisPartFlags.ScaleHit;
         }
 
         private AxisSection FindHitSection(ChartPainter painter)
@@ -89,7 +89,7 @@ namespace DravoTec.WinForms
             }
             else if (scrollBar.IsHit(painter.m_hitTestPoint.X, painter.m_hitTestPoint.Y))
             {
-                return AxisPartFlags.m;
+                return AxisPartFlags.ScrollBarHit;
             }
 
             HighlightState highlight = HighlightState.Normal;
@@ -100,7 +100,7 @@ namespace DravoTec.WinForms
                 if (hitSection != null)
                 {
                     hitSection.DetectedInAxis = false;
-                    return AxisPartFlags.k;
+                    return AxisPartFlags.ScaleHit;
                 }
             }
 
@@ -119,7 +119,7 @@ namespace DravoTec.WinForms
                 painter.m_gx.CurrentObject = this;
                 painter.m_gx.CurrentObject = null;
 
-                if ((parts & (AxisPartFlags.c | AxisPartFlags.d)) != 0)
+                if ((parts & (AxisPartFlags.c | AxisPartFlags.Labels)) != 0)
                 {
                     if (!state.isSelected && !state.isCentered)
                     {
@@ -155,10 +155,10 @@ namespace DravoTec.WinForms
                         textStyles |= DrawTextStyles.RightAlignBug;
                     }
 
-                    state.isHovered = (parts & AxisPartFlags.i) != 0;
+                    state.isHovered = (parts & AxisPartFlags.FirstPass) != 0;
                     if (state.isHovered && ((styles & AxisStyles.GridFront) != 0))
                     {
-                        state.parentSection |= AxisPartFlags.c | AxisPartFlags.j;
+                        state.parentSection |= AxisPartFlags.c | AxisPartFlags.SecondPass;
                     }
 
                     global::DravoTec.WinForms.AxisPaintState paintState = new global::DravoTec.WinForms.AxisPaintState();
@@ -196,13 +196,13 @@ namespace DravoTec.WinForms
                 }
             }
 
-            if (painter.m_hitTesting && ((state.parentSection & AxisPartFlags.k) != 0))
+            if (painter.m_hitTesting && ((state.parentSection & AxisPartFlags.ScaleHit) != 0))
             {
                 return state.parentSection;
             }
 
             flags = flags | repaintFlags;
-            if ((parts & AxisPartFlags.e) != 0)
+            if ((parts & AxisPartFlags.Title) != 0)
             {
                 this.PaintTitle(painter, PaintBounds, state, highlight);
             }
@@ -222,9 +222,9 @@ namespace DravoTec.WinForms
             {
                 return;
             }
-            if ((parts & AxisPartFlags.j) == 0)
+            if ((parts & AxisPartFlags.SecondPass) == 0)
             {
-                state.parentSection |= AxisPartFlags.g | AxisPartFlags.j;
+                state.parentSection |= AxisPartFlags.InterlacedScales | AxisPartFlags.SecondPass;
                 return;
             }
             if (scales == null)

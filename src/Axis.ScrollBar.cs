@@ -51,9 +51,9 @@ namespace DravoTec.WinForms {
 
 			AxisSection axisSection;
 			AxisScale axisScale;
-			AxisPartFlags parts = PaintAxis(painter, bounds, ref flags, AxisPartFlags.b | AxisPartFlags.c | AxisPartFlags.d | AxisPartFlags.e | AxisPartFlags.f | AxisPartFlags.i, out axisSection, out axisScale);
+			AxisPartFlags parts = PaintAxis(painter, bounds, ref flags, AxisPartFlags.b | AxisPartFlags.c | AxisPartFlags.Labels | AxisPartFlags.Title | AxisPartFlags.CustomGridLines | AxisPartFlags.FirstPass, out axisSection, out axisScale);
 
-			if ((parts & AxisPartFlags.k) != 0) {
+			if ((parts & AxisPartFlags.ScaleHit) != 0) {
 				int position = IsScrollableFor(painter.m_scaleInfo) ? x : y;
 				AxisScale hitScale;
 				double value = a(Ambient.ScaleInfo, position, out hitScale);
@@ -74,11 +74,11 @@ namespace DravoTec.WinForms {
 				return axisScale;
 			}
 
-			if ((parts & AxisPartFlags.l) != 0) {
+			if ((parts & AxisPartFlags.TitleHit) != 0) {
 				return title;
 			}
 
-			if ((parts & AxisPartFlags.m) != 0) {
+			if ((parts & AxisPartFlags.ScrollBarHit) != 0) {
 				IsScrollActive = true;
 				return this;
 			}

@@ -90,7 +90,7 @@ namespace DravoTec.WinForms
 				GridLine whichGrid;
 				if (bMajor)
 				{
-					showText = (this.Style & AxisStyles.HideText) == 0 && (partFlags & AxisPartFlags.d) != 0;
+					showText = (this.Style & AxisStyles.HideText) == 0 && (partFlags & AxisPartFlags.Labels) != 0;
 					labelIdx = currentAxis.FirstLabel;
 					step = (double)currentAxis.Step;
 					whichGrid = this.Grids.Major;
@@ -312,7 +312,7 @@ namespace DravoTec.WinForms
 						this.DrawAxisLabel(chart, labelText, ref labelRect, ref labelPoint, parameters, plAttr, labelNumber, pixel, ref lastPixel, ref firstPixel, forceLabel, labelFlag);
 						if (chart.m_hitTesting && chart.HitTestCheck())
 						{
-							parameters.parentSection |= AxisPartFlags.k;
+							parameters.parentSection |= AxisPartFlags.ScaleHit;
 							break;
 						}
 					}

@@ -229,7 +229,7 @@ namespace DravoTec.WinForms
                 return;
             }
 
-            title = this.TitleCollection.a(DockArea.Top, TitleOptions.c);
+            title = this.TitleCollection.a(DockArea.Top, TitleOptions.ShowInBorder);
             if (title == null)
             {
                 return;
@@ -238,8 +238,8 @@ namespace DravoTec.WinForms
             if (graphics != null)
             {
                 painter = new ChartPainter(graphics);
-                title.a(painter, (Rectangle[])null, ref bounds, true, HighlightState.Normal);
-                title.Flags |= TitleOptions.b;
+                title.Paint(painter, (Rectangle[])null, ref bounds, true, HighlightState.Normal);
+                title.Flags |= TitleOptions.PaintedInBorder;
             }
             else
             {

@@ -33,7 +33,7 @@ namespace DravoTec.WinForms
 		{
 			if (index < 0)
 				return null;
-			return this.DataSourceSettings.a(index);
+			return this.DataSourceSettings.GetDataItem(index);
 		}
 
 		#region data access
@@ -41,7 +41,7 @@ namespace DravoTec.WinForms
 		{
 			if (row < 0 || column < 0)
 				return null;
-			return this.DataSourceSettings.a(row, column);
+			return this.DataSourceSettings.GetDataValue(row, column);
 		}
 		#endregion
 

@@ -1045,7 +1045,7 @@ namespace DravoTec.WinForms {
 					{
 						this.chart.Titles.Add(new TitleDockable());
 					}
-					this.chart.Titles[0].i();
+					this.chart.Titles[0].Edit();
 					break;
 				}
 				case CommandId.ExportBitmap:

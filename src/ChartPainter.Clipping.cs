@@ -34,7 +34,7 @@ namespace DravoTec.WinForms
       paneBounds = base.m_scaleInfo.m_paneInfo[paneIndex].bounds;
       if (base.m_scaleInfo.m_horizontalChart)
       {
-        ColorMath.a(ref paneBounds);
+        ColorMath.Transpose(ref paneBounds);
       }
       int halfSeparation = axis.ScaleSeparation / 2;
       int scaleIndex = axis.Scales.IndexOf(scale);
@@ -43,7 +43,7 @@ namespace DravoTec.WinForms
       int start;
       if (axis.GetSign(base.m_scaleInfo) < 0)
       {
-        ColorMath.a(ref endPadding, ref startPadding);
+        ColorMath.Swap(ref endPadding, ref startPadding);
         start = paneBounds.Bottom - (scale.Offset + scale.Size - axis.ScrollPositionPixel);
       }
       else
@@ -76,7 +76,7 @@ namespace DravoTec.WinForms
       }
       if (base.m_scaleInfo.m_horizontalChart)
       {
-        ColorMath.a(ref paneBounds);
+        ColorMath.Transpose(ref paneBounds);
       }
       if (this.IsFlag(DravoTec.WinForms.Internal.AttributesFlags.Show3D) && !base.m_scaleInfo.m_rotatedView)
       {
@@ -105,7 +105,7 @@ namespace DravoTec.WinForms
       }
       if (this.m_scaleInfo.m_xSign != xSign)
       {
-        ColorMath.a(ref leftWidth, ref rightWidth);
+        ColorMath.Swap(ref leftWidth, ref rightWidth);
       }
       DravoTec.WinForms.Internal.ClippingZones horizontalZones = DravoTec.WinForms.Internal.ClippingZones.None;
       if (xSign * (items[index].xValuePixel + leftWidth) < xSign * clipRect.Left)

@@ -165,7 +165,7 @@ namespace DravoTec.WinForms
 				Chart.AxisXCollection.PaintBackground(this);
 
 				retVal = Chart.PaneCollection.Paint(this, markers, (AxisPartFlags)(m_scaleInfo.m_hideYAxes ? 2048 : 2079));
-				retVal |= Chart.AxisXCollection.Paint(this, markers, AxisPartFlags.b | AxisPartFlags.c | AxisPartFlags.d | AxisPartFlags.e | AxisPartFlags.f | AxisPartFlags.i);
+				retVal |= Chart.AxisXCollection.Paint(this, markers, AxisPartFlags.b | AxisPartFlags.c | AxisPartFlags.Labels | AxisPartFlags.Title | AxisPartFlags.CustomGridLines | AxisPartFlags.FirstPass);
 
 				if(fShow3D && IsFlag(AttributesFlags.Cluster))
 					DrawZAxisLabels();
@@ -200,7 +200,7 @@ namespace DravoTec.WinForms
 			{
 				PaintAxisGridLines(fShow3D, false);
 
-				if((mask & AxisPartFlags.j) != 0)
+				if((mask & AxisPartFlags.SecondPass) != 0)
 				{
 					Rectangle[] markers = m_scaleInfo.GetMarginsArray();
 

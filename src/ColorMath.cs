@@ -10,19 +10,14 @@ namespace DravoTec.WinForms
 			return AlphaColors.MulDiv(number, numerator, denominator);
 		}
 
-		internal static int a(int number, int numerator, int denominator)
-		{
-			return AlphaColors.MulDiv(number, numerator, denominator);
-		}
-
-		internal static void a(ref int x, ref int y)
+		internal static void Swap(ref int x, ref int y)
 		{
 			int t = x;
 			x = y;
 			y = t;
 		}
 
-		internal static void a(ref Rectangle rect)
+		internal static void Transpose(ref Rectangle rect)
 		{
 			rect = new Rectangle(rect.Y, rect.X, rect.Height, rect.Width);
 		}

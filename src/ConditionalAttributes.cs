@@ -198,7 +198,7 @@ namespace DravoTec.WinForms
 			{
 				this.RecalculateCollection();
 			}
-			base.a(RepaintFlags.Invalidate);
+			base.Repaint(RepaintFlags.Invalidate);
 		}
 
 		#endregion
@@ -255,7 +255,7 @@ namespace DravoTec.WinForms
 
 		AttributesBase ILegendItem.GetAttributes(PaintMarkBase paintMark)
 		{
-			return this.b(paintMark);
+			return this.GetLegendAttributes(paintMark);
 		}
 
 		bool ILegendItem.ShouldDrawLine(AttributesBase attributes)

@@ -66,7 +66,7 @@ namespace DravoTec.WinForms
 
 		AttributesBase ILegendItem.GetAttributes(PaintMarkBase paintMark)
 		{
-			return this.b(paintMark);
+			return this.GetLegendAttributes(paintMark);
 		}
 
 		bool ILegendItem.ShouldDrawLine(AttributesBase attributes)

@@ -338,12 +338,7 @@ namespace DravoTec.WinForms
 			return this.pointRows[point];
 		}
 
-		internal object a(int index)
-		{
-			return this.GetDataItem(index);
-		}
-
-		internal object a(int row, int column)
+		internal object GetDataValue(int row, int column)
 		{
 			object item = this.GetDataItem(row);
 			if (item == null || column < 0 || column >= this.dataFields.Count)

@@ -307,11 +307,6 @@ namespace DravoTec.WinForms
 				((IDataEx)this).RandomIfNeeded(true);
 		}
 
-		internal void a(int series, int points, bool reset)
-		{
-			this.SetRandom(series, points, reset);
-		}
-
 		internal RealTimeSettings RealTime
 		{
 			get

@@ -35,11 +35,11 @@ namespace DravoTec.WinForms
 		{
 			get
 			{
-				return this.popup.g();
+				return this.popup.GetPlugin();
 			}
 			set
 			{
-				this.popup.a(value);
+				this.popup.SetPlugin(value);
 			}
 		}
 
@@ -54,7 +54,7 @@ namespace DravoTec.WinForms
 			if (this.currentText != text)
 			{
 				this.currentText = text;
-				this.popup.a(text, this.control, Control.MousePosition);
+				this.popup.ShowAtPoint(text, this.control, Control.MousePosition);
 			}
 		}
 
@@ -62,7 +62,7 @@ namespace DravoTec.WinForms
 		{
 			try
 			{
-				this.popup.j();
+				this.popup.HideAndClear();
 			}
 			catch
 			{
@@ -90,7 +90,7 @@ namespace DravoTec.WinForms
 			}
 			this.currentTarget = target;
 			this.currentText = infoText;
-			this.popup.a(this.control, infoText, resolver, this.provider.GetItemBounds(target));
+			this.popup.ShowUnderItem(this.control, infoText, resolver, this.provider.GetItemBounds(target));
 		}
 
 		// Properties
@@ -116,10 +116,10 @@ namespace DravoTec.WinForms
 			this.timer.Stop();
 			if (!this.provider.IsHighlightEnabled())
 			{
-				this.popup.c();
+				this.popup.Hide();
 				return;
 			}
-			if (this.popup.e())
+			if (this.popup.IsShowing())
 			{
 				this.UpdateHighlight();
 			}

@@ -682,7 +682,7 @@ namespace DravoTec.WinForms
       {
         return AxisPartFlags.a;
       }
-      if ((flags & AxisPartFlags.i) != 0)
+      if ((flags & AxisPartFlags.FirstPass) != 0)
       {
         this.PaintTitle (painter);
       }

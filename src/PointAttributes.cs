@@ -17,7 +17,7 @@ namespace DravoTec.WinForms
 	public class PointAttributes : IPropertyManagerContainer, IPersistable, IRequiresAmbient
 	{
 		// Called for each attribute set on the object (see a(gr)).
-		public delegate void gr(AttributeCode code, object value);
+		public delegate void AttributeCallback(AttributeCode code, object value);
 
 		private static readonly string[] propertyNames = Enum.GetNames(typeof(AttributeCode));
 		private static readonly AttributesBase defaultAttributes = new AttributesBase();
@@ -139,25 +139,14 @@ namespace DravoTec.WinForms
 				this.ambient.Repaint(flags);
 		}
 
-		internal void a(RepaintFlags flags)
-		{
-			this.Repaint(flags);
-		}
-
 		// Calls the callback with each attribute set here.
-		internal void a(gr callback)
+		internal void ForEachAttribute(AttributeCallback callback)
 		{
 			for (int i = 0; i < this.values.Length; i++)
 			{
 				if (this.propertyManager.IsSet(i))
 					callback((AttributeCode)i, this.values[i]);
 			}
-		}
-
-		// The value the chart shows for the attribute at a series and point, with everything applied.
-		internal object a(AttributeCode attributeCode, int seriesIndex, int pointIndex, IHotSpot hotSpot)
-		{
-			return this.GetAttributeValue(attributeCode, seriesIndex, pointIndex, hotSpot);
 		}
 
 		internal virtual object GetAttributeValue(AttributeCode attributeCode, int seriesIndex, int pointIndex, IHotSpot hotSpot)
@@ -198,7 +187,7 @@ namespace DravoTec.WinForms
 		}
 
 		// The attributes a legend item of this object is painted with.
-		internal AttributesBase b(PaintMarkBase paintMark)
+		internal AttributesBase GetLegendAttributes(PaintMarkBase paintMark)
 		{
 			AttributesBase attributes = paintMark.m_attributesGlobal.Clone();
 			this.Apply(attributes);

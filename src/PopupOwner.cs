@@ -46,18 +46,18 @@ namespace DravoTec.WinForms
 			set { this.clientPoint = value; }
 		}
 
-		public Control g()
+		public Control GetPlugin()
 		{
 			return this.plugin;
 		}
 
-		public void a(Control owner)
+		public void SetPlugin(Control owner)
 		{
 			this.plugin = owner;
 		}
 
 		// Shows the text at a screen point.
-		public void a(string text, Control control, Point screenPoint)
+		public void ShowAtPoint(string text, Control control, Point screenPoint)
 		{
 			if (this.plugin == null)
 				this.plugin = control;
@@ -65,7 +65,7 @@ namespace DravoTec.WinForms
 		}
 
 		// Shows the text under an item of the control (bounds in the control's client coordinates).
-		public void a(Control control, string text, FormatStringExpander.MacroExpanderDelegate resolver, Rectangle bounds)
+		public void ShowUnderItem(Control control, string text, FormatStringExpander.MacroExpanderDelegate resolver, Rectangle bounds)
 		{
 			if (this.plugin == null)
 				this.plugin = control;
@@ -74,22 +74,22 @@ namespace DravoTec.WinForms
 		}
 
 		// Whether the pop-up shows now.
-		public bool e()
+		public bool IsShowing()
 		{
 			return this.popup != null && this.popup.IsReady;
 		}
 
 		// Hides the pop-up.
-		public void c()
+		public void Hide()
 		{
 			if (this.popup != null && this.popup.IsReady)
 				this.popup.ApplyVisibility(false);
 		}
 
 		// Hides the pop-up and forgets its text.
-		public void j()
+		public void HideAndClear()
 		{
-			c();
+			Hide();
 			if (this.label != null)
 				this.label.Text = string.Empty;
 		}
@@ -98,7 +98,7 @@ namespace DravoTec.WinForms
 		{
 			if (string.IsNullOrEmpty(text))
 			{
-				c();
+				Hide();
 				return;
 			}
 			if (this.popup == null)

@@ -441,11 +441,11 @@ namespace DravoTec.WinForms
 
 		// adds the thickness of the title to the margin of its side (x, y, width, height: left, top, right, bottom)
 		// and keeps in minExtent the width a top or bottom title needs
-		internal void a(IGraphicsEx g, RepaintFlags repaintFlags, ref Rectangle margins, ref int minExtent)
+		internal void AdjustMargins(IGraphicsEx g, RepaintFlags repaintFlags, ref Rectangle margins, ref int minExtent)
 		{
 			if (string.IsNullOrEmpty(this.text) || (repaintFlags & RepaintFlags.Margins) == 0)
 				return;
-			if ((this.flags & (TitleOptions.b | TitleOptions.f)) != 0)
+			if ((this.flags & (TitleOptions.PaintedInBorder | TitleOptions.f)) != 0)
 				return;
 
 			Size size = this.MeasureText(g, false);
@@ -475,11 +475,11 @@ namespace DravoTec.WinForms
 		#region paint
 		// paints the title in the zone of its dock side (rects, indexed by DockArea) and takes its
 		// thickness off that zone; without zones it paints inside bounds and returns the text rectangle in it
-		internal void a(ChartPainter painter, Rectangle[] rects, ref Rectangle bounds, bool complete, HighlightState highlightState)
+		internal void Paint(ChartPainter painter, Rectangle[] rects, ref Rectangle bounds, bool complete, HighlightState highlightState)
 		{
 			if (string.IsNullOrEmpty(this.text))
 				return;
-			if (rects != null && (this.flags & TitleOptions.b) != 0)
+			if (rects != null && (this.flags & TitleOptions.PaintedInBorder) != 0)
 				return;
 
 			IGraphicsEx g = painter.m_gx;
@@ -587,14 +587,9 @@ namespace DravoTec.WinForms
 			}
 		}
 
-		internal void Paint(ChartPainter painter, Rectangle[] rects, ref Rectangle bounds, bool complete, HighlightState highlightState)
-		{
-			this.a(painter, rects, ref bounds, complete, highlightState);
-		}
-
 		internal void PaintComplete(ChartPainter painter, Rectangle[] rects, ref Rectangle bounds, bool complete, HighlightState highlightState)
 		{
-			this.a(painter, rects, ref bounds, complete, highlightState);
+			this.Paint(painter, rects, ref bounds, complete, highlightState);
 			this.flags &= ~TitleOptions.NeedsRender;
 		}
 
@@ -682,11 +677,6 @@ namespace DravoTec.WinForms
 			box.BringToFront();
 			box.Focus();
 			box.SelectAll();
-		}
-
-		internal void i()
-		{
-			this.Edit();
 		}
 
 		protected virtual int GetCommandMenu(out string title)

@@ -53,7 +53,7 @@ namespace DravoTec.WinForms
 			foreach (TitleDockable td in this)
 			{
 				Rectangle bounds = Rectangle.Empty;
-				td.a(painter, rects, ref bounds, false, HighlightState.Normal);
+				td.Paint(painter, rects, ref bounds, false, HighlightState.Normal);
 			}
 		}
 
@@ -62,7 +62,7 @@ namespace DravoTec.WinForms
 			int total = 0;
 
 			foreach (TitleDockable td in this)
-				td.a(graphics, flags, ref bounds, ref total);
+				td.AdjustMargins(graphics, flags, ref bounds, ref total);
 
 			return total;
 		}
@@ -92,7 +92,7 @@ namespace DravoTec.WinForms
 				if (!painter.HitTestCheck())
 				{
 					Rectangle bounds = Rectangle.Empty;
-					td.a(painter, rects, ref bounds, false, HighlightState.Normal);
+					td.Paint(painter, rects, ref bounds, false, HighlightState.Normal);
 				}
 				else
 					break;

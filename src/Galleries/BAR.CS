@@ -749,12 +749,12 @@ namespace DravoTec.WinForms.Galleries
                 int lastPixel = width - 1;
                 width = top - basePixel;
                 top = x + lastPixel;
-                ColorMath.a(ref x, ref basePixel);
+                ColorMath.Swap(ref x, ref basePixel);
                 top--;
                 basePixel--;
                 if (top > basePixel)
                 {
-                    ColorMath.a(ref top, ref basePixel);
+                    ColorMath.Swap(ref top, ref basePixel);
                 }
             }
             Point3D from = default(Point3D);

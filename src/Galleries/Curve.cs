@@ -555,7 +555,7 @@ namespace DravoTec.WinForms.Galleries
 			zEnd = zStart + items[start].slotDepth;
 
 			if (!paintMark.m_engine3D.IsVisible(0, 0, -100, out lbnd3D))
-				ColorMath.a(ref zStart, ref zEnd);
+				ColorMath.Swap(ref zStart, ref zEnd);
 
 			for (int i = start, slot = firstIterSlot; i <= end; i++, slot++)
 			{
@@ -856,7 +856,7 @@ namespace DravoTec.WinForms.Galleries
 			zEnd = zStart + items[start].slotDepth;
 
 			if (!paintMark.m_engine3D.IsVisible(0, 0, -100, out lbnd3D))
-				ColorMath.a(ref zStart, ref zEnd);
+				ColorMath.Swap(ref zStart, ref zEnd);
 
 			left = new Point3D(0, 0, zEnd);
 			right = new Point3D(0, 0, zStart);

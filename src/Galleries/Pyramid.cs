@@ -590,7 +590,7 @@ namespace DravoTec.WinForms.Galleries {
                 Rotate(ref from, centerX, centerY);
                 Rotate(ref to, centerX, centerY);
                 if (from.x > to.x)
-                    ColorMath.a(ref from.x, ref to.x);
+                    ColorMath.Swap(ref from.x, ref to.x);
                 if (odd)
                     to.y = to.y - 1;
             }
@@ -603,11 +603,11 @@ namespace DravoTec.WinForms.Galleries {
 
             if (signedHeight != 0)
             {
-                int shrinkX = ColorMath.a(height, radiusX, signedHeight);
-                int shrinkZ = ColorMath.a(height, radiusZ, signedHeight);
+                int shrinkX = ColorMath.MulDiv(height, radiusX, signedHeight);
+                int shrinkZ = ColorMath.MulDiv(height, radiusZ, signedHeight);
                 BuildPolygon(sides, centerX, to.y, centerZ, radiusX - shrinkX, radiusZ - shrinkZ, toPoints, out angle, -1);
-                shrinkX = ColorMath.a(height + dy, radiusX, signedHeight);
-                shrinkZ = ColorMath.a(height + dy, radiusZ, signedHeight);
+                shrinkX = ColorMath.MulDiv(height + dy, radiusX, signedHeight);
+                shrinkZ = ColorMath.MulDiv(height + dy, radiusZ, signedHeight);
                 BuildPolygon(sides, centerX, from.y, centerZ, radiusX - shrinkX, radiusZ - shrinkZ, fromPoints, out angle, -1);
             }
             else
@@ -755,7 +755,7 @@ namespace DravoTec.WinForms.Galleries {
                 if (apexY - location.y < neckHeight && _drawFlags == PyramidStyle.Funnel)
                     offset = -neckWidth / 2;
                 else
-                    offset = ColorMath.a(location.y - apexY, width / 2, height);
+                    offset = ColorMath.MulDiv(location.y - apexY, width / 2, height);
 
                 bool toLeft = inverted ? context.Alignment == StringAlignment.Near : context.Alignment == StringAlignment.Far;
                 if (toLeft)

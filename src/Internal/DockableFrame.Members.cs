@@ -37,7 +37,7 @@ namespace DravoTec.WinForms.Internal
 				return;
 
 			if (border)
-				m_title.Flags &= ~(TitleOptions.b | TitleOptions.f);
+				m_title.Flags &= ~(TitleOptions.PaintedInBorder | TitleOptions.f);
 		}
 
 		// lays the frame out within r, paints border, background, bars and client, then restores the screen layout

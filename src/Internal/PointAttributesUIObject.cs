@@ -65,7 +65,7 @@ namespace DravoTec.WinForms.Internal
 						return	attributeValue;
 				}
 			}
-			return	((PointAttributes)m_pChart.AllSeries).a(attributeCode, m_nSeries, m_nPoint, this);
+			return	((PointAttributes)m_pChart.AllSeries).GetAttributeValue(attributeCode, m_nSeries, m_nPoint, this);
 		}
 
         void SetAttribute(AttributeCode attributeCode, object oValue)

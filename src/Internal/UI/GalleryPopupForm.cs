@@ -306,7 +306,7 @@ namespace DravoTec.WinForms.Internal.UI
 				return;
 			}
 			galleryItem.Apply(base.Chart);
-			base.Chart.Data.a(0, 0, false);
+			base.Chart.Data.SetRandom(0, 0, false);
 		}
 
 		private void SetImageStrip(GalleryImageList imageList)

@@ -183,7 +183,7 @@ namespace DravoTec.WinForms.Internal.UI
 			}
 			builder.BaseAttributes = chart.Highlight.PointAttributes;
 			if ( builder.BaseAttributes.HasAttributes )
-				builder.BaseAttributes.a( new PointAttributes.gr( builder.ApplyAttribute ) );
+				builder.BaseAttributes.ForEachAttribute( new PointAttributes.AttributeCallback( builder.ApplyAttribute ) );
 			if ( diming == true )
 				builder.Attributes.Effects.Add( new DimColorEffect() );
 			chart.ConditionalAttributes.Add( builder.Attributes );

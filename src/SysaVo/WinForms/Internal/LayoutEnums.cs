@@ -18,9 +18,9 @@ namespace SysaVo.WinForms.Internal
 		None = 0,
 		PlotAreaOnly = 0x1,
 		NeedsRender = 0x2,
-		b = 0x4,
+		PaintedInBorder = 0x4,
 		d = 0x10,
-		c = 0x20,
+		ShowInBorder = 0x20,
 		f = 0x40
 	}
 
