@@ -33,11 +33,11 @@ namespace DravoTec.WinForms
                 return;
             }
 
-            A_2.a(A_0, this.Grids.Major, this.Grids.Major.TickMark, true, HighlightState.Always);
+            A_2.SetGridLine(A_0, this.Grids.Major, this.Grids.Major.TickMark, true, HighlightState.Always);
             double tag = point.Value;
             int left = this.GetPixelPosition(A_0.m_scaleInfo, tag + A_1.lowValue);
             SmoothFlags smoothFlags = gx.Smooth;
-            if (A_2.i)
+            if (A_2.noSmoothing)
             {
                 gx.Smooth = default(SmoothFlags);
             }
@@ -51,7 +51,7 @@ namespace DravoTec.WinForms
                 DrawTickLine(A_0, A_1, A_2, left, A_1.stepIndex);
             }
 
-            if (A_2.i)
+            if (A_2.noSmoothing)
             {
                 gx.Smooth = smoothFlags;
             }
@@ -63,7 +63,7 @@ namespace DravoTec.WinForms
             }
 
             double y = tag + A_1.offsetY + A_1.highValue;
-            string str = this.gridLayout.a(y, this.GetValueFormat());
+            string str = this.gridLayout.FormatCustomValue(y, this.GetValueFormat());
             SizeF sizeF = A_1.graphics.MeasureString(str, this.Font, 0, false);
             Size size = sizeF.ToSize();
             Point item = Point.Empty;

@@ -42,7 +42,7 @@ namespace DravoTec.WinForms
 
 		// The styles the current data adds for the time of a paint: grouped labels, and labels in the middle of
 		// their category on an axis of point indexes (point p sits at p + 1, see AxisX.GetPointValue).
-		private void t()
+		private void ApplyDataStyles()
 		{
 			ApplyGroupingStyle();
 			if (Ambient != null && Ambient.ScaleInfo != null && ShouldShowLabels(Ambient.ScaleInfo.m_useXData))
@@ -263,7 +263,7 @@ namespace DravoTec.WinForms
 		}
 
 		// Without data the axis has no range and is not drawn.
-		internal void j(ScaleInfoBase scaleInfo)
+		internal void InitScaleWithoutData(ScaleInfoBase scaleInfo)
 		{
 			UpdateRepaintFlags(scaleInfo);
 			UpdateProportionBase();
@@ -302,33 +302,9 @@ namespace DravoTec.WinForms
 			return PixelToValue(scaleInfo, pixel, out scale);
 		}
 
-		internal double a(ScaleInfoBase scaleInfo, int pixel, out AxisScale scale)
-		{
-			return PixelToValue(scaleInfo, pixel, out scale);
-		}
-
-		internal double a(ScaleInfoBase scaleInfo, int pixel)
-		{
-			return PixelToValue(scaleInfo, pixel);
-		}
-
-		internal int a(ScaleInfoBase scaleInfo, AxisScale scale, double value)
-		{
-			return ToAbsolutePosition(scaleInfo, scale, value);
-		}
-
 		internal int ValueToPixel(ScaleInfoBase scaleInfo, double value)
 		{
 			return GetPixelPosition(scaleInfo, value);
-		}
-
-		#endregion
-
-		#region labels
-
-		internal Size a(IGraphicsEx graphics, Font font, bool useDataFormat)
-		{
-			return GetMaxLabelSize(graphics, font, useDataFormat);
 		}
 
 		// The widest of the values the axis shows as labels (x values shared by all series).
@@ -360,13 +336,8 @@ namespace DravoTec.WinForms
 			ArrangeLabels(scaleInfo, graphics, length, labelCollection, labelSize);
 		}
 
-		private void a(ScaleInfoBase scaleInfo, IGraphicsEx graphics, int length, ILabelCollection labelCollection, Size labelSize)
-		{
-			ArrangeLabels(scaleInfo, graphics, length, labelCollection, labelSize);
-		}
-
 		// Alignment, styles and angle of the label text, from the side the labels are on.
-		private int a(ChartPainter painter, Rectangle[] bounds, AxisPaintState state, out DrawTextStyles textStyles)
+		private int GetLabelTextFormat(ChartPainter painter, Rectangle[] bounds, AxisPaintState state, out DrawTextStyles textStyles)
 		{
 			textStyles = (DrawTextStyles)0;
 			// LabelAngle is in degrees; the text is drawn in tenths of a degree

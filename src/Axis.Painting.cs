@@ -110,7 +110,7 @@ namespace DravoTec.WinForms
                 if (state.parentSection != 0)
                 {
                     int offset = this.IsScrollableFor(scaleInfo) ? painter.m_hitTestPoint.X : painter.m_hitTestPoint.Y;
-                    this.a(scaleInfo, offset, out hitScale);
+                    this.PixelToValue(scaleInfo, offset, out hitScale);
                 }
             }
             else
@@ -137,7 +137,7 @@ namespace DravoTec.WinForms
                     }
 
                     DrawTextStyles textStyles;
-                    int textFormat = this.a(painter, bounds, state, out textStyles);
+                    int textFormat = this.GetLabelTextFormat(painter, bounds, state, out textStyles);
                     if (((styles & AxisStyles.SingleLine) != 0) || !state.isLogarithmic || state.isRotated)
                     {
                         textStyles |= DrawTextStyles.SingleLine;
@@ -162,11 +162,11 @@ namespace DravoTec.WinForms
                     }
 
                     global::DravoTec.WinForms.AxisPaintState paintState = new global::DravoTec.WinForms.AxisPaintState();
-                    paintState.wg = new DrawText(textColor, state.horizontalAlign, state.verticalAlign, textStyles, textFormat);
-                    paintState.wg.Trimming = labelTrimming;
-                    paintState.wf = Font;
-                    paintState.c = interlacedColor;
-                    paintState.h = this.Grids.Interlaced;
+                    paintState.textRenderer = new DrawText(textColor, state.horizontalAlign, state.verticalAlign, textStyles, textFormat);
+                    paintState.textRenderer.Trimming = labelTrimming;
+                    paintState.font = Font;
+                    paintState.interlacedColor = interlacedColor;
+                    paintState.isInterlaced = this.Grids.Interlaced;
 
                     foreach (AxisScale axisScale in scales)
                     {
@@ -190,9 +190,9 @@ namespace DravoTec.WinForms
                     }
 
                     hitSection = state.axisSection;
-                    paintState.wg.Color = labelColor;
+                    paintState.textRenderer.Color = labelColor;
                     this.PaintLabel(painter, state, paintState);
-                    paintState.wg.Dispose();
+                    paintState.textRenderer.Dispose();
                 }
             }
 

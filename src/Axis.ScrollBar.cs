@@ -56,7 +56,7 @@ namespace DravoTec.WinForms {
 			if ((parts & AxisPartFlags.ScaleHit) != 0) {
 				int position = IsScrollableFor(painter.m_scaleInfo) ? x : y;
 				AxisScale hitScale;
-				double value = a(Ambient.ScaleInfo, position, out hitScale);
+				double value = PixelToValue(Ambient.ScaleInfo, position, out hitScale);
 				if (ShouldShowLabels(painter.m_scaleInfo.m_useXData)) {
 					value -= 0.5d;
 				}
@@ -167,7 +167,7 @@ namespace DravoTec.WinForms {
 			if (!Visible) {
 				return;
 			}
-			a(scaleInfo, gx, length, labelCollection, labelSize);
+			ArrangeLabels(scaleInfo, gx, length, labelCollection, labelSize);
 			if (NeedsScrollBar(scaleInfo)) {
 				InitializeScrollBar(scaleInfo, length, this);
 			}

@@ -32,17 +32,17 @@ namespace DravoTec.WinForms
 				if (!double.IsNaN(split))
 				{
 					state.axisSection = sections.ResolveSectionStyle(painter, this, highlighted, (int)from, ref style);
-					if (style.h)
+					if (style.isInterlaced)
 					{
-						using (SolidBrush brush = new SolidBrush(style.c))
-							painter.FillBand(brush, style.c, start, split, this);
+						using (SolidBrush brush = new SolidBrush(style.interlacedColor))
+							painter.FillBand(brush, style.interlacedColor, start, split, this);
 					}
 
 					state.axisSection = sections.ResolveSectionStyle(painter, this, highlighted, (int)to, ref style);
-					if (style.h)
+					if (style.isInterlaced)
 					{
-						using (SolidBrush brush = new SolidBrush(style.c))
-							painter.FillBand(brush, style.c, split, end, this);
+						using (SolidBrush brush = new SolidBrush(style.interlacedColor))
+							painter.FillBand(brush, style.interlacedColor, split, end, this);
 					}
 					return;
 				}
@@ -50,10 +50,10 @@ namespace DravoTec.WinForms
 				state.axisSection = sections.ResolveSectionStyle(painter, this, highlighted, (int)from, ref style);
 			}
 
-			if (style.h)
+			if (style.isInterlaced)
 			{
-				using (SolidBrush brush = new SolidBrush(style.c))
-					painter.FillBand(brush, style.c, start, end, this);
+				using (SolidBrush brush = new SolidBrush(style.interlacedColor))
+					painter.FillBand(brush, style.interlacedColor, start, end, this);
 			}
 		}
 
@@ -97,7 +97,7 @@ namespace DravoTec.WinForms
 				else previous = lastPosition;
 
 				int space = Math.Abs(position - previous);
-				Size size = state.graphics.MeasureString(text, style.wf, 0, false).ToSize();
+				Size size = state.graphics.MeasureString(text, style.font, 0, false).ToSize();
 				if (0 != labelAngle) ComputeRotatedSize(state.isInside, ref size, (int)labelAngle);
 
 				bool fits;
@@ -126,13 +126,13 @@ namespace DravoTec.WinForms
 
 			state.graphics.ExtraClass = "AxisText";
 
-			style.wg.DrawString(state.graphics, style.wf, text, location);
+			style.textRenderer.DrawString(state.graphics, style.font, text, location);
 			state.graphics.ExtraClass = string.Empty;
 		}
 
 		private void DrawTickMarksInBounds(ChartPainter painter, AxisPaintState state, global::DravoTec.WinForms.AxisPaintState style, Rectangle[] bounds, bool ignoreStart, bool ignoreEnd, int length, int position)
 		{
-			if (TickMark.None == style.f && !style.wh) return;
+			if (TickMark.None == style.tickMark && !style.showGrid) return;
 
 			if (state.isInside)
 			{
@@ -168,51 +168,51 @@ namespace DravoTec.WinForms
 		{
 			if (painter.IsFlag(Internal.AttributesFlags.Show3D))
 			{
-				DrawWallLine(painter, style.e, position, style.wh, state, length);
+				DrawWallLine(painter, style.pen, position, style.showGrid, state, length);
 				return;
 			}
 
-			if (TickMark.None != style.f)
+			if (TickMark.None != style.tickMark)
 			{
-				if (0f != style.wg.Angle && 90f != style.wg.Angle && state.isDirty)
+				if (0f != style.textRenderer.Angle && 90f != style.textRenderer.Angle && state.isDirty)
 				{
-					painter.m_gx.DrawLine(style.e, position + (int)(length / System.Math.Tan(GeometryMath.DegreesToRadians(style.wg.Angle))),
-						(TickMark.Inside == style.f) ? (state.keyIndex - state.fontSize) : (state.keyIndex + length - state.fontSize),
+					painter.m_gx.DrawLine(style.pen, position + (int)(length / System.Math.Tan(GeometryMath.DegreesToRadians(style.textRenderer.Angle))),
+						(TickMark.Inside == style.tickMark) ? (state.keyIndex - state.fontSize) : (state.keyIndex + length - state.fontSize),
 						position,
-						(style.f != TickMark.Outside) ? (state.keyIndex - length - state.fontSize) : state.keyIndex);
+						(style.tickMark != TickMark.Outside) ? (state.keyIndex - length - state.fontSize) : state.keyIndex);
 				}
 				else
 				{
-					painter.m_gx.DrawLine(style.e, position,
-						(TickMark.Inside == style.f) ? (state.keyIndex - state.fontSize) : (state.keyIndex + length - state.fontSize),
+					painter.m_gx.DrawLine(style.pen, position,
+						(TickMark.Inside == style.tickMark) ? (state.keyIndex - state.fontSize) : (state.keyIndex + length - state.fontSize),
 						position,
-						(style.f != TickMark.Outside) ? (state.keyIndex - length - state.fontSize) : state.keyIndex);
+						(style.tickMark != TickMark.Outside) ? (state.keyIndex - length - state.fontSize) : state.keyIndex);
 				}
 			}
 
-			if (style.wh)
-				painter.DrawDepthGridLines(style.e, position, true);
+			if (style.showGrid)
+				painter.DrawDepthGridLines(style.pen, position, true);
 		}
 
 		private static void DrawTickLine(ChartPainter painter, AxisPaintState state, global::DravoTec.WinForms.AxisPaintState style, int position, int length)
 		{
 			if (painter.IsFlag(Internal.AttributesFlags.Show3D))
 			{
-				DrawGridLine(painter, style.e, position, style.wh, state, length);
+				DrawGridLine(painter, style.pen, position, style.showGrid, state, length);
 				return;
 			}
 
-			if (TickMark.None != style.f)
+			if (TickMark.None != style.tickMark)
 			{
-				painter.m_gx.DrawLine(style.e,
-					(TickMark.Inside == style.f) ? (state.keyIndex + state.fontSize) : (state.keyIndex - length + state.fontSize),
+				painter.m_gx.DrawLine(style.pen,
+					(TickMark.Inside == style.tickMark) ? (state.keyIndex + state.fontSize) : (state.keyIndex - length + state.fontSize),
 					position,
-					(style.f != TickMark.Outside) ? (state.keyIndex + length + state.fontSize) : state.keyIndex,
+					(style.tickMark != TickMark.Outside) ? (state.keyIndex + length + state.fontSize) : state.keyIndex,
 					position);
 			}
 
-			if (style.wh)
-				painter.DrawGridLines(style.e, position, true);
+			if (style.showGrid)
+				painter.DrawGridLines(style.pen, position, true);
 		}
 
 		private static void DrawGridLine(ChartPainter painter, Pen p, int position, bool showGrid, AxisPaintState state, int length)

@@ -81,7 +81,7 @@ namespace DravoTec.WinForms
 			bool repeat = true;
 			IAxisScale axisScale = currentAxis.a(this, this.GetOrCreateScale(scaleInfo));
 			AxisStyles savedStyles = this.Style;
-			this.t();
+			this.ApplyDataStyles();
 			while (repeat)
 			{
 				bool showText;
@@ -103,11 +103,11 @@ namespace DravoTec.WinForms
 					step = (double)currentAxis.MinorStep;
 					whichGrid = this.Grids.Minor;
 				}
-				plAttr.a(chart, whichGrid, parameters.highlightState, this.IsMainAxis);
-				plAttr.g = bMajor;
+				plAttr.SetGridLine(chart, whichGrid, parameters.highlightState, this.IsMainAxis);
+				plAttr.isMajor = bMajor;
 				if (chart.m_measureOnly || parameters.isHovered == ((this.Style & AxisStyles.GridFront) != 0))
 				{
-					plAttr.wh = false;
+					plAttr.showGrid = false;
 				}
 				parameters.offsetY = 0;
 				int realTimeOffset = 0;
@@ -121,7 +121,7 @@ namespace DravoTec.WinForms
 				bool centered = bMajor && (this.Style & AxisStyles.Centered) != 0;
 				double origin = fromBaseline ? this.baseline : parameters.scaleFactor;
 				double labelCounter = ((bMajor && parameters.isHovered && !chart.m_measureOnly) || parameters.isRotated) ? 0 : -1;
-				step = axisScale.a(position, origin, step, currentAxis, ref centered, ref labelCounter);
+				step = axisScale.CalculateAxisLabel(position, origin, step, currentAxis, ref centered, ref labelCounter);
 				bool showEnds = (this.Style & AxisStyles.ShowEnds) != 0 || centered;
 				int tickOffset = parameters.stepIndex;
 				if (!bMajor)
@@ -138,9 +138,9 @@ namespace DravoTec.WinForms
 					if ((this.Style & AxisStyles.LongTick) != 0 && bMajor && !scaleInfo.m_rotatedView && !parameters.isRotated)
 					{
 						parameters.isDirty = true;
-						if (plAttr.f == TickMark.None)
+						if (plAttr.tickMark == TickMark.None)
 						{
-							plAttr.f = TickMark.Outside;
+							plAttr.tickMark = TickMark.Outside;
 						}
 						if (parameters.stepIndex >= 0)
 						{
@@ -175,11 +175,11 @@ namespace DravoTec.WinForms
 				if (centered)
 				{
 					int tickPixel = this.ToAbsolutePosition(scaleInfo, currentAxis, position);
-					bool savedWh = plAttr.wh;
-					plAttr.wh = false;
+					bool savedWh = plAttr.showGrid;
+					plAttr.showGrid = false;
 					parameters.graphics.ExtraClass = "AxisMajor";
 					this.DrawTickMarksInBounds(chart, parameters, plAttr, gridRectsPlot, true, true, tickOffset, tickPixel);
-					plAttr.wh = savedWh;
+					plAttr.showGrid = savedWh;
 					parameters.graphics.ExtraClass = string.Empty;
 				}
 				long labelNumber = (long)Math.Ceiling(labelCounter + labelHalfStep);
@@ -187,14 +187,14 @@ namespace DravoTec.WinForms
 				{
 					if (this.sections != null)
 					{
-						this.sections.a(false);
+						this.sections.Reset(false);
 					}
-					DravoTec.WinForms.AxisPaintState band = plAttr.b();
+					DravoTec.WinForms.AxisPaintState band = plAttr.Clone();
 					this.DrawAxisBand(parameters, chart, bMajor, step + parameters.lowValue, position, false, ref band);
 				}
 				if (this.sections != null)
 				{
-					this.sections.a(false);
+					this.sections.Reset(false);
 				}
 				position += step;
 				int pixel = 0;
@@ -234,8 +234,8 @@ namespace DravoTec.WinForms
 							labelNumber = 1L;
 							if (this.sections != null)
 							{
-								this.sections.a(plAttr);
-								this.sections.a(true);
+								this.sections.RestoreStyle(plAttr);
+								this.sections.Reset(true);
 							}
 							continue;
 						}
@@ -264,32 +264,32 @@ namespace DravoTec.WinForms
 					}
 					bool labelFlag;
 					bool labelVisible;
-					double nextStep = direction * Math.Max(axisScale.a(position, max, out labelFlag, out labelVisible, ref labelValue), 0.0);
+					double nextStep = direction * Math.Max(axisScale.ComputeStepSpacing(position, max, out labelFlag, out labelVisible, ref labelValue), 0.0);
 					labelValue = labelValue * (double)currentAxis.LabelValue / currentAxis.ScaleUnit;
 					string labelText = null;
 					if (showText)
 					{
-						labelText = axisScale.a(labelValue, this.labelsFormat);
+						labelText = axisScale.FormatCustomValue(labelValue, this.labelsFormat);
 					}
 					gx.CurrentObject = null;
 					if (this.sections != null)
 					{
-						parameters.axisSection = this.sections.a(chart, this, bMajor, tickPosition, ref plAttr);
+						parameters.axisSection = this.sections.ResolveSectionStyle(chart, this, bMajor, tickPosition, ref plAttr);
 					}
-					if (bMajor && plAttr.h && parameters.isHovered && !chart.m_measureOnly && (labelNumber & 1L) != (realTimeOffset & 1))
+					if (bMajor && plAttr.isInterlaced && parameters.isHovered && !chart.m_measureOnly && (labelNumber & 1L) != (realTimeOffset & 1))
 					{
 						this.DrawAxisBand(parameters, chart, bMajor, nextStep, tickPosition, centered, ref plAttr);
 					}
 					pixel = this.ToAbsolutePosition(scaleInfo, currentAxis, tickPosition);
 					parameters.lineEnd = pixel;
-					if (plAttr.i)
+					if (plAttr.noSmoothing)
 					{
 						gx.Smooth = SmoothFlags.None;
 					}
 					parameters.graphics.ExtraClass = bMajor ? "AxisMajor" : "AxisMinor";
 					this.DrawTickMarksInBounds(chart, parameters, plAttr, gridRectsPlot, atEdge, mathAxes, tickOffset, pixel);
 					parameters.graphics.ExtraClass = string.Empty;
-					if (plAttr.i)
+					if (plAttr.noSmoothing)
 					{
 						gx.Smooth = smooth;
 					}
@@ -323,11 +323,11 @@ namespace DravoTec.WinForms
 				}
 				if (this.sections != null)
 				{
-					this.sections.a(plAttr);
+					this.sections.RestoreStyle(plAttr);
 				}
-				if (plAttr.e != null)
+				if (plAttr.pen != null)
 				{
-					plAttr.e.Dispose();
+					plAttr.pen.Dispose();
 				}
 				bMajor = true;
 			}

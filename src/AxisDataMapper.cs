@@ -167,11 +167,6 @@ namespace DravoTec.WinForms
 			return GetNextLabelTick(value, start, step, scale, ref fixedStep, ref labelIndex);
 		}
 
-		double IAxisScale.a(double value, double start, double step, AxisScale scale, ref bool fixedStep, ref double labelIndex)
-		{
-			return ((IAxisScale)this).CalculateAxisLabel(value, start, step, scale, ref fixedStep, ref labelIndex);
-		}
-
 		void IAxisScale.NormalizeBounds(ref double min, ref double max)
 		{
 			NumericAxisScale numeric = this as NumericAxisScale;
@@ -223,11 +218,6 @@ namespace DravoTec.WinForms
 			return ScanDataPoints(false, next - value, ref current, ref none);
 		}
 
-		double IAxisScale.a(double value, double limit, out bool dataBound, out bool continuous, ref double current)
-		{
-			return ((IAxisScale)this).ComputeStepSpacing(value, limit, out dataBound, out continuous, ref current);
-		}
-
 		string IAxisScale.FormatCustomValue(double value, ValueFormat format)
 		{
 			NumericAxisScale numeric = this as NumericAxisScale;
@@ -243,11 +233,6 @@ namespace DravoTec.WinForms
 			if (dates != null)
 				return dates.FormatLabel(value, format);
 			return format.FormatNumber(value);
-		}
-
-		string IAxisScale.a(double value, ValueFormat format)
-		{
-			return ((IAxisScale)this).FormatCustomValue(value, format);
 		}
 
 		#endregion

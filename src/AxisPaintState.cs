@@ -9,54 +9,54 @@ namespace DravoTec.WinForms
 	// (Axis.AxisPaintState, nested in Axis.NestedTypes.cs, is the layout of the axis; this one is its style.)
 	internal sealed class AxisPaintState : IDisposable
 	{
-		public Pen e;
-		public TickMark f;
-		public bool g;
-		public bool h;
-		public bool i;
-		public Color c;
-		public Font wf;
-		public DrawText wg;
-		public bool wh;
+		public Pen pen;
+		public TickMark tickMark;
+		public bool isMajor;
+		public bool isInterlaced;
+		public bool noSmoothing;
+		public Color interlacedColor;
+		public Font font;
+		public DrawText textRenderer;
+		public bool showGrid;
 
 		// Takes the pen, tick mark and visibility of a grid line.
-		public void a(ChartPainter painter, GridLine grid, HighlightState state, bool mainAxis)
+		public void SetGridLine(ChartPainter painter, GridLine grid, HighlightState state, bool mainAxis)
 		{
-			a(painter, grid, grid.TickMark, grid.Visible, state);
+			SetGridLine(painter, grid, grid.TickMark, grid.Visible, state);
 		}
 
-		public void a(ChartPainter painter, GridLine grid, TickMark tickMark, bool visible, HighlightState state)
+		public void SetGridLine(ChartPainter painter, GridLine grid, TickMark tickMark, bool visible, HighlightState state)
 		{
 			Color color = grid.Color;
 			if (painter != null && !color.IsEmpty)
 				color = painter.GetHighlightColor(color, state);
-			this.e = grid.CreatePen(color);
-			this.f = tickMark;
-			this.wh = visible && grid.Visible;
-			this.i = this.e.Width <= 1f && this.e.DashStyle == DashStyle.Solid;
+			this.pen = grid.CreatePen(color);
+			this.tickMark = tickMark;
+			this.showGrid = visible && grid.Visible;
+			this.noSmoothing = this.pen.Width <= 1f && this.pen.DashStyle == DashStyle.Solid;
 		}
 
-		public AxisPaintState b()
+		public AxisPaintState Clone()
 		{
 			return (AxisPaintState)MemberwiseClone();
 		}
 
 		public void Dispose()
 		{
-			if (this.e != null)
+			if (this.pen != null)
 			{
-				this.e.Dispose();
-				this.e = null;
+				this.pen.Dispose();
+				this.pen = null;
 			}
-			if (this.wg != null)
+			if (this.textRenderer != null)
 			{
-				this.wg.Dispose();
-				this.wg = null;
+				this.textRenderer.Dispose();
+				this.textRenderer = null;
 			}
-			if (this.wf != null)
+			if (this.font != null)
 			{
-				this.wf.Dispose();
-				this.wf = null;
+				this.font.Dispose();
+				this.font = null;
 			}
 		}
 	}

@@ -96,7 +96,7 @@ namespace DravoTec.WinForms
             {
                 sectionState.Dispose();
             }
-            state = savedState.b();
+            state = savedState.Clone();
             if (!applyStyle || !currentSection.Visible)
             {
                 painter.m_gx.CurrentObject = axis;
@@ -109,35 +109,35 @@ namespace DravoTec.WinForms
             if (major)
             {
                 FontStyle fontStyle = currentSection.FontStyle;
-                if (fontStyle != state.wf.Style)
+                if (fontStyle != state.font.Style)
                 {
-                    sectionState.wf = state.wf = new Font(state.wf.Name, state.wf.Size, fontStyle);
+                    sectionState.font = state.font = new Font(state.font.Name, state.font.Size, fontStyle);
                 }
                 Color color = currentSection.TextColor;
                 if (!color.IsEmpty)
                 {
                     color = painter.GetHighlightColor(color, textState);
-                    sectionState.wg = state.wg = new DrawText(state.wg, color);
+                    sectionState.textRenderer = state.textRenderer = new DrawText(state.textRenderer, color);
                 }
             }
 
             GridLine gridLine = major ? currentSection.Grids.Major : currentSection.Grids.Minor;
-            state.wh = gridLine.Visible;
-            if (state.wh)
+            state.showGrid = gridLine.Visible;
+            if (state.showGrid)
             {
-                sectionState.e = state.e = gridLine.CreatePen(Color.Empty);
+                sectionState.pen = state.pen = gridLine.CreatePen(Color.Empty);
             }
 
             TickMark tickMark = major ? currentSection.Grids.Major.TickMark : currentSection.Grids.Minor.TickMark;
             if (tickMark != TickMark.None)
             {
-                state.f = tickMark;
+                state.tickMark = tickMark;
             }
 
             if (currentSection.Grids.ShouldSerializeInterlacedColor())
             {
-                state.c = painter.GetHighlightColor(currentSection.Grids.InterlacedColor, fillState);
-                state.h = currentSection.Grids.Interlaced;
+                state.interlacedColor = painter.GetHighlightColor(currentSection.Grids.InterlacedColor, fillState);
+                state.isInterlaced = currentSection.Grids.Interlaced;
             }
             return null;
         }

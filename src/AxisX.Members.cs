@@ -20,7 +20,7 @@ namespace DravoTec.WinForms
 		public sealed partial class AxisBindings
 		{
 			// Binds the axis labels to a data field (the chart asks for the data again).
-			internal void b(DataField dataField)
+			internal void BindLabel(DataField dataField)
 			{
 				Label = dataField;
 				if (m_ambient != null)

@@ -99,13 +99,13 @@ namespace DravoTec.WinForms
 			}
 
 			// Shows a tip beside the mouse (the value of a marker being dragged).
-			internal void a(string text)
+			internal void ShowTip(string text)
 			{
 				this.ShowTip(text, null, Point.Empty);
 			}
 
 			// Hides the tip.
-			internal void n()
+			internal void HideTip()
 			{
 				if (this.toolTip != null)
 					this.toolTip.Hide(this.chart);
@@ -126,7 +126,7 @@ namespace DravoTec.WinForms
 			{
 				if (element == this.tipElement)
 					return;
-				this.n();
+				this.HideTip();
 				SeriesPointIndex index = element == null ? null : element.Context as SeriesPointIndex;
 				if (!this.chart.ToolTips || index == null || index.series < 0)
 					return;
@@ -235,7 +235,7 @@ namespace DravoTec.WinForms
 			void IDockableBarMouse.OnMouseLeave()
 			{
 				this.MoveCrosshairs(new Point(-1, -1));
-				this.n();
+				this.HideTip();
 				this.chart.Highlight.ShowHighlightedObject(null, false);
 			}
 
@@ -243,7 +243,7 @@ namespace DravoTec.WinForms
 			{
 				this.tracking = null;
 				this.zoomFrom = new Point(-1, -1);
-				this.n();
+				this.HideTip();
 			}
 
 			int ICommandContext.GetCommandMenu(out string title)

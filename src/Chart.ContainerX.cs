@@ -138,7 +138,7 @@ namespace DravoTec.WinForms
 			// Just returns gallery object
 			IGalleryType l_0;
 			IGalleryTypeEx l_1;
-			globalAttributes.a(A_0, out l_0, out l_1);
+			globalAttributes.GetGalleryObject(A_0, out l_0, out l_1);
 			return l_0;
 		}
 
@@ -304,7 +304,7 @@ namespace DravoTec.WinForms
 					int l_3 = Extensions.c(l_0);
 					if (l_3 == 0)
 						l_3 = extensions.b(l_0);
-					globalAttributes.a((Gallery)l_3, l_0, value as IGalleryTypeEx, false);
+					globalAttributes.SetGalleryObject((Gallery)l_3, l_0, value as IGalleryTypeEx, false);
 					RequestRepaint(RepaintFlags.CommandsAll);
 					Repaint(RepaintFlags.LeftMargin|RepaintFlags.TopMargin|RepaintFlags.RightMargin|RepaintFlags.BottomMargin|RepaintFlags.SizeChanged|RepaintFlags.Invalidate|RepaintFlags.CommandsOther|RepaintFlags.CommandsGallery|RepaintFlags.Commands3D|RepaintFlags.CommandsAxis|RepaintFlags.ApplyToAll);
 					if (IsDesignMode)

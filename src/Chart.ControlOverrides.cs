@@ -79,7 +79,7 @@ namespace DravoTec.WinForms {
 
 			if ( highlightAttributes.IsHighlighting )
 			{
-				highlightAttributes.c( chartState );
+				highlightAttributes.OnKey( chartState );
 				return;
 			}
 
@@ -179,7 +179,7 @@ namespace DravoTec.WinForms {
             base.OnKeyUp( e );
 
             if ( highlightAttributes.IsHighlighting )
-				highlightAttributes.c( chartState );
+				highlightAttributes.OnKey( chartState );
         }
 
 		/// <summary>

@@ -170,7 +170,7 @@ namespace DravoTec.WinForms
 			}
 			if (null == series)
 			{
-				series = globalAttributes.a(iIndex);
+				series = globalAttributes.GetSeriesAttributes(iIndex);
 			}
 			return series;
 		}
@@ -187,7 +187,7 @@ namespace DravoTec.WinForms
 			int iGroup;
 			int iIndex;
 
-			if (globalAttributes.b(MultiFlag.Gallery) || !this.IsMultiMaskSet())
+			if (globalAttributes.IsMultiFlagSet(MultiFlag.Gallery) || !this.IsMultiMaskSet())
 			{
 				series = globalAttributes;
 				if (null != this.SeriesAttributes)
@@ -195,7 +195,7 @@ namespace DravoTec.WinForms
 					series = this.SeriesAttributes.FindSeries(iSeriesIndex);
 				}
 
-				iEnd = series.ad();
+				iEnd = series.GetRequiredSeries();
 				if (1 == iEnd)
 				{
 					iStart = iSeriesIndex;
@@ -214,7 +214,7 @@ namespace DravoTec.WinForms
 			while (iIndex < this.ChartScale.m_seriesCount)
 			{
 				series = Series[iIndex];
-				iGroup = series.ad();
+				iGroup = series.GetRequiredSeries();
 
 				if (iIndex + iGroup > iSeriesIndex)
 				{

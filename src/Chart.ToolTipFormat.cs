@@ -119,13 +119,13 @@ namespace DravoTec.WinForms
 
 		void AlignToGroupStart(SeriesAttributes attributes, ref int index)
 		{
-			int groupSize = attributes.ad();
+			int groupSize = attributes.GetRequiredSeries();
 			if (groupSize <= 1)
 			{
 				return;
 			}
 			Gallery gallery = attributes.Gallery;
-			if (!this.globalAttributes.b(MultiFlag.Gallery))
+			if (!this.globalAttributes.IsMultiFlagSet(MultiFlag.Gallery))
 			{
 				index = index / groupSize * groupSize;
 				return;

@@ -1196,7 +1196,7 @@ namespace DravoTec.WinForms {
 			}
 
 			AxisX axisX = (AxisX) this.chart.ActionBar.GetPivotLayout();
-			axisX.Bindings.b(field);
+			axisX.Bindings.BindLabel(field);
 
 			if (field.CanGroupBy &&
 				(dataAnalysisTransformer.Grouping.Count > 0 ||

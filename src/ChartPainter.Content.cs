@@ -294,7 +294,7 @@ namespace DravoTec.WinForms
 			aup = Chart.AllSeries.PointLabelOrganizer;
 
 			if(aup.Enabled)
-				aup.i();
+				aup.ResetLabelList();
 			else
 				aup = null;
 
@@ -308,7 +308,7 @@ namespace DravoTec.WinForms
 
 			if(aup != null)
 			{
-				aup.e();
+				aup.ReleaseLabels();
 				aup = null;
 			}
 

@@ -120,9 +120,9 @@ namespace DravoTec.WinForms
 
 				if (!m_data.Y.HasData || (m_dwTypeProp & GalleryProp.Axis) == 0)
 				{
-					m_chart.AxisX.j (this);
+					m_chart.AxisX.InitScaleWithoutData (this);
 					m_chart.AxisX.ComputeScrollLayout (this, 0, 0);
-					m_chart.AxisY.j (this);
+					m_chart.AxisY.InitScaleWithoutData (this);
 					m_chart.AxisY.ComputeScrollLayout (this, 0, 0);
 					m_engine3D.Resize (ref m_chartAreaBounds, 0, AlphaColors.MulDiv (m_plotAreaBounds.Width, m_depth3D, 100), m_clusterCount);
 					return false;
@@ -232,7 +232,7 @@ namespace DravoTec.WinForms
 			m_paneInfo = new PaneScaleInfo [hasPanes ? paneCount : 1];
 			GlobalAttributes allSeries = m_chart.AllSeries;
 			m_multiStacked = IsMulti (MultiFlag.Stacked);
-			m_horizontalChart = allSeries.k ();
+			m_horizontalChart = allSeries.IsHorizontal ();
 			bool valid = true;
 
 			m_stackedInfo = (m_stacked != Stacked.No) ? new SeriesStackedFlags [m_seriesCount] : null;
@@ -341,7 +341,7 @@ namespace DravoTec.WinForms
 					int totalRequired = m_seriesCount;
 					if (required > totalRequired || totalRequired % required != 0)
 						valid = false;
-					m_chart.AllSeries.d ();
+					m_chart.AllSeries.UpdateGalleryProperties ();
 				}
 
 				int clusters = (m_seriesCount + required - 1) / required;

@@ -131,11 +131,11 @@ namespace DravoTec.WinForms
 				AxisX axisX;
 				AxisY axisY;
 				ambient.GetSeriesAxes(index, out axisX, out axisY);
-				System.Drawing.Size labelSize = axisY.a(gx, font, true);
+				System.Drawing.Size labelSize = axisY.GetMaxLabelSize(gx, font, true);
 				AlphaColors.GrowToFit(labelSize, ref maxSize);
 				if (hasLegend)
 				{
-					labelSize = axisX.a(gx, font, true);
+					labelSize = axisX.GetMaxLabelSize(gx, font, true);
 					AlphaColors.GrowToFit(labelSize, ref maxSize);
 				}
 				index++;

@@ -45,11 +45,6 @@ namespace DravoTec.WinForms
 			return (this.attributes.multiMask & flag) != 0;
 		}
 
-		internal bool b(MultiFlag flag)
-		{
-			return IsMultiFlagSet(flag);
-		}
-
 		[DesignerSerializationVisibility(DesignerSerializationVisibility.Content)]
 		public PointLabelOrganizer PointLabelOrganizer
 		{
@@ -75,7 +70,7 @@ namespace DravoTec.WinForms
 		}
 
 		// Whether points, rather than series, take the colors (MultipleColors).
-		internal bool @as()
+		internal bool IsMultipleColors()
 		{
 			return this.multipleColors;
 		}
@@ -147,15 +142,15 @@ namespace DravoTec.WinForms
 			this.galleryPending = false;
 			IGalleryType type;
 			IGalleryTypeEx typeEx;
-			a(this.attributes.gallery, out type, out typeEx);
+			GetGalleryObject(this.attributes.gallery, out type, out typeEx);
 			this.attributes.galleryType = type;
 			this.attributes.galleryTypeEx = typeEx;
-			d();
+			UpdateGalleryProperties();
 			Invalidate(RepaintFlags.CommandsGallery);
 		}
 
 		// Re-reads the properties of the current gallery object.
-		internal void d()
+		internal void UpdateGalleryProperties()
 		{
 			IGalleryType type = this.attributes.galleryType;
 			this.attributes.typeProp = type == null ? (GalleryProp)0 : type.GetProperties((int)this.attributes.gallery);
@@ -181,7 +176,7 @@ namespace DravoTec.WinForms
 		#region Galleries
 
 		// The chart's object for the gallery, made the first time it is asked for.
-		internal void a(Gallery gallery, out IGalleryType type, out IGalleryTypeEx typeEx)
+		internal void GetGalleryObject(Gallery gallery, out IGalleryType type, out IGalleryTypeEx typeEx)
 		{
 			if (!this.galleryObjects.TryGetValue(gallery, out type))
 			{
@@ -197,7 +192,7 @@ namespace DravoTec.WinForms
 
 		// Makes the given object the chart's gallery (Chart.GalleryAttributes); with resetSeries, the series that
 		// chose their own gallery go back to this one.
-		internal void a(Gallery gallery, IGalleryType type, IGalleryTypeEx typeEx, bool resetSeries)
+		internal void SetGalleryObject(Gallery gallery, IGalleryType type, IGalleryTypeEx typeEx, bool resetSeries)
 		{
 			if (type != null)
 			{
@@ -214,7 +209,7 @@ namespace DravoTec.WinForms
 		}
 
 		// The attributes of a series that has none of its own: the global ones.
-		internal SeriesAttributes a(int series)
+		internal SeriesAttributes GetSeriesAttributes(int series)
 		{
 			return this;
 		}
@@ -225,11 +220,6 @@ namespace DravoTec.WinForms
 			if ((props & GalleryProp.AlwaysHorz) != 0)
 				return true;
 			return (props & GalleryProp.Horz) != 0 && this.attributes.IsFlag(AttributesFlags.Horizontal);
-		}
-
-		internal bool k()
-		{
-			return IsHorizontal();
 		}
 
 		#endregion

@@ -157,7 +157,7 @@ namespace DravoTec.WinForms
 		}
 
 		// A key went down or up while something is highlighted: the resolver may change what it highlights.
-		internal void c(ChartScale scale)
+		internal void OnKey(ChartScale scale)
 		{
 			if (current != null && current.OnKey())
 				Invalidate();

@@ -9,8 +9,5 @@ namespace DravoTec.WinForms
 		double CalculateAxisLabel(double value, double start, double step, AxisScale scale, ref bool fixedStep, ref double labelIndex);
 		double ComputeStepSpacing(double value, double limit, out bool dataBound, out bool continuous, ref double current);
 		string FormatCustomValue(double value, ValueFormat format);
-		double a(double value, double start, double step, AxisScale scale, ref bool fixedStep, ref double labelIndex);
-		double a(double value, double limit, out bool dataBound, out bool continuous, ref double current);
-		string a(double value, ValueFormat format);
 	}
 }

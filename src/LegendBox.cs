@@ -396,7 +396,7 @@ namespace DravoTec.WinForms
 			style = LegendBoxStyles.ShowMenu;
 			contentLayout = ContentLayout.Near;
 			textColor = Color.Empty;
-			stateFlags = LegendStateFlags.a;
+			stateFlags = LegendStateFlags.NeedsMeasure;
 			if (this.ambient != null)
 				AttachHighlight();
 			base.PlotAreaOnly = true;
@@ -417,7 +417,7 @@ namespace DravoTec.WinForms
 
 			AmbientUtils.SetAmbient(this.itemAttributes, value);
 			AmbientUtils.SetAmbient(this.customItems, value);
-			stateFlags |= LegendStateFlags.a;
+			stateFlags |= LegendStateFlags.NeedsMeasure;
 		}
 
 		private void Load2( IPersistReader reader )
@@ -464,21 +464,21 @@ namespace DravoTec.WinForms
 			switch (barEvent)
 			{
 				case BarEvent.ChangeDock:
-					stateFlags |= LegendStateFlags.a | LegendStateFlags.b;
+					stateFlags |= LegendStateFlags.NeedsMeasure | LegendStateFlags.DockChanged;
 					break;
 
 				case BarEvent.ChangeClient:
-					if ((bool)param || (stateFlags & LegendStateFlags.b) != 0)
+					if ((bool)param || (stateFlags & LegendStateFlags.DockChanged) != 0)
 					{
-						stateFlags |= LegendStateFlags.a;
-						stateFlags &= ~LegendStateFlags.b;
+						stateFlags |= LegendStateFlags.NeedsMeasure;
+						stateFlags &= ~LegendStateFlags.DockChanged;
 					}
 					break;
 
 				case BarEvent.SizeChanged:
 					if ((int)param != 0)
 						Repaint();
-					stateFlags |= LegendStateFlags.a;
+					stateFlags |= LegendStateFlags.NeedsMeasure;
 					break;
 
 				case BarEvent.BestSize:
@@ -500,8 +500,8 @@ namespace DravoTec.WinForms
 					bb.size = GetSize( newColumns, newRows );
 
 					if (newRows != rows || newColumns != columns)
-						stateFlags |= LegendStateFlags.a;
-					stateFlags &= ~LegendStateFlags.b;
+						stateFlags |= LegendStateFlags.NeedsMeasure;
+					stateFlags &= ~LegendStateFlags.DockChanged;
 					break;
 				}
 
@@ -533,7 +533,7 @@ namespace DravoTec.WinForms
 
 			Rectangle bigRect = new Rectangle(cx, cy, Math.Min(width, DisplayRectangle.Width), Math.Min(height, DisplayRectangle.Height));
 
-			if ((stateFlags & LegendStateFlags.a) != 0 && ((int)paint & paintCalcSizesFlag) != 0)
+			if ((stateFlags & LegendStateFlags.NeedsMeasure) != 0 && ((int)paint & paintCalcSizesFlag) != 0)
 			{
 				CalcMaxSizes( gx, ref bigRect, printing, ref paintInfo.rMain );
 			}
@@ -545,7 +545,7 @@ namespace DravoTec.WinForms
 
 		protected override Size GetCompactDisplaySizeAndLayout(IGraphicsEx gx, Rectangle r, out ContentLayout layout)
 		{
-			if ((stateFlags & LegendStateFlags.a) != 0)
+			if ((stateFlags & LegendStateFlags.NeedsMeasure) != 0)
 			{
 				CalcMaxSizes( gx, ref r, false );
 			}
@@ -891,7 +891,7 @@ namespace DravoTec.WinForms
 
 			ambient.UpdateScaleInfo(gx, printing, maximumSizeRectangle);
 			ScaleInfoBase scaleInfo = ambient.ScaleInfo;
-			stateFlags &= ~LegendStateFlags.a;
+			stateFlags &= ~LegendStateFlags.NeedsMeasure;
 
 			bool ownsGraphics = false;
 			if (gx == null)
@@ -1223,7 +1223,7 @@ namespace DravoTec.WinForms
 			{
 				contentLayout = pmLegend.Set( value, LegendIndexConstants.Index1 );
 				Compact = (contentLayout != ContentLayout.Spread);
-				stateFlags |= LegendStateFlags.a;
+				stateFlags |= LegendStateFlags.NeedsMeasure;
 				Repaint();
 			}
 		}

@@ -261,7 +261,7 @@ namespace DravoTec.WinForms
 			}
 		}
 
-		internal int ad()
+		internal int GetRequiredSeries()
 		{
 			return this.RequiredSeries;
 		}
@@ -316,7 +316,7 @@ namespace DravoTec.WinForms
 		}
 
 		// Moves the series to the given pane, or to a new one when pane is null.
-		internal void a(Pane pane)
+		internal void MoveToPane(Pane pane)
 		{
 			if (pane == null)
 			{
@@ -327,7 +327,7 @@ namespace DravoTec.WinForms
 		}
 
 		// Moves the series to the given Y axis, or to a new one in the series' pane when axis is null.
-		internal void a(AxisY axis)
+		internal void MoveToAxisY(AxisY axis)
 		{
 			if (axis == null)
 			{

@@ -69,7 +69,7 @@ namespace DravoTec.WinForms.Galleries
 			paint.m_gx.ExtraClass = "Area";
 			paint.m_gx.PaintPolygon(paint.GetFillBrush(attributes), pen, Outline(items, start, end));
 			paint.m_gx.ExtraClass = string.Empty;
-			Area.a(paint, attributes, items, start, end, pen);
+			Area.PaintInternalBorders(paint, attributes, items, start, end, pen);
 		}
 
 		// 3D: the floor, the top planes, the end walls and, last, the front face of the slab.
@@ -80,11 +80,11 @@ namespace DravoTec.WinForms.Galleries
 			Brush fill = paint.GetFillBrush(attributes);
 			Pen pen = paint.GetBorderPen(attributes);
 			int zStart, zEnd;
-			Area.a(paint.m_engine3D, ref items[start], out zStart, out zEnd);
+			Area.GetDepthRange(paint.m_engine3D, ref items[start], out zStart, out zEnd);
 
-			Area.a(paint, attributes, items, start, end, items[start].xValuePixel, items[end].xValuePixel);
+			Area.PaintFloor(paint, attributes, items, start, end, items[start].xValuePixel, items[end].xValuePixel);
 			Line.PaintClippedPlanes(paint, attributes, items, start, end, ClippingMember.YValues, false);
-			Area.a(paint, items, start, end, items[start].xValuePixel, items[start].yValuePixel, items[start].yFromValuePixel,
+			Area.PaintEndWalls(paint, items, start, end, items[start].xValuePixel, items[start].yValuePixel, items[start].yFromValuePixel,
 				items[end].xValuePixel, items[end].yValuePixel, items[end].yFromValuePixel);
 
 			Point[] outline = Outline(items, start, end);
@@ -93,7 +93,7 @@ namespace DravoTec.WinForms.Galleries
 				front[i] = new Point3D(outline[i].X, outline[i].Y, zStart);
 			paint.m_engine3D.SelectColor(paint.m_gx, fill, attributes.color, attributes.borderEffect);
 			paint.m_engine3D.Polygon3D(paint.m_gx, front, front.Length, fill, pen);
-			Area.a(paint, attributes, items, start, end, pen, zStart);
+			Area.PaintInternalBorders(paint, attributes, items, start, end, pen, zStart);
 		}
 
 		public override string ToString()

@@ -804,9 +804,9 @@ namespace DravoTec.WinForms.Galleries
                 {
                     total = item.pointTotal;
                 }
-                int origin = attributes.axisY.a(scaleInfo, attributes.scaleY, 0d);
-                totalPixels = Math.Abs(attributes.axisY.a(scaleInfo, attributes.scaleY, total) - origin);
-                basePixels = Math.Abs(attributes.axisY.a(scaleInfo, attributes.scaleY, item.yFromValue) - origin);
+                int origin = attributes.axisY.ToAbsolutePosition(scaleInfo, attributes.scaleY, 0d);
+                totalPixels = Math.Abs(attributes.axisY.ToAbsolutePosition(scaleInfo, attributes.scaleY, total) - origin);
+                basePixels = Math.Abs(attributes.axisY.ToAbsolutePosition(scaleInfo, attributes.scaleY, item.yFromValue) - origin);
             }
             if (!paint.IsFlag(AttributesFlags.Show3D))
             {

@@ -346,13 +346,13 @@ namespace DravoTec.WinForms.Galleries
 
 				double xValue = paintMark.GetXValue(attrs.seriesIndex, iterPoint, attrs.axisX, attrs.typeProp);
 
-				lowerBounds[slot].X = attrs.axisX.a(paintMark.m_scaleInfo, attrs.scaleY, xValue);
-				lowerBounds[slot].Y = attrs.axisY.a(paintMark.m_scaleInfo, attrs.scaleY, yTo);
+				lowerBounds[slot].X = attrs.axisX.ToAbsolutePosition(paintMark.m_scaleInfo, attrs.scaleY, xValue);
+				lowerBounds[slot].Y = attrs.axisY.ToAbsolutePosition(paintMark.m_scaleInfo, attrs.scaleY, yTo);
 
 				if (upperBounds != null)
 				{
 					int upperSlot = upperBounds.Length - slot - 1;
-					upperBounds[upperSlot].Y = attrs.axisY.a(paintMark.m_scaleInfo, attrs.scaleY, paintMark.m_scaleInfo.m_data.YFrom[attrs.seriesIndex, iterPoint]);
+					upperBounds[upperSlot].Y = attrs.axisY.ToAbsolutePosition(paintMark.m_scaleInfo, attrs.scaleY, paintMark.m_scaleInfo.m_data.YFrom[attrs.seriesIndex, iterPoint]);
 					upperBounds[upperSlot].X = lowerBounds[slot].X;
 				}
 
@@ -652,7 +652,7 @@ namespace DravoTec.WinForms.Galleries
 			{
 				Pen p = paintMark.GetBorderPen(attrs);
 				paintMark.m_gx.PaintPath(paintMark.GetFillBrush(attrs), p, areaPath);
-				Area.a(paintMark, attrs, items, start, end, p);
+				Area.PaintInternalBorders(paintMark, attrs, items, start, end, p);
 			}
 
 			areaPath.Dispose();
@@ -749,7 +749,7 @@ namespace DravoTec.WinForms.Galleries
 			paintMark.m_engine3D.SelectColor(paintMark.m_gx, backTop, attrs.color, attrs.borderEffect);
 
 			// After this call, the zStart is the top
-			Area.a(paintMark.m_engine3D, ref items[start], out zStart, out zEnd);
+			Area.GetDepthRange(paintMark.m_engine3D, ref items[start], out zStart, out zEnd);
 
 			offset = firstIterSlot;
 
@@ -766,7 +766,7 @@ namespace DravoTec.WinForms.Galleries
 				firstIterSlot = offset;
 			}
 
-			Area.a(paintMark, items, start, end, items[start].xValuePixel, items[start].yValuePixel, items[start].yFromValuePixel,
+			Area.PaintEndWalls(paintMark, items, start, end, items[start].xValuePixel, items[start].yValuePixel, items[start].yFromValuePixel,
 				items[end].xValuePixel, items[end].yValuePixel, items[end].yFromValuePixel);
 
 			if (items[start].ForceBreak)
@@ -795,7 +795,7 @@ namespace DravoTec.WinForms.Galleries
 			paintMark.m_gx.PaintPath(backTop, curvePen, myCurve);
 			myCurve.Dispose();
 
-			Area.a(paintMark, attrs, items, start, end, curvePen, zStart);
+			Area.PaintInternalBorders(paintMark, attrs, items, start, end, curvePen, zStart);
 
 			firstIterSlot += length;
 		}
@@ -820,7 +820,7 @@ namespace DravoTec.WinForms.Galleries
 
 			if (upperBounds == null)
 			{
-				Area.a(paintMark, attrs, items, start, end, items[start].xValuePixel, items[end].xValuePixel);
+				Area.PaintFloor(paintMark, attrs, items, start, end, items[start].xValuePixel, items[end].xValuePixel);
 				return;
 			}
 

@@ -8,7 +8,7 @@ namespace DravoTec.WinForms.Internal
 	internal static class Area
 	{
 		// 2D: the borders between the segment's points, when the attributes ask for them.
-		internal static void a(PaintMarkBase paint, AttributesBase attributes, LogicalItem[] items, int start, int end, Pen pen)
+		internal static void PaintInternalBorders(PaintMarkBase paint, AttributesBase attributes, LogicalItem[] items, int start, int end, Pen pen)
 		{
 			if (pen == null || !attributes.IsFlag(AttributesFlags.InternalBorder))
 				return;
@@ -17,17 +17,17 @@ namespace DravoTec.WinForms.Internal
 		}
 
 		// 3D: the front (zStart) and back (zEnd) depth of the slab the item's series is painted in.
-		internal static void a(IEngine3D engine, ref LogicalItem item, out int zStart, out int zEnd)
+		internal static void GetDepthRange(IEngine3D engine, ref LogicalItem item, out int zStart, out int zEnd)
 		{
 			zStart = item.zPixel;
 			zEnd = item.zPixel + item.slotDepth;
 		}
 
 		// 3D: the walls that close the slab at the first and last point of the segment.
-		internal static void a(PaintMarkBase paint, LogicalItem[] items, int start, int end, int x1, int y1, int yFrom1, int x2, int y2, int yFrom2)
+		internal static void PaintEndWalls(PaintMarkBase paint, LogicalItem[] items, int start, int end, int x1, int y1, int yFrom1, int x2, int y2, int yFrom2)
 		{
 			int zStart, zEnd;
-			a(paint.m_engine3D, ref items[start], out zStart, out zEnd);
+			GetDepthRange(paint.m_engine3D, ref items[start], out zStart, out zEnd);
 			Brush mainBrush, shadowBrush;
 			Pen mainPen, shadowPen;
 			paint.m_engine3D.GetShadowGDIObjects(out mainBrush, out shadowBrush, out mainPen, out shadowPen);
@@ -48,7 +48,7 @@ namespace DravoTec.WinForms.Internal
 		}
 
 		// 3D: the borders between the segment's points on the front face.
-		internal static void a(PaintMarkBase paint, AttributesBase attributes, LogicalItem[] items, int start, int end, Pen pen, int z)
+		internal static void PaintInternalBorders(PaintMarkBase paint, AttributesBase attributes, LogicalItem[] items, int start, int end, Pen pen, int z)
 		{
 			if (pen == null || !attributes.IsFlag(AttributesFlags.InternalBorder))
 				return;
@@ -57,10 +57,10 @@ namespace DravoTec.WinForms.Internal
 		}
 
 		// 3D: the floor of the slab, along the from-values between the two x pixels.
-		internal static void a(PaintMarkBase paint, AttributesBase attributes, LogicalItem[] items, int start, int end, int xStart, int xEnd)
+		internal static void PaintFloor(PaintMarkBase paint, AttributesBase attributes, LogicalItem[] items, int start, int end, int xStart, int xEnd)
 		{
 			int zStart, zEnd;
-			a(paint.m_engine3D, ref items[start], out zStart, out zEnd);
+			GetDepthRange(paint.m_engine3D, ref items[start], out zStart, out zEnd);
 			Brush mainBrush, shadowBrush;
 			Pen mainPen, shadowPen;
 			paint.m_engine3D.GetShadowGDIObjects(out mainBrush, out shadowBrush, out mainPen, out shadowPen);

@@ -8,7 +8,7 @@ namespace DravoTec.WinForms.Internal
 	internal enum LegendStateFlags
 	{
 		None = 0,
-		a = 0x1,
-		b = 0x2
+		NeedsMeasure = 0x1,
+		DockChanged = 0x2
 	}
 }

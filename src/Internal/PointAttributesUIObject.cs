@@ -93,7 +93,7 @@ namespace DravoTec.WinForms.Internal
 			switch(attributeCode)
 			{
 				case AttributeCode.Color:
-					if(!m_pChart.AllSeries.@as())
+					if(!m_pChart.AllSeries.IsMultipleColors())
 					{
 						m_pChart.Series[m_nSeries].Color = (Color)oValue;
 						return;
@@ -228,12 +228,12 @@ namespace DravoTec.WinForms.Internal
 					return;
 
                 case CommandId.MoveSeriesToNewPane:
-                    m_pChart.Series[m_nSeries].a((Pane)null);
+                    m_pChart.Series[m_nSeries].MoveToPane((Pane)null);
                     m_pChart.UpdateSizeNow();
                     return;
 
                 case CommandId.MoveSeriesToNewAxis:
-                    m_pChart.Series[m_nSeries].a((AxisY)null);
+                    m_pChart.Series[m_nSeries].MoveToAxisY((AxisY)null);
                     m_pChart.UpdateSizeNow();
                     return;
 
@@ -388,13 +388,13 @@ namespace DravoTec.WinForms.Internal
             AxisX axisX;
             AxisY axisY;
             m_pAmbient.GetSeriesAxes(m_nSeries, out axisX, out axisY);
-            double xValue = axisX.a(si, x);
-            double yValue = axisY.a(si, y);
+            double xValue = axisX.PixelToValue(si, x);
+            double yValue = axisY.PixelToValue(si, y);
             m_dblYOffset = yValue - si.m_data.Y[m_nSeries, m_nPoint];
             if (si.m_useXData)
                 m_dblXOffset = xValue - si.m_data.X[m_nSeries, m_nPoint];
 
-			m_pChart.AllSeries.PointLabelOrganizer.h();
+			m_pChart.AllSeries.PointLabelOrganizer.SaveAutoArrangeState();
 
             if (si.m_useXData)
             {
@@ -423,8 +423,8 @@ namespace DravoTec.WinForms.Internal
             }
 
             m_pAmbient.GetSeriesAxes(m_nSeries, out axisX, out axisY);
-            double xValue = axisX.a(si, x) - m_dblXOffset;
-            double yValue = axisY.a(si, y) - m_dblYOffset;
+            double xValue = axisX.PixelToValue(si, x) - m_dblXOffset;
+            double yValue = axisY.PixelToValue(si, y) - m_dblYOffset;
 
             PointLabelEventArgs e = new PointLabelEventArgs(yValue.ToString(((IStringAmbient)m_pAmbient).Culture), m_nSeries, m_nPoint, axisY);
             m_pChart.OnDataChangedByUser(e);
@@ -472,7 +472,7 @@ namespace DravoTec.WinForms.Internal
                 {
                     sValue = axisY.GetValueFormat().FormatNumber(yValue);
                 }
-                m_pChart.ChartArea.a(sValue);
+                m_pChart.ChartArea.ShowTip(sValue);
             }
             
             if (si.m_useXData)
@@ -489,8 +489,8 @@ namespace DravoTec.WinForms.Internal
             ScaleInfoBase si = m_pAmbient.ScaleInfo;
 			rMarker = Rectangle.Empty;
             if (si.IsStyle(ChartStyles.ToolTips))
-				m_pChart.ChartArea.n();
-			m_pChart.AllSeries.PointLabelOrganizer.f();
+				m_pChart.ChartArea.HideTip();
+			m_pChart.AllSeries.PointLabelOrganizer.RestoreAutoArrangeState();
         }
 
         #endregion
@@ -515,7 +515,7 @@ namespace DravoTec.WinForms.Internal
 
 			Pane pane = null;
 			ScaleInfoBase si = m_pAmbient.ScaleInfo;
-            if ((si.m_dwTypeProp & GalleryProp.OneSeries) != 0 || si.m_seriesCount <= m_pChart.AllSeries.ad() || series < 0)
+            if ((si.m_dwTypeProp & GalleryProp.OneSeries) != 0 || si.m_seriesCount <= m_pChart.AllSeries.GetRequiredSeries() || series < 0)
             {
                 args.Mode = HighlightModes.Immediate;
                 series = -1;

@@ -32,7 +32,7 @@ namespace DravoTec.WinForms.Internal.UI
         {
             get
             {
-                return (AxisScale)this.bdb;
+                return (AxisScale)this.editedElement;
             }
         }
         void UpdateControls(bool updateText)
@@ -208,7 +208,7 @@ namespace DravoTec.WinForms.Internal.UI
             {
                 logarithmic = this.useLogCheck.Checked;
             }
-            this.bdb = ApplyScaleSettings(this.CurrentScale, this.Chart, this.autoScaleRadio.Checked, min, max, this.stepAutoRadio.Checked, step, minorStep, scaleUnit, logarithmic);
+            this.editedElement = ApplyScaleSettings(this.CurrentScale, this.Chart, this.autoScaleRadio.Checked, min, max, this.stepAutoRadio.Checked, step, minorStep, scaleUnit, logarithmic);
             this.RefreshControls(false);
         }
         void OnNumberKeyPress(object sender, KeyPressEventArgs args)

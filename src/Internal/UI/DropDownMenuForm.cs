@@ -11,7 +11,7 @@ namespace DravoTec.WinForms.Internal.UI
 	// the element it edits (LoadState); its controls apply the changes to the chart.
 	internal class DropDownMenuForm : UserControl
 	{
-		protected object bdb;
+		protected object editedElement;
 		private Chart chart;
 		private MenuContainer itemContainer;
 		private bool hasDependantWindows;
@@ -49,37 +49,37 @@ namespace DravoTec.WinForms.Internal.UI
 		// The element being edited, as LoadState received it.
 		protected object element
 		{
-			get { return this.bdb; }
+			get { return this.editedElement; }
 		}
 
 		public object Value
 		{
-			get { return this.bdb; }
+			get { return this.editedElement; }
 		}
 
 		public object SourceObject
 		{
-			get { return this.bdb; }
+			get { return this.editedElement; }
 		}
 
 		public object SelectedObject
 		{
-			get { return this.bdb; }
+			get { return this.editedElement; }
 		}
 
 		public object DataContext
 		{
-			get { return this.bdb; }
+			get { return this.editedElement; }
 		}
 
 		public object CurrentHitTest
 		{
-			get { return this.bdb; }
+			get { return this.editedElement; }
 		}
 
 		public object DockableObject
 		{
-			get { return this.bdb; }
+			get { return this.editedElement; }
 		}
 
 		public virtual bool HasDependantWindows
@@ -130,7 +130,7 @@ namespace DravoTec.WinForms.Internal.UI
 		// Loads the element to edit; the controls show its current settings.
 		public virtual void LoadState(object state)
 		{
-			this.bdb = state;
+			this.editedElement = state;
 		}
 
 		public virtual void OnClosed(EventArgs e)

@@ -175,8 +175,8 @@ namespace DravoTec.WinForms.Internal.UI
 			if (nGIndex >= 0)
 				PEChart.DataSourceSettings.DataAnalysisTransformer.Grouping.Insert(nGIndex, PTDataField1);
 
-			PEAxisX.Bindings.b(PTDataField2);
-			PTAxisX.Bindings.b(PTDataField1);
+			PEAxisX.Bindings.BindLabel(PTDataField2);
+			PTAxisX.Bindings.BindLabel(PTDataField1);
 			return PTAxisX;
 		}
 
@@ -198,8 +198,8 @@ namespace DravoTec.WinForms.Internal.UI
 			if (nGIndex >= 0)
 				PEChart.DataSourceSettings.DataAnalysisTransformer.Grouping.Insert(nGIndex, PTDataField2);
 
-			PEAxisX.Bindings.b(PTDataField2);
-			PTAxisX.Bindings.b(PTDataField1);
+			PEAxisX.Bindings.BindLabel(PTDataField2);
+			PTAxisX.Bindings.BindLabel(PTDataField1);
 			return PTAxisX;
 		}
 
@@ -369,7 +369,7 @@ namespace DravoTec.WinForms.Internal.UI
 					ItemContainer.ContextMenu.Close();
 				}
 			}
-			m_axisX.Bindings.b(PTDataField);
+			m_axisX.Bindings.BindLabel(PTDataField);
 			DataColumnSelected(PTDataField, PTCanGroupBy);
 		}
 

@@ -79,7 +79,7 @@ namespace DravoTec.WinForms.Internal.UI
          
         private PointLabelAttributes GetPointLabels()
         {
-            PointAttributesUIObject _pauio = bdb as PointAttributesUIObject;
+            PointAttributesUIObject _pauio = editedElement as PointAttributesUIObject;
             if (_pauio != null)
             {
                 if (_pauio.Series >= 0)
@@ -88,9 +88,9 @@ namespace DravoTec.WinForms.Internal.UI
                 }
             }
             SeriesPointIndex _spi = null;
-            if (bdb is IHitTestElement)
+            if (editedElement is IHitTestElement)
             {
-                _spi = ((IHitTestElement)bdb).Context as SeriesPointIndex;
+                _spi = ((IHitTestElement)editedElement).Context as SeriesPointIndex;
                 if (_spi != null)
                 {
                     if (_spi.series >= 0 && _spi.series < this.Chart.Series.Count)

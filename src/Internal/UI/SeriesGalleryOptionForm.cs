@@ -102,16 +102,16 @@ namespace DravoTec.WinForms.Internal.UI
 
 		public SeriesAttributes ResolveSeriesAttributes()
 		{
-			if (bdb is IHitTestElement)
+			if (editedElement is IHitTestElement)
 			{
-				SeriesPointIndex pointIndex = ((IHitTestElement)bdb).Context as SeriesPointIndex;
+				SeriesPointIndex pointIndex = ((IHitTestElement)editedElement).Context as SeriesPointIndex;
 				if (pointIndex == null || pointIndex.series >= Chart.Series.Count || pointIndex.series < 0)
 				{
 					return Chart.AllSeries;
 				}
 				return Chart.Series[pointIndex.series];
 			}
-			PointAttributesUIObject uiObject = bdb as PointAttributesUIObject;
+			PointAttributesUIObject uiObject = editedElement as PointAttributesUIObject;
 			if (uiObject != null)
 			{
 				return Chart.Series[uiObject.Series];

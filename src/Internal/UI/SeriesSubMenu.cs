@@ -102,11 +102,11 @@ namespace DravoTec.WinForms.Internal.UI
 			{
 				SeriesPointIndex A_0_2;
 				PointAttributesUIObject local;
-				if ((local = this.bdb as PointAttributesUIObject) != null)
+				if ((local = this.editedElement as PointAttributesUIObject) != null)
 				{
 					return this.Chart.Series[local.Series];
 				}
-				else if (this.bdb is IHitTestElement && (A_0_2 = ((IHitTestElement)this.bdb).Context as SeriesPointIndex) != null)
+				else if (this.editedElement is IHitTestElement && (A_0_2 = ((IHitTestElement)this.editedElement).Context as SeriesPointIndex) != null)
 				{
 					return (A_0_2.series < this.Chart.Series.Count && A_0_2.series >= 0) ? this.Chart.Series[A_0_2.series] : null;
 				}
