@@ -12,8 +12,8 @@ namespace DravoTec.WinForms {
 		internal bool TryUpdateScrollRange(ScaleInfoBase scaleInfo, int minMargin, int maxMargin, bool adjust) {
 			bool retval = false;
 			if (adjust) {
-				int minOffset = Math.Max(FirstScale.b(PreviousMinimum) - FirstScale.b(minValue), 0);
-				int maxOffset = Math.Max(LastScale.b(maxValue) - LastScale.b(PreviousMaximum), 0);
+				int minOffset = Math.Max(FirstScale.ValueToPixel(PreviousMinimum) - FirstScale.ValueToPixel(minValue), 0);
+				int maxOffset = Math.Max(LastScale.ValueToPixel(maxValue) - LastScale.ValueToPixel(PreviousMaximum), 0);
 				minMargin = Math.Max(minMargin - minOffset, 0);
 				maxMargin = Math.Max(maxMargin - maxOffset, 0);
 			}

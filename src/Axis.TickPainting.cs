@@ -79,7 +79,7 @@ namespace DravoTec.WinForms
 			double labelHalfStep = data ? 0.5 : 0.0;
 			bool bMajor = currentAxis.MinorStep == currentAxis.Step || currentAxis.MinorStep == (DataUnit)0.0;
 			bool repeat = true;
-			IAxisScale axisScale = currentAxis.a(this, this.GetOrCreateScale(scaleInfo));
+			IAxisScale axisScale = currentAxis.WithCustomSteps(this, this.GetOrCreateScale(scaleInfo));
 			AxisStyles savedStyles = this.Style;
 			this.ApplyDataStyles();
 			while (repeat)

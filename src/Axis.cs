@@ -151,7 +151,7 @@ namespace DravoTec.WinForms
             Size maxSize = Size.Empty;
             foreach (AxisScale scale in this.scales)
             {
-                Size scaleSize = scale.b(graphics, labelFont, format);
+                Size scaleSize = scale.GetMaxLabelSize(graphics, labelFont, format);
                 maxSize = new Size(Math.Max(maxSize.Width, scaleSize.Width), Math.Max(maxSize.Height, scaleSize.Height));
             }
             return maxSize;
@@ -260,7 +260,7 @@ namespace DravoTec.WinForms
             IAxisScale axisScale = this.GetOrCreateScale(scaleInfo);
             foreach (AxisScale scale in this.scales)
             {
-                scale.a(this.MinimumValue, this.MaximumValue, ratio * scale.Proportion / this.proportionBase, ((Style & AxisStyles.RoundStep) == 0) ? null : scale.a(this, axisScale), hasLabels);
+                scale.CalculateSteps(this.MinimumValue, this.MaximumValue, ratio * scale.Proportion / this.proportionBase, ((Style & AxisStyles.RoundStep) == 0) ? null : scale.WithCustomSteps(this, axisScale), hasLabels);
             }
             this.styles = savedStyle;
         }
@@ -280,7 +280,7 @@ namespace DravoTec.WinForms
             int padding = this.Inverted ? this.EndPadding : this.StartPadding;
             int offset = this.AbsoluteToOffset(scaleInfo, pixel) - padding - this.MarginFromMin + this.labelPadding;
             scale = this.FindScaleByOffset(scaleInfo, ref offset);
-            return scale.a(offset);
+            return scale.PixelToValue(offset);
         }
 
         internal double PixelToValue(ScaleInfoBase scaleInfo, int pixel)

@@ -76,10 +76,10 @@ namespace DravoTec.WinForms
 		// Scrolls all the axes to a position between 0 (start) and 1 (end).
 		void IScrollableAxes.ScrollTo(double position)
 		{
-			a(position);
+			ScrollTo(position);
 		}
 
-		internal void a(double position)
+		internal void ScrollTo(double position)
 		{
 			position = Math.Max(0.0, Math.Min(1.0, position));
 			foreach (T axis in Items)

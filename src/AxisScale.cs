@@ -372,7 +372,7 @@ namespace DravoTec.WinForms
 		}
 
 		// Value -> pixel offset from the start of the scale.
-		internal int b(double value)
+		internal int ValueToPixel(double value)
 		{
 			return (int)Math.Round((Unmap(value) - Unmap(validatedMin)) * factor);
 		}
@@ -394,7 +394,7 @@ namespace DravoTec.WinForms
 		}
 
 		// Pixel offset from the start of the scale -> value.
-		internal double a(double pixelOffset)
+		internal double PixelToValue(double pixelOffset)
 		{
 			if (factor == 0.0)
 				return validatedMin;
@@ -403,11 +403,11 @@ namespace DravoTec.WinForms
 
 		internal double PixelToValue(int pixel)
 		{
-			return a((double)pixel);
+			return PixelToValue((double)pixel);
 		}
 
 		// The tick a value falls on when it is not between ticks.
-		internal double c(double value)
+		internal double RoundTrip(double value)
 		{
 			return Map(Unmap(value));
 		}
@@ -417,7 +417,7 @@ namespace DravoTec.WinForms
 		#region steps
 
 		// The tick layout the axis uses on this scale: its own custom steps first.
-		internal IAxisScale a(Axis owner, IAxisScale axisScale)
+		internal IAxisScale WithCustomSteps(Axis owner, IAxisScale axisScale)
 		{
 			if (customSteps != null && customSteps.Length != 0)
 				return new CustomStepScale(owner, customSteps, axisScale);
@@ -425,7 +425,7 @@ namespace DravoTec.WinForms
 		}
 
 		// Distance from a value to the next tick, in values.
-		internal double a(double stepValue, double value, ref bool autoStep, ref bool autoEnd)
+		internal double GetStepToNextTick(double stepValue, double value, ref bool autoStep, ref bool autoEnd)
 		{
 			if (!IsLogarithmic)
 				return stepValue;
@@ -443,7 +443,7 @@ namespace DravoTec.WinForms
 		}
 
 		// Computes the steps for the range shown and the number of labels that fit in it.
-		internal void a(double min, double max, double labelsThatFit, IAxisScale roundScale, bool hasLabels)
+		internal void CalculateSteps(double min, double max, double labelsThatFit, IAxisScale roundScale, bool hasLabels)
 		{
 			if (!validated)
 				ValidateRange(min, max);
@@ -498,7 +498,7 @@ namespace DravoTec.WinForms
 		}
 
 		// Size of the widest label the scale shows.
-		internal System.Drawing.Size b(IGraphicsEx graphics, Font font, ValueFormat format)
+		internal System.Drawing.Size GetMaxLabelSize(IGraphicsEx graphics, Font font, ValueFormat format)
 		{
 			System.Drawing.Size result = System.Drawing.Size.Empty;
 			double low = double.IsNaN(from) ? minValue : from;

@@ -229,7 +229,7 @@ namespace DravoTec.WinForms
                 return;
             }
 
-            title = this.TitleCollection.a(DockArea.Top, TitleOptions.ShowInBorder);
+            title = this.TitleCollection.FindDocked(DockArea.Top, TitleOptions.ShowInBorder);
             if (title == null)
             {
                 return;

@@ -144,7 +144,7 @@ namespace DravoTec.WinForms
 			{
 				this.downElement = this.HitTest(e.Location);
 				HitTestEventArgs args = new HitTestEventArgs(e, this.downElement);
-				((IChartComponent)this.chart).a(args);
+				((IChartComponent)this.chart).OnMouseDown(args);
 				if (args.Handled || e.Button != MouseButtons.Left)
 					return;
 				ITrackableHitTestElement trackable = this.downElement as ITrackableHitTestElement;
@@ -173,7 +173,7 @@ namespace DravoTec.WinForms
 				this.MoveCrosshairs(e.Location);
 				IHitTestElement element = this.HitTest(e.Location);
 				HitTestEventArgs args = new HitTestEventArgs(e, element);
-				((IChartComponent)this.chart).c(args);
+				((IChartComponent)this.chart).OnMouseMove(args);
 				if (args.Handled)
 					return;
 				this.chart.Highlight.ShowHighlightedObject(element as IHighlightObject, false);
@@ -198,7 +198,7 @@ namespace DravoTec.WinForms
 						this.chart.ApplyUserZoom(zoom.Left, zoom.Top, zoom.Right, zoom.Bottom);
 				}
 				HitTestEventArgs args = new HitTestEventArgs(e, this.downElement);
-				((IChartComponent)this.chart).b(args);
+				((IChartComponent)this.chart).OnMouseUp(args);
 				if (args.Handled)
 					return;
 				if (e.Button == MouseButtons.Right)
@@ -212,7 +212,7 @@ namespace DravoTec.WinForms
 			void IDockableBarMouse.OnMouseClick(MouseEventArgs e)
 			{
 				HitTestEventArgs args = new HitTestEventArgs(e, this.downElement);
-				((IChartComponent)this.chart).d(args);
+				((IChartComponent)this.chart).OnMouseClick(args);
 				IHotSpot hotSpot = this.downElement as IHotSpot;
 				ILink link = hotSpot == null ? null : hotSpot.Link;
 				if (!args.Handled && link != null && !string.IsNullOrEmpty(link.FinalUrl))
@@ -221,7 +221,7 @@ namespace DravoTec.WinForms
 
 			void IDockableBarMouse.OnMouseDoubleClick(MouseEventArgs e)
 			{
-				((IChartComponent)this.chart).e(new HitTestEventArgs(e, this.downElement));
+				((IChartComponent)this.chart).OnMouseDoubleClick(new HitTestEventArgs(e, this.downElement));
 			}
 
 			void IDockableBarMouse.OnMouseHover(Point location)

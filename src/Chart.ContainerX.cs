@@ -301,9 +301,9 @@ namespace DravoTec.WinForms
 				IGalleryType l_0 = value as IGalleryType;
 				if (l_0 != null)
 				{
-					int l_3 = Extensions.c(l_0);
+					int l_3 = Extensions.GetGalleryValue(l_0);
 					if (l_3 == 0)
-						l_3 = extensions.b(l_0);
+						l_3 = extensions.RegisterGallery(l_0);
 					globalAttributes.SetGalleryObject((Gallery)l_3, l_0, value as IGalleryTypeEx, false);
 					RequestRepaint(RepaintFlags.CommandsAll);
 					Repaint(RepaintFlags.LeftMargin|RepaintFlags.TopMargin|RepaintFlags.RightMargin|RepaintFlags.BottomMargin|RepaintFlags.SizeChanged|RepaintFlags.Invalidate|RepaintFlags.CommandsOther|RepaintFlags.CommandsGallery|RepaintFlags.Commands3D|RepaintFlags.CommandsAxis|RepaintFlags.ApplyToAll);

@@ -55,9 +55,9 @@ namespace DravoTec.WinForms {
 				numberOfScrollSteps *= -1.0;
 
 			if ( ChartScale.m_horizontalChart )
-				AxisXCollection.a( (double)AxisX.ScrollPositionPercentage + numberOfScrollSteps );
+				AxisXCollection.ScrollTo( (double)AxisX.ScrollPositionPercentage + numberOfScrollSteps );
 			else
-				AxisXCollection.a( (double)AxisX.ScrollPositionPercentage - numberOfScrollSteps );
+				AxisXCollection.ScrollTo( (double)AxisX.ScrollPositionPercentage - numberOfScrollSteps );
 
 			OnUserScroll( new AxisEventArgs( AxisX ) );
 		}
@@ -69,7 +69,7 @@ namespace DravoTec.WinForms {
 		protected override void OnKeyDown( KeyEventArgs e )
 		{
 			if ( extensions != null &&
-                 extensions.a( ExtensionEvents.Content, IKeyboardXMethod.KeyDown, e ) )
+                 extensions.InvokeExtensions( ExtensionEvents.Content, IKeyboardXMethod.KeyDown, e ) )
 				return;
 
 			base.OnKeyDown( e );
@@ -173,7 +173,7 @@ namespace DravoTec.WinForms {
 		/// <param name="e">A <see cref="T:System.Windows.Forms.KeyEventArgs"/> that contains the event data.</param>
         protected override void OnKeyUp( KeyEventArgs e )
         {
-            if ( extensions != null && extensions.a( ExtensionEvents.Content, IKeyboardXMethod.KeyUp, e ) )
+            if ( extensions != null && extensions.InvokeExtensions( ExtensionEvents.Content, IKeyboardXMethod.KeyUp, e ) )
                 return;
 
             base.OnKeyUp( e );

@@ -249,27 +249,27 @@ namespace DravoTec.WinForms
 
 		#region IChartComponent
 
-		void IChartComponent.a(HitTestEventArgs e)
+		void IChartComponent.OnMouseDown(HitTestEventArgs e)
 		{
 			this.OnMouseDown(e);
 		}
 
-		void IChartComponent.b(HitTestEventArgs e)
+		void IChartComponent.OnMouseUp(HitTestEventArgs e)
 		{
 			this.OnMouseUp(e);
 		}
 
-		void IChartComponent.c(HitTestEventArgs e)
+		void IChartComponent.OnMouseMove(HitTestEventArgs e)
 		{
 			this.OnMouseMove(e);
 		}
 
-		void IChartComponent.d(HitTestEventArgs e)
+		void IChartComponent.OnMouseClick(HitTestEventArgs e)
 		{
 			this.OnMouseClick(e);
 		}
 
-		void IChartComponent.e(HitTestEventArgs e)
+		void IChartComponent.OnMouseDoubleClick(HitTestEventArgs e)
 		{
 			this.OnMouseDoubleClick(e);
 		}

@@ -42,7 +42,7 @@ namespace DravoTec.WinForms
 			{
 				if (null != this.extensions)
 				{
-					this.extensions.a (ExtensionEvents.Chart, IPaintXMethod.PaintBackground, new object[] { gfx, this.ChartScale.m_chartAreaBounds,
+					this.extensions.InvokeExtensions (ExtensionEvents.Chart, IPaintXMethod.PaintBackground, new object[] { gfx, this.ChartScale.m_chartAreaBounds,
 						this.ChartScale.IsPrinting, this.ChartScale.m_logicalUnitsX, this.ChartScale.m_logicalUnitsY });
 				}
 			}
@@ -83,7 +83,7 @@ namespace DravoTec.WinForms
 
 				if (!rcOutline.IsEmpty)
 				{
-					this.ChartScale.a (gfx, fDrawAll, ref rcOutline);
+					this.ChartScale.UpdateLayout (gfx, fDrawAll, ref rcOutline);
 				}
 			}
 

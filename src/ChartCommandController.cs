@@ -835,7 +835,7 @@ namespace DravoTec.WinForms {
 				}
 				case CommandId.LoadPersonalized:
 				{
-					this.chart.Personalize.a(true);
+					this.chart.Personalize.EnsureDefaultKept(true);
 					this.chart.Personalize.Load();
 					this.chart.LoadCurrentAnalysisView();
 					proceed = false;

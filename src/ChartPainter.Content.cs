@@ -177,12 +177,12 @@ namespace DravoTec.WinForms
 
 			//-- draw the titles:
 			if(Chart.TitleCollection != null)
-				Chart.TitleCollection.b(this, markers);
+				Chart.TitleCollection.PaintTitles(this, markers);
 
 			//-- call extension-point:
 			if(Chart.ShouldSerializeExtensions())
 			{
-				Chart.Extensions.a(ExtensionEvents.Paint, IPaintXMethod.PaintBefore,
+				Chart.Extensions.InvokeExtensions(ExtensionEvents.Paint, IPaintXMethod.PaintBefore,
 										new object[] {
 													 m_gx,
 													 m_scaleInfo.m_chartAreaBounds,
@@ -214,7 +214,7 @@ namespace DravoTec.WinForms
 			//-- call extension-point:
 			if(Chart.ShouldSerializeExtensions())
 			{
-				Chart.Extensions.a(ExtensionEvents.Paint, IPaintXMethod.PaintAfter,
+				Chart.Extensions.InvokeExtensions(ExtensionEvents.Paint, IPaintXMethod.PaintAfter,
 										new object[] {
 													 m_gx,
 													 m_scaleInfo.m_chartAreaBounds,

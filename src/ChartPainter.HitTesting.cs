@@ -137,7 +137,7 @@ namespace DravoTec.WinForms
 			{
 				return null;
 			}
-			return this.Chart.TitleCollection.a(this, marginsArray);
+			return this.Chart.TitleCollection.HitTest(this, marginsArray);
 		}
 
 		private IHitTestElement HitTestAxisAndPane(int x, int y, bool enabled)

@@ -7,7 +7,7 @@ namespace DravoTec.WinForms
 {
 	internal sealed partial class ChartScale : IDisposable
 	{
-		internal void a(IGraphicsEx g, bool printing, ref Rectangle bounds)
+		internal void UpdateLayout(IGraphicsEx g, bool printing, ref Rectangle bounds)
 		{
 			// a side about to be measured starts from the margin set on the chart (0: as much as its contents need)
 			Margins margins = m_chart.PlotAreaMargin;

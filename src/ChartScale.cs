@@ -643,7 +643,7 @@ namespace DravoTec.WinForms
 				args[0] = g;
 				args[1] = bounds;
 				args[2] = printing;
-				if (m_chart.Extensions.a (ExtensionEvents.Paint, IPaintXMethod.PaintRecalc, args))
+				if (m_chart.Extensions.InvokeExtensions (ExtensionEvents.Paint, IPaintXMethod.PaintRecalc, args))
 				{
 					Rectangle inside = m_chart.Frame.InsideRectangle;
 					AlphaColors.CopyRectangle (out bounds, ref inside);
@@ -786,7 +786,7 @@ namespace DravoTec.WinForms
 
 			if (m_chart.TitleCollection != null)
 			{
-				m_chart.TitleCollection.a(measureGraphics, repaintFlags, ref plotAreaMargin);
+				m_chart.TitleCollection.LayoutTitles(measureGraphics, repaintFlags, ref plotAreaMargin);
 			}
 
 			#region we determine Left, Right, Top, Bottom here

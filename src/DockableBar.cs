@@ -209,7 +209,7 @@ namespace DravoTec.WinForms
 
 			if ( component != null && args != null )
 			{
-				component.a( args );
+				component.OnMouseDown( args );
 
 				if ( args.Handled )
 					return;
@@ -238,7 +238,7 @@ namespace DravoTec.WinForms
 
 			if ( component != null && args != null )
 			{
-				component.b( args );
+				component.OnMouseUp( args );
 
 				if ( args.Handled )
 					return;
@@ -273,7 +273,7 @@ namespace DravoTec.WinForms
 
 			if ( component != null && args != null )
 			{
-				component.c( args );
+				component.OnMouseMove( args );
 
 				if ( args.Handled )
 					return;
@@ -287,8 +287,8 @@ namespace DravoTec.WinForms
 
 				if ( hitTest != null )
 				{
-					chart.ActionBar.c( e.Location );
-					chart.ActionBar.a( this );
+					chart.ActionBar.SetCursorPosition( e.Location );
+					chart.ActionBar.SchedulePendingState( this );
 				}
 			}
 
@@ -316,7 +316,7 @@ namespace DravoTec.WinForms
 			IChartComponent component = frameAmbient as IChartComponent;
 
 			if ( component != null )
-				component.d( CreateHitTestArgs( e, hitTestElement ) );
+				component.OnMouseClick( CreateHitTestArgs( e, hitTestElement ) );
 
 			OnMouseClick( e );
 		}
@@ -336,7 +336,7 @@ namespace DravoTec.WinForms
 			IChartComponent component = frameAmbient as IChartComponent;
 
 			if ( component != null )
-				component.e( CreateHitTestArgs( e, hitTestElement ) );
+				component.OnMouseDoubleClick( CreateHitTestArgs( e, hitTestElement ) );
 
 			OnMouseDoubleClick( e );
 		}

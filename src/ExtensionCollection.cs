@@ -80,7 +80,7 @@ namespace DravoTec.WinForms
 
 		// Calls, on every extension that has it, the public method named after the event method (PaintBefore,
 		// KeyDown, DataChanged...) with the arguments. True when an extension handled it (returned true).
-		internal bool a(ExtensionEvents events, object method, params object[] arguments)
+		internal bool InvokeExtensions(ExtensionEvents events, object method, params object[] arguments)
 		{
 			bool handled = false;
 			string name = method.ToString();
@@ -100,7 +100,7 @@ namespace DravoTec.WinForms
 
 		internal void RaiseEvent(ExtensionEvents events, object method, object[] arguments)
 		{
-			this.a(events, method, arguments);
+			this.InvokeExtensions(events, method, arguments);
 		}
 
 		void IPersistable.Save(IPersistWriter writer)
@@ -125,7 +125,7 @@ namespace DravoTec.WinForms
 		}
 
 		// The Gallery value of a gallery type: its built-in value, the number it was registered with, or 0.
-		internal int c(IGalleryType galleryType)
+		internal int GetGalleryValue(IGalleryType galleryType)
 		{
 			Gallery gallery = GetBuiltInGallery(galleryType);
 			if (gallery != Gallery.None)
@@ -135,7 +135,7 @@ namespace DravoTec.WinForms
 		}
 
 		// Registers a custom gallery type and returns the number it paints with.
-		internal int b(IGalleryType galleryType)
+		internal int RegisterGallery(IGalleryType galleryType)
 		{
 			this.customGalleries.Add(galleryType);
 			if (!this.Contains(galleryType))

@@ -3,10 +3,10 @@ namespace DravoTec.WinForms
 	// Mouse notifications that a docked bar forwards to the chart: a down, b up, c move, d click, e double click.
 	internal interface IChartComponent
 	{
-		void a(HitTestEventArgs e);
-		void b(HitTestEventArgs e);
-		void c(HitTestEventArgs e);
-		void d(HitTestEventArgs e);
-		void e(HitTestEventArgs e);
+		void OnMouseDown(HitTestEventArgs e);
+		void OnMouseUp(HitTestEventArgs e);
+		void OnMouseMove(HitTestEventArgs e);
+		void OnMouseClick(HitTestEventArgs e);
+		void OnMouseDoubleClick(HitTestEventArgs e);
 	}
 }

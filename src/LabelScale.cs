@@ -63,7 +63,7 @@ namespace DravoTec.WinForms
 		protected override double CalculateLabelValue(double value, AxisScale scale, ref bool adjusted, ref double labelValue)
 		{
 			base.CalculateLabelValue(value, scale, ref adjusted, ref labelValue);
-			double num = scale.c(value);
+			double num = scale.RoundTrip(value);
 			if (value != num)
 			{
 				return 0.0;

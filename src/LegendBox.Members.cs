@@ -26,7 +26,7 @@ namespace DravoTec.WinForms
 			{
 				foreach (ILegendItem item in collection.GetItems(false, true, false))
 				{
-					LegendItemAttributes attributes = itemAttributes == null ? null : itemAttributes.a((ILegendBoxItemCollection)item.Collection, item.Index);
+					LegendItemAttributes attributes = itemAttributes == null ? null : itemAttributes.FindAttributes((ILegendBoxItemCollection)item.Collection, item.Index);
 					if (attributes == null || attributes.Visible)
 						list.Add(item);
 				}
@@ -51,7 +51,7 @@ namespace DravoTec.WinForms
 
 			foreach (ILegendItem item in collection.GetItems(false, true, false))
 			{
-				LegendItemAttributes attributes = itemAttributes.a((ILegendBoxItemCollection)item.Collection, item.Index);
+				LegendItemAttributes attributes = itemAttributes.FindAttributes((ILegendBoxItemCollection)item.Collection, item.Index);
 				if (attributes != null && !attributes.Visible)
 					continue;
 
@@ -126,11 +126,11 @@ namespace DravoTec.WinForms
 					if (itemAttributes != null)
 					{
 						// the attributes of the whole collection, then the item's own over them
-						LegendItemAttributes collectionAttributes = itemAttributes.a((ILegendBoxItemCollection)item.Collection);
+						LegendItemAttributes collectionAttributes = itemAttributes.FindAttributes((ILegendBoxItemCollection)item.Collection);
 						if (collectionAttributes != null)
 							collectionAttributes.ApplyAppearance(ref itemColor, ref itemFont);
 						Font collectionFont = itemFont;
-						LegendItemAttributes attributes = itemAttributes.a((ILegendBoxItemCollection)item.Collection, item.Index);
+						LegendItemAttributes attributes = itemAttributes.FindAttributes((ILegendBoxItemCollection)item.Collection, item.Index);
 						if (attributes != null)
 							attributes.ApplyAppearance(ref itemColor, ref itemFont);
 						if (collectionFont != font && collectionFont != itemFont)

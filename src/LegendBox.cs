@@ -936,7 +936,7 @@ namespace DravoTec.WinForms
 			{
 				foreach (ILegendItem item in items)
 				{
-					LegendItemAttributes attributes = itemAttributes.a((ILegendBoxItemCollection)item.Collection, item.Index);
+					LegendItemAttributes attributes = itemAttributes.FindAttributes((ILegendBoxItemCollection)item.Collection, item.Index);
 					if (attributes != null && attributes.HasChildren)
 					{
 						hasChildren = true;
@@ -984,7 +984,7 @@ namespace DravoTec.WinForms
 
 				LegendItemAttributes attribs
 					= itemAttributes != null
-							? itemAttributes.a((ILegendBoxItemCollection)lbItem)
+							? itemAttributes.FindAttributes((ILegendBoxItemCollection)lbItem)
 							: null;
 
 				if (attribs != null && !attribs.Visible)
@@ -996,7 +996,7 @@ namespace DravoTec.WinForms
 			}
 			if (itemAttributes != null)
 			{
-				lbItems.Sort(itemAttributes.e());
+				lbItems.Sort(itemAttributes.CreateOrderComparer());
 			}
 			return lbItems;
 		}
@@ -1046,7 +1046,7 @@ namespace DravoTec.WinForms
 
 		private void ToggleExpanded(ILegendItem item)
 		{
-			LegendItemAttributes attrib = itemAttributes.a((ILegendBoxItemCollection)item.Collection, item.Index);
+			LegendItemAttributes attrib = itemAttributes.FindAttributes((ILegendBoxItemCollection)item.Collection, item.Index);
 
 			if (attrib != null && attrib.HasChildren)
 			{

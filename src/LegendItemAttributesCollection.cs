@@ -39,7 +39,7 @@ namespace DravoTec.WinForms
 
 			private int Key(ILegendItemCollection collection, int position)
 			{
-				LegendItemAttributes attributes = this.owner.a(collection as ILegendBoxItemCollection);
+				LegendItemAttributes attributes = this.owner.FindAttributes(collection as ILegendBoxItemCollection);
 				if (attributes != null && attributes.OrderIndex >= 0)
 					return attributes.OrderIndex;
 				return position;
@@ -96,19 +96,19 @@ namespace DravoTec.WinForms
 		}
 
 		// The attributes set on an item, or null.
-		internal LegendItemAttributes a(ILegendBoxItemCollection collection, int index)
+		internal LegendItemAttributes FindAttributes(ILegendBoxItemCollection collection, int index)
 		{
 			Entry entry = this.Find(collection, index);
 			return entry == null ? null : entry.Attributes;
 		}
 
 		// The attributes set on a whole collection, or null.
-		internal LegendItemAttributes a(ILegendBoxItemCollection collection)
+		internal LegendItemAttributes FindAttributes(ILegendBoxItemCollection collection)
 		{
-			return this.a(collection, -1);
+			return this.FindAttributes(collection, -1);
 		}
 
-		internal IComparer<ILegendItemCollection> e()
+		internal IComparer<ILegendItemCollection> CreateOrderComparer()
 		{
 			return new OrderComparer(this);
 		}

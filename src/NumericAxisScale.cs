@@ -107,7 +107,7 @@ namespace DravoTec.WinForms
         protected override double CalculateLabelValue(double value, AxisScale scale, ref bool skip, ref double labelValue)
         {
             base.CalculateLabelValue(value, scale, ref skip, ref labelValue);
-            double scaled = scale.c(value);
+            double scaled = scale.RoundTrip(value);
             if (value == scaled)
             {
                 return Math.Ceiling(scaled / this.GetOffset()) * this.GetOffset();
@@ -126,7 +126,7 @@ namespace DravoTec.WinForms
                 return 1;
             }
             double limit = -1;
-            this.SetOffset(this.GetAxisScale().a(this.GetOffset(), this.ResolveValue(start), ref autoStep, ref autoEnd));
+            this.SetOffset(this.GetAxisScale().GetStepToNextTick(this.GetOffset(), this.ResolveValue(start), ref autoStep, ref autoEnd));
             return this.ScanDataPoints(false, this.GetOffset(), ref stepMagn, ref limit);
         }
 

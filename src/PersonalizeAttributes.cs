@@ -111,7 +111,7 @@ namespace DravoTec.WinForms
 		}
 
 		// Before a user change: keep the default look first when restore is on and none is kept yet.
-		internal void a(bool keepDefault)
+		internal void EnsureDefaultKept(bool keepDefault)
 		{
 			if (keepDefault && this.enableRestore && !this.CanRestore)
 				this.SetAsDefault();

@@ -535,7 +535,7 @@ namespace DravoTec.WinForms
 
 			if (!iPrintRangeSelection)
 			{
-				iChart.AxisXCollection.a((iCurrentPage - 1) * iPageScroll);
+				iChart.AxisXCollection.ScrollTo((iCurrentPage - 1) * iPageScroll);
 			}
 
 			paintBar |= PaintBar.Immediate | PaintBar.DoubleBufferDisable;

@@ -197,47 +197,47 @@ namespace DravoTec.WinForms.Internal
 
 		#region Short forms
 
-		internal List<ImageListItem> p()
+		internal List<ImageListItem> GetItemList()
 		{
 			return this.ItemList;
 		}
 
-		internal void a(int iconsPerRow)
+		internal void SetLargeIconsPerRow(int iconsPerRow)
 		{
 			this.LargeIconsPerRow = iconsPerRow;
 		}
 
-		internal void b(int columnWidth)
+		internal void SetColumnWidth(int columnWidth)
 		{
 			this.ColumnWidth = columnWidth;
 		}
 
-		internal void a(Size itemSize)
+		internal void SetItemSize(Size itemSize)
 		{
 			this.ItemSize = itemSize;
 		}
 
-		internal void b(Size imageSize)
+		internal void SetImageSize(Size imageSize)
 		{
 			this.ImageSize = imageSize;
 		}
 
-		internal void a(Image strip)
+		internal void SetLargeImageList(Image strip)
 		{
 			this.LargeImageList = strip;
 		}
 
-		internal void a(EventHandler itemSelected)
+		internal void AddItemSelectedHandler(EventHandler itemSelected)
 		{
 			this.ItemSelected += itemSelected;
 		}
 
-		internal ImageListItem n()
+		internal ImageListItem GetSelectedItem()
 		{
 			return this.SelectedItem;
 		}
 
-		internal void c(int index)
+		internal void SetSelectedItemIndex(int index)
 		{
 			this.SelectedItemIndex = index;
 		}

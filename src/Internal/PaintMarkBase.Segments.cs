@@ -15,7 +15,7 @@ namespace DravoTec.WinForms.Internal
 		}
 
 		// A curve (a line only, never filled) breaks only where its pen changes.
-		public static bool c(PaintMarkBase paint, AttributesBase previous, AttributesBase current, LogicalItem[] items, int previousIndex, int currentIndex)
+		public static bool IsCurveBreak(PaintMarkBase paint, AttributesBase previous, AttributesBase current, LogicalItem[] items, int previousIndex, int currentIndex)
 		{
 			if (ReferenceEquals(previous, current))
 				return false;

@@ -33,53 +33,42 @@ internal abstract partial class ContextMenuItemBase
         }
     }
 
-    // The menu the item is in.
-    internal ContextMenu t()
-    {
-        return menu;
-    }
-
     internal ContextMenu GetContainer()
     {
         return menu;
     }
 
-    internal int ab()
+    internal int GetId()
     {
         return id;
     }
 
-    internal DrawItemCmdState ac()
+    internal DrawItemCmdState GetState()
     {
         return state;
     }
 
-    internal bool v()
+    internal bool IsBeforeSeparator()
     {
         return !AfterSeparator;
     }
 
-    internal Point x()
+    internal Point GetLocation()
     {
         return location;
     }
 
-    internal int f()
+    internal int GetHeight()
     {
         return height;
     }
 
-    internal void c(bool value)
-    {
-        closeOnClick = value;
-    }
-
-    internal void e(bool value)
+    internal void SetVisible(bool value)
     {
         visible = value;
     }
 
-    internal void e(int value)
+    internal void SetHeight(int value)
     {
         height = value;
     }

@@ -59,8 +59,8 @@ internal abstract partial class ContextMenuItemBase : IContextMenuItem
         SetSourceField(field);
         SetId(itemId);
         SetImageIndex(DataFieldChartExtensions.GetDataFieldTypeCode(GetSourceField()));
-        c(true);
-        e(true);
+        SetCloseOnClick(true);
+        SetVisible(true);
         UpdateSize();
     }
 
@@ -323,9 +323,9 @@ internal abstract partial class ContextMenuItemBase : IContextMenuItem
 
     internal void RefreshMenuItems()
     {
-        t().MenuItems.Clear();
-        ((SysaVo.WinForms.Command)t().Command).FillMenuSubItemsDelegate.Invoke(new FillCommandMenuSubItemsArgs(t().MenuItems, t().MenuContext));
-        foreach (IContextMenuItem item in t().MenuItems)
+        GetContainer().MenuItems.Clear();
+        ((SysaVo.WinForms.Command)GetContainer().Command).FillMenuSubItemsDelegate.Invoke(new FillCommandMenuSubItemsArgs(GetContainer().MenuItems, GetContainer().MenuContext));
+        foreach (IContextMenuItem item in GetContainer().MenuItems)
         {
             ContextMenuItemBase menuItem = item as ContextMenuItemBase;
 
@@ -339,11 +339,11 @@ internal abstract partial class ContextMenuItemBase : IContextMenuItem
                 continue;
             }
 
-            t().Select(item);
+            GetContainer().Select(item);
 
             break;
         }
-        t().PrepareLayout();
+        GetContainer().PrepareLayout();
     }
 
     internal static void MoveMenuItem(IContextMenuItem item, int index)
@@ -357,26 +357,26 @@ internal abstract partial class ContextMenuItemBase : IContextMenuItem
 
         Image image = new Bitmap(1, 1);
         Graphics graphics = Graphics.FromImage(image);
-        MeasureItemEventArgs measureEventArgs = new MeasureItemEventArgs(graphics, ab());
-        SysaVo.WinForms.Internal.MeasureItemCmdEventArgs measureArgs = new SysaVo.WinForms.Internal.MeasureItemCmdEventArgs(measureEventArgs.Graphics, null, ab(), ab());
+        MeasureItemEventArgs measureEventArgs = new MeasureItemEventArgs(graphics, GetId());
+        SysaVo.WinForms.Internal.MeasureItemCmdEventArgs measureArgs = new SysaVo.WinForms.Internal.MeasureItemCmdEventArgs(measureEventArgs.Graphics, null, GetId(), GetId());
         GetPaintHandler().OnMeasureItem(measureArgs, GetPaintFlags(), this);
         Width = measureArgs.ItemWidth;
-        e(measureArgs.ItemHeight);
+        SetHeight(measureArgs.ItemHeight);
     }
 
     public virtual void OnPaint(PaintEventArgs paintArgs)
     {
-        DrawItemCmdEventArgs drawItemCmdEventArgs = new DrawItemCmdEventArgs(paintArgs.Graphics, null, paintArgs.ClipRectangle, ab(), ac(), ab(), 0);
+        DrawItemCmdEventArgs drawItemCmdEventArgs = new DrawItemCmdEventArgs(paintArgs.Graphics, null, paintArgs.ClipRectangle, GetId(), GetState(), GetId(), 0);
 
-        if (v())
+        if (IsBeforeSeparator())
         {
             drawItemCmdEventArgs.State |= DrawItemCmdState.ItemChecked;
         }
 
-        Point itemLocation = x();
-        Rectangle bounds = new Rectangle(itemLocation.X, itemLocation.Y, Width, f());
+        Point itemLocation = GetLocation();
+        Rectangle bounds = new Rectangle(itemLocation.X, itemLocation.Y, Width, GetHeight());
 
-        if (bounds.Contains(t().PointToClient(Control.MousePosition)))
+        if (bounds.Contains(GetContainer().PointToClient(Control.MousePosition)))
         {
             drawItemCmdEventArgs.State |= DrawItemCmdState.ItemSelected;
         }

@@ -49,7 +49,7 @@ namespace DravoTec.WinForms.Internal.UI
 				{
 					continue;
 				}
-				imageList.p().Add(galleryItem);
+				imageList.GetItemList().Add(galleryItem);
 				itemsAdded = true;
 			}
 		}
@@ -61,11 +61,11 @@ namespace DravoTec.WinForms.Internal.UI
 
 		private void ConfigureImageList(GalleryImageList serIconList)
 		{
-			imageList.p().Clear();
-			imageList.b(3);
-			imageList.a(3);
-			imageList.b(new Size(IconSize, IconSize));
-			imageList.a(new Size(76, 88));
+			imageList.GetItemList().Clear();
+			imageList.SetColumnWidth(3);
+			imageList.SetLargeIconsPerRow(3);
+			imageList.SetImageSize(new Size(IconSize, IconSize));
+			imageList.SetItemSize(new Size(76, 88));
 			SetStripImage(imageList);
 		}
 
@@ -77,7 +77,7 @@ namespace DravoTec.WinForms.Internal.UI
 
 		private void ApplySelectedItem(GalleryImageList serConfigList)
 		{
-			GalleryItem galleryItem = (GalleryItem)serConfigList.n();
+			GalleryItem galleryItem = (GalleryItem)serConfigList.GetSelectedItem();
 			if (galleryItem != null)
 			{
 				galleryItem.Apply(Chart, ResolveSeriesAttributes());
@@ -96,7 +96,7 @@ namespace DravoTec.WinForms.Internal.UI
 				categoryName = "USEAXES";
 			}
 			LoadGallery();
-			imageList.c(-1);
+			imageList.SetSelectedItemIndex(-1);
 			imageList.Visible = true;
 		}
 
@@ -131,7 +131,7 @@ namespace DravoTec.WinForms.Internal.UI
 
 		private void SetStripImage(GalleryImageList list)
 		{
-			list.a(galleryStrip);
+			list.SetLargeImageList(galleryStrip);
 		}
 
 		public override Size GetDefaultSize()
@@ -146,7 +146,7 @@ namespace DravoTec.WinForms.Internal.UI
 				galleryStrip = DravoTec.WinForms.Properties.Resources.GalleryStrip;
 			}
 			InitializeComponent();
-			imageList.a(new EventHandler(OnImageListClick));
+			imageList.AddItemSelectedHandler(new EventHandler(OnImageListClick));
 		}
 
 		protected override void Dispose(bool disposing)
@@ -162,11 +162,11 @@ namespace DravoTec.WinForms.Internal.UI
 		{
 			imageList = new GalleryImageList();
 			SuspendLayout();
-			imageList.b(3);
-			imageList.a(new Size(0, 0));
-			imageList.b(new Size(0, 0));
-			imageList.a((Image)null);
-			imageList.a(10);
+			imageList.SetColumnWidth(3);
+			imageList.SetItemSize(new Size(0, 0));
+			imageList.SetImageSize(new Size(0, 0));
+			imageList.SetLargeImageList((Image)null);
+			imageList.SetLargeIconsPerRow(10);
 			imageList.Location = new Point(5, 5);
 			imageList.Margin = new Padding(0);
 			imageList.Name = "m_imageList";

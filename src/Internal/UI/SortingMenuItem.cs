@@ -77,7 +77,7 @@ namespace DravoTec.WinForms.Internal.UI
 							continue;
 						}
 						int num = dataFieldCollections.IndexOf(dataField);
-						this.t().GetItem(num);
+						this.GetContainer().GetItem(num);
 						this.Sorting.Remove(dataField);
 						if (this.Sorting.Count == 0)
 						{
@@ -96,7 +96,7 @@ namespace DravoTec.WinForms.Internal.UI
 						continue;
 					}
 					int num1 = dataFieldCollections.IndexOf(dataField3);
-					IContextMenuItem item = this.t().GetItem(num1);
+					IContextMenuItem item = this.GetContainer().GetItem(num1);
 					if (item == null)
 					{
 						continue;

@@ -17,7 +17,7 @@ namespace DravoTec.WinForms.Internal.UI
 		// The menu the item is in (the X axis field form adds its copies there).
 		public ContextMenu MenuItem
 		{
-			get { return t(); }
+			get { return GetContainer(); }
 		}
 
 		public override string ControlTypeName

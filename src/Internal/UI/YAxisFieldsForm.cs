@@ -62,9 +62,9 @@ namespace DravoTec.WinForms.Internal.UI
 			SysaVo.WinForms.Internal.IContextMenuItem item;
 			int index;
 
-			menuItems = p.t().MenuItems;
+			menuItems = p.GetContainer().MenuItems;
 			item = new SeriesFieldItem(field, p.GetChart().DataSourceSettings.DataFields.Count - 1, p.GetPaintHolder());
-			item.Menu = p.t();
+			item.Menu = p.GetContainer();
 			for (index = 0; ; index++)
 			{
 				if (index >= menuItems.Count)
@@ -80,7 +80,7 @@ namespace DravoTec.WinForms.Internal.UI
 				}
 			}
 
-			p.t().RecalcItemLocation();
+			p.GetContainer().RecalcItemLocation();
 		}
 
 		private void FillRelatedFields()
