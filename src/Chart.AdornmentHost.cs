@@ -30,7 +30,7 @@ namespace DravoTec.WinForms
                 flags |= RepaintFlags.SizeChanged;
             }
 
-            this.m_repaintState.m_pendingUpdates |= flags;
+            this.chartScale.m_pendingUpdates |= flags;
         }
 
 		private void InitializePalettes()
@@ -159,7 +159,7 @@ namespace DravoTec.WinForms
 		{
             DravoTec.WinForms.Internal.Highlight.HighlightType highlightType;
             DravoTec.WinForms.Internal.Highlight.SeriesPointInfo seriesPointInfo;
-            if (this.m_extraAttributesEx == null)
+            if (this.painter == null)
             {
                 return HighlightState.Normal;
             }
@@ -182,7 +182,7 @@ namespace DravoTec.WinForms
                 seriesPointInfo.Point = point;
             }
 
-            return this.m_extraAttributesEx.m_highlightManager.GetState(highlightType, seriesPointInfo);
+            return this.painter.m_highlightManager.GetState(highlightType, seriesPointInfo);
         }
 
         void DravoTec.WinForms.Adornments.Internal.IAdornmentHost.SetBackColor(Color color)

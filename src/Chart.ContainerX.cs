@@ -45,7 +45,7 @@ namespace DravoTec.WinForms
 		bool IContainerX.SolveAttach(AttachOperation A_0, ref int A_1, ref int A_2, ref double A_3, ref double A_4, AxisX A_5, AxisY A_6)
 		{
 			// helper method for attach/detach to/from axes
-			if ((ChartScale.m_dwTypeProp & GalleryProp.Axis) == 0)
+			if ((chartScale.m_dwTypeProp & GalleryProp.Axis) == 0)
 				return false;
 
 			switch (A_0)
@@ -55,7 +55,7 @@ namespace DravoTec.WinForms
 						A_5 = AxisX;
 					if (A_6 == null)
 						A_6 = AxisY;
-					if (ChartScale.m_horizontalChart)
+					if (chartScale.m_horizontalChart)
 					{
 						A_3 = A_5.PixelToValue(A_2);
 						A_4 = A_6.PixelToValue(A_1);
@@ -72,7 +72,7 @@ namespace DravoTec.WinForms
 						A_5 = AxisX;
 					if (A_6 == null)
 						A_6 = AxisY;
-					if (ChartScale.m_horizontalChart)
+					if (chartScale.m_horizontalChart)
 					{
 						A_2 = A_5.ValueToPixel(A_3);
 						A_1 = A_6.ValueToPixel(A_4);
@@ -148,10 +148,10 @@ namespace DravoTec.WinForms
 			{
 				// Fetches true drawing area
 
-				Rectangle l_0 = ChartScale.m_plotAreaBounds;
-				l_0.Width  += ChartScale.m_3DProyectionWaste;
-				l_0.Height += ChartScale.m_3DProyectionWaste;
-				l_0.Y -= ChartScale.m_3DProyectionWaste;
+				Rectangle l_0 = chartScale.m_plotAreaBounds;
+				l_0.Width  += chartScale.m_3DProyectionWaste;
+				l_0.Height += chartScale.m_3DProyectionWaste;
+				l_0.Y -= chartScale.m_3DProyectionWaste;
 				return l_0;
 			}
 		}
@@ -164,8 +164,8 @@ namespace DravoTec.WinForms
 			AttributesBase l_0 = globalAttributes.Attributes.Clone();
 			if (l_0 != null && A_0 != -1 && A_1 != -1)
 			{
-				AttributesBase l_1 = aen.GetSeriesAttributes(A_0);
-				l_0 = aen.GetPointAttributes(l_1, A_1);
+				AttributesBase l_1 = painter.GetSeriesAttributes(A_0);
+				l_0 = painter.GetPointAttributes(l_1, A_1);
 			}
 			if (A_2 != null && l_0 != null)
 				A_2.Apply(l_0);

@@ -54,7 +54,7 @@ namespace DravoTec.WinForms {
 			if ( AxisX.Inverted )
 				numberOfScrollSteps *= -1.0;
 
-			if ( ChartScale.m_horizontalChart )
+			if ( chartScale.m_horizontalChart )
 				AxisXCollection.ScrollTo( (double)AxisX.ScrollPositionPercentage + numberOfScrollSteps );
 			else
 				AxisXCollection.ScrollTo( (double)AxisX.ScrollPositionPercentage - numberOfScrollSteps );
@@ -79,14 +79,14 @@ namespace DravoTec.WinForms {
 
 			if ( highlightAttributes.IsHighlighting )
 			{
-				highlightAttributes.OnKey( chartState );
+				highlightAttributes.OnKey( chartScale );
 				return;
 			}
 
 			IScrollableAxes horizontalAxes;
 			IScrollableAxes verticalAxes;
 
-			if ( ChartScale.m_horizontalChart )
+			if ( chartScale.m_horizontalChart )
 			{
 				horizontalAxes = MainPane.AxisCollection;
 				verticalAxes = AxisXCollection;
@@ -164,7 +164,7 @@ namespace DravoTec.WinForms {
 				default:
 					break;
 			}
-			if ( e.KeyCode >= System.Windows.Forms.Keys.Prior && e.KeyCode <= System.Windows.Forms.Keys.Down ) OnUserScroll( new AxisEventArgs( ( e.KeyCode == System.Windows.Forms.Keys.Prior || e.KeyCode == System.Windows.Forms.Keys.Next || e.KeyCode == System.Windows.Forms.Keys.Up || e.KeyCode == System.Windows.Forms.Keys.Down ) == ChartScale.m_horizontalChart ? (Axis) AxisX : AxisY ) );
+			if ( e.KeyCode >= System.Windows.Forms.Keys.Prior && e.KeyCode <= System.Windows.Forms.Keys.Down ) OnUserScroll( new AxisEventArgs( ( e.KeyCode == System.Windows.Forms.Keys.Prior || e.KeyCode == System.Windows.Forms.Keys.Next || e.KeyCode == System.Windows.Forms.Keys.Up || e.KeyCode == System.Windows.Forms.Keys.Down ) == chartScale.m_horizontalChart ? (Axis) AxisX : AxisY ) );
 		}
 
 		/// <summary>
@@ -179,7 +179,7 @@ namespace DravoTec.WinForms {
             base.OnKeyUp( e );
 
             if ( highlightAttributes.IsHighlighting )
-				highlightAttributes.OnKey( chartState );
+				highlightAttributes.OnKey( chartScale );
         }
 
 		/// <summary>
@@ -376,7 +376,7 @@ namespace DravoTec.WinForms {
 			if ( disposing )
 			{
 				ReleaseResources();
-				chartState.Dispose();
+				chartScale.Dispose();
 			}
 
 			if ( trackedParent != null )

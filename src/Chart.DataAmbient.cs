@@ -104,7 +104,7 @@ namespace DravoTec.WinForms
 		{
 			if ((internalFlags & ChartFlags.Loaded) != 0)
 			{
-				renderState.m_pendingUpdates |= RepaintFlags.RecalcScale;
+				chartScale.m_pendingUpdates |= RepaintFlags.RecalcScale;
 			}
 			Axis[] axes = this.GetAxes(true);
 			for (int i = 0; i < axes.Length; i++)
@@ -140,7 +140,7 @@ namespace DravoTec.WinForms
 		void IDataAmbient.SetData(DataValues data)
 		{
 			chartData = data;
-			renderState.ResetData();
+			chartScale.ResetData();
 		}
 
 		void IDataAmbient.ClearBindings()
@@ -269,7 +269,7 @@ namespace DravoTec.WinForms
 					}
 					seriesStore = null;
 				}
-				renderState.ResetData();
+				chartScale.ResetData();
 				if (this.ConditionalAttributesCollection != null && !value)
 				{
 					this.ConditionalAttributesCollection.Recalculate();
@@ -281,12 +281,12 @@ namespace DravoTec.WinForms
 
 		bool IDualData.RecalculateScaleIfNeeded()
 		{
-			if ((renderState.m_pendingUpdates & RepaintFlags.RecalcScale) == 0)
+			if ((chartScale.m_pendingUpdates & RepaintFlags.RecalcScale) == 0)
 			{
 				return false;
 			}
 			chartData.RecalculateScale();
-			renderState.m_pendingUpdates &= ~RepaintFlags.RecalcScale;
+			chartScale.m_pendingUpdates &= ~RepaintFlags.RecalcScale;
 			return true;
 		}
 

@@ -212,7 +212,7 @@ namespace DravoTec.WinForms
 			if (randomData != null)
 				randomData.Reset();
 
-			chartState.Reset();
+			chartScale.Reset();
 			MyInvalidate(RepaintFlags.RecalcLayoutFull);
 		}
 
@@ -235,7 +235,7 @@ namespace DravoTec.WinForms
 			{
 				double groupWidth = attributes.volume / 100d;
 				int paneIndex = attributes.axisY.Pane.Index;
-				int groupLength = mainScale.m_paneInfo[paneIndex].sideBySide;
+				int groupLength = chartScale.m_paneInfo[paneIndex].sideBySide;
 				double barWidthObjectively = groupWidth / groupLength;
 				double barWidthSubjectively = (1d - groupWidth) / 2d;
 				double lastEndPixel = 0d;
@@ -254,7 +254,7 @@ namespace DravoTec.WinForms
 				doubleX += barWidthSubjectively + (lastEndPixel + 0.5) * barWidthObjectively;
 			}
 
-			int pixelX = attributes.axisX.PixelX(mainScale, attributes.axisX.Scale, doubleX);
+			int pixelX = attributes.axisX.PixelX(chartScale, attributes.axisX.Scale, doubleX);
 			int pixelY = attributes.axisY.ValueToPixel(Data[series, point]);
 			return new Point(pixelX, pixelY);
 		}
@@ -335,27 +335,27 @@ namespace DravoTec.WinForms
                 r.Height = points[1].Y - points[0].Y;
 
 				g.PageUnit = GraphicsUnit.Pixel;
-				mainScale.m_logicalUnitsX = (short)g.DpiX;
-				mainScale.m_logicalUnitsY = (short)g.DpiY;
+				chartScale.m_logicalUnitsX = (short)g.DpiX;
+				chartScale.m_logicalUnitsY = (short)g.DpiY;
 
-				if (mainScale.m_logicalUnitsX != 0 || mainScale.m_logicalUnitsY != 0)
+				if (chartScale.m_logicalUnitsX != 0 || chartScale.m_logicalUnitsY != 0)
 				{
 					paintBarStyles |= PaintBar.NoMetafile;
-					mainScale.m_flags |= ScaleFlags.Print;
+					chartScale.m_flags |= ScaleFlags.Print;
 				}
 			}
 
-			if ((mainScale.m_pendingUpdates & RepaintFlags.RecalcLayout) != 0)
+			if ((chartScale.m_pendingUpdates & RepaintFlags.RecalcLayout) != 0)
 			{
-				mainScale.Initialize();
-				mainScale.m_pendingUpdates &= ~RepaintFlags.RecalcLayout;
+				chartScale.Initialize();
+				chartScale.m_pendingUpdates &= ~RepaintFlags.RecalcLayout;
 			}
 
             frame.PaintToGraphics(igraphicsEx, ref r, paintBarStyles);
 			if (otherSize)
 				RestoreScreenLayout(scrollPositions, views);
 
-			mainScale.m_logicalUnitsX = mainScale.m_logicalUnitsY = 0;
+			chartScale.m_logicalUnitsX = chartScale.m_logicalUnitsY = 0;
 			igraphicsEx.Dispose();
 		}
 
@@ -371,7 +371,7 @@ namespace DravoTec.WinForms
 			Zoom = false;
             RecalculateBounds();
 
-			Rectangle bounds = mainScale.m_plotAreaBounds;
+			Rectangle bounds = chartScale.m_plotAreaBounds;
             double mul = (percentage / 100d - 1d) / 2d;
             bounds.Inflate((int) (bounds.Width*mul),(int) (bounds.Height*mul));
 

@@ -42,16 +42,16 @@ namespace DravoTec.WinForms
 			{
 				if (null != this.extensions)
 				{
-					this.extensions.InvokeExtensions (ExtensionEvents.Chart, IPaintXMethod.PaintBackground, new object[] { gfx, this.ChartScale.m_chartAreaBounds,
-						this.ChartScale.IsPrinting, this.ChartScale.m_logicalUnitsX, this.ChartScale.m_logicalUnitsY });
+					this.extensions.InvokeExtensions (ExtensionEvents.Chart, IPaintXMethod.PaintBackground, new object[] { gfx, this.chartScale.m_chartAreaBounds,
+						this.chartScale.IsPrinting, this.chartScale.m_logicalUnitsX, this.chartScale.m_logicalUnitsY });
 				}
 			}
 
-			aen = new ChartPainter (this, gfx, dwBar);
-			aen.PaintContent();
+			painter = new ChartPainter (this, gfx, dwBar);
+			painter.PaintContent();
 			gfx.Clip = null;
 			region.Dispose();
-			return this.aen;
+			return this.painter;
 		}
 
 		private void MeasureLayout (IGraphicsEx gfx, bool fDrawAll, ref Rectangle rcOutline)
@@ -69,12 +69,12 @@ namespace DravoTec.WinForms
 				fMeasuringGfx = true;
 			}
 
-			if (0 != (this.ChartScale.m_pendingUpdates & RepaintFlags.RecalcLayout))
+			if (0 != (this.chartScale.m_pendingUpdates & RepaintFlags.RecalcLayout))
 			{
 				this.InitializeScale (gfx, false);
 			}
 
-			if (0 != (this.ChartScale.m_pendingUpdates & RepaintFlags.SizeChanged))
+			if (0 != (this.chartScale.m_pendingUpdates & RepaintFlags.SizeChanged))
 			{
 				if (rcOutline.IsEmpty)
 				{
@@ -83,7 +83,7 @@ namespace DravoTec.WinForms
 
 				if (!rcOutline.IsEmpty)
 				{
-					this.ChartScale.UpdateLayout (gfx, fDrawAll, ref rcOutline);
+					this.chartScale.UpdateLayout (gfx, fDrawAll, ref rcOutline);
 				}
 			}
 
@@ -97,7 +97,7 @@ namespace DravoTec.WinForms
 		{
 			Rectangle rcOutline = Rectangle.Empty;
 
-			this.MeasureLayout (null, ChartScale.IsPrinting, ref rcOutline);
+			this.MeasureLayout (null, chartScale.IsPrinting, ref rcOutline);
 		}
 
 		private void RecalculateLayout (IGraphicsEx gfx, bool fDrawAll)
@@ -115,7 +115,7 @@ namespace DravoTec.WinForms
 		private void ApplyStyles (ChartStyles cs)
 		{
 			chartStyles = this.propertyManager.Set(cs, 6);
-			this.ChartScale.m_chartStyleMask = chartStyles;
+			this.chartScale.m_chartStyleMask = chartStyles;
 		}
 
 		private void SetStyle(ChartStyles cs, bool fEnable)
@@ -211,7 +211,7 @@ namespace DravoTec.WinForms
 			iEnd = 1;
 			iStart = -1;
 
-			while (iIndex < this.ChartScale.m_seriesCount)
+			while (iIndex < this.chartScale.m_seriesCount)
 			{
 				series = Series[iIndex];
 				iGroup = series.GetRequiredSeries();

@@ -220,9 +220,9 @@ namespace DravoTec.WinForms
 				adornment = null;
 			}
 			ResetCollections(ChartDefaults.Disposed);
-			if (renderContext.m_engine3D != null)
+			if (chartScale.m_engine3D != null)
 			{
-				(renderContext.m_engine3D as IDisposable)?.Dispose();
+				(chartScale.m_engine3D as IDisposable)?.Dispose();
 			}
 			((IDisposable)this.AxisXCollection).Dispose();
 			((IDisposable)PaneCollection).Dispose();

@@ -35,7 +35,7 @@ namespace DravoTec.WinForms
 		private Rectangle frameInside;
 		private bool viewsSaved;
 		private ChartScale chartScale;
-		private ChartPainter aen;
+		private ChartPainter painter;
 		private ChartFlags internalFlags;
 		private ChartStyles chartStyles;
 		private SmoothFlags smoothFlags;
@@ -150,18 +150,7 @@ namespace DravoTec.WinForms
 
 		#region The chart scale under the names the parts use
 
-		private ChartScale ChartScale => this.chartScale;
-		private ChartScale mainScale => this.chartScale;
-		private ChartScale internalChart => this.chartScale;
-		private ChartScale renderState => this.chartScale;
-		private ChartScale m_repaintState => this.chartScale;
-		private ChartScale renderContext => this.chartScale;
-		private ChartScale chartAmbient => this.chartScale;
-		private ChartScale scaleInfo => this.chartScale;
 		private ScaleInfoBase m_cScaleInfo => this.chartScale;
-		private ChartPainter painter => this.aen;
-		private ChartPainter m_extraAttributesEx => this.aen;
-		private ChartScale chartState => this.chartScale;
 
 		#endregion
 

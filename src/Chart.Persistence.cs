@@ -40,7 +40,7 @@ namespace DravoTec.WinForms
 
 			bool embedded = ((int) writer.Style & EmbeddedStyle) != 0;
 
-			if (!writer.Start(internalChart, "CFX8"))
+			if (!writer.Start(chartScale, "CFX8"))
 			{
 				throw new FormatException(LookupString("InvalidFileFormat"));
 			}
@@ -94,7 +94,7 @@ namespace DravoTec.WinForms
 			int build = 27;
 			bool embedded = ((int) reader.Style & EmbeddedStyle) != 0;
 
-			if (!reader.Start(internalChart, "CFX8"))
+			if (!reader.Start(chartScale, "CFX8"))
 			{
 				throw new FormatException(LookupString("InvalidFileFormat"));
 			}
@@ -224,9 +224,9 @@ namespace DravoTec.WinForms
 				undoRedo.Chart = this;
 			}
 
-			internalChart.m_horizontalChart = globalAttributes.IsHorizontal();
-			internalChart.UpdateGallery();
-			internalChart.m_chartStyleMask = chartStyles;
+			chartScale.m_horizontalChart = globalAttributes.IsHorizontal();
+			chartScale.UpdateGallery();
+			chartScale.m_chartStyleMask = chartStyles;
 			((IAmbient) this).ReloadLegendBox();
 			frame.RemoveAll(false);
 			RegisterDockableBar((IDockableBar) primaryToolBar);

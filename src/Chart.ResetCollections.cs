@@ -181,7 +181,7 @@ namespace DravoTec.WinForms {
 
       AlphaColors.Swap(ref x1, ref x2);
 
-      if (scaleInfo.m_horizontalChart) {
+      if (chartScale.m_horizontalChart) {
         AlphaColors.Swap(ref x1, ref y1);
         AlphaColors.Swap(ref x2, ref y2);
       }
@@ -189,15 +189,15 @@ namespace DravoTec.WinForms {
       BeginUpdate();
       foreach (Pane pane in PaneCollection) {
         foreach (AxisY axis in pane.Axes) {
-          double t = axis.PixelToValue(scaleInfo, y2);
-          double tt = axis.PixelToValue(scaleInfo, y1);
+          double t = axis.PixelToValue(chartScale, y2);
+          double tt = axis.PixelToValue(chartScale, y1);
           axis.Zoom(t, tt);
         }
       }
 
       foreach (AxisX axis in AxisXCollection) {
-        double t = axis.PixelToValue(scaleInfo, x1);
-        double tt = axis.PixelToValue(scaleInfo, x2);
+        double t = axis.PixelToValue(chartScale, x1);
+        double tt = axis.PixelToValue(chartScale, x2);
         axis.Zoom(t, tt);
       }
 

@@ -80,7 +80,7 @@ namespace DravoTec.WinForms
                 }
 
                 this.allowChanges = this.propertyManager.Set<AllowChanges>(changes, 5);
-                this.chartAmbient.m_chartAllowChanges = this.allowChanges;
+                this.chartScale.m_chartAllowChanges = this.allowChanges;
             }
         }
 
