@@ -187,7 +187,7 @@ namespace DravoTec.WinForms
 			}
 		}
 
-		void ILegendCollectionOwner.a(LegendItemStore store)
+		void ILegendCollectionOwner.SetLegendCollection(LegendItemStore store)
 		{
 			this.legendStore = store;
 		}
@@ -295,7 +295,7 @@ namespace DravoTec.WinForms
 		{
 			if (attributeCode == AttributeCode.Text && this.legendStore != null)
 			{
-				this.legendStore.a(this.legendIndex, (string) attributeValue);
+				this.legendStore.SetText(this.legendIndex, (string) attributeValue);
 			}
 			return base.SetAttribute(attributeCode, attributeValue);
 		}

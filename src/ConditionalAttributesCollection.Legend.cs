@@ -22,11 +22,6 @@ namespace DravoTec.WinForms
 			RepaintLegend();
 		}
 
-		void LegendItemStore.a(int index, string text)
-		{
-			RepaintLegend();
-		}
-
 		bool ILegendItemCollection.HasKeyLegends
 		{
 			get { return false; }

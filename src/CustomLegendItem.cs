@@ -24,11 +24,6 @@ namespace DravoTec.WinForms
 			this.legendStore = collection;
 		}
 
-		void ILegendCollectionOwner.a(LegendItemStore store)
-		{
-			this.legendStore = store;
-		}
-
 		PointAttributes ILegendItemWithAttributes.Attributes
 		{
 			get { return this; }

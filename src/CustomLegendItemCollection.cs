@@ -30,11 +30,6 @@ namespace DravoTec.WinForms
 			this.UpdateText(index, text);
 		}
 
-		void LegendItemStore.a(int index, string text)
-		{
-			this.UpdateText(index, text);
-		}
-
 		public override string ToString()
 		{
 			return "Custom Items";
