@@ -136,11 +136,11 @@ namespace DravoTec.WinForms
 		{
 			PropertyManager.ContainerCollection pmcc = new PropertyManager.ContainerCollection(5);
 
-			pmcc.Add(from, 1);
-			pmcc.Add(to, 2);
-			pmcc.Add(highlightAttributes, 5);
-			pmcc.Add(seriesRef, 7);
-			pmcc.Add(title, 8);
+			pmcc.Add(from, PropertyIndexes.FromIndex);
+			pmcc.Add(to, PropertyIndexes.ToIndex);
+			pmcc.Add(highlightAttributes, PropertyIndexes.HighlightIndex);
+			pmcc.Add(seriesRef, PropertyIndexes.SeriesIndex);
+			pmcc.Add(title, PropertyIndexes.TitleIndex);
 
 			return pmcc;
 		}
@@ -184,36 +184,36 @@ namespace DravoTec.WinForms
 			propMgr.Save(writer);
 			FileContents contents = (FileContents)writer.FileContents;
 
-			if (propMgr.ShouldSerialize(writer, 0))
+			if (propMgr.ShouldSerialize(writer, PropertyIndexes.VisibleIndex))
 				writer.Write("Visible", visible);
 
-			if (propMgr.ShouldSerialize(writer, 1))
+			if (propMgr.ShouldSerialize(writer, PropertyIndexes.FromIndex))
 				writer.WriteObject("From", from, typeof(AxisSectionValue));
 
-			if (propMgr.ShouldSerialize(writer, 2))
+			if (propMgr.ShouldSerialize(writer, PropertyIndexes.ToIndex))
 				writer.WriteObject("To", to, typeof(AxisSectionValue));
 
 			if ((contents & FileContents.Fonts) != 0)
 			{
-				if (propMgr.ShouldSerialize(writer, 3))
+				if (propMgr.ShouldSerialize(writer, PropertyIndexes.FontStyleIndex))
 					writer.WriteEnum("FontStyle", (ulong)(int)fontStyle, typeof(System.Drawing.FontStyle));
 			}
 
 			if ((contents & FileContents.ColorsAndStyles) != 0)
 			{
-				if (propMgr.ShouldSerialize(writer, 4))
+				if (propMgr.ShouldSerialize(writer, PropertyIndexes.BackColorIndex))
 					writer.Write("BackColor", backColor);
 			}
 
 			writer.WriteObject("Highlight", highlightAttributes, typeof(AxisSectionHighlightAttributes));
 
-			if (propMgr.ShouldSerialize(writer, 6))
+			if (propMgr.ShouldSerialize(writer, PropertyIndexes.AdjustableIndex))
 				writer.Write("Adjustable", adjustable);
 
-			if (propMgr.ShouldSerialize(writer, 7))
+			if (propMgr.ShouldSerialize(writer, PropertyIndexes.SeriesIndex))
 				writer.WriteObject("Series", seriesRef, typeof(SeriesReference));
 
-			if (propMgr.ShouldSerialize(writer, 8))
+			if (propMgr.ShouldSerialize(writer, PropertyIndexes.TitleIndex))
 				writer.WriteObject("Title", title, typeof(Title));
 		}
 
@@ -230,44 +230,44 @@ namespace DravoTec.WinForms
 			FileContents contents = (FileContents)reader.FileContents;
 			bool found = false;
 
-			if (propMgr.ShouldSerialize(reader, 0))
+			if (propMgr.ShouldSerialize(reader, PropertyIndexes.VisibleIndex))
 			{
 				bool boolean = false;
 				found = reader.Read("Visible", ref boolean);
 				if (found)
-					visible = propMgr.Set<bool>(boolean, 0);
+					visible = propMgr.Set<bool>(boolean, PropertyIndexes.VisibleIndex);
 			}
 			if (resetMissing && !found)
 				ResetVisible();
 
 			found = false;
-			if (propMgr.ShouldSerialize(reader, 1))
+			if (propMgr.ShouldSerialize(reader, PropertyIndexes.FromIndex))
 			{
 				AxisSectionValue value = (AxisSectionValue)reader.ReadObject("From", from, typeof(AxisSectionValue), out found);
 				if (found)
-					from = propMgr.Set<AxisSectionValue>(value, 1);
+					from = propMgr.Set<AxisSectionValue>(value, PropertyIndexes.FromIndex);
 			}
 			if (resetMissing && !found)
-				from = propMgr.Reset<AxisSectionValue>(1, (AxisSectionValue)double.NegativeInfinity);
+				from = propMgr.Reset<AxisSectionValue>(PropertyIndexes.FromIndex, (AxisSectionValue)double.NegativeInfinity);
 
 			found = false;
-			if (propMgr.ShouldSerialize(reader, 2))
+			if (propMgr.ShouldSerialize(reader, PropertyIndexes.ToIndex))
 			{
 				AxisSectionValue value = (AxisSectionValue)reader.ReadObject("To", to, typeof(AxisSectionValue), out found);
 				if (found)
-					to = propMgr.Set<AxisSectionValue>(value, 2);
+					to = propMgr.Set<AxisSectionValue>(value, PropertyIndexes.ToIndex);
 			}
 			if (resetMissing && !found)
-				to = propMgr.Reset<AxisSectionValue>(2, (AxisSectionValue)double.PositiveInfinity);
+				to = propMgr.Reset<AxisSectionValue>(PropertyIndexes.ToIndex, (AxisSectionValue)double.PositiveInfinity);
 
 			if ((contents & FileContents.Fonts) != 0)
 			{
 				found = false;
-				if (propMgr.ShouldSerialize(reader, 3))
+				if (propMgr.ShouldSerialize(reader, PropertyIndexes.FontStyleIndex))
 				{
 					System.Drawing.FontStyle style = (System.Drawing.FontStyle)(int)reader.ReadEnum("FontStyle", typeof(System.Drawing.FontStyle), out found);
 					if (found)
-						fontStyle = propMgr.Set<System.Drawing.FontStyle>(style, 3);
+						fontStyle = propMgr.Set<System.Drawing.FontStyle>(style, PropertyIndexes.FontStyleIndex);
 				}
 				if (resetMissing && !found)
 					ResetFontStyle();
@@ -276,19 +276,19 @@ namespace DravoTec.WinForms
 			if ((contents & FileContents.ColorsAndStyles) != 0)
 			{
 				found = false;
-				if (propMgr.ShouldSerialize(reader, 4))
+				if (propMgr.ShouldSerialize(reader, PropertyIndexes.BackColorIndex))
 				{
 					Color color = default(Color);
 					found = reader.Read("BackColor", ref color);
 					if (found)
-						backColor = propMgr.Set<Color>(color, 4);
+						backColor = propMgr.Set<Color>(color, PropertyIndexes.BackColorIndex);
 				}
 				if (resetMissing && !found)
 					ResetBackColor();
 			}
 
 			found = false;
-			if (propMgr.ShouldSerialize(reader, 5))
+			if (propMgr.ShouldSerialize(reader, PropertyIndexes.HighlightIndex))
 			{
 				AxisSectionHighlightAttributes value = (AxisSectionHighlightAttributes)reader.ReadObject("Highlight", highlightAttributes, typeof(AxisSectionHighlightAttributes), out found);
 				if (found)
@@ -298,35 +298,35 @@ namespace DravoTec.WinForms
 				highlightAttributes = new AxisSectionHighlightAttributes();
 
 			found = false;
-			if (propMgr.ShouldSerialize(reader, 6))
+			if (propMgr.ShouldSerialize(reader, PropertyIndexes.AdjustableIndex))
 			{
 				bool booleanVal = false;
 				found = reader.Read("Adjustable", ref booleanVal);
 				if (found)
-					adjustable = propMgr.Set<bool>(booleanVal, 6);
+					adjustable = propMgr.Set<bool>(booleanVal, PropertyIndexes.AdjustableIndex);
 			}
 			if (resetMissing && !found)
 				ResetAdjustable();
 
 			found = false;
-			if (propMgr.ShouldSerialize(reader, 7))
+			if (propMgr.ShouldSerialize(reader, PropertyIndexes.SeriesIndex))
 			{
 				SeriesReference objValue = (SeriesReference)reader.ReadObject("Series", seriesRef, typeof(SeriesReference), out found);
 				if (found)
-					seriesRef = propMgr.Set<SeriesReference>(objValue, 7);
+					seriesRef = propMgr.Set<SeriesReference>(objValue, PropertyIndexes.SeriesIndex);
 			}
 			if (resetMissing && !found)
-				seriesRef = propMgr.Reset<SeriesReference>(7, null);
+				seriesRef = propMgr.Reset<SeriesReference>(PropertyIndexes.SeriesIndex, null);
 
 			found = false;
-			if (propMgr.ShouldSerialize(reader, 8))
+			if (propMgr.ShouldSerialize(reader, PropertyIndexes.TitleIndex))
 			{
 				Title obj = (Title)reader.ReadObject("Title", title, typeof(Title), out found);
 				if (found)
-					title = propMgr.Set<Title>(obj, 8);
+					title = propMgr.Set<Title>(obj, PropertyIndexes.TitleIndex);
 			}
 			if (resetMissing && !found)
-				title = propMgr.Reset<Title>(8, null);
+				title = propMgr.Reset<Title>(PropertyIndexes.TitleIndex, null);
 
 			RemoveTitleLineFix(reader);
 		}
@@ -334,7 +334,7 @@ namespace DravoTec.WinForms
 
 		private bool ShouldSerializeVisible()
 		{
-			return propMgr.IsSet(0);
+			return propMgr.IsSet(PropertyIndexes.VisibleIndex);
 		}
 
 		/// <summary>
@@ -343,14 +343,14 @@ namespace DravoTec.WinForms
 		[EditorBrowsable(EditorBrowsableState.Never)]
 		public void ResetVisible()
 		{
-			visible = propMgr.Reset<bool>(0, true);
+			visible = propMgr.Reset<bool>(PropertyIndexes.VisibleIndex, true);
 			RepaintDesigner();
 		}
 
 
 		private bool ShouldSerializeFontStyle()
 		{
-			return propMgr.IsSet(3);
+			return propMgr.IsSet(PropertyIndexes.FontStyleIndex);
 		}
 
 		/// <summary>
@@ -359,14 +359,14 @@ namespace DravoTec.WinForms
 		[EditorBrowsable(EditorBrowsableState.Never)]
 		public void ResetFontStyle()
 		{
-			fontStyle = propMgr.Reset<System.Drawing.FontStyle>(3, System.Drawing.FontStyle.Regular);
+			fontStyle = propMgr.Reset<System.Drawing.FontStyle>(PropertyIndexes.FontStyleIndex, System.Drawing.FontStyle.Regular);
 			RepaintDesigner();
 		}
 
 
 		private bool ShouldSerializeBackColor()
 		{
-			return propMgr.IsSet(4);
+			return propMgr.IsSet(PropertyIndexes.BackColorIndex);
 		}
 
 		/// <summary>
@@ -375,13 +375,13 @@ namespace DravoTec.WinForms
 		[EditorBrowsable(EditorBrowsableState.Never)]
 		public void ResetBackColor() 
 		{
-			backColor = propMgr.Reset<Color>(4, Color.Empty);
+			backColor = propMgr.Reset<Color>(PropertyIndexes.BackColorIndex, Color.Empty);
 			RepaintDesigner();
 		}
 
 		private bool ShouldSerializeAdjustable()
 		{
-			return propMgr.IsSet(6);
+			return propMgr.IsSet(PropertyIndexes.AdjustableIndex);
 		}
 		/// <summary>
 		/// Resets the Adjustable property to its default value, which is false.
@@ -389,11 +389,11 @@ namespace DravoTec.WinForms
 		[EditorBrowsable(EditorBrowsableState.Never)]
 		public void ResetAdjustable() 
 		{
-			adjustable = propMgr.Reset<bool>(6, false);
+			adjustable = propMgr.Reset<bool>(PropertyIndexes.AdjustableIndex, false);
 			RepaintDesigner();
 		}
 
-		private PropertyManager propMgr = new PropertyManager(propertyNames, new int[] { 5 });
+		private PropertyManager propMgr = new PropertyManager(propertyNames, new int[] { PropertyIndexes.HighlightIndex });
 
 		/// <summary>
 		/// Default constructor for the AxisSection class.
@@ -418,7 +418,7 @@ namespace DravoTec.WinForms
 		{
 			From = from;
 			To = to;
-			this.backColor = propMgr.Set<Color>(backColor, 4);
+			this.backColor = propMgr.Set<Color>(backColor, PropertyIndexes.BackColorIndex);
 		}
 
 		private void RemoveTitleLineFix(IPersistReader r)
@@ -1088,7 +1088,7 @@ namespace DravoTec.WinForms
 			set
 			{
 				bool wasCalculated = from != null && from.Calculation != AxisSectionCalculation.None;
-				from = propMgr.Set<AxisSectionValue>(value, 1);
+				from = propMgr.Set<AxisSectionValue>(value, PropertyIndexes.FromIndex);
 
 				if (from.Calculation == AxisSectionCalculation.None)
 				{
@@ -1117,7 +1117,7 @@ namespace DravoTec.WinForms
 			set
 			{
 				bool wasCalculated = to != null && to.Calculation != AxisSectionCalculation.None;
-				to = propMgr.Set<AxisSectionValue>(value, 2);
+				to = propMgr.Set<AxisSectionValue>(value, PropertyIndexes.ToIndex);
 
 				if (to.Calculation == AxisSectionCalculation.None)
 				{
@@ -1145,7 +1145,7 @@ namespace DravoTec.WinForms
 			get { return fontStyle; }
 			set
 			{
-				fontStyle = propMgr.Set<System.Drawing.FontStyle>(value, 3);
+				fontStyle = propMgr.Set<System.Drawing.FontStyle>(value, PropertyIndexes.FontStyleIndex);
 				RepaintDesigner();
 			}
 		}
@@ -1154,10 +1154,10 @@ namespace DravoTec.WinForms
 		[LocalizedDescription("AxisSection.BackColor")]
 		public Color BackColor
 		{
-			get { return AmbientUtils.GetColor(propMgr, Ambient, backColor, 4, ElementColor.AxisSections); }
+			get { return AmbientUtils.GetColor(propMgr, Ambient, backColor, PropertyIndexes.BackColorIndex, ElementColor.AxisSections); }
 			set
 			{
-				backColor = propMgr.Set<Color>(value, 4);
+				backColor = propMgr.Set<Color>(value, PropertyIndexes.BackColorIndex);
 				RepaintDesigner();
 			}
 		}
@@ -1170,7 +1170,7 @@ namespace DravoTec.WinForms
 			get { return visible; }
 			set
 			{
-				visible = propMgr.Set<bool>(value, 0);
+				visible = propMgr.Set<bool>(value, PropertyIndexes.VisibleIndex);
 				RepaintDesigner();
 			}
 		}
@@ -1195,7 +1195,7 @@ namespace DravoTec.WinForms
 					return false;
 				return !Ambient.ScaleInfo.m_engine3D.Rotated;
 			}
-			set { adjustable = propMgr.Set<bool>(value, 6); }
+			set { adjustable = propMgr.Set<bool>(value, PropertyIndexes.AdjustableIndex); }
 		}
 
 		public SeriesReference Series

@@ -86,8 +86,8 @@ namespace DravoTec.WinForms
 		protected virtual void Save(IPersistWriter writer)
 		{
 			propertyManager.Save(writer);
-			if(propertyManager.ShouldSerialize(writer,0)) writer.WriteEnum("Calculation",(ulong)(int)calculation,typeof(AxisSectionCalculation));
-			if(propertyManager.ShouldSerialize(writer,1)) writer.Write("Value",this.value);
+			if(propertyManager.ShouldSerialize(writer,PropertySlots.CalculationSlot)) writer.WriteEnum("Calculation",(ulong)(int)calculation,typeof(AxisSectionCalculation));
+			if(propertyManager.ShouldSerialize(writer,PropertySlots.ValueSlot)) writer.Write("Value",this.value);
 		}
 		void IPersistable.Load(IPersistReader reader)
 		{
@@ -103,16 +103,16 @@ namespace DravoTec.WinForms
 
 			propertyManager.Load(reader);
 			bool resetUnset=(reader.Style&PersistStyles.Light)==0;
-			if(propertyManager.ShouldSerialize(reader,0))
+			if(propertyManager.ShouldSerialize(reader,PropertySlots.CalculationSlot))
 			{
 				calculation=(AxisSectionCalculation)(int)reader.ReadEnum("Calculation",typeof(AxisSectionCalculation),out isCalculationSet);
-				if(isCalculationSet) this.calculation=propertyManager.Set(calculation,0);
+				if(isCalculationSet) this.calculation=propertyManager.Set(calculation,PropertySlots.CalculationSlot);
 			}
 			if(resetUnset&&!isCalculationSet) ResetCalculation();
-			if(propertyManager.ShouldSerialize(reader,1))
+			if(propertyManager.ShouldSerialize(reader,PropertySlots.ValueSlot))
 			{
 				value=0;isValueSet=reader.Read("Value",ref value);
-				if(isValueSet) this.value=propertyManager.Set(value,1);
+				if(isValueSet) this.value=propertyManager.Set(value,PropertySlots.ValueSlot);
 			}
 			if(resetUnset&&!isValueSet) ResetValue();
 		}
@@ -120,12 +120,12 @@ namespace DravoTec.WinForms
 		// Properties
 		[SysaVo.WinForms.Internal.HiddenAPI]
 		[EditorBrowsable(EditorBrowsableState.Never)]
-		public bool ShouldSerializeCalculation() { return propertyManager.IsSet(0); }
+		public bool ShouldSerializeCalculation() { return propertyManager.IsSet(PropertySlots.CalculationSlot); }
 		[EditorBrowsable(EditorBrowsableState.Never)]
-		public void ResetCalculation() { calculation=propertyManager.Reset(0,AxisSectionCalculation.None); }
-		private bool ShouldSerializeValue() { return propertyManager.IsSet(1); }
+		public void ResetCalculation() { calculation=propertyManager.Reset(PropertySlots.CalculationSlot,AxisSectionCalculation.None); }
+		private bool ShouldSerializeValue() { return propertyManager.IsSet(PropertySlots.ValueSlot); }
 		[EditorBrowsable(EditorBrowsableState.Never)]
-		public void ResetValue() { value=propertyManager.Reset(1,0.0); }
+		public void ResetValue() { value=propertyManager.Reset(PropertySlots.ValueSlot,0.0); }
 		// End of Properties
 		private AxisSectionCalculation calculation;
 		[NotifyParentProperty(true)]

@@ -31,7 +31,7 @@ namespace DravoTec.WinForms
 		private PropertyManager.ContainerCollection GetNestedContainers()
 		{
 			PropertyManager.ContainerCollection containers = new PropertyManager.ContainerCollection(1);
-			containers.Add(condition, 1);
+			containers.Add(condition, PropertyIndex.ConditionIndex);
 			return containers;
 		}
 
@@ -69,11 +69,11 @@ namespace DravoTec.WinForms
 		{
 			base.Save(writer);
 			this.propertyManager.Save(writer);
-			if (this.propertyManager.ShouldSerialize(writer, 0))
+			if (this.propertyManager.ShouldSerialize(writer, PropertyIndex.SeriesIndex))
 			{
 				writer.Write("Series", this.series);
 			}
-			if (this.propertyManager.ShouldSerialize(writer, 1))
+			if (this.propertyManager.ShouldSerialize(writer, PropertyIndex.ConditionIndex))
 			{
 				writer.WriteObject("Condition", this.condition, null);
 			}
@@ -86,13 +86,13 @@ namespace DravoTec.WinForms
 			this.propertyManager.Load(reader);
 			bool resetMissing = ((int) ((IPersistBase) reader).Style & 1) == 0;
 			bool found = false;
-			if (this.propertyManager.ShouldSerialize(reader, 0))
+			if (this.propertyManager.ShouldSerialize(reader, PropertyIndex.SeriesIndex))
 			{
 				int seriesValue = 0;
 				found = reader.Read("Series", ref seriesValue);
 				if (found)
 				{
-					this.series = this.propertyManager.Set<int>(seriesValue, 0);
+					this.series = this.propertyManager.Set<int>(seriesValue, PropertyIndex.SeriesIndex);
 				}
 			}
 			if (resetMissing && !found)
@@ -100,24 +100,24 @@ namespace DravoTec.WinForms
 				this.ResetSeries();
 			}
 			found = false;
-			if (this.propertyManager.ShouldSerialize(reader, 1))
+			if (this.propertyManager.ShouldSerialize(reader, PropertyIndex.ConditionIndex))
 			{
 				Condition loadedCondition = (Condition) reader.ReadObject("Condition", this.condition, null, out found);
 				if (found)
 				{
-					this.condition = this.propertyManager.Set<Condition>(loadedCondition, 1);
+					this.condition = this.propertyManager.Set<Condition>(loadedCondition, PropertyIndex.ConditionIndex);
 				}
 			}
 			if (resetMissing && !found)
 			{
-				this.condition = this.propertyManager.Reset<Condition>(1, null);
+				this.condition = this.propertyManager.Reset<Condition>(PropertyIndex.ConditionIndex, null);
 			}
 			this.AttachCondition(reader);
 		}
 
 		private bool ShouldSerializeSeries()
 		{
-			return this.propertyManager.IsSet(0);
+			return this.propertyManager.IsSet(PropertyIndex.SeriesIndex);
 		}
 
 		/// <summary>
@@ -126,7 +126,7 @@ namespace DravoTec.WinForms
 		[EditorBrowsable(EditorBrowsableState.Never)]
 		public void ResetSeries()
 		{
-			this.series = this.propertyManager.Reset<int>(0, -1);
+			this.series = this.propertyManager.Reset<int>(PropertyIndex.SeriesIndex, -1);
 		}
 
 		/// <summary>
@@ -356,7 +356,7 @@ namespace DravoTec.WinForms
 
 			set
 			{
-				this.condition = this.propertyManager.Set<Condition>(value, 1);
+				this.condition = this.propertyManager.Set<Condition>(value, PropertyIndex.ConditionIndex);
 				this.AttachCondition(null);
 				DravoTec.WinForms.Internal.AmbientUtils.SetAmbient(this.condition, Ambient);
 			}
@@ -380,7 +380,7 @@ namespace DravoTec.WinForms
 
 			set
 			{
-				series = propertyManager.Set<int>(value, 0);
+				series = propertyManager.Set<int>(value, PropertyIndex.SeriesIndex);
 				base.Series = value;
 				this.RecalculateCollection();
 			}

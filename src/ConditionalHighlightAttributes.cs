@@ -54,10 +54,10 @@ namespace DravoTec.WinForms {
         }
         private void OnSave(IPersistWriter aPW) {
             this.propertyManager.Save(aPW);
-            if (this.propertyManager.ShouldSerialize(aPW, 0)) {
+            if (this.propertyManager.ShouldSerialize(aPW, PropertyIndexes.PointIndex)) {
                 aPW.Write("Point", this.point);
             }
-            if (this.propertyManager.ShouldSerialize(aPW, 1)) {
+            if (this.propertyManager.ShouldSerialize(aPW, PropertyIndexes.ConditionIndex)) {
                 aPW.WriteEnum("Condition", (ulong)this.condition, typeof(HighlightCondition));
             }
         }
@@ -68,21 +68,21 @@ namespace DravoTec.WinForms {
             this.propertyManager.Load(aPR);
             bool xIsNotDesignerSerialization = (aPR.Style & PersistStyle.DesignerSerialization) == 0;
             bool xIsValueSet = false;
-            if (this.propertyManager.ShouldSerialize(aPR, 0)) {
+            if (this.propertyManager.ShouldSerialize(aPR, PropertyIndexes.PointIndex)) {
                 int xPoint = 0;
                 xIsValueSet = aPR.Read("Point", ref xPoint);
                 if (xIsValueSet) {
-                    this.point = this.propertyManager.Set(xPoint, 0);
+                    this.point = this.propertyManager.Set(xPoint, PropertyIndexes.PointIndex);
                 }
             }
             if (xIsNotDesignerSerialization && !xIsValueSet) {
                 ResetPoint();
             }
             xIsValueSet = false;
-            if (this.propertyManager.ShouldSerialize(aPR, 1)) {
+            if (this.propertyManager.ShouldSerialize(aPR, PropertyIndexes.ConditionIndex)) {
                 HighlightCondition xCondition = (HighlightCondition)aPR.ReadEnum("Condition", typeof(HighlightCondition), out xIsValueSet);
                 if (xIsValueSet) {
-                    this.condition = this.propertyManager.Set(xCondition, 1);
+                    this.condition = this.propertyManager.Set(xCondition, PropertyIndexes.ConditionIndex);
                 }
             }
             if (xIsNotDesignerSerialization && !xIsValueSet) {
@@ -103,19 +103,19 @@ namespace DravoTec.WinForms {
             public const int ConditionIndex = 1;
         }
         private bool ShouldSerializePoint() {
-            return this.propertyManager.IsSet(0);
+            return this.propertyManager.IsSet(PropertyIndexes.PointIndex);
         }
         [System.ComponentModel.EditorBrowsable(System.ComponentModel.EditorBrowsableState.Never)]
         public void ResetPoint() {
-            this.point = this.propertyManager.Reset(0, -3);
+            this.point = this.propertyManager.Reset(PropertyIndexes.PointIndex, -3);
         }
         private int point;
         private bool ShouldSerializeCondition() {
-            return this.propertyManager.IsSet(1);
+            return this.propertyManager.IsSet(PropertyIndexes.ConditionIndex);
         }
         [System.ComponentModel.EditorBrowsable(System.ComponentModel.EditorBrowsableState.Never)]
         public void ResetCondition() {
-            this.condition = this.propertyManager.Reset(1, HighlightCondition.GreaterThan);
+            this.condition = this.propertyManager.Reset(PropertyIndexes.ConditionIndex, HighlightCondition.GreaterThan);
         }
         private HighlightCondition condition;
         /// <summary>The point of reference at which to highlight, for all points that fit the <see cref="Condition" />.
@@ -126,7 +126,7 @@ namespace DravoTec.WinForms {
                 return this.point;
             }
             set {
-                this.point = this.propertyManager.Set(value, 0);
+                this.point = this.propertyManager.Set(value, PropertyIndexes.PointIndex);
             }
         }
 
@@ -138,7 +138,7 @@ namespace DravoTec.WinForms {
                 return this.condition;
             }
             set {
-                this.condition = this.propertyManager.Set(value, 1);
+                this.condition = this.propertyManager.Set(value, PropertyIndexes.ConditionIndex);
             }
         }
 

@@ -13,7 +13,7 @@ namespace DravoTec.WinForms
             }
             set
             {
-                this.contentLayout = propertyManager.Set<ContentLayout>(value, 1);
+                this.contentLayout = propertyManager.Set<ContentLayout>(value, PropertyIndex.ContentLayoutIndex);
                 this.RequestRepaint();
             }
         }

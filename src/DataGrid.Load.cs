@@ -48,11 +48,11 @@ namespace DravoTec.WinForms {
 			bool @default = ((int) style & 1) == 0;
 
 			more = false;
-			if (propertyManager.ShouldSerialize(reader, 0)) { // Font
+			if (propertyManager.ShouldSerialize(reader, PropertyIndex.FontIndex)) { // Font
 				font = null;
 				more = reader.Read("Font", ref font);
 				if (more) {
-					this.font = propertyManager.Set<Font>(font, 0);
+					this.font = propertyManager.Set<Font>(font, PropertyIndex.FontIndex);
 				}
 			}
 			if (@default && !more) {
@@ -60,10 +60,10 @@ namespace DravoTec.WinForms {
 			}
 
 			more = false;
-			if (propertyManager.ShouldSerialize(reader, 1)) { // ContentLayout
+			if (propertyManager.ShouldSerialize(reader, PropertyIndex.ContentLayoutIndex)) { // ContentLayout
 				contentLayout = (ContentLayout) reader.ReadEnum("ContentLayout", typeof(ContentLayout), out more);
 				if (more) {
-					this.contentLayout = propertyManager.Set<ContentLayout>(contentLayout, 1);
+					this.contentLayout = propertyManager.Set<ContentLayout>(contentLayout, PropertyIndex.ContentLayoutIndex);
 				}
 			}
 			if (@default && !more) {
@@ -71,10 +71,10 @@ namespace DravoTec.WinForms {
 			}
 
 			more = false;
-			if (propertyManager.ShouldSerialize(reader, 2)) { // Interlaced
+			if (propertyManager.ShouldSerialize(reader, PropertyIndex.InterlacedIndex)) { // Interlaced
 				interlaced = (Interlaced) reader.ReadEnum("Interlaced", typeof(Interlaced), out more);
 				if (more) {
-					this.interlaced = propertyManager.Set<Interlaced>(interlaced, 2);
+					this.interlaced = propertyManager.Set<Interlaced>(interlaced, PropertyIndex.InterlacedIndex);
 				}
 			}
 			if (@default && !more) {
@@ -82,11 +82,11 @@ namespace DravoTec.WinForms {
 			}
 
 			more = false;
-			if (propertyManager.ShouldSerialize(reader, 3)) { // BackColorData
+			if (propertyManager.ShouldSerialize(reader, PropertyIndex.BackColorDataIndex)) { // BackColorData
 				backColorData = Color.Empty;
 				more = reader.Read("BackColorData", ref backColorData);
 				if (more) {
-					this.backColorData = propertyManager.Set<Color>(backColorData, 3);
+					this.backColorData = propertyManager.Set<Color>(backColorData, PropertyIndex.BackColorDataIndex);
 				}
 			}
 			if (@default && !more) {
@@ -94,11 +94,11 @@ namespace DravoTec.WinForms {
 			}
 
 			more = false;
-			if (propertyManager.ShouldSerialize(reader, 4)) { // TextColorData
+			if (propertyManager.ShouldSerialize(reader, PropertyIndex.TextColorDataIndex)) { // TextColorData
 				textColorData = Color.Empty;
 				more = reader.Read("TextColorData", ref textColorData);
 				if (more) {
-					this.textColorData = propertyManager.Set<Color>(textColorData, 4);
+					this.textColorData = propertyManager.Set<Color>(textColorData, PropertyIndex.TextColorDataIndex);
 				}
 			}
 			if (@default && !more) {
@@ -106,11 +106,11 @@ namespace DravoTec.WinForms {
 			}
 
 			more = false;
-			if (propertyManager.ShouldSerialize(reader, 5)) { // BackColorDataAlternate
+			if (propertyManager.ShouldSerialize(reader, PropertyIndex.BackColorDataAlternateIndex)) { // BackColorDataAlternate
 				backColorDataAlternate = Color.Empty;
 				more = reader.Read("BackColorDataAlternate", ref backColorDataAlternate);
 				if (more) {
-					this.backColorDataAlternate = propertyManager.Set<Color>(backColorDataAlternate, 5);
+					this.backColorDataAlternate = propertyManager.Set<Color>(backColorDataAlternate, PropertyIndex.BackColorDataAlternateIndex);
 				}
 			}
 			if (@default && !more) {
@@ -118,11 +118,11 @@ namespace DravoTec.WinForms {
 			}
 
 			more = false;
-			if (propertyManager.ShouldSerialize(reader, 6)) { // TextColorDataAlternate
+			if (propertyManager.ShouldSerialize(reader, PropertyIndex.TextColorDataAlternateIndex)) { // TextColorDataAlternate
 				textColorDataAlternate = Color.Empty;
 				more = reader.Read("TextColorDataAlternate", ref textColorDataAlternate);
 				if (more) {
-					this.textColorDataAlternate = propertyManager.Set<Color>(textColorDataAlternate, 6);
+					this.textColorDataAlternate = propertyManager.Set<Color>(textColorDataAlternate, PropertyIndex.TextColorDataAlternateIndex);
 				}
 			}
 			if (@default && !more) {
@@ -130,11 +130,11 @@ namespace DravoTec.WinForms {
 			}
 
 			more = false;
-			if (propertyManager.ShouldSerialize(reader, 7)) { // VerticalGridColor
+			if (propertyManager.ShouldSerialize(reader, PropertyIndex.VerticalGridColorIndex)) { // VerticalGridColor
 				verticalGridColor = Color.Empty;
 				more = reader.Read("VerticalGridColor", ref verticalGridColor);
 				if (more) {
-					this.verticalGridColor = propertyManager.Set<Color>(verticalGridColor, 7);
+					this.verticalGridColor = propertyManager.Set<Color>(verticalGridColor, PropertyIndex.VerticalGridColorIndex);
 				}
 			}
 			if (@default && !more) {
@@ -142,11 +142,11 @@ namespace DravoTec.WinForms {
 			}
 
 			more = false;
-			if (propertyManager.ShouldSerialize(reader, 8)) { // HorizontalGridColor
+			if (propertyManager.ShouldSerialize(reader, PropertyIndex.HorizontalGridColorIndex)) { // HorizontalGridColor
 				horizontalGridColor = Color.Empty;
 				more = reader.Read("HorizontalGridColor", ref horizontalGridColor);
 				if (more) {
-					this.horizontalGridColor = propertyManager.Set<Color>(horizontalGridColor, 8);
+					this.horizontalGridColor = propertyManager.Set<Color>(horizontalGridColor, PropertyIndex.HorizontalGridColorIndex);
 				}
 			}
 			if (@default && !more) {
@@ -154,11 +154,11 @@ namespace DravoTec.WinForms {
 			}
 
 			more = false;
-			if (propertyManager.ShouldSerialize(reader, 9)) { // BackColorHeader
+			if (propertyManager.ShouldSerialize(reader, PropertyIndex.BackColorHeaderIndex)) { // BackColorHeader
 				backColorHeader = Color.Empty;
 				more = reader.Read("BackColorHeader", ref backColorHeader);
 				if (more) {
-					this.backColorHeader = propertyManager.Set<Color>(backColorHeader, 9);
+					this.backColorHeader = propertyManager.Set<Color>(backColorHeader, PropertyIndex.BackColorHeaderIndex);
 				}
 			}
 			if (@default && !more) {
@@ -166,11 +166,11 @@ namespace DravoTec.WinForms {
 			}
 
 			more = false;
-			if (propertyManager.ShouldSerialize(reader, 10)) { // TextColorHeader
+			if (propertyManager.ShouldSerialize(reader, PropertyIndex.TextColorHeaderIndex)) { // TextColorHeader
 				textColorHeader = Color.Empty;
 				more = reader.Read("TextColorHeader", ref textColorHeader);
 				if (more) {
-					this.textColorHeader = propertyManager.Set<Color>(textColorHeader, 10);
+					this.textColorHeader = propertyManager.Set<Color>(textColorHeader, PropertyIndex.TextColorHeaderIndex);
 				}
 			}
 			if (@default && !more) {
@@ -178,11 +178,11 @@ namespace DravoTec.WinForms {
 			}
 
 			more = false;
-			if (propertyManager.ShouldSerialize(reader, 11)) { // ShowMarkers
+			if (propertyManager.ShouldSerialize(reader, PropertyIndex.ShowMarkersIndex)) { // ShowMarkers
 				showMarkers = false;
 				more = reader.Read("ShowMarkers", ref showMarkers);
 				if (more) {
-					this.showMarkers = propertyManager.Set<bool>(showMarkers, 11);
+					this.showMarkers = propertyManager.Set<bool>(showMarkers, PropertyIndex.ShowMarkersIndex);
 				}
 			}
 			if (@default && !more) {
@@ -190,11 +190,11 @@ namespace DravoTec.WinForms {
 			}
 
 			more = false;
-			if (propertyManager.ShouldSerialize(reader, 12)) { // ShowHeader
+			if (propertyManager.ShouldSerialize(reader, PropertyIndex.ShowHeaderIndex)) { // ShowHeader
 				showHeader = false;
 				more = reader.Read("ShowHeader", ref showHeader);
 				if (more) {
-					this.showHeader = propertyManager.Set<bool>(showHeader, 12);
+					this.showHeader = propertyManager.Set<bool>(showHeader, PropertyIndex.ShowHeaderIndex);
 				}
 			}
 			if (@default && !more) {
@@ -202,11 +202,11 @@ namespace DravoTec.WinForms {
 			}
 
 			more = false;
-			if (propertyManager.ShouldSerialize(reader, 13)) { // ShowHiddenSeries
+			if (propertyManager.ShouldSerialize(reader, PropertyIndex.ShowHiddenSeriesIndex)) { // ShowHiddenSeries
 				showHiddenSeries = false;
 				more = reader.Read("ShowHiddenSeries", ref showHiddenSeries);
 				if (more) {
-					this.showHiddenSeries = propertyManager.Set<bool>(showHiddenSeries, 13);
+					this.showHiddenSeries = propertyManager.Set<bool>(showHiddenSeries, PropertyIndex.ShowHiddenSeriesIndex);
 				}
 			}
 			if (@default && !more) {
@@ -214,11 +214,11 @@ namespace DravoTec.WinForms {
 			}
 
 			more = false;
-			if (propertyManager.ShouldSerialize(reader, 14)) { // MaxSizePercentage
+			if (propertyManager.ShouldSerialize(reader, PropertyIndex.MaxSizePercentageIndex)) { // MaxSizePercentage
 				maxSizePercentage = 0;
 				more = reader.Read("MaxSizePercentage", ref maxSizePercentage);
 				if (more) {
-					this.maxSizePercentage = propertyManager.Set<short>(maxSizePercentage, 14);
+					this.maxSizePercentage = propertyManager.Set<short>(maxSizePercentage, PropertyIndex.MaxSizePercentageIndex);
 				}
 			}
 			if (@default && !more) {
@@ -226,11 +226,11 @@ namespace DravoTec.WinForms {
 			}
 
 			more = false;
-			if (propertyManager.ShouldSerialize(reader, 15)) { // ReadOnly
+			if (propertyManager.ShouldSerialize(reader, PropertyIndex.ReadOnlyIndex)) { // ReadOnly
 				readOnly = false;
 				more = reader.Read("ReadOnly", ref readOnly);
 				if (more) {
-					this.readOnly = propertyManager.Set<bool>(readOnly, 15);
+					this.readOnly = propertyManager.Set<bool>(readOnly, PropertyIndex.ReadOnlyIndex);
 				}
 			}
 			if (@default && !more) {
@@ -238,11 +238,11 @@ namespace DravoTec.WinForms {
 			}
 
 			more = false;
-			if (propertyManager.ShouldSerialize(reader, 16)) { // UseRawData
+			if (propertyManager.ShouldSerialize(reader, PropertyIndex.UseRawDataIndex)) { // UseRawData
 				useRawData = false;
 				more = reader.Read("UseRawData", ref useRawData);
 				if (more) {
-					this.useRawData = propertyManager.Set<bool>(useRawData, 16);
+					this.useRawData = propertyManager.Set<bool>(useRawData, PropertyIndex.UseRawDataIndex);
 				}
 			}
 			if (@default && !more) {
@@ -250,11 +250,11 @@ namespace DravoTec.WinForms {
 			}
 
 			more = false;
-			if (propertyManager.ShouldSerialize(reader, 17)) { // XValuesAsHeaders
+			if (propertyManager.ShouldSerialize(reader, PropertyIndex.XValuesAsHeadersIndex)) { // XValuesAsHeaders
 				xValuesAsHeaders = false;
 				more = reader.Read("XValuesAsHeaders", ref xValuesAsHeaders);
 				if (more) {
-					this.xValuesAsHeaders = propertyManager.Set<bool>(xValuesAsHeaders, 17);
+					this.xValuesAsHeaders = propertyManager.Set<bool>(xValuesAsHeaders, PropertyIndex.XValuesAsHeadersIndex);
 				}
 			}
 			if (@default && !more) {
@@ -262,29 +262,29 @@ namespace DravoTec.WinForms {
 			}
 
 			more = false;
-			if (propertyManager.ShouldSerialize(reader, 18)) { // Cells
+			if (propertyManager.ShouldSerialize(reader, PropertyIndex.CellsIndex)) { // Cells
 				cells = (CellAttributesCollection) reader.ReadCollection("Cells", new CellAttributesCollection(ambient), typeof(CellAttributesCollection), typeof(CellAttributes), out more);
 				if (more) {
-					cellAttributes = propertyManager.Set<CellAttributesCollection>(cells, 18);
+					cellAttributes = propertyManager.Set<CellAttributesCollection>(cells, PropertyIndex.CellsIndex);
 				}
 			}
 			if (@default && !more) {
-				cellAttributes = propertyManager.Reset<CellAttributesCollection>(18, null);
+				cellAttributes = propertyManager.Reset<CellAttributesCollection>(PropertyIndex.CellsIndex, null);
 			}
 
 			more = false;
-			if (propertyManager.ShouldSerialize(reader, 19)) { // Highlight
+			if (propertyManager.ShouldSerialize(reader, PropertyIndex.HighlightIndex)) { // Highlight
 				highlight = (HighlightDataGridAttributes) reader.ReadObject("Highlight", highlightAttributes, typeof(HighlightDataGridAttributes), out more);
 				if (more) {
-					highlightAttributes = propertyManager.Set<HighlightDataGridAttributes>(highlight, 19);
+					highlightAttributes = propertyManager.Set<HighlightDataGridAttributes>(highlight, PropertyIndex.HighlightIndex);
 				}
 			}
 			if (@default && !more) {
-				highlightAttributes = propertyManager.Reset<HighlightDataGridAttributes>(19, null);
+				highlightAttributes = propertyManager.Reset<HighlightDataGridAttributes>(PropertyIndex.HighlightIndex, null);
 			}
 
 			more = false;
-			if (propertyManager.ShouldSerialize(reader, 20)) { // FirstColumn
+			if (propertyManager.ShouldSerialize(reader, PropertyIndex.FirstColumnIndex)) { // FirstColumn
 				firstColumn = 0;
 				more = reader.Read("FirstColumn", ref firstColumn);
 				if (more) {
@@ -296,7 +296,7 @@ namespace DravoTec.WinForms {
 			}
 
 			more = false;
-			if (propertyManager.ShouldSerialize(reader, 21)) { // FirstRow
+			if (propertyManager.ShouldSerialize(reader, PropertyIndex.FirstRowIndex)) { // FirstRow
 				firstRow = 0;
 				more = reader.Read("FirstRow", ref firstRow);
 				if (more) {
@@ -308,11 +308,11 @@ namespace DravoTec.WinForms {
 			}
 
 			more = false;
-			if (propertyManager.ShouldSerialize(reader, 22)) { // HideXValues
+			if (propertyManager.ShouldSerialize(reader, PropertyIndex.HideXValuesIndex)) { // HideXValues
 				hideXValues = false;
 				more = reader.Read("HideXValues", ref hideXValues);
 				if (more) {
-					this.hideXValues = propertyManager.Set<bool>(hideXValues, 22);
+					this.hideXValues = propertyManager.Set<bool>(hideXValues, PropertyIndex.HideXValuesIndex);
 				}
 			}
 			if (@default && !more) {

@@ -35,60 +35,60 @@ namespace DravoTec.WinForms
 
 		public Font Font
 		{
-			get { return AmbientUtils.GetFont(this.propertyManager, this.ambient, this.font, 0); }
+			get { return AmbientUtils.GetFont(this.propertyManager, this.ambient, this.font, PropertyIndex.FontIndex); }
 			set
 			{
-				this.font = this.propertyManager.Set<Font>(value, 0);
+				this.font = this.propertyManager.Set<Font>(value, PropertyIndex.FontIndex);
 				this.RecalculateLayout();
 			}
 		}
 
 		public Color BackColorData
 		{
-			get { return AmbientUtils.GetColor(this.propertyManager, this.ambient, this.backColorData, 3, ElementColor.DataBackground); }
-			set { this.backColorData = this.propertyManager.Set<Color>(value, 3); this.RequestRepaint(); }
+			get { return AmbientUtils.GetColor(this.propertyManager, this.ambient, this.backColorData, PropertyIndex.BackColorDataIndex, ElementColor.DataBackground); }
+			set { this.backColorData = this.propertyManager.Set<Color>(value, PropertyIndex.BackColorDataIndex); this.RequestRepaint(); }
 		}
 
 		public Color TextColorData
 		{
-			get { return AmbientUtils.GetColor(this.propertyManager, this.ambient, this.textColorData, 4, ElementColor.LegendText); }
-			set { this.textColorData = this.propertyManager.Set<Color>(value, 4); this.RequestRepaint(); }
+			get { return AmbientUtils.GetColor(this.propertyManager, this.ambient, this.textColorData, PropertyIndex.TextColorDataIndex, ElementColor.LegendText); }
+			set { this.textColorData = this.propertyManager.Set<Color>(value, PropertyIndex.TextColorDataIndex); this.RequestRepaint(); }
 		}
 
 		public Color BackColorDataAlternate
 		{
-			get { return AmbientUtils.GetColor(this.propertyManager, this.ambient, this.backColorDataAlternate, 5, ElementColor.AlternateBackground); }
-			set { this.backColorDataAlternate = this.propertyManager.Set<Color>(value, 5); this.RequestRepaint(); }
+			get { return AmbientUtils.GetColor(this.propertyManager, this.ambient, this.backColorDataAlternate, PropertyIndex.BackColorDataAlternateIndex, ElementColor.AlternateBackground); }
+			set { this.backColorDataAlternate = this.propertyManager.Set<Color>(value, PropertyIndex.BackColorDataAlternateIndex); this.RequestRepaint(); }
 		}
 
 		public Color TextColorDataAlternate
 		{
-			get { return AmbientUtils.GetColor(this.propertyManager, this.ambient, this.textColorDataAlternate, 6, ElementColor.LegendText); }
-			set { this.textColorDataAlternate = this.propertyManager.Set<Color>(value, 6); this.RequestRepaint(); }
+			get { return AmbientUtils.GetColor(this.propertyManager, this.ambient, this.textColorDataAlternate, PropertyIndex.TextColorDataAlternateIndex, ElementColor.LegendText); }
+			set { this.textColorDataAlternate = this.propertyManager.Set<Color>(value, PropertyIndex.TextColorDataAlternateIndex); this.RequestRepaint(); }
 		}
 
 		public Color VerticalGridColor
 		{
-			get { return AmbientUtils.GetColor(this.propertyManager, this.ambient, this.verticalGridColor, 7, ElementColor.AxesAndGridlines); }
-			set { this.verticalGridColor = this.propertyManager.Set<Color>(value, 7); this.RequestRepaint(); }
+			get { return AmbientUtils.GetColor(this.propertyManager, this.ambient, this.verticalGridColor, PropertyIndex.VerticalGridColorIndex, ElementColor.AxesAndGridlines); }
+			set { this.verticalGridColor = this.propertyManager.Set<Color>(value, PropertyIndex.VerticalGridColorIndex); this.RequestRepaint(); }
 		}
 
 		public Color HorizontalGridColor
 		{
-			get { return AmbientUtils.GetColor(this.propertyManager, this.ambient, this.horizontalGridColor, 8, ElementColor.AxesAndGridlines); }
-			set { this.horizontalGridColor = this.propertyManager.Set<Color>(value, 8); this.RequestRepaint(); }
+			get { return AmbientUtils.GetColor(this.propertyManager, this.ambient, this.horizontalGridColor, PropertyIndex.HorizontalGridColorIndex, ElementColor.AxesAndGridlines); }
+			set { this.horizontalGridColor = this.propertyManager.Set<Color>(value, PropertyIndex.HorizontalGridColorIndex); this.RequestRepaint(); }
 		}
 
 		public Color BackColorHeader
 		{
-			get { return AmbientUtils.GetColor(this.propertyManager, this.ambient, this.backColorHeader, 9, ElementColor.LegendBackground); }
-			set { this.backColorHeader = this.propertyManager.Set<Color>(value, 9); this.RequestRepaint(); }
+			get { return AmbientUtils.GetColor(this.propertyManager, this.ambient, this.backColorHeader, PropertyIndex.BackColorHeaderIndex, ElementColor.LegendBackground); }
+			set { this.backColorHeader = this.propertyManager.Set<Color>(value, PropertyIndex.BackColorHeaderIndex); this.RequestRepaint(); }
 		}
 
 		public Color TextColorHeader
 		{
-			get { return AmbientUtils.GetColor(this.propertyManager, this.ambient, this.textColorHeader, 10, ElementColor.LegendText); }
-			set { this.textColorHeader = this.propertyManager.Set<Color>(value, 10); this.RequestRepaint(); }
+			get { return AmbientUtils.GetColor(this.propertyManager, this.ambient, this.textColorHeader, PropertyIndex.TextColorHeaderIndex, ElementColor.LegendText); }
+			set { this.textColorHeader = this.propertyManager.Set<Color>(value, PropertyIndex.TextColorHeaderIndex); this.RequestRepaint(); }
 		}
 
 		// A grid docked above or below the chart shows its points in the chart's columns and scrolls with it.

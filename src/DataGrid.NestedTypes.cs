@@ -159,7 +159,7 @@ namespace DravoTec.WinForms
 			}
 			set
 			{
-				xValuesAsHeaders = propertyManager.Set<bool>(value, 17);
+				xValuesAsHeaders = propertyManager.Set<bool>(value, PropertyIndex.XValuesAsHeadersIndex);
 				this.RecalcFrameLayout(true);
 			}
 		}
@@ -190,7 +190,7 @@ namespace DravoTec.WinForms
 			}
 			set
 			{
-				useRawData = propertyManager.Set<bool>(value, 16);
+				useRawData = propertyManager.Set<bool>(value, PropertyIndex.UseRawDataIndex);
 				this.RecalcFrameLayout(true);
 			}
 		}
@@ -210,7 +210,7 @@ namespace DravoTec.WinForms
 			}
 			set
 			{
-				readOnly = propertyManager.Set<bool>(value, 15);
+				readOnly = propertyManager.Set<bool>(value, PropertyIndex.ReadOnlyIndex);
 			}
 		}
 

@@ -72,8 +72,8 @@ namespace DravoTec.WinForms
         private PropertyManager.ContainerCollection BuildContainers()
         {
             PropertyManager.ContainerCollection coll = new PropertyManager.ContainerCollection(2);
-            coll.Add(new PropertyManager.CollectionContainer<CellAttributes>(cellAttributes), 18);
-            coll.Add(highlightAttributes, 19);
+            coll.Add(new PropertyManager.CollectionContainer<CellAttributes>(cellAttributes), PropertyIndex.CellsIndex);
+            coll.Add(highlightAttributes, PropertyIndex.HighlightIndex);
             return coll;
         }
         #endregion BuildContainers
@@ -121,51 +121,51 @@ namespace DravoTec.WinForms
             base.Save(writer);
             propertyManager.Save(writer);
 
-            if (propertyManager.ShouldSerialize(writer, 0))
+            if (propertyManager.ShouldSerialize(writer, PropertyIndex.FontIndex))
                 writer.Write("Font", font);
-            if (propertyManager.ShouldSerialize(writer, 1))
+            if (propertyManager.ShouldSerialize(writer, PropertyIndex.ContentLayoutIndex))
                 writer.WriteEnum("ContentLayout", (ulong)(int)contentLayout, typeof(ContentLayout));
-            if (propertyManager.ShouldSerialize(writer, 2))
+            if (propertyManager.ShouldSerialize(writer, PropertyIndex.InterlacedIndex))
                 writer.WriteEnum("Interlaced", (ulong)(int)interlaced, typeof(Interlaced));
-            if (propertyManager.ShouldSerialize(writer, 3))
+            if (propertyManager.ShouldSerialize(writer, PropertyIndex.BackColorDataIndex))
                 writer.Write("BackColorData", backColorData);
-            if (propertyManager.ShouldSerialize(writer, 4))
+            if (propertyManager.ShouldSerialize(writer, PropertyIndex.TextColorDataIndex))
                 writer.Write("TextColorData", textColorData);
-            if (propertyManager.ShouldSerialize(writer, 5))
+            if (propertyManager.ShouldSerialize(writer, PropertyIndex.BackColorDataAlternateIndex))
                 writer.Write("BackColorDataAlternate", backColorDataAlternate);
-            if (propertyManager.ShouldSerialize(writer, 6))
+            if (propertyManager.ShouldSerialize(writer, PropertyIndex.TextColorDataAlternateIndex))
                 writer.Write("TextColorDataAlternate", textColorDataAlternate);
-            if (propertyManager.ShouldSerialize(writer, 7))
+            if (propertyManager.ShouldSerialize(writer, PropertyIndex.VerticalGridColorIndex))
                 writer.Write("VerticalGridColor", verticalGridColor);
-            if (propertyManager.ShouldSerialize(writer, 8))
+            if (propertyManager.ShouldSerialize(writer, PropertyIndex.HorizontalGridColorIndex))
                 writer.Write("HorizontalGridColor", horizontalGridColor);
-            if (propertyManager.ShouldSerialize(writer, 9))
+            if (propertyManager.ShouldSerialize(writer, PropertyIndex.BackColorHeaderIndex))
                 writer.Write("BackColorHeader", backColorHeader);
-            if (propertyManager.ShouldSerialize(writer, 10))
+            if (propertyManager.ShouldSerialize(writer, PropertyIndex.TextColorHeaderIndex))
                 writer.Write("TextColorHeader", textColorHeader);
-            if (propertyManager.ShouldSerialize(writer, 11))
+            if (propertyManager.ShouldSerialize(writer, PropertyIndex.ShowMarkersIndex))
                 writer.Write("ShowMarkers", showMarkers);
-            if (propertyManager.ShouldSerialize(writer, 12))
+            if (propertyManager.ShouldSerialize(writer, PropertyIndex.ShowHeaderIndex))
                 writer.Write("ShowHeader", showHeader);
-            if (propertyManager.ShouldSerialize(writer, 13))
+            if (propertyManager.ShouldSerialize(writer, PropertyIndex.ShowHiddenSeriesIndex))
                 writer.Write("ShowHiddenSeries", showHiddenSeries);
-            if (propertyManager.ShouldSerialize(writer, 14))
+            if (propertyManager.ShouldSerialize(writer, PropertyIndex.MaxSizePercentageIndex))
                 writer.Write("MaxSizePercentage", maxSizePercentage);
-            if (propertyManager.ShouldSerialize(writer, 15))
+            if (propertyManager.ShouldSerialize(writer, PropertyIndex.ReadOnlyIndex))
                 writer.Write("ReadOnly", readOnly);
-            if (propertyManager.ShouldSerialize(writer, 16))
+            if (propertyManager.ShouldSerialize(writer, PropertyIndex.UseRawDataIndex))
                 writer.Write("UseRawData", useRawData);
-            if (propertyManager.ShouldSerialize(writer, 17))
+            if (propertyManager.ShouldSerialize(writer, PropertyIndex.XValuesAsHeadersIndex))
                 writer.Write("XValuesAsHeaders", xValuesAsHeaders);
-            if (propertyManager.ShouldSerialize(writer, 18))
+            if (propertyManager.ShouldSerialize(writer, PropertyIndex.CellsIndex))
                 writer.WriteCollection("Cells", cellAttributes, typeof(CellAttributesCollection), typeof(CellAttributes));
-            if (propertyManager.ShouldSerialize(writer, 19))
+            if (propertyManager.ShouldSerialize(writer, PropertyIndex.HighlightIndex))
                 writer.WriteObject("Highlight", highlightAttributes, typeof(HighlightDataGridAttributes));
 
             writer.Write("FirstColumn", horizontalScroll.ScrollPosition);
             writer.Write("FirstRow", verticalScroll.ScrollPosition);
 
-            if (propertyManager.ShouldSerialize(writer, 22))
+            if (propertyManager.ShouldSerialize(writer, PropertyIndex.HideXValuesIndex))
                 writer.Write("HideXValues", hideXValues);
         } 
         #endregion Save

@@ -144,7 +144,7 @@ namespace DravoTec.WinForms
 		private SysaVo.WinForms.Internal.PropertyManager.ContainerCollection GetContainers()
 		{
 			PropertyManager.ContainerCollection containers = new PropertyManager.ContainerCollection(1);
-			containers.Add((IPropertyManagerContainer)_DataField, 0);
+			containers.Add((IPropertyManagerContainer)_DataField, PropertyIndex.DataFieldKey);
 
 			return containers;
 		}

@@ -178,7 +178,7 @@ namespace DravoTec.WinForms
             }
             set
             {
-                this.rangeFrom = this.properties.Set(value, 0);
+                this.rangeFrom = this.properties.Set(value, PropertyIndex.FromIndex);
                 Repaint();
             }
         }
@@ -197,7 +197,7 @@ namespace DravoTec.WinForms
             }
             set
             {
-                this.fromOpen = this.properties.Set(value, 1);
+                this.fromOpen = this.properties.Set(value, PropertyIndex.FromOpenIndex);
                 Repaint();
             }
         }
@@ -216,7 +216,7 @@ namespace DravoTec.WinForms
             }
             set
             {
-                this.rangeTo = this.properties.Set(value, 2);
+                this.rangeTo = this.properties.Set(value, PropertyIndex.ToIndex);
                 Repaint();
             }
         }
@@ -235,7 +235,7 @@ namespace DravoTec.WinForms
             }
             set
             {
-                this.toOpen = this.properties.Set(value, 3);
+                this.toOpen = this.properties.Set(value, PropertyIndex.ToOpenIndex);
                 Repaint();
             }
         }
@@ -253,19 +253,19 @@ namespace DravoTec.WinForms
         {
             base.Save(writer);
             this.properties.Save(writer);
-            if (this.properties.ShouldSerialize(writer, 0)) 
+            if (this.properties.ShouldSerialize(writer, PropertyIndex.FromIndex)) 
             {
                 writer.Write("From", this.rangeFrom);
             }
-            if (this.properties.ShouldSerialize(writer, 1)) 
+            if (this.properties.ShouldSerialize(writer, PropertyIndex.FromOpenIndex)) 
             {
                 writer.Write("FromOpen", this.fromOpen);
             }
-            if (this.properties.ShouldSerialize(writer, 2)) 
+            if (this.properties.ShouldSerialize(writer, PropertyIndex.ToIndex)) 
             {
                 writer.Write("To", this.rangeTo);
             }
-            if (this.properties.ShouldSerialize(writer, 3)) 
+            if (this.properties.ShouldSerialize(writer, PropertyIndex.ToOpenIndex)) 
             {
                 writer.Write("ToOpen", this.toOpen);
             }
@@ -281,13 +281,13 @@ namespace DravoTec.WinForms
             this.properties.Load(reader);
             bool resetUnread = (reader.Style & PersistStyle.Differential) == 0;
             bool valueSet = false;
-            if (this.properties.ShouldSerialize(reader, 0)) 
+            if (this.properties.ShouldSerialize(reader, PropertyIndex.FromIndex)) 
             {
                 double value = 0.0;
                 valueSet = reader.Read("From", ref value);
                 if (valueSet) 
                 {
-                    this.rangeFrom = this.properties.Set(value, 0);
+                    this.rangeFrom = this.properties.Set(value, PropertyIndex.FromIndex);
                 }
             }
             if (resetUnread && !valueSet) 
@@ -295,13 +295,13 @@ namespace DravoTec.WinForms
                 ResetFrom();
             }
             valueSet = false;
-            if (this.properties.ShouldSerialize(reader, 1)) 
+            if (this.properties.ShouldSerialize(reader, PropertyIndex.FromOpenIndex)) 
             {
                 bool value = false;
                 valueSet = reader.Read("FromOpen", ref value);
                 if (valueSet) 
                 {
-                    this.fromOpen = this.properties.Set(value, 1);
+                    this.fromOpen = this.properties.Set(value, PropertyIndex.FromOpenIndex);
                 }
             }
             if (resetUnread && !valueSet) 
@@ -309,13 +309,13 @@ namespace DravoTec.WinForms
                 ResetFromOpen();
             }
             valueSet = false;
-            if (this.properties.ShouldSerialize(reader, 2)) 
+            if (this.properties.ShouldSerialize(reader, PropertyIndex.ToIndex)) 
             {
                 double value = 0.0;
                 valueSet = reader.Read("To", ref value);
                 if (valueSet) 
                 {
-                    this.rangeTo = this.properties.Set(value, 2);
+                    this.rangeTo = this.properties.Set(value, PropertyIndex.ToIndex);
                 }
             }
             if (resetUnread && !valueSet) 
@@ -323,13 +323,13 @@ namespace DravoTec.WinForms
                 ResetTo();
             }
             valueSet = false;
-            if (this.properties.ShouldSerialize(reader, 3)) 
+            if (this.properties.ShouldSerialize(reader, PropertyIndex.ToOpenIndex)) 
             {
                 bool value = false;
                 valueSet = reader.Read("ToOpen", ref value);
                 if (valueSet) 
                 {
-                    this.toOpen = this.properties.Set(value, 3);
+                    this.toOpen = this.properties.Set(value, PropertyIndex.ToOpenIndex);
                 }
             }
             if (resetUnread && !valueSet) 
@@ -340,7 +340,7 @@ namespace DravoTec.WinForms
 
         private bool ShouldSerializeFrom()
         {
-            return this.properties.IsSet(0);
+            return this.properties.IsSet(PropertyIndex.FromIndex);
         }
 
         /// <summary>
@@ -349,13 +349,13 @@ namespace DravoTec.WinForms
         [EditorBrowsable(EditorBrowsableState.Never)]
         public void ResetFrom()
         {
-            this.rangeFrom = this.properties.Reset(0, double.NegativeInfinity);
+            this.rangeFrom = this.properties.Reset(PropertyIndex.FromIndex, double.NegativeInfinity);
             PaintInternal();
         }
 
         private bool ShouldSerializeFromOpen()
         {
-            return this.properties.IsSet(1);
+            return this.properties.IsSet(PropertyIndex.FromOpenIndex);
         }
 
         /// <summary>
@@ -364,13 +364,13 @@ namespace DravoTec.WinForms
         [EditorBrowsable(EditorBrowsableState.Never)]
         public void ResetFromOpen()
         {
-            this.fromOpen = this.properties.Reset(1, false);
+            this.fromOpen = this.properties.Reset(PropertyIndex.FromOpenIndex, false);
             PaintInternal();
         }
 
         private bool ShouldSerializeTo()
         {
-            return this.properties.IsSet(2);
+            return this.properties.IsSet(PropertyIndex.ToIndex);
         }
 
         /// <summary>
@@ -379,13 +379,13 @@ namespace DravoTec.WinForms
         [EditorBrowsable(EditorBrowsableState.Never)]
         public void ResetTo()
         {
-            this.rangeTo = this.properties.Reset(2, double.PositiveInfinity);
+            this.rangeTo = this.properties.Reset(PropertyIndex.ToIndex, double.PositiveInfinity);
             PaintInternal();
         }
 
         private bool ShouldSerializeToOpen()
         {
-            return this.properties.IsSet(3);
+            return this.properties.IsSet(PropertyIndex.ToOpenIndex);
         }
 
         /// <summary>
@@ -394,7 +394,7 @@ namespace DravoTec.WinForms
         [EditorBrowsable(EditorBrowsableState.Never)]
         public void ResetToOpen()
         {
-            this.toOpen = this.properties.Reset(3, false);
+            this.toOpen = this.properties.Reset(PropertyIndex.ToOpenIndex, false);
             PaintInternal();
         }
 
