@@ -15,11 +15,11 @@ namespace DravoTec.WinForms {
 		#region class Attributes Delegates
 		/// <summary>Occurs when an attribute (enabled, selected, format) has been modified internally (not due to user actions).</summary>
 		[Browsable(false), EditorBrowsable(EditorBrowsableState.Never), HiddenAPI]
-		public event EventHandler AttributesChanged { add { age += value; } remove { age -= value; } }
+		public event EventHandler AttributesChanged { add { attributesChangedHandler += value; } remove { attributesChangedHandler -= value; } }
 		#endregion
 		#region UserZoom(ed/ing) events
 		/// <summary>Occurs when user scrollbar position or zoom factor is updated.</summary>
-		public event EventHandler UserZoom { add { agc += value; } remove { agc -= value; } }
+		public event EventHandler UserZoom { add { userZoomHandler += value; } remove { userZoomHandler -= value; } }
 		/// <summary>Occurs when user scrollbar position or zoom factor is updated. Arguments can be modified.</summary>
 		public event UserZoomingEventHandler UserZooming { add { userZoomingHandler += value; } remove { userZoomingHandler -= value; } }
 		#endregion
@@ -47,7 +47,7 @@ namespace DravoTec.WinForms {
 		protected internal virtual void OnPrePaintMarker(PaintMarkerEventArgs e) { if (prePaintMarkerHandler != null && AllowEvents) prePaintMarkerHandler(this, e); }
 		protected internal virtual void OnPaintMarker(PaintMarkerEventArgs e) { if (paintMarkerHandler != null && AllowEvents) paintMarkerHandler(this, e); }
 		protected internal virtual void OnUserScroll(AxisEventArgs e) { if (userScrollHandler != null && AllowEvents) userScrollHandler(this, e); }
-		protected internal virtual void OnUserZoom(EventArgs e) { if (agc != null && AllowEvents) agc(this, e); }
+		protected internal virtual void OnUserZoom(EventArgs e) { if (userZoomHandler != null && AllowEvents) userZoomHandler(this, e); }
 		protected internal virtual void OnUserZooming(UserZoomingEventArgs e) { if (userZoomingHandler != null && AllowEvents) userZoomingHandler(this, e); }
 		protected internal virtual void OnInternalCommand(CommandUIEventArgs e) { if (internalCommandHandler != null && AllowEvents) internalCommandHandler(this, e); }
 		protected internal virtual void OnUserCommand(CommandUIEventArgs e) { if (userCommandHandler != null && AllowEvents) userCommandHandler(this, e); }

@@ -97,8 +97,8 @@ namespace DravoTec.WinForms
 		private int toolTipSeriesIndex = -1;
 		private int toolTipPointIndex = -1;
 
-		private EventHandler age;
-		private EventHandler agc;
+		private EventHandler attributesChangedHandler;
+		private EventHandler userZoomHandler;
 		private EventHandler dataChangedHandler;
 		private UserZoomingEventHandler userZoomingHandler;
 		private DrillDownEventHandler drillDownHandler;
@@ -408,8 +408,8 @@ namespace DravoTec.WinForms
 
 		private void OnAttributesChanged(EventArgs e)
 		{
-			if (this.age != null && this.AllowEvents)
-				this.age(this, e);
+			if (this.attributesChangedHandler != null && this.AllowEvents)
+				this.attributesChangedHandler(this, e);
 		}
 
 		protected internal virtual void OnDataChanged(EventArgs e)

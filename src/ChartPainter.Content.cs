@@ -234,7 +234,7 @@ namespace DravoTec.WinForms
 
 		public bool PrepareDataRange(bool fHasAxes)
 		{
-			aul = new MarkerResources();
+			m_markerResources = new MarkerResources();
 
 			if(m_engine3D != null)
 				m_engine3D.BeginPaint();
@@ -291,12 +291,12 @@ namespace DravoTec.WinForms
 			else
 				m_brushClipped = Brushes.Gray;
 
-			aup = Chart.AllSeries.PointLabelOrganizer;
+			m_labelArranger = Chart.AllSeries.PointLabelOrganizer;
 
-			if(aup.Enabled)
-				aup.ResetLabelList();
+			if(m_labelArranger.Enabled)
+				m_labelArranger.ResetLabelList();
 			else
-				aup = null;
+				m_labelArranger = null;
 
 			return true;
 		}
@@ -306,13 +306,13 @@ namespace DravoTec.WinForms
 			if(m_engine3D != null)
 				m_engine3D.EndPaint();
 
-			if(aup != null)
+			if(m_labelArranger != null)
 			{
-				aup.ReleaseLabels();
-				aup = null;
+				m_labelArranger.ReleaseLabels();
+				m_labelArranger = null;
 			}
 
-			aul.Dispose();
+			m_markerResources.Dispose();
 		}
 
 		public bool HasHighlight()

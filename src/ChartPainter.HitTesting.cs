@@ -114,7 +114,7 @@ namespace DravoTec.WinForms
 					}
 				}
 			}
-			return this.auu;
+			return this.m_hitPointObject;
 		}
 
 		private IHitTestElement HitTestDecorations(bool seriesOnly, int x, int y, bool includeAxes)
@@ -162,7 +162,7 @@ namespace DravoTec.WinForms
 			{
 				return iHitTestElement;
 			}
-			this.aus = this.m_attributesGlobal.stacked != 0 || this.m_scaleInfo.m_multiStacked;
+			this.m_isStacked = this.m_attributesGlobal.stacked != 0 || this.m_scaleInfo.m_multiStacked;
 			GlobalAttributes allSeries = this.Chart.AllSeries;
 			IGalleryTypeHitTest galleryTypeHitTest = allSeries.GalleryType as IGalleryTypeHitTest;
 			if (galleryTypeHitTest != null)
@@ -184,20 +184,20 @@ namespace DravoTec.WinForms
 			{
 				this.ClearGraphics();
 			}
-			if (this.auu != null)
+			if (this.m_hitPointObject != null)
 			{
-				return this.auu;
+				return this.m_hitPointObject;
 			}
 			return this.HitTestDecorations(seriesOnly, x, y, true);
 		}
 
 		private bool ShouldResetHitTest()
 		{
-			if (!this.m_hitTesting || this.auu == null)
+			if (!this.m_hitTesting || this.m_hitPointObject == null)
 			{
 				return false;
 			}
-			if (!this.aus)
+			if (!this.m_isStacked)
 			{
 				return true;
 			}
@@ -211,7 +211,7 @@ namespace DravoTec.WinForms
 			{
 				if (this.HitTestCheck())
 				{
-					this.auu = new PointAttributesUIObject(this.Chart, series, point, true, false);
+					this.m_hitPointObject = new PointAttributesUIObject(this.Chart, series, point, true, false);
 					return true;
 				}
 			}
@@ -228,7 +228,7 @@ namespace DravoTec.WinForms
 					{
 						point--;
 					}
-					this.auu = new PointAttributesUIObject(this.Chart, series, point, false, connected);
+					this.m_hitPointObject = new PointAttributesUIObject(this.Chart, series, point, false, connected);
 					return true;
 				}
 			}
@@ -237,8 +237,8 @@ namespace DravoTec.WinForms
 
 		public override IHitTestElement SetHitPoint(int series, int point, bool marker, GalleryProp galleryProp)
 		{
-			this.auu = new PointAttributesUIObject(this.Chart, series, point, marker, (galleryProp & (GalleryProp.Connected | GalleryProp.Marker)) == (GalleryProp.Connected | GalleryProp.Marker));
-			return this.auu;
+			this.m_hitPointObject = new PointAttributesUIObject(this.Chart, series, point, marker, (galleryProp & (GalleryProp.Connected | GalleryProp.Marker)) == (GalleryProp.Connected | GalleryProp.Marker));
+			return this.m_hitPointObject;
 		}
 
 		private bool HitTestMarker(AttributesBase attributes, int point, Point center, bool force)
@@ -249,12 +249,12 @@ namespace DravoTec.WinForms
 				{
 					return false;
 				}
-				this.auu = new PointAttributesUIObject(this.Chart, attributes.seriesIndex, point, true, (attributes.typeProp & (GalleryProp.Connected | GalleryProp.Marker)) != (GalleryProp.Connected | GalleryProp.Marker));
+				this.m_hitPointObject = new PointAttributesUIObject(this.Chart, attributes.seriesIndex, point, true, (attributes.typeProp & (GalleryProp.Connected | GalleryProp.Marker)) != (GalleryProp.Connected | GalleryProp.Marker));
 				short markerSize = attributes.markerSize;
 				int height = (int)markerSize;
 				int num = (int)markerSize;
 				Rectangle markerBounds = new Rectangle(center.X - num, center.Y - height, num * 2, height * 2);
-				this.auu.PrepareMarkerForDragging(markerBounds, attributes.typeProp, attributes.markerSize);
+				this.m_hitPointObject.PrepareMarkerForDragging(markerBounds, attributes.typeProp, attributes.markerSize);
 				return true;
 			}
 			return false;
@@ -274,9 +274,9 @@ namespace DravoTec.WinForms
 
 		private IGraphicsEx CreateHitTestGraphics(int hitX, int hitY)
 		{
-			this.aut = new Bitmap(1, 1);
-			this.aut.SetPixel(0, 0, Color.White);
-			this.m_gx = GraphicsEx.FromImage(this.aut, false);
+			this.m_hitTestBitmap = new Bitmap(1, 1);
+			this.m_hitTestBitmap.SetPixel(0, 0, Color.White);
+			this.m_gx = GraphicsEx.FromImage(this.m_hitTestBitmap, false);
 			this.m_gx.TranslateTransform((float)(-hitX), (float)(-hitY), MatrixOrder.Prepend);
 			this.m_gx.Smooth = SmoothFlags.None;
 			this.m_hitTestPoint = new Point(hitX, hitY);
@@ -285,13 +285,13 @@ namespace DravoTec.WinForms
 
 		private void ReleaseResources()
 		{
-			this.aut.Dispose();
+			this.m_hitTestBitmap.Dispose();
 			((IDisposable)this.m_gx).Dispose();
 		}
 
 		public override bool HitTestCheck()
 		{
-			Color pixel = this.aut.GetPixel(0, 0);
+			Color pixel = this.m_hitTestBitmap.GetPixel(0, 0);
 			if (pixel.R != 255)
 			{
 				return true;
@@ -305,7 +305,7 @@ namespace DravoTec.WinForms
 
 		public override void ResetHitTest()
 		{
-			this.aut.SetPixel(0, 0, Color.White);
+			this.m_hitTestBitmap.SetPixel(0, 0, Color.White);
 		}
 
 		private sealed partial class MarkerResources : IDisposable

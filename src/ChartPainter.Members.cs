@@ -11,19 +11,17 @@ namespace DravoTec.WinForms
 	{
 		private Chart m_chart;
 		private IAmbient m_chartOwner;
-		private MarkerResources aul;
-		private PointAttributesUIObject auu;
-		private PointLabelOrganizer aup;
-		private Bitmap aut;
-		private bool aus;
+		private MarkerResources m_markerResources;
+		private PointAttributesUIObject m_hitPointObject;
+		private PointLabelOrganizer m_labelArranger;
+		private Bitmap m_hitTestBitmap;
+		private bool m_isStacked;
 		private Brush m_blackBrush;
 		private Pen m_blackPen;
 
 		private Chart Chart => this.m_chart;
 		private IAmbient Ambient => this.m_chartOwner;
 		private Chart PointLabelHost => this.m_chart;
-		private MarkerResources m_markerResources => this.aul;
-		private PointLabelOrganizer m_labelArranger => this.aup;
 		internal Brush BlackBrush => Brushes.Black;
 
 		private Color AdjustColor(Color color)

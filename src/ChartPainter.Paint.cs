@@ -79,7 +79,7 @@ namespace DravoTec.WinForms
 				{
 					attributes[0].galleryType.Paint(this, attributes, items);
 					// a marker hit is more precise than the bar or line under it: the markers are tested on a clean pixel
-					if (this.m_hitTesting && this.auu != null && this.HitTestCheck())
+					if (this.m_hitTesting && this.m_hitPointObject != null && this.HitTestCheck())
 						this.ResetHitTest();
 				}
 				if (pass == passes - 1)

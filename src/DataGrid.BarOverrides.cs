@@ -36,7 +36,7 @@ namespace DravoTec.WinForms
 			}
 			if (this.HitTestCell(e.Location, out this.verticalScroll.Offset, out this.horizontalScroll.Offset) && this.BeginEdit())
 			{
-				((IDisplayAmbient)this.ambient).Repaint(this.gridBounds);
+				((IDisplayAmbient)this.ambient).Repaint(this.outerBounds);
 			}
 		}
 
@@ -51,14 +51,14 @@ namespace DravoTec.WinForms
 			{
 				this.scrollBar = this.horizontalScroll.ScrollBar;
 				this.scrollBar.BeginTrack(e.X, e.Y);
-				((IDisplayAmbient)this.ambient).Repaint(this.gridBounds);
+				((IDisplayAmbient)this.ambient).Repaint(this.outerBounds);
 				return;
 			}
 			if (this.verticalScroll.ScrollBar != null && this.verticalScroll.ScrollBar.IsHit(e.X, e.Y))
 			{
 				this.scrollBar = this.verticalScroll.ScrollBar;
 				this.scrollBar.BeginTrack(e.X, e.Y);
-				((IDisplayAmbient)this.ambient).Repaint(this.gridBounds);
+				((IDisplayAmbient)this.ambient).Repaint(this.outerBounds);
 			}
 		}
 
@@ -67,7 +67,7 @@ namespace DravoTec.WinForms
 			if (this.scrollBar != null)
 			{
 				this.scrollBar.Track(mouseArgs.X, mouseArgs.Y);
-				((IDisplayAmbient)this.ambient).Repaint(this.gridBounds);
+				((IDisplayAmbient)this.ambient).Repaint(this.outerBounds);
 				return;
 			}
 			if (this.verticalScroll.Offset == -1)
@@ -86,7 +86,7 @@ namespace DravoTec.WinForms
 			{
 				this.scrollBar.EndTrack();
 				this.scrollBar = null;
-				((IDisplayAmbient)this.ambient).Repaint(this.gridBounds);
+				((IDisplayAmbient)this.ambient).Repaint(this.outerBounds);
 			}
 			if (this.verticalScroll.Offset == -1)
 			{
@@ -165,9 +165,9 @@ namespace DravoTec.WinForms
 					bounds = new Rectangle(0, 0, barBestSize.sizeAvail.Width, barBestSize.sizeAvail.Height);
 				}
 				// measuring keeps the placement that hit testing and the cells use
-				Rectangle placed = this.arg, placedCells = this.bounds;
+				Rectangle placed = this.outerBounds, placedCells = this.bounds;
 				this.LayoutContent(barBestSize.gx, ref bounds, barBestSize.printing);
-				this.arg = placed;
+				this.outerBounds = placed;
 				this.bounds = placedCells;
 				barBestSize.size = this.CalculateContentSize();
 				if (this.HasHorizontalScroll())

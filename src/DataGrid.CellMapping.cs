@@ -171,7 +171,7 @@ namespace DravoTec.WinForms
 
 		private Rectangle GetCellBounds(int nPoint, int nSeries)
 		{
-			Rectangle rc = this.arg;
+			Rectangle rc = this.outerBounds;
 			if (nSeries == 0)
 			{
 				rc.Width = verticalScroll.ColumnIndex - 1;
@@ -192,8 +192,8 @@ namespace DravoTec.WinForms
 
 		private bool HitTestCell(Point cursorLocation, out int nPoint, out int nSeries)
 		{
-			cursorLocation.X -= arg.X;
-			cursorLocation.Y -= arg.Y;
+			cursorLocation.X -= outerBounds.X;
+			cursorLocation.Y -= outerBounds.Y;
 			int index;
 			if (cursorLocation.X < verticalScroll.ColumnIndex)
 			{

@@ -25,7 +25,7 @@ namespace DravoTec.WinForms
             }
             int lastCategory = this.horizontalScroll.ScrollPosition;
             ar.SetTextStyle(this.isHighlighted ? DravoTec.WinForms.Internal.Highlight.HighlightType.Series : DravoTec.WinForms.Internal.Highlight.HighlightType.Point, this.TextColorHeader, Color.Empty, StringAlignment.Center);
-            Rectangle r = new Rectangle(this.bounds.X, this.clipBounds.Y, this.columnWidth, this.rowHeight);
+            Rectangle r = new Rectangle(this.bounds.X, this.outerBounds.Y, this.columnWidth, this.rowHeight);
             foreach (DravoTec.WinForms.Internal.ILegendItem item in this.horizontalScroll.LegendItemSequence)
             {
                 if (lastCategory >= num2)
@@ -80,9 +80,9 @@ namespace DravoTec.WinForms
             for (int i = this.verticalScroll.ScrollPosition; i < num5; i++)
             {
                 arr.Height = ((this.bounds.Y + ColorMath.MulDiv((i - this.verticalScroll.ScrollPosition) + 1, num2, this.verticalScroll.VisibleCount)) - arr.Y);
-                if (arr.Bottom >= this.clipBounds.Y)
+                if (arr.Bottom >= this.outerBounds.Y)
                 {
-                    if (arr.Y > this.clipBounds.Bottom)
+                    if (arr.Y > this.outerBounds.Bottom)
                     {
                         return;
                     }
@@ -99,9 +99,9 @@ namespace DravoTec.WinForms
                     for (int lastCategory = this.horizontalScroll.ScrollPosition; lastCategory < num3; lastCategory++)
                     {
                         arr.Width = ((this.bounds.X + ColorMath.MulDiv((lastCategory - this.horizontalScroll.ScrollPosition) + 1, num, this.horizontalScroll.VisibleCount)) - arr.X);
-                        if (arr.Right >= this.clipBounds.X)
+                        if (arr.Right >= this.outerBounds.X)
                         {
-                            if (arr.X > this.clipBounds.Right)
+                            if (arr.X > this.outerBounds.Right)
                             {
                                 break;
                             }

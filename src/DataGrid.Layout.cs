@@ -282,7 +282,7 @@ namespace DravoTec.WinForms
 		private void SetBounds(System.Drawing.Rectangle rect)
 		{
 			bounds = rect;
-			arg = rect;
+			outerBounds = rect;
 			if (showHeader)
 				bounds.Y += rowHeight;
 

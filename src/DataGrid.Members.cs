@@ -7,7 +7,7 @@ namespace DravoTec.WinForms
 	// The members that the other parts of DataGrid use and declare nowhere.
 	public sealed partial class DataGrid
 	{
-		private Rectangle arg;
+		private Rectangle outerBounds;
 
 		protected override DockBorder DefaultDockBorder
 		{
@@ -28,10 +28,6 @@ namespace DravoTec.WinForms
 		{
 			get { return 20; }
 		}
-
-		private Rectangle outerBounds => this.arg;
-		private Rectangle gridBounds => this.arg;
-		private Rectangle clipBounds => this.arg;
 
 		public Font Font
 		{

@@ -22,15 +22,15 @@ namespace DravoTec.WinForms
 	{
 		static GridLine() 
 		{
-			amh=new string[] {"Visible", "TickMark"};
+			propertyNames=new string[] {"Visible", "TickMark"};
 		}
 
-		private PropertyManager ami=new PropertyManager(amh, new int[0]);
-		private static readonly string[] amh;
-		private bool amj;
-		private bool amk;
-		private TickMark aml;
-		private bool amm;
+		private PropertyManager propertyManager=new PropertyManager(propertyNames, new int[0]);
+		private static readonly string[] propertyNames;
+		private bool isMajor;
+		private bool isVisible;
+		private TickMark tickMark;
+		private bool forceHide;
 
 		private PropertyManager.ContainerCollection GetContainers() 
 		{
@@ -43,18 +43,18 @@ namespace DravoTec.WinForms
 		protected override void ResolveNestedProperties(BinaryWriter savedPropertyManagers, int level, int index, bool reverseOperations,
 			out bool isAnyPropertySet, out bool isAnyPropertyDirty)
 		{
-			ami.SaveState(savedPropertyManagers, level, index);
+			propertyManager.SaveState(savedPropertyManagers, level, index);
 
 			base.ResolveNestedProperties(savedPropertyManagers, level + 1, 0, reverseOperations, out isAnyPropertySet, out isAnyPropertyDirty);
 
-			isAnyPropertySet   |= ami.IsAnySet;
-			isAnyPropertyDirty |= ami.IsAnyDirty;
+			isAnyPropertySet   |= propertyManager.IsAnySet;
+			isAnyPropertyDirty |= propertyManager.IsAnyDirty;
 		}
 
 		[CLSCompliant(false)]
 		protected override void RestorePropertyManagers(BinaryReader savedPropertyManagers, int level, int index, bool reverseOperations)
 		{
-			ami.RestoreFromState(savedPropertyManagers, level, index);
+			propertyManager.RestoreFromState(savedPropertyManagers, level, index);
 
 			base.RestorePropertyManagers(savedPropertyManagers, level + 1, 0, reverseOperations);
 		}
@@ -66,13 +66,13 @@ namespace DravoTec.WinForms
 		protected override void ResetDirty() 
 		{
 			base.ResetDirty();
-			ami.ResetDirty();
+			propertyManager.ResetDirty();
 		}
 
 		protected override void MakeSetDirty()
 		{
 			base.MakeSetDirty();
-			ami.MakeSetDirty();
+			propertyManager.MakeSetDirty();
 		}
 
 #endregion
@@ -85,12 +85,12 @@ namespace DravoTec.WinForms
 			base.Save(writer);
 
 			// Save all the fillings
-			ami.Save(writer);
+			propertyManager.Save(writer);
 
-			if (ami.ShouldSerialize(writer, PropertyIndex.VisibleIndex))
-				writer.Write("Visible", amk);
-			if (ami.ShouldSerialize(writer, PropertyIndex.TickMarkIndex))
-				writer.WriteEnum("TickMark", (ulong)(int)aml, typeof(TickMark));
+			if (propertyManager.ShouldSerialize(writer, PropertyIndex.VisibleIndex))
+				writer.Write("Visible", isVisible);
+			if (propertyManager.ShouldSerialize(writer, PropertyIndex.TickMarkIndex))
+				writer.WriteEnum("TickMark", (ulong)(int)tickMark, typeof(TickMark));
 		}
 
 
@@ -102,27 +102,27 @@ namespace DravoTec.WinForms
 			bool b;
 
 			// Load all the fillings
-			ami.Load(reader);
+			propertyManager.Load(reader);
 
 			bool resetMissing = (((IPersistBase)reader).Style & SerializationStyle.Template) == 0;
 
 			b = false;
-			if (ami.ShouldSerialize(reader, PropertyIndex.VisibleIndex))
+			if (propertyManager.ShouldSerialize(reader, PropertyIndex.VisibleIndex))
 			{
 				bool visible = false;
 				b = reader.Read("Visible", ref visible);
 				if (b)
-					amk = ami.Set(visible, PropertyIndex.VisibleIndex);
+					isVisible = propertyManager.Set(visible, PropertyIndex.VisibleIndex);
 			}
 			if (resetMissing && !b)
 				ResetVisible();
 
 			b = false;
-			if (ami.ShouldSerialize(reader, PropertyIndex.TickMarkIndex))
+			if (propertyManager.ShouldSerialize(reader, PropertyIndex.TickMarkIndex))
 			{
 				TickMark t = (TickMark)reader.ReadEnum("TickMark", typeof(TickMark), out b);
 				if (b)
-					aml = ami.Set(t, PropertyIndex.TickMarkIndex);
+					tickMark = propertyManager.Set(t, PropertyIndex.TickMarkIndex);
 			}
 			if (resetMissing && !b)
 				ResetTickMark();
@@ -134,7 +134,7 @@ namespace DravoTec.WinForms
 		/// <returns></returns>
 		internal bool ShouldSerializeVisible() 
 		{
-			return ami.IsSet(PropertyIndex.VisibleIndex);
+			return propertyManager.IsSet(PropertyIndex.VisibleIndex);
 		}
 
 		/// <summary>
@@ -143,7 +143,7 @@ namespace DravoTec.WinForms
 		[EditorBrowsable(EditorBrowsableState.Never)]
 		public void ResetVisible() 
 		{
-			amk = ami.Reset<bool>(PropertyIndex.VisibleIndex, DefaultVisible);
+			isVisible = propertyManager.Reset<bool>(PropertyIndex.VisibleIndex, DefaultVisible);
 			RepaintIfPossible();
 		}
 		
@@ -153,7 +153,7 @@ namespace DravoTec.WinForms
 		/// <returns></returns>
 		private bool ShouldSerializeTickMark() 
 		{
-			return ami.IsSet(PropertyIndex.TickMarkIndex);
+			return propertyManager.IsSet(PropertyIndex.TickMarkIndex);
 		}
 
 		/// <summary>
@@ -162,7 +162,7 @@ namespace DravoTec.WinForms
 		[EditorBrowsable(EditorBrowsableState.Never)]
 		public void ResetTickMark()
 		{
-			aml = ami.Reset<TickMark>(PropertyIndex.TickMarkIndex, DefaultTickmark);
+			tickMark = propertyManager.Reset<TickMark>(PropertyIndex.TickMarkIndex, DefaultTickmark);
 			RepaintIfPossible();
 		}
 
@@ -176,14 +176,14 @@ namespace DravoTec.WinForms
 		internal GridLine(IAmbient ambient) 
 			: base(ambient, ElementColor.AxesAndGridlines)
 		{
-			aml=DravoTec.WinForms.TickMark.Outside;
+			tickMark=DravoTec.WinForms.TickMark.Outside;
 		}
 	
 		private bool DefaultVisible
 		{
 			get 
 			{ 
-				return amj?!amm:false;
+				return isMajor?!forceHide:false;
 			}
 		}
 
@@ -191,7 +191,7 @@ namespace DravoTec.WinForms
 		{
 			get 
 			{ 
-				return amm?DravoTec.WinForms.TickMark.None:DravoTec.WinForms.TickMark.Outside;
+				return forceHide?DravoTec.WinForms.TickMark.None:DravoTec.WinForms.TickMark.Outside;
 			}
 		}
 
@@ -201,11 +201,11 @@ namespace DravoTec.WinForms
 		{
 			get 
 			{
-				return amm;
+				return forceHide;
 			}
 			set 
 			{ 
-				amm=value;
+				forceHide=value;
 				ResetVisible();
 				ResetTickMark();
 			}
@@ -215,11 +215,11 @@ namespace DravoTec.WinForms
         {
             get 
             {
-                return amj;
+                return isMajor;
             }
             set 
             {
-                amj = value;
+                isMajor = value;
             }
         }
 
@@ -261,11 +261,11 @@ namespace DravoTec.WinForms
 		{
 			get
 			{
-				return amk;
+				return isVisible;
 			} 
 			set 
 			{ 
-				amk=ami.Set(value, PropertyIndex.VisibleIndex);
+				isVisible=propertyManager.Set(value, PropertyIndex.VisibleIndex);
 				RepaintIfPossible();
 			}
 		}
@@ -280,11 +280,11 @@ namespace DravoTec.WinForms
 		{
 			get
 			{
-				return aml;
+				return tickMark;
 			} 
 			set 
 			{ 
-				aml=ami.Set(value, PropertyIndex.TickMarkIndex);
+				tickMark=propertyManager.Set(value, PropertyIndex.TickMarkIndex);
 				RepaintIfPossible();
 			}
 		}

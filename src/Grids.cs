@@ -13,18 +13,18 @@ namespace DravoTec.WinForms
 	[TypeConverter(typeof(global::System.ComponentModel.ExpandableObjectConverter))]
 	public sealed class Grids : IPropertyManagerContainer, IRequiresAmbient, IPersistable
 	{
-		private static readonly string[] amn;
+		private static readonly string[] propertyNames;
 
-		private IAmbient amp;
-		private GridLine amq;
-		private GridLine amr;
-		private Color ams;
-		private bool amt;
-		private bool h;
+		private IAmbient ambient;
+		private GridLine major;
+		private GridLine minor;
+		private Color interlacedColor;
+		private bool interlaced;
+		private bool defaultInterlaced;
 
 		static Grids()
 		{
-			amn = new string[] { "Major", "Minor", "Interlaced", "InterlacedColor" };
+			propertyNames = new string[] { "Major", "Minor", "Interlaced", "InterlacedColor" };
 		}
 
 		#region Serialization:
@@ -34,9 +34,9 @@ namespace DravoTec.WinForms
 
 		private void ResolveNestedProperties(BinaryWriter state, int version, int containerIndex, bool isDefault, out bool allResolved, out bool hasSetProperty)
 		{
-			amo.SaveState(state, version, containerIndex);
+			propertyManager.SaveState(state, version, containerIndex);
 			allResolved = hasSetProperty = false;
-			ResolveNestedProperties().ResolveNestedProperties(ref amo, state, version + 1, 0, isDefault, ref allResolved, ref hasSetProperty);
+			ResolveNestedProperties().ResolveNestedProperties(ref propertyManager, state, version + 1, 0, isDefault, ref allResolved, ref hasSetProperty);
 		}
 
 		void IPropertyManagerContainer.RestorePropertyManagers(BinaryReader state, int version, int containerIndex, bool isDefault)
@@ -44,8 +44,8 @@ namespace DravoTec.WinForms
 
 		private void RestorePropertyManagers(BinaryReader state, int version, int containerIndex, bool isDefault)
 		{
-			amo.RestoreFromState(state, version, containerIndex);
-			ResolveNestedProperties().RestorePropertyManagers(ref amo, state, version + 1, 0, isDefault);
+			propertyManager.RestoreFromState(state, version, containerIndex);
+			ResolveNestedProperties().RestorePropertyManagers(ref propertyManager, state, version + 1, 0, isDefault);
 		}
 
 		private PropertyManager.ContainerCollection ResolveNestedProperties()
@@ -53,8 +53,8 @@ namespace DravoTec.WinForms
 			const int NestedPropertyCount = 2;
 			var containers = new PropertyManager.ContainerCollection(NestedPropertyCount);
 
-			containers.Add(amq, GridPropertyIndex.MajorIndex);
-			containers.Add(amr, GridPropertyIndex.MinorIndex);
+			containers.Add(major, GridPropertyIndex.MajorIndex);
+			containers.Add(minor, GridPropertyIndex.MinorIndex);
 			return containers;
 		}
 
@@ -62,37 +62,37 @@ namespace DravoTec.WinForms
 			=> ResetDirty();
 
 		private void ResetDirty()
-			=> ResolveNestedProperties().ResetDirty(ref amo);
+			=> ResolveNestedProperties().ResetDirty(ref propertyManager);
 
 		void IPropertyManagerContainer.MakeSetDirty()
 			=> MakeSetDirty();
 
 		private void MakeSetDirty()
-			=> ResolveNestedProperties().MakeSetDirty(ref amo);
+			=> ResolveNestedProperties().MakeSetDirty(ref propertyManager);
 
 		void IPersistable.Save(IPersistWriter state)
 			=> Save(state);
 
 		private void Save(IPersistWriter state)
 		{
-			amo.Save(state);
+			propertyManager.Save(state);
 
 			var fileContents = (FileContents)((IPersistBase)state).FileContents;
 
-			if (amo.ShouldSerialize(state, GridPropertyIndex.MajorIndex))
-				state.WriteObject("Major", amq, typeof(GridLine));
+			if (propertyManager.ShouldSerialize(state, GridPropertyIndex.MajorIndex))
+				state.WriteObject("Major", major, typeof(GridLine));
 
-			if (amo.ShouldSerialize(state, GridPropertyIndex.MinorIndex))
-				state.WriteObject("Minor", amr, typeof(GridLine));
+			if (propertyManager.ShouldSerialize(state, GridPropertyIndex.MinorIndex))
+				state.WriteObject("Minor", minor, typeof(GridLine));
 
-			if (amo.ShouldSerialize(state, GridPropertyIndex.InterlacedIndex))
-				state.Write("Interlaced", amt);
+			if (propertyManager.ShouldSerialize(state, GridPropertyIndex.InterlacedIndex))
+				state.Write("Interlaced", interlaced);
 
 			if ((fileContents & FileContents.ColorsAndStyles) == 0)
 				return;
 
-			if (amo.ShouldSerialize(state, GridPropertyIndex.InterlacedColorIndex))
-				state.Write("InterlacedColor", ams);
+			if (propertyManager.ShouldSerialize(state, GridPropertyIndex.InterlacedColorIndex))
+				state.Write("InterlacedColor", interlacedColor);
 		}
 
 		void IPersistable.Load(IPersistReader state)
@@ -104,44 +104,44 @@ namespace DravoTec.WinForms
 			GridLine tmpmajor;
 			GridLine tmpMinor;
 
-			amo.Load(state);
+			propertyManager.Load(state);
 
 			var styleApplied = ((int)((IPersistBase)state).Style & 1) == 0;
 			var fileContents = (FileContents)((IPersistBase)state).FileContents;
 
 			found = false;
-			if (amo.ShouldSerialize(state, GridPropertyIndex.MajorIndex))
+			if (propertyManager.ShouldSerialize(state, GridPropertyIndex.MajorIndex))
 			{
 				tmpmajor = (GridLine) state.ReadObject("Major",
-					amq, typeof(GridLine), out found);
+					major, typeof(GridLine), out found);
 				if (found)
-					amq = amo.Set<GridLine>(tmpmajor, GridPropertyIndex.MajorIndex);
+					major = propertyManager.Set<GridLine>(tmpmajor, GridPropertyIndex.MajorIndex);
 			}
 
 			if (styleApplied && !found)
-				amq = amo.Reset<GridLine>(GridPropertyIndex.MajorIndex, null);
+				major = propertyManager.Reset<GridLine>(GridPropertyIndex.MajorIndex, null);
 
 			found = false;
-			if (amo.ShouldSerialize(state, GridPropertyIndex.MinorIndex))
+			if (propertyManager.ShouldSerialize(state, GridPropertyIndex.MinorIndex))
 			{
 				tmpMinor = (GridLine) state.ReadObject("Minor",
-					amr, typeof(GridLine), out found);
+					minor, typeof(GridLine), out found);
 				if (found)
-					amr = amo.Set<GridLine>(tmpMinor, GridPropertyIndex.MinorIndex);
+					minor = propertyManager.Set<GridLine>(tmpMinor, GridPropertyIndex.MinorIndex);
 			}
 
 			if (styleApplied && !found)
-				amr = amo.Reset<GridLine>(GridPropertyIndex.MinorIndex, null);
+				minor = propertyManager.Reset<GridLine>(GridPropertyIndex.MinorIndex, null);
 
 			found = false;
-			if (amo.ShouldSerialize(state, GridPropertyIndex.InterlacedIndex))
+			if (propertyManager.ShouldSerialize(state, GridPropertyIndex.InterlacedIndex))
 			{
 				bool tmpInterlaced = false;
 
 				found = state.Read("Interlaced", ref tmpInterlaced);
 
 				if (found)
-					amt = amo.Set(tmpInterlaced, GridPropertyIndex.InterlacedIndex);
+					interlaced = propertyManager.Set(tmpInterlaced, GridPropertyIndex.InterlacedIndex);
 			}
 
 			if (styleApplied && !found)
@@ -150,14 +150,14 @@ namespace DravoTec.WinForms
 			if ((fileContents & FileContents.ColorsAndStyles) != 0)
 			{
 				found = false;
-				if (amo.ShouldSerialize(state, GridPropertyIndex.InterlacedColorIndex))
+				if (propertyManager.ShouldSerialize(state, GridPropertyIndex.InterlacedColorIndex))
 				{
 					Color tmpInterlacedColor = default(Color);
 
 					found = state.Read("InterlacedColor", ref tmpInterlacedColor);
 
 					if (found)
-						ams = amo.Set(tmpInterlacedColor, GridPropertyIndex.InterlacedColorIndex);
+						interlacedColor = propertyManager.Set(tmpInterlacedColor, GridPropertyIndex.InterlacedColorIndex);
 				}
 
 				if (styleApplied && !found)
@@ -173,24 +173,24 @@ namespace DravoTec.WinForms
 
 		private bool ShouldSerializeInterlaced()
 		{
-			return amo.IsSet(GridPropertyIndex.InterlacedIndex);
+			return propertyManager.IsSet(GridPropertyIndex.InterlacedIndex);
 		}
 
 		[EditorBrowsable(EditorBrowsableState.Never)]
 		public void ResetInterlaced()
 		{
-			amt = amo.Reset(GridPropertyIndex.InterlacedIndex, DefaultInterlaced);
+			interlaced = propertyManager.Reset(GridPropertyIndex.InterlacedIndex, DefaultInterlaced);
 		}
 
 		internal bool ShouldSerializeInterlacedColor()
 		{
-			return amo.IsSet(GridPropertyIndex.InterlacedColorIndex);
+			return propertyManager.IsSet(GridPropertyIndex.InterlacedColorIndex);
 		}
 
 		[EditorBrowsable(EditorBrowsableState.Never)]
 		public void ResetInterlacedColor()
 		{
-			ams = amo.Reset(GridPropertyIndex.InterlacedColorIndex, Color.Empty);
+			interlacedColor = propertyManager.Reset(GridPropertyIndex.InterlacedColorIndex, Color.Empty);
 		}
 
 		#endregion
@@ -201,23 +201,23 @@ namespace DravoTec.WinForms
 		/// </summary>
 		public Grids() : this(null) { }
 
-		private PropertyManager amo = new PropertyManager(amn, new int[0]);
+		private PropertyManager propertyManager = new PropertyManager(propertyNames, new int[0]);
 
 		internal Grids(IAmbient ch)
 		{
-			amq = amo.Set(new GridLine(ch), GridPropertyIndex.MajorIndex);
-			amq.Major = true;
-			amq.ResetStyle();
-			amq.ResetVisible();
+			major = propertyManager.Set(new GridLine(ch), GridPropertyIndex.MajorIndex);
+			major.Major = true;
+			major.ResetStyle();
+			major.ResetVisible();
 
-			amp = ch;
+			ambient = ch;
 		}
 
 		void IRequiresAmbient.SetAmbient(IAmbient ch)
 		{
-			amp = ch;
-			AmbientUtils.SetAmbient(amq, amp);
-			AmbientUtils.SetAmbient(amr, amp);
+			ambient = ch;
+			AmbientUtils.SetAmbient(major, ambient);
+			AmbientUtils.SetAmbient(minor, ambient);
 		}
 
 		/// <summary>
@@ -225,12 +225,12 @@ namespace DravoTec.WinForms
 		/// </summary>
 		private void CheckCreateGrids()
 		{
-			if (amq is null)
+			if (major is null)
 			{
-				amq = new GridLine();
+				major = new GridLine();
 			}
 
-			amq.Major = true;
+			major.Major = true;
 		}
 
 		/// <summary>
@@ -238,8 +238,8 @@ namespace DravoTec.WinForms
 		/// </summary>
 		private void Repaint(RepaintFlags repaintFlags)
 		{
-			if (amp != null)
-				amp.Repaint(repaintFlags);
+			if (ambient != null)
+				ambient.Repaint(repaintFlags);
 		}
 
 		#region Overrides
@@ -263,7 +263,7 @@ namespace DravoTec.WinForms
 		{
 			get
 			{
-				return amq;
+				return major;
 			}
 		}
 
@@ -277,10 +277,10 @@ namespace DravoTec.WinForms
 		{
 			get
 			{
-				if (amr is null)
-					amr = amo.Set(new GridLine(amp), GridPropertyIndex.MinorIndex);
+				if (minor is null)
+					minor = propertyManager.Set(new GridLine(ambient), GridPropertyIndex.MinorIndex);
 
-				return amr;
+				return minor;
 			}
 		}
 
@@ -293,11 +293,11 @@ namespace DravoTec.WinForms
 		{
 			get
 			{
-				return amt;
+				return interlaced;
 			}
 			set
 			{
-				amt = amo.Set(value, GridPropertyIndex.InterlacedIndex);
+				interlaced = propertyManager.Set(value, GridPropertyIndex.InterlacedIndex);
 
 				Repaint(RepaintFlags.Invalidate | RepaintFlags.CommandsAxis);
 			}
@@ -312,12 +312,12 @@ namespace DravoTec.WinForms
 		{
 			get
 			{
-				return amo.Get(ams, GridPropertyIndex.InterlacedColorIndex, new PropertyManager.GetValueDelegate<Color>(GetDefaultInterlacedColor));
+				return propertyManager.Get(interlacedColor, GridPropertyIndex.InterlacedColorIndex, new PropertyManager.GetValueDelegate<Color>(GetDefaultInterlacedColor));
 			}
 
 			set
 			{
-				ams = amo.Set(value, GridPropertyIndex.InterlacedColorIndex);
+				interlacedColor = propertyManager.Set(value, GridPropertyIndex.InterlacedColorIndex);
 
 				Repaint(RepaintFlags.Invalidate);
 			}
@@ -325,14 +325,14 @@ namespace DravoTec.WinForms
 
 		internal bool DefaultInterlaced
 		{
-			get { return h; }
-			set { h = value; }
+			get { return defaultInterlaced; }
+			set { defaultInterlaced = value; }
 		}
 
 		private Color GetDefaultInterlacedColor()
 		{
 			return
-				((IDisplayAmbient)amp).GetElementColor(
+				((IDisplayAmbient)ambient).GetElementColor(
 					ElementColor.AxesAlternate);
 		}
 

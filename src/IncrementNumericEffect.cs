@@ -9,7 +9,7 @@ namespace DravoTec.WinForms {
   /// Increments a specified property by a certain value depending on the series on which the effect is applied
   /// </summary>
 public class IncrementNumericEffect : AttributeEffect, IPropertyManagerContainer {
-    PropertyManager it = new PropertyManager(ClassPropertyNames, ClassPropertyIndices );public IncrementNumericEffect() {
+    PropertyManager propertyManager = new PropertyManager(ClassPropertyNames, ClassPropertyIndices );public IncrementNumericEffect() {
       increment = 1;
     }
 
@@ -21,27 +21,27 @@ public class IncrementNumericEffect : AttributeEffect, IPropertyManagerContainer
     [CLSCompliant(false)]
     override protected void ResolveNestedProperties(System.IO.BinaryWriter savedPropertyManagers, int level, int index, bool reverseOperations, 
 out bool isAnyPropertySet, out bool isAnyPropertyDirty) {
-      it.SaveState(savedPropertyManagers, level, index);
+      propertyManager.SaveState(savedPropertyManagers, level, index);
       base.ResolveNestedProperties(savedPropertyManagers, level + 1, 0, reverseOperations,
 out isAnyPropertySet, out isAnyPropertyDirty);
-    isAnyPropertySet |= it.IsAnySet;
-    isAnyPropertyDirty |= it.IsAnyDirty;
+    isAnyPropertySet |= propertyManager.IsAnySet;
+    isAnyPropertyDirty |= propertyManager.IsAnyDirty;
     }
 
     [CLSCompliant(false)]
     override protected void RestorePropertyManagers(System.IO.BinaryReader savedPropertyManagers, int level, int index, bool reverseOperations) {
-      it.RestoreFromState(savedPropertyManagers, level, index);
+      propertyManager.RestoreFromState(savedPropertyManagers, level, index);
       base.RestorePropertyManagers(savedPropertyManagers, level + 1, 0, reverseOperations);
     }
 
     override protected void ResetDirty() {
       base.ResetDirty();
-    it.ResetDirty();
+    propertyManager.ResetDirty();
     }
 
     override protected void MakeSetDirty() {
       base.MakeSetDirty();
-    it.MakeSetDirty();
+    propertyManager.MakeSetDirty();
     }
 
     PropertyManager.ContainerCollection AllPropertyManagers() {
@@ -60,21 +60,21 @@ private static int[] ClassPropertyIndices = new int[] {  };
     AttributeCode code;
 
     private bool ShouldSerializeIncrement() {
-      return it.IsSet(flag1280);
+      return propertyManager.IsSet(flag1280);
     }
 
     [EditorBrowsable(EditorBrowsableState.Never)]
     public void ResetIncrement() {
-      increment = it.Reset<int>(flag1280, 1);
+      increment = propertyManager.Reset<int>(flag1280, 1);
     }
 
     private bool ShouldSerializeProperty() {
-      return it.IsSet(flag1281);
+      return propertyManager.IsSet(flag1281);
     }
 
     [EditorBrowsable(EditorBrowsableState.Never)]
     public void ResetProperty() {
-      property = it.Reset<string>(flag1281, null);
+      property = propertyManager.Reset<string>(flag1281, null);
     }
 
     void UpdateAttributeCode() {
@@ -98,7 +98,7 @@ private static int[] ClassPropertyIndices = new int[] {  };
         return property;
       }
       set {
-        property = it.Set<string>(value, flag1281);
+        property = propertyManager.Set<string>(value, flag1281);
 UpdateAttributeCode();
       }
     }
@@ -108,44 +108,44 @@ UpdateAttributeCode();
         return increment;
       }
       set {
-        increment = it.Set<int>(value, flag1280);
+        increment = propertyManager.Set<int>(value, flag1280);
       }
     }
 
     [CLSCompliant(false)]
     override protected void Save(IPersistWriter writer) {
       base.Save(writer);
-      it.Save(writer);
+      propertyManager.Save(writer);
 
-      if (it.ShouldSerialize(writer, flag1280))
+      if (propertyManager.ShouldSerialize(writer, flag1280))
         writer.Write("Increment", increment);
-      if (it.ShouldSerialize(writer, flag1281))
+      if (propertyManager.ShouldSerialize(writer, flag1281))
         writer.Write("Property", property);
     }
 
     [CLSCompliant(false)]
     override protected void Load(IPersistReader reader) {
       base.Load(reader);
-      it.Load(reader);
+      propertyManager.Load(reader);
 
       bool resetMissing = ((int)reader.Style & 1) == 0;
       bool found = false;
 
-      if (it.ShouldSerialize(reader, flag1280)) {
+      if (propertyManager.ShouldSerialize(reader, flag1280)) {
         int loadedIncrement = 0;
         found = reader.Read("Increment", ref loadedIncrement);
         if (found)
-          increment = it.Set<int>(loadedIncrement, flag1280);
+          increment = propertyManager.Set<int>(loadedIncrement, flag1280);
       }
       if (resetMissing && !found)
         ResetIncrement();
 
       found = false;
-      if (it.ShouldSerialize(reader, flag1281)) {
+      if (propertyManager.ShouldSerialize(reader, flag1281)) {
         string loadedProperty = null;
         found = reader.Read("Property", ref loadedProperty);
         if (found)
-          property = it.Set<string>(loadedProperty, flag1281);
+          property = propertyManager.Set<string>(loadedProperty, flag1281);
       }
       if (resetMissing && !found)
         ResetProperty();

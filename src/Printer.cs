@@ -16,7 +16,7 @@ namespace DravoTec.WinForms
 	/// <include file='docs.xml' path='doc/member[@name="T:DravoTec.WinForms.Printer"]/*' />
 	public class Printer: IPropertyManagerContainer, IPersistable, IRequiresAmbient, IDisposable
 	{
-		private static readonly string[] ipk = 
+		private static readonly string[] iPropertyNames = 
 			{"ForceColors", "UsePrinterResolution", "Compress", "Orientation", "Margins", "DrawBackground"};
 
 		private Chart				iChart;
@@ -270,7 +270,7 @@ namespace DravoTec.WinForms
 			iDrawBackground = iPropertyManager.Reset(PropertyIndexes.DrawBackgroundIndex, false);
 		}
 		
-		private PropertyManager		iPropertyManager = new PropertyManager(ipk, new int[]{PropertyIndexes.MarginsIndex});
+		private PropertyManager		iPropertyManager = new PropertyManager(iPropertyNames, new int[]{PropertyIndexes.MarginsIndex});
 
 		/// <include file='docs.xml' path='doc/member[@name="M:DravoTec.WinForms.Printer.#ctor"]/*' />
 		public Printer()

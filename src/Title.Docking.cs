@@ -94,7 +94,7 @@ namespace DravoTec.WinForms
 			}
 		}
 		
-		private PropertyManager p = new PropertyManager(propertyNames, new int[0]);
+		private PropertyManager propertyManager = new PropertyManager(propertyNames, new int[0]);
 		
 		PropertyManager.ContainerCollection PropertyManagers
 			{ get { return null; } }
@@ -105,41 +105,41 @@ namespace DravoTec.WinForms
 			int level, int index, bool reverseOperations, out bool isAnyPropertySet,
 			out bool isAnyPropertyDirty
 		) {
-			p.SaveState(savedPropertyManagers, level, index);
+			propertyManager.SaveState(savedPropertyManagers, level, index);
 			base.ResolveNestedProperties(savedPropertyManagers, level+1, 0,
 				reverseOperations, out isAnyPropertySet, out isAnyPropertyDirty
 			);
-			isAnyPropertySet = isAnyPropertySet || p.IsAnySet;
-			isAnyPropertyDirty = isAnyPropertyDirty || p.IsAnyDirty;
+			isAnyPropertySet = isAnyPropertySet || propertyManager.IsAnySet;
+			isAnyPropertyDirty = isAnyPropertyDirty || propertyManager.IsAnyDirty;
 		}
 		
 		[CLSCompliant(false)]
 		protected override void RestorePropertyManagers(BinaryReader savedPropertyManagers,
 			int level, int index, bool reverseOperations
 		) {
-			p.RestoreFromState(savedPropertyManagers, level, index);
+			propertyManager.RestoreFromState(savedPropertyManagers, level, index);
 			base.RestorePropertyManagers(savedPropertyManagers, level+1, 0, reverseOperations);
 		}
 		
 		protected override void ResetDirty()
 		{
 			base.ResetDirty();
-			p.ResetDirty();
+			propertyManager.ResetDirty();
 		}
 		
 		protected override void MakeSetDirty()
 		{
 			base.MakeSetDirty();
-			p.MakeSetDirty();
+			propertyManager.MakeSetDirty();
 		}
 		
 		[CLSCompliant(false)]
 		protected override void Save(IPersistWriter writer)
 		{
 			base.Save(writer);
-			p.Save(writer);
+			propertyManager.Save(writer);
 			bool isLightWeight = (writer.Style & PersistStyle.LightWeight) != 0;
-			if (isLightWeight && p.ShouldSerialize(writer, 0))
+			if (isLightWeight && propertyManager.ShouldSerialize(writer, 0))
 				writer.Write("PlotAreaOnly", PlotAreaOnly);
 		}
 		
@@ -147,20 +147,20 @@ namespace DravoTec.WinForms
 		protected override void Load(IPersistReader reader)
 		{
 			base.Load(reader);
-			p.Load(reader);
+			propertyManager.Load(reader);
 			bool isLightWeight = (reader.Style & PersistStyle.LightWeight) != 0;
 			bool resetMissing = (reader.Style & PersistStyle.Merge) == 0;
 			if (!isLightWeight)
 				return;
 			bool found = false;
-			if (p.ShouldSerialize(reader, 0)) {
+			if (propertyManager.ShouldSerialize(reader, 0)) {
 				bool newPlotAreaOnly = false;
 				found = reader.Read("PlotAreaOnly", ref newPlotAreaOnly);
 				TitleOptions newFlags = newPlotAreaOnly
 					? Flags | TitleOptions.PlotAreaOnly
 					: Flags & ~TitleOptions.PlotAreaOnly;
 				if (found)
-					Flags = p.Set<TitleOptions>(newFlags, 0);
+					Flags = propertyManager.Set<TitleOptions>(newFlags, 0);
 			}
 			if (resetMissing && !found)
 				ResetPlotAreaOnly();
@@ -168,13 +168,13 @@ namespace DravoTec.WinForms
 		
 		bool ShouldSerializePlotAreaOnly()
 		{
-			return p.IsSet(0);
+			return propertyManager.IsSet(0);
 		}
 		
 		[EditorBrowsable(EditorBrowsableState.Never)]
 		public void ResetPlotAreaOnly()
 		{
-			Flags = p.Reset<TitleOptions>(0, Flags & ~TitleOptions.PlotAreaOnly);
+			Flags = propertyManager.Reset<TitleOptions>(0, Flags & ~TitleOptions.PlotAreaOnly);
 		}
 		
 		static TitleDockable()

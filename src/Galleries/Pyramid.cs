@@ -39,7 +39,7 @@ namespace DravoTec.WinForms.Galleries {
             public const int TemplateId = 5;
         }
 
-        IAmbient amb;
+        IAmbient _ambient;
         PropertyManager ppty = new PropertyManager(keys, new int[0]);
         int _faces;
 
@@ -319,7 +319,7 @@ namespace DravoTec.WinForms.Galleries {
 
         void IRequiresAmbient.SetAmbient(IAmbient amb)
         {
-            this.amb = amb;
+            this._ambient = amb;
         }
 
         #endregion
@@ -541,7 +541,7 @@ namespace DravoTec.WinForms.Galleries {
                 {
                     pdm.m_engine3D.Cone(pdm.m_gx, startpoint, par2, fillBrush, borderPen, null, face, flag3D, signedHeight, height);
                 }
-                else if (string.IsNullOrEmpty(m_template1.Template) || ((Chart)amb).View3D.Enabled)
+                else if (string.IsNullOrEmpty(m_template1.Template) || ((Chart)_ambient).View3D.Enabled)
                 {
                     pdm.m_engine3D.Pyramid(pdm.m_gx, startpoint, par2, fillBrush, borderPen, null, face, flag3D, signedHeight, height, faceCount);
                 }
@@ -780,8 +780,8 @@ namespace DravoTec.WinForms.Galleries {
 
         private void Repaint()
         {
-            if (amb != null)
-                amb.Repaint(RepaintFlags.Invalidate | RepaintFlags.RefreshSpecialObjects);
+            if (_ambient != null)
+                _ambient.Repaint(RepaintFlags.Invalidate | RepaintFlags.RefreshSpecialObjects);
         }
 
         private bool IsInverted

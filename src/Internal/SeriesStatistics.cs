@@ -9,7 +9,7 @@ using DravoTec.WinForms.Data;
 	    private double[] valuesSorted;
 	    private double[] stats;
 	    private int statsIndex;
-	    private SeriesAttributes sa;
+	    private SeriesAttributes attributes;
 	    private bool arrange;
 	    private IData data;
 	    private bool visibleOnly;
@@ -19,7 +19,7 @@ using DravoTec.WinForms.Data;
 	    }
 
 	    internal SeriesStatistics(SeriesAttributes seriesAttributes) {
-			sa = seriesAttributes;
+			attributes = seriesAttributes;
 		}
 
 		internal bool HasValues() {
@@ -31,11 +31,11 @@ using DravoTec.WinForms.Data;
 		}
 
 		internal SeriesAttributes Attributes {
-			get { return sa; }
+			get { return attributes; }
 		}
 
 		internal void SetAttributes(SeriesAttributes seriesAttributes) {
-			sa = seriesAttributes;
+			attributes = seriesAttributes;
 		}
 
 		internal void LoadData(IData idata) {
@@ -82,10 +82,10 @@ using DravoTec.WinForms.Data;
 		}
 
 		internal int GetSeriesIndex() {
-			if (sa.IsCalculated) {
-				return sa.Study.TargetSeries.SeriesIndex;
+			if (attributes.IsCalculated) {
+				return attributes.Study.TargetSeries.SeriesIndex;
 			}
-			return sa.Series;
+			return attributes.Series;
 		}
 
 		private void ComputeStatistics() {

@@ -62,9 +62,9 @@ namespace DravoTec.WinForms.Internal.UI
 			SysaVo.WinForms.Internal.IContextMenuItem item;
 			int index;
 
-			menuItems = p.GetContainer().MenuItems;
-			item = new SeriesFieldItem(field, p.GetChart().DataSourceSettings.DataFields.Count - 1, p.GetPaintHolder());
-			item.Menu = p.GetContainer();
+			menuItems = m_fieldItem.GetContainer().MenuItems;
+			item = new SeriesFieldItem(field, m_fieldItem.GetChart().DataSourceSettings.DataFields.Count - 1, m_fieldItem.GetPaintHolder());
+			item.Menu = m_fieldItem.GetContainer();
 			for (index = 0; ; index++)
 			{
 				if (index >= menuItems.Count)
@@ -80,7 +80,7 @@ namespace DravoTec.WinForms.Internal.UI
 				}
 			}
 
-			p.GetContainer().RecalcItemLocation();
+			m_fieldItem.GetContainer().RecalcItemLocation();
 		}
 
 		private void FillRelatedFields()
@@ -141,8 +141,8 @@ namespace DravoTec.WinForms.Internal.UI
 			m_dropDownUsage.Items.Clear();
 			m_dropDownUsage.SelectedValue = null;
 
-			galleryType = (IGalleryType) p.GetChart().GalleryAttributes;
-			galleryProperties = galleryType.GetProperties((int) p.GetChart().Gallery);
+			galleryType = (IGalleryType) m_fieldItem.GetChart().GalleryAttributes;
+			galleryProperties = galleryType.GetProperties((int) m_fieldItem.GetChart().Gallery);
 
 			if ((galleryProperties & GalleryProp.UseIniValues) == 0)
 			{
@@ -239,17 +239,17 @@ namespace DravoTec.WinForms.Internal.UI
 		{
 			try
 			{
-				SysaVo.WinForms.Data.DataField copy = DataFieldChartExtensions.CreateUniqueCopy(m_dataField, p.GetChart().DataSourceSettings.DataFields);
+				SysaVo.WinForms.Data.DataField copy = DataFieldChartExtensions.CreateUniqueCopy(m_dataField, m_fieldItem.GetChart().DataSourceSettings.DataFields);
 
-				p.GetChart().DataSourceSettings.DataFields.Add(copy);
+				m_fieldItem.GetChart().DataSourceSettings.DataFields.Add(copy);
 
-				DataFieldChartExtensions.BindDataFieldToChart(copy, p.GetChart());
+				DataFieldChartExtensions.BindDataFieldToChart(copy, m_fieldItem.GetChart());
 
 				InsertFieldMenuItem(copy);
 			}
 			catch (Exception ex)
 			{
-				p.GetChart().ShowMessage(((IStringAmbient) p.GetChart()).GetStringFromTable("ErrRead"), ex.Message);
+				m_fieldItem.GetChart().ShowMessage(((IStringAmbient) m_fieldItem.GetChart()).GetStringFromTable("ErrRead"), ex.Message);
 			}
 		}
 
@@ -551,8 +551,8 @@ namespace DravoTec.WinForms.Internal.UI
 
 			base.LoadState(axisState);
 
-			p = (SeriesFieldItem) ItemContainer.MenuItem;
-			m_dataField = p.GetSourceField();
+			m_fieldItem = (SeriesFieldItem) ItemContainer.MenuItem;
+			m_dataField = m_fieldItem.GetSourceField();
 
 			DetachEvents();
 			LoadFieldValues();
