@@ -302,15 +302,7 @@ namespace DravoTec.WinForms.Galleries {
 
     static void PaintCompressedLine(PaintMarkBase paintmarkBase, AttributesBase attr, LogicalItem[] logicalItems, int start, int end) {
       var points = ChartPainter.BuildStepPoints(logicalItems, start, end, LogicalItem.GetYValuePixelDelegate);
-      var outline = points.ToArray();
-      if(paintmarkBase.m_scaleInfo.m_horizontalChart) {
-        int j = 0;
-        while(j<outline.Length) {
-          outline[j]=new Point(outline[j].Y,outline[j].X);
-          j++;
-        }
-      }
-      SegmentLine2Paint(paintmarkBase, logicalItems, outline, attr);
+      PaintOutline(paintmarkBase, attr, logicalItems, points.ToArray());
     }
 
     static void PaintStepLine(PaintMarkBase paintmarkBase, AttributesBase attr, LogicalItem[] logicalItems, int start, int end) {
@@ -339,6 +331,18 @@ namespace DravoTec.WinForms.Galleries {
       SegmentLine2Paint(paintmarkBase, logicalItems, points, attr);
     }
 
+    // The points of a compressed line are built across the X axis: a horizontal chart paints them transposed.
+    static void PaintOutline(PaintMarkBase paintmarkBase, AttributesBase attr, LogicalItem[] logicalItems, Point[] outline) {
+      if(paintmarkBase.m_scaleInfo.m_horizontalChart) {
+        int j = 0;
+        while(j<outline.Length) {
+          outline[j]=new Point(outline[j].Y,outline[j].X);
+          j++;
+        }
+      }
+      SegmentLine2Paint(paintmarkBase, logicalItems, outline, attr);
+    }
+
     static void PaintCompressedStepLine(PaintMarkBase paintmarkBase, AttributesBase attr, LogicalItem[] logicalItems, int start, int end) {
       var points = ChartPainter.BuildStepPoints(logicalItems, start, end, LogicalItem.GetYValuePixelDelegate);
       var outline = new Point[points.Count*2-1];
@@ -349,14 +353,7 @@ namespace DravoTec.WinForms.Galleries {
         i++;
       }
       outline[position]=points[points.Count-1];
-      if(paintmarkBase.m_scaleInfo.m_horizontalChart) {
-        int j = 0;
-        while(j<outline.Length) {
-          outline[j]=new Point(outline[j].Y,outline[j].X);
-          j++;
-        }
-      }
-      SegmentLine2Paint(paintmarkBase, logicalItems, outline, attr);
+      PaintOutline(paintmarkBase, attr, logicalItems, outline);
     }
     #endregion
 
