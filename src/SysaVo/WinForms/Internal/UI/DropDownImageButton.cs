@@ -78,7 +78,7 @@ namespace SysaVo.WinForms.Internal.UI
 
 		public object SelectedValue
 		{
-			get { return (this.selectedIndex >= 0 && this.selectedIndex < this.items.Count) ? this.items[this.selectedIndex].Value : null; }
+			get { return (this.SelectedItem != null) ? this.SelectedItem.Value : null; }
 			set
 			{
 				int index = -1;
