@@ -56,10 +56,10 @@ namespace DravoTec.WinForms
                 case CommandId.Undo:
                 case CommandId.Redo:
                 case CommandId.AxisX:
-                case CommandId.CompactWeek:
                     OnCommandEvent(sender, e);
                     break;
                 case CommandId.CompactDay:
+                case CommandId.CompactWeek:
                 case CommandId.CompactMonth:
                 case CommandId.CompactQuarter:
                 case CommandId.CompactYear:

@@ -151,7 +151,7 @@ namespace DravoTec.WinForms
 		internal int MeasureSize (ScaleInfoBase scaleInfo, IGraphicsEx graphics, bool measureOnly, Rectangle[] bounds)
 		{
 			AxisPaintState state = BuildLayout (scaleInfo, graphics, measureOnly, bounds);
-			return state.barGap;
+			return state.rowIndex;
 		}
 
 		#region " --- scrolling --- "

@@ -234,7 +234,7 @@ namespace DravoTec.WinForms
 							labelNumber = 1L;
 							if (this.sections != null)
 							{
-								this.sections.RestoreStyle(plAttr);
+								this.sections.RestoreStyle(ref plAttr);
 								this.sections.Reset(true);
 							}
 							continue;
@@ -323,7 +323,7 @@ namespace DravoTec.WinForms
 				}
 				if (this.sections != null)
 				{
-					this.sections.RestoreStyle(plAttr);
+					this.sections.RestoreStyle(ref plAttr);
 				}
 				if (plAttr.pen != null)
 				{

@@ -162,7 +162,7 @@ namespace DravoTec.WinForms
             return double.NaN;
         }
 
-        internal void RestoreStyle(AxisPaintState A_0)
+        internal void RestoreStyle(ref AxisPaintState A_0)
         {
             if (sectionState != null)
                 sectionState.Dispose();

@@ -85,6 +85,8 @@ namespace DravoTec.WinForms
 
         protected internal override bool Evaluate(object obj, IData data, int seriesIndex, int pointIndex)
         {
+            if (!base.Active)
+                return false;
             bool flag = this.filtering.Evaluate(this.dataAmbient.GetDataItemByIndex(seriesIndex, pointIndex), this.dataFieldContainer.DataFields);
             return (!base.Inverse ? flag : !flag);
         }

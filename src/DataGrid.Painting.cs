@@ -337,11 +337,11 @@ namespace DravoTec.WinForms
 
                 AttributesBase lA = lLegendItem.GetAttributes(painter);
 
-                lA.ResetAttribute(AttributeCode.Border_Style);
-                lA.ResetAttribute(AttributeCode.Border_Width);
-
                 if (lA == null)
                     break;
+
+                lA.ResetAttribute(AttributeCode.Border_Style);
+                lA.ResetAttribute(AttributeCode.Border_Width);
 
                 string s;
 

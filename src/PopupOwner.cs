@@ -64,11 +64,18 @@ namespace DravoTec.WinForms
 			Show(text, new Point(screenPoint.X, screenPoint.Y + Cursor.Current.Size.Height / 2 + 4));
 		}
 
-		// Shows the text under an item of the control (bounds in the control's client coordinates).
+		// Shows the text under an item of the control (bounds in the control's client coordinates),
+		// its macros expanded by the resolver if one is given.
 		public void ShowUnderItem(Control control, string text, FormatStringExpander.MacroExpanderDelegate resolver, Rectangle bounds)
 		{
 			if (this.plugin == null)
 				this.plugin = control;
+			if (resolver != null)
+			{
+				FormatStringExpander expander = new FormatStringExpander(text);
+				expander.MacroExpander = resolver;
+				text = expander.Expand();
+			}
 			Point screen = control.PointToScreen(new Point(bounds.Left, bounds.Bottom + 2));
 			Show(text, screen);
 		}

@@ -168,6 +168,14 @@ namespace DravoTec.WinForms.Tests
 			chart.AxisY.Sections.Add(later);
 			PaintedLabels(chart, chart.AxisY);
 			Assert.Equal(new[] { all.FromNumeric, all.ToNumeric }, new[] { later.FromNumeric, later.ToNumeric });
+
+			// with the scale broken at zero, the ticks below zero are painted after a section with its own grid at the top
+			Chart broken = ChartWithValues(-20, 10, 40);
+			broken.AxisY.Style |= AxisStyles.BreakZero;
+			AxisSection top = new AxisSection(25, 60, Color.Yellow);
+			top.Grids.Major.Visible = true;
+			broken.AxisY.Sections.Add(top);
+			Assert.Contains("-20", PaintedLabels(broken, broken.AxisY));
 		}
 
 		[Fact]

@@ -171,6 +171,11 @@ namespace DravoTec.WinForms.Tests
 			Assert.False(menu.GetItem((int)CommandId.ShowHideGridLines).Checked);
 			Assert.Null(menu.GetItem(29535));
 			menu.Close();
+			// nor does it pass a compaction by week on, as the main X axis of dates does
+			CommandsEventArgs week = new CommandsEventArgs((int)CommandId.CompactWeek, 0, chart.AxisY, default(CommandEventNotify));
+			bool processed = false;
+			((ICommandContext)chart.AxisY).OnCommandEvent(null, week, ref processed);
+			Assert.False(week.bContinue);
 
 			// a right-click on the Y axis' labels opens the axis' menu and its forms; on a title, the title's menu
 			chart.Titles.Add(new TitleDockable("Sales"));

@@ -1,8 +1,12 @@
 using System;
 using System.Collections.Generic;
+using System.Data;
 using System.Drawing;
 using System.IO;
 using DravoTec.WinForms.Internal;
+using SysaVo.WinForms.Data;
+using SysaVo.WinForms.Data.Expressions;
+using SysaVo.WinForms.Data.Internal;
 using SysaVo.WinForms.Internal;
 using Xunit;
 
@@ -150,6 +154,28 @@ namespace DravoTec.WinForms.Tests
 				copy.Import(format, new MemoryStream(stream.ToArray()));
 				AssertSecondAndFourthBarsRed(copy);
 			}
+
+			// a complex data condition colours the rows its filter passes, and none once it is inactive
+			DataTable table = new DataTable();
+			table.Columns.Add("Amount", typeof(double));
+			table.Rows.Add(10.0);
+			table.Rows.Add(200.0);
+			Chart bound = LicensedChart.Create();
+			bound.Gallery = Gallery.Bar;
+			bound.DataSource = table;
+			DataField amount = bound.DataSourceSettings.DataFields["Amount"];
+			IDataFieldEx operand = amount;
+			FilterConditionCollection filter = FilterConditionCollection.Create(null, bound.DataSourceSettings.DataFields);
+			filter[amount].Conditions.Add(new TreeFieldFilteringConditionContainer(amount,
+				new Compare(operand.CreateLeafOperand(), ComparisonOperator.GreaterThan, operand.CreateLeafOperand(100.0))));
+			filter[amount].FilterOn = true;
+			ConditionalAttributes passed = new ConditionalAttributes();
+			passed.Condition = new ComplexDataCondition(filter);
+			passed.Color = Color.Red;
+			bound.ConditionalAttributes.Add(passed);
+			Assert.Contains(Color.Red.ToArgb(), RunsAlongRow(Paint(bound), 260).ConvertAll(c => c.ToArgb()));
+			passed.Condition.Active = false;
+			Assert.DoesNotContain(Color.Red.ToArgb(), RunsAlongRow(Paint(bound), 260).ConvertAll(c => c.ToArgb()));
 		}
 
 		[Fact]

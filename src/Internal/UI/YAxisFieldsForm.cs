@@ -182,14 +182,14 @@ namespace DravoTec.WinForms.Internal.UI
 				{
 					method = enumerator.Current;
 
+					if (method == null)
+						continue;
+
 					m_dropDownAggregationMethod.Items.Add(new DropDownButtonOption
 					{
 						Value = method,
 						Text = method.DisplayName
 					});
-
-					if (method == null)
-						continue;
 
 					if (!method.Key.Equals(m_dataField.AggregationMethod.Key))
 						continue;
